@@ -39,4 +39,12 @@ public class InputManager : MonoBehaviour {
 		if (customControls == false)
 			return;
 	}
+
+	public bool IsInteractPressed() {
+		return ReInput.players.GetPlayer(0).GetButtonDown("Interact");
+	}
+
+	public float GetYAxis() {
+		return ReInput.players.GetPlayer(0).GetAxis("Vertical");
+	}
 }

@@ -11,6 +11,8 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using KG1;
 using Audio;
+using PanelBehavior = KG1.PanelBehavior;
+using SelectableButtonBehavior = KG2.SelectableButtonBehavior;
 
 public class SteamTitleScreenBehavior : MonoBehaviour {
 
@@ -535,8 +537,7 @@ public class SteamTitleScreenBehavior : MonoBehaviour {
 
     public void ConfirmErase()
     {
-        // The first game's slot is also cleared through SaveLoadFile; the second game's only
-        // through its file object.
+        // Each game's slot is cleared on its card and in its save file through SaveLoadFile.
         if(currentState == SceneState.erasekg1)
         {
             kg1File[fileSelected].EraseData();
@@ -545,6 +546,7 @@ public class SteamTitleScreenBehavior : MonoBehaviour {
         else if(currentState == SceneState.erasekg2)
         {
             kg2File[fileSelected].EraseData();
+            SaveLoadFile.EraseKG2Data(fileSelected);
         }
         // Must come after the erase, because CloseAreYouSure branches on the erase state and then
         // resets it.

@@ -35,7 +35,7 @@ namespace KG1
 
     public void CallErase()
     {
-      SaveLoadFile.EraseKG2Data(mActiveFile);
+      SaveLoadFile.EraseKG1Data(mActiveFile);
       CallBack();
     }
 

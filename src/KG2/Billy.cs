@@ -172,7 +172,7 @@ namespace KG2 {
 
 		void CarlaWalkToCondiments () {
 			GetNPC ("Carla").SetCurrentConversation (66);
-			GetNPC ("Carla").WalkToPoint (new Vector3 (1.971f, -0.168f));
+			GetNPC ("Carla").WalkToPoint (new Vector3 (1.971f, -0.168f), 0);
 		}
 
 		/// <summary>
@@ -197,7 +197,7 @@ namespace KG2 {
 		}
 
 		void CarlaWalkBackNoHide () {
-			GetNPC ("Carla").WalkToPoint (new Vector3 (0.765f, -0.549f));
+			GetNPC ("Carla").WalkToPoint (new Vector3 (0.765f, -0.549f), 0);
 		}
 
 		void BillyHideCafeteria () {

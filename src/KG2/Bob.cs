@@ -52,7 +52,7 @@ namespace KG2
                         {
                             // Vent-fixing setup: he stands on the ladder, so the ladder colliders
                             // turn on, the wall blocker turns off and his floor shadow is hidden.
-                            SetPosition(2.027f, 0.419f);
+                            SetPosition(2.027f, 0.419f, 0f);
                             SetAnimatorBool("IsFixing", true);
                             SetAnimatorTrigger("Arm_Empty", 1f);
                             SetDirection(true);
@@ -341,7 +341,7 @@ namespace KG2
             GameObject.Find("BobLadderTrigger").GetComponent<ObjectInteractable>().activateOnTouch = true;
             EnableTurnAround();
             SetCurrentConversation(60);
-            SetPosition(2.2f, -0.89f);
+            SetPosition(2.2f, -0.89f, 0f);
         }
 
         void GetOffLadder()

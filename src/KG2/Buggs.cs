@@ -722,7 +722,7 @@ namespace KG2
 
             // This waits every frame until the player stands idle, so the cutscene does not cut
             // into a walk in progress.
-            while (player.GetPlayerState() != PlayerState.IdleState)
+            while (player.GetPlayerState() != PlayerState.WalkState)
             {
                 yield return null;
             }

@@ -185,7 +185,7 @@ namespace KG2
             PlayerController p = FindObjectOfType<PlayerController>();
             // Waits until the player can move again and for one extra frame, then until any room
             // change ends, so the room actions run in the room the player ends up in.
-            while (p.GetPlayerState() != PlayerState.MovingState)
+            while (p.GetPlayerState() != PlayerState.WalkState)
                 yield return null;
 
             yield return null;
@@ -210,7 +210,7 @@ namespace KG2
                             {
                                 r.RunRoomAction(4 - currentActions);
                                 yield return null;
-                                while (p.GetPlayerState() != PlayerState.MovingState)
+                                while (p.GetPlayerState() != PlayerState.WalkState)
                                     yield return null;
                             }
                         }

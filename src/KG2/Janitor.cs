@@ -574,7 +574,7 @@ namespace KG2 {
 			});
 		}
 		private void ReturnToLunch() {
-			GoToNextArea();
+			ChangeToLunch();
 		}
 		private void EndJanitorClosetLunchDemo() {
 			EnvironmentController.Instance.SetCharacterRoom(transform, Room.JanitorCloset, Room.BathroomBoy);

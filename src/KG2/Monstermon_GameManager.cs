@@ -674,7 +674,7 @@ namespace KG2{
                             if(opponentDeck.Count == 0 &&
                                 opponentHand[0] == null && opponentHand[1] == null && opponentHand[2] == null        
                             ){
-                                Victory();
+                                StartCoroutine(Victory());
                                 break;
                             }
                             else if(opponentHand[randomCard] != null &&

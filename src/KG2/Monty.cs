@@ -76,7 +76,7 @@ namespace KG2
 				else if (EnvironmentController.Instance.ContainsFlag (Flag.TeacherTalkedToMonty) && EnvironmentController.Instance.ContainsFlag (Flag.ChangeToChemistry)) {
 					// With all three hairs the ingredients flag is set. Without them the cannon
 					// uses death index 65, so firing it in this conversation kills the player.
-					if (EnvironmentController.Instance.HasItems (Item.BillyHair, Item.TeacherHair, Item.NuggetHair))
+					if (EnvironmentController.Instance.HasItems (new Item[] {Item.BillyHair, Item.TeacherHair, Item.NuggetHair}))
 						EnvironmentController.Instance.AddFlag (Flag.TeacherHasAllIngredients);
 					else
 						SetCannonDeathIndex (65);

@@ -307,7 +307,7 @@ namespace KG2
                 player.SetInteractable(null);
                 return;
             }
-            if (lastSelectedOption.SetFlag != Flags.None)
+            if (lastSelectedOption.SetFlag != Flag.None)
             {
                 EnvironmentController.Instance.AddFlag( lastSelectedOption.SetFlag );
             }

@@ -67,7 +67,7 @@ namespace KG2
 			{
 				GetArmEndDay();
 			}
-			else if (!(EnvironmentController.Instance.ContainsFlag(Flag.NuggetRescuedFromGrate) || t == TimeOfDay.SchoolYardTime || t == TimeOfDay.StartTime || t == TimeOfDay.EndOfWorldTime))
+			else if (!(EnvironmentController.Instance.ContainsFlag(Flag.NuggetRescuedFromGrate) || t == TimeOfDay.SchoolYardTime || t == TimeOfDay.BedroomTime || t == TimeOfDay.EndOfWorldTime))
 			{
 				ApplyMissingArm();
 			}

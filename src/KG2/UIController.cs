@@ -83,7 +83,7 @@ namespace KG2 {
 
             faderPanel.gameObject.SetActive(true);
 
-            if (Object.FindObjectOfType<WorldEventManager>().time == TimeOfDay.Morning) {
+            if (Object.FindObjectOfType<WorldEventManager>().time == TimeOfDay.BedroomTime) {
                 tuesdayPanel.SetActive(true);
             }
         }
@@ -164,7 +164,7 @@ namespace KG2 {
             }
 
             TimeOfDay time = Object.FindObjectOfType<WorldEventManager>().time;
-            if (time == TimeOfDay.EndTime || time == TimeOfDay.Morning) {
+            if (time == TimeOfDay.EndTime || time == TimeOfDay.BedroomTime) {
                 HideAllApples();
             } else {
                 RefreshApplePanel();

@@ -1,0 +1,13 @@
+using System;
+
+public static class Program {
+	/// <summary>dotnet run --project start [-- SCENE] [--kg1]</summary>
+	public static void Main(string[] args) {
+		string scene = "SplashScreen";
+		foreach (string a in args) {
+			if (a == "--kg1") StartApp.Kg1 = true;
+			else scene = a;
+		}
+		StartApp.Run(scene, Console.In, Console.Out);
+	}
+}

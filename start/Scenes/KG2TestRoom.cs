@@ -1,0 +1,114 @@
+using System.Collections.Generic;
+using KG2;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// A one-room period for the dialogue tests: the player, one NPC ("TestKid") and one box, with the
+/// UI and managers a day scene holds. The room is Room.None, so its dialogue comes from
+/// XML/TestKid/TestKidNone and XML/Objects/None. Objects are made in the order their Start must
+/// run (camera and UI before the EnvironmentController).
+/// </summary>
+static class KG2TestRoomScene {
+	[SceneBuilder("KG2TestRoom")]
+	static void Build() {
+		Make.Add<Camera>("Main Camera").gameObject.AddComponent<CameraController>();
+		BuildUI();
+		Make.EventSystem();
+		AudioSource music = Make.Add<AudioSource>("MusicManager");
+		AudioController audio = Make.Add<AudioController>("AudioController");
+		foreach (string f in new[] { "bedroomTheme", "endDayTheme", "mainTheme", "earlyLairTheme", "lairTheme", "endWorldTheme", "currentMusic" })
+			Make.Set(audio, f, music);
+		Make.Add<Animation>("Exclamation").gameObject.AddComponent<ExclamationController>();
+		Make.Add<XMLManager>("XMLManager");
+		Make.Add<NPCManager>("NPCManager");
+
+		WorldEventManager world = Make.Add<WorldEventManager>("World");
+		world.time = TimeOfDay.MorningTime;
+		world.startWorldEvent = new WorldEventManager.BaseEvent();
+
+		RoomEventManager room = Make.Add<RoomEventManager>("None", world.transform);
+		room.room = Room.None;
+		room.startFunction = new RoomEventManager.BaseEvent();
+		for (int i = 0; i < 5; i++)
+			room.RoomAction[i] = new RoomEventManager.RoomEvent { baseEvents = new List<RoomEventManager.BaseEvent>(), inactiveEvent = new RoomEventManager.BaseEvent() };
+		Transform bounds = Make.Go("CameraBounds", room.transform).transform;
+		foreach (Vector3 v in new[] { new Vector3(-5, 0), new Vector3(5, 0), new Vector3(0, 3), new Vector3(0, -3) })
+			Make.Go("Edge", bounds).transform.localPosition = v;
+		Transform npcs = Make.Go("NPCs", room.transform).transform;
+
+		GameObject p = Make.Go("Player", npcs);
+		p.transform.localPosition = new Vector3(-1f, 0f);
+		p.AddComponent<Rigidbody2D>().gravityScale = 0f;
+		BoxCollider2D pc = p.AddComponent<BoxCollider2D>();
+		pc.size = new Vector2(0.09f, 0.04f);
+		p.AddComponent<Animator>();
+		PlayerController player = p.AddComponent<PlayerController>();
+		player.headSpriteRenderer = Make.Add<SpriteRenderer>("head", p.transform);
+		Make.Add<SpriteRenderer>("body", p.transform);
+		Make.Add<SpriteRenderer>("shadow", p.transform);
+
+		GameObject kid = Make.Go("TestKid", npcs);
+		kid.AddComponent<BoxCollider2D>().size = new Vector2(0.1f, 0.05f);
+		kid.AddComponent<Animator>();
+		Make.Add<SpriteRenderer>("head", kid.transform);
+		kid.AddComponent<NPCBehavior>().dialogueColor = new Color(0.5f, 0.7f, 1f);
+
+		GameObject box = Make.Go("TestBox", npcs);
+		box.transform.localPosition = new Vector3(-1f, 1f);
+		BoxCollider2D bc = box.AddComponent<BoxCollider2D>();
+		bc.isTrigger = true;
+		bc.size = new Vector2(0.2f, 0.2f);
+		box.AddComponent<ObjectInteractable>().triggeredEvent = new ObjectInteractable.MyEvent();
+
+		EnvironmentController env = Make.Add<EnvironmentController>("EnvironmentController");
+		env.Flags = new string[0];
+		env.Items = new Sprite[0];
+		env.inventory = new List<Item>();
+		env.currentActions = 5;
+	}
+
+	// The parts UIController.Start finds by name, six option rows whose selection sets
+	// UIController.currentOption, and five apples.
+	static void BuildUI() {
+		GameObject canvas = Make.Canvas("UI");
+		UIController ui = canvas.AddComponent<UIController>();
+		GameObject panel = Make.Go("DialoguePanel", canvas.transform, true);
+		panel.AddComponent<Image>();
+		Make.Add<TextMeshProUGUI>("DialogueText", panel.transform);
+		Make.Add<Image>("Face", panel.transform);
+
+		Transform items = Make.Go("ItemsPanel", Make.Go("Inventory", canvas.transform, true).transform, true).transform;
+		for (int i = 0; i < 6; i++) {
+			Transform slot = Make.Go("Slot" + i, items, true).transform;
+			Make.Add<Image>("Back", slot);
+			Make.Add<Image>("Icon", slot);
+		}
+		Make.Text("MoneyText", canvas.transform);
+
+		GameObject options = Make.Go("DialogueOptionsPanel", canvas.transform, true);
+		options.AddComponent<CanvasGroup>();
+		for (int i = 0; i < 6; i++) {
+			GameObject o = Make.Go("Option" + (i + 1), options.transform, true);
+			o.AddComponent<Image>();
+			o.AddComponent<LayoutElement>();
+			OptionBehavior ob = o.AddComponent<OptionBehavior>();
+			ob.rectTransform = o.GetComponent<RectTransform>();
+			ob.selectable = o.AddComponent<Button>();
+			ob.optionText = Make.Text("Text", o.transform);
+			ob.itemIcon = Make.Add<Image>("ItemIcon", o.transform);
+			ob.actionIcon = Make.Add<Image>("ActionIcon", o.transform);
+			int index = i;
+			EventTrigger.Entry select = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+			select.callback.AddListener(d => ui.SetCurrentOption(index));
+			o.AddComponent<EventTrigger>().triggers.Add(select);
+		}
+
+		Transform apples = Make.Go("ApplePanel", canvas.transform, true).transform;
+		for (int i = 0; i < 5; i++)
+			Make.Add<Image>("Icon", Make.Go("Apple" + i, apples, true).transform);
+		ui.applePanel = apples;
+	}
+}

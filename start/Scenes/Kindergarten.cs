@@ -1,0 +1,219 @@
+using KG1;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>The first game's day scene: its interface layer, player, sounds and input.</summary>
+static class KindergartenScene {
+	/// <summary>What a panel's open and close clips show: the panel's CanvasGroup fading in or out.</summary>
+	class PanelClip : MonoBehaviour {
+		void ClipShown() { GetComponent<CanvasGroup>().alpha = 1f; }
+		void ClipHidden() { GetComponent<CanvasGroup>().alpha = 0f; }
+	}
+
+	static readonly string[] Sounds = { "Confirm", "DialoguePop", "DialoguePopQuiet", "DialoguePopQuiet3", "GetItem", "UseItem",
+		"ChaChing", "Failed", "DeathTone", "Yay", "BasicHit", "GoreSplat2", "EndDayTheme" };
+	static readonly string[] HintFaces = { "General", "Cindy", "Jerome", "Teacher", "Buggs", "Nugget", "Monty", "Lily", "Monstermon" };
+
+	/// <summary>A panel driven by its Animator's "Open" bool, with the clip events the panel code expects.</summary>
+	static T Panel<T>(string name, Transform parent, bool active) where T : KG1.PanelBehavior {
+		GameObject g = Make.Go(name, parent, true);
+		CanvasGroup cg = g.AddComponent<CanvasGroup>();
+		cg.alpha = 0f;
+		cg.interactable = false;
+		g.AddComponent<PanelClip>();
+		Animator a = g.AddComponent<Animator>();
+		a.OnParameter("Open", true, "ClipShown", 0f);
+		a.OnParameter("Open", true, "OnStartOpen", 0f);
+		a.OnParameter("Open", true, "OnCompleteOpen", 0.25f);
+		a.OnParameter("Open", false, "OnStartClose", 0f);
+		a.OnParameter("Open", false, "ClipHidden", 0.25f);
+		a.OnParameter("Open", false, "OnCompleteClose", 0.25f);
+		g.AddComponent<VerticalLayoutGroup>();
+		g.SetActive(active);
+		return g.AddComponent<T>();
+	}
+
+	static Button Button(string name, Transform parent, string label, UnityEngine.Events.UnityAction action) {
+		Button b = Make.Button(name, parent, label);
+		b.onClick.AddListener(action);
+		return b;
+	}
+
+	static Image Image(string name, Transform parent, Color? color = null) {
+		Image i = Make.Add<Image>(name, parent);
+		i.color = color ?? Color.white;
+		return i;
+	}
+
+	static Sprite Sprite(string path) { return Resources.Load<Sprite>(path); }
+
+	[SceneBuilder("Kindergarten")]
+	static void Build() {
+		Make.EventSystem();
+		Make.Go("InputManager").AddComponent<InputManager>();
+
+		GameObject sfx = Make.Go("SFXManager");
+		sfx.AddComponent<SFXManager>();
+		foreach (string s in Sounds) Make.Add<AudioSource>(s, sfx.transform);
+
+		PlayerController player = Make.Add<PlayerController>("Player");
+		player.face = Sprite("KG1/Faces/Player");
+		player.faceMO = Sprite("KG1/Faces/PlayerMO");
+
+		Transform canvas = Make.Canvas().transform;
+		Transform prefabs = Make.Go("Prefabs", null, true).transform;
+		prefabs.gameObject.SetActive(false);
+		Image fader = Image("FaderPanel", canvas, new Color(0f, 0f, 0f, 0f));
+		fader.raycastTarget = false;
+
+		EnvironmentController env = Make.Add<EnvironmentController>("EnvironmentController");
+		env.faderPanel = fader;
+
+		UIController ui = Make.Add<UIController>("UIController", canvas);
+		ui.UIStateText = Make.Text("UIStateText", ui.transform);
+		ui.UIStateText.color = new Color(0f, 0f, 0f, 0f);   // a debugging aid, not shown to the player
+
+		// Dialogue bubble with the speaker's face, and the six option panels under it.
+		ui.mDialoguePanel = Image("DialoguePanel", canvas).rectTransform;
+		ui.face = Image("Face", ui.mDialoguePanel);
+		ui.mDialogueText = Make.Add<TextMeshProUGUI>("DialogueText", ui.mDialoguePanel);
+		ui.optionsPanel = Make.Go("OptionsPanel", canvas, true).GetComponent<RectTransform>();
+		ui.optionsPanel.gameObject.AddComponent<CanvasGroup>();
+		ui.optionsPanel.gameObject.AddComponent<VerticalLayoutGroup>();
+		for (int i = 1; i <= 6; i++) {
+			Button b = Make.Button("Option" + i, ui.optionsPanel);
+			b.gameObject.AddComponent<LayoutElement>();
+			b.gameObject.AddComponent<Animator>();
+			OptionBehavior o = b.gameObject.AddComponent<OptionBehavior>();
+			o.rectTransform = b.GetComponent<RectTransform>();
+			o.selectable = b;
+			o.optionText = Make.Text("Text", b.transform);
+			o.itemIcon = Image("ItemIcon", b.transform);
+			o.actionIcon = Image("ActionIcon", b.transform);
+		}
+		ui.moneyIcon = Sprite("KG1/Items/Money");
+
+		// Day banner.
+		ui.mondayPanel = Make.Go("MondayPanel", canvas, true).AddComponent<CanvasGroup>();
+		ui.mondayPanel.alpha = 0f;
+		ui.mondayText = Make.Text("MondayText", ui.mondayPanel.transform, "Monday");
+		ui.mondayText.color = new Color(1f, 1f, 1f, 0f);
+		ui.mondayAgainText = Make.Text("MondayAgainText", ui.mondayPanel.transform);
+		ui.mondayAgainText.color = new Color(1f, 1f, 1f, 0f);
+
+		// Money, actions and the inventory bar.
+		ui.moneyText = Make.Text("MoneyText", canvas);
+		ui.actionsPanel = Make.Go("ActionsPanel", canvas, true).transform;
+		for (int i = 1; i <= 6; i++) Image("Action" + i, ui.actionsPanel);
+		ui.inventoryBar = Make.Go("InventoryBar", canvas, true).transform;
+		for (int i = 1; i <= 6; i++) {
+			Image slot = Image("Slot" + i, ui.inventoryBar, new Color(1f, 1f, 0f, 0.517f));
+			slot.gameObject.AddComponent<LayoutElement>();
+			Image("Icon", slot.transform);
+			slot.gameObject.SetActive(false);
+		}
+
+		// Popups that slide in from the side.
+		ui.plannerUpdatedPanel = Image("PlannerUpdatedPanel", canvas).rectTransform;
+		ui.plannerUpdatedPanel.anchoredPosition = new Vector2(-300f, 160f);
+		ui.plannerUpdatedTitle = Make.Text("PlannerUpdatedTitle", ui.plannerUpdatedPanel);
+		ui.plannerUpdatedText = Make.Text("PlannerUpdatedText", ui.plannerUpdatedPanel);
+		ui.hintUnlockedPanel = Image("HintUnlockedPanel", canvas).rectTransform;
+		ui.hintUnlockedPanel.anchoredPosition = new Vector2(-300f, 0f);
+
+		// Planner with its mission entries; the entry prefab waits under an inactive holder.
+		PlannerPanel planner = Panel<PlannerPanel>("PlannerPanel", canvas, true);
+		ui.plannerPanel = planner;
+		ui.plannerBG = planner.gameObject.AddComponent<Image>();
+		planner.scrollRect = Make.Go("MissionScrollRect", planner.transform, true).GetComponent<RectTransform>();
+		planner.faderPanel = fader;
+		planner.scrollSpeed = 10f;
+		MissionUIBehavior entry = Make.Go("MissionEntry", prefabs, true).AddComponent<MissionUIBehavior>();
+		entry.background = entry.gameObject.AddComponent<Image>();
+		entry.face = Image("Face", entry.transform);
+		entry.text = Make.Text("Text", entry.transform);
+		entry.text.color = Color.black;
+		planner.missionPrefab = entry.gameObject;
+		ui.missionPrefab = entry.gameObject;
+
+		// Pause menu with its hint book, settings and help.
+		PauseMenu pause = Panel<PauseMenu>("PauseMenu", canvas, false);
+		ui.pausePanel = pause;
+		pause.faderPanel = fader;
+		pause.firstSelected = Button("PauseResume", pause.transform, "Resume", () => pause.ClosePauseMenu(false)).gameObject;
+		Button("PauseRestartRoom", pause.transform, "Restart Room", pause.CallRestartRoom);
+		Button("PauseRestartDay", pause.transform, "Restart Day", pause.CallRestartDay);
+		Button("PauseHints", pause.transform, "Hints", pause.OpenHintsMenu);
+		Button("PauseSettings", pause.transform, "Settings", pause.OpenSettingsMenu);
+		Button("PauseHelp", pause.transform, "Help", pause.CallHelp);
+		Button("PauseQuit", pause.transform, "Quit", pause.CallQuit);
+
+		// The hint book stays active (faded out) so its hints are loaded before any unlock.
+		HintsPanelBehavior hints = Panel<HintsPanelBehavior>("HintsPanel", canvas, true);
+		pause.hintsPanel = hints;
+		hints.hintDataXML = Resources.Load<TextAsset>("KG1/HintData");
+		hints.hintText = Make.Text("HintText", hints.transform);
+		hints.hintGrid = Make.Go("HintGrid", hints.transform, true).transform;
+		hints.hintGrid.gameObject.AddComponent<GridLayoutGroup>().constraintCount = 15;
+		hints.facesArray = new Sprite[HintFaces.Length];
+		for (int i = 0; i < HintFaces.Length; i++) hints.facesArray[i] = Sprite("KG1/Faces/" + HintFaces[i]);
+		for (int i = 1; i <= 75; i++) {
+			Button b = Make.Button("Hint" + i, hints.hintGrid);
+			HintButtonBehavior h = b.gameObject.AddComponent<HintButtonBehavior>();
+			h.hintsPanel = hints;
+			h.color = (Image)b.targetGraphic;
+			h.color.color = new Color(0f, 0f, 0f, 0f);
+			h.icon = Image("Icon", b.transform);
+			h.icon.enabled = false;
+			h.numberText = Make.Text("Number", b.transform);
+			h.numberText.enabled = false;
+			h.newText = Make.Text("New", b.transform, "NEW!");
+			h.newText.enabled = false;
+			h.lockedText = Make.Text("Locked", b.transform, "?");
+			EventTrigger.Entry select = new EventTrigger.Entry { eventID = EventTriggerType.Select };
+			select.callback.AddListener(d => h.SelectHint());
+			b.gameObject.AddComponent<EventTrigger>().triggers.Add(select);
+			if (i == 1) hints.firstSelected = b.gameObject;
+		}
+
+		SettingsPanel settings = Panel<SettingsPanel>("SettingsPanel", canvas, false);
+		pause.settingsPanelSwitch = settings;
+		settings.mixer = new AudioMixer { name = "Mixer" };
+		settings.mainMenuPanel = pause;
+		settings.resolutionSettingText = Make.Text("Resolution", settings.transform);
+		settings.checkMark = Image("CheckMark", settings.transform);
+		settings.musicPanel = Make.Go("MusicPanel", settings.transform, true).GetComponent<RectTransform>();
+		settings.musicBorder = Image("MusicBorder", settings.musicPanel, Color.black);
+		Make.Text("MusicLabel", settings.musicPanel, "Music");
+		settings.musicSlider = Make.Add<Slider>("MusicSlider", settings.musicPanel);
+		settings.musicSlider.onValueChanged.AddListener(v => settings.UpdateMusicValue());
+		settings.musicValue = Make.Text("MusicValue", settings.musicPanel);
+		settings.sfxPanel = Make.Go("SFXPanel", settings.transform, true).GetComponent<RectTransform>();
+		settings.sfxBorder = Image("SFXBorder", settings.sfxPanel, Color.black);
+		Make.Text("SFXLabel", settings.sfxPanel, "SFX");
+		settings.sfxSlider = Make.Add<Slider>("SFXSlider", settings.sfxPanel);
+		settings.sfxSlider.onValueChanged.AddListener(v => settings.UpdateSFXValue());
+		settings.sfxValue = Make.Text("SFXValue", settings.sfxPanel);
+		settings.firstSelected = settings.musicSlider.gameObject;
+		Button("SettingsApply", settings.transform, "Apply", () => { settings.ApplyChanges(); pause.OpenPauseMenu(); });
+		Button("SettingsBack", settings.transform, "Back", () => { settings.CallBack(); pause.OpenPauseMenu(); });
+
+		// Help: five tutorial pages, each passed with Interact.
+		ui.TutorialPanel = Make.Go("TutorialPanel", canvas, true).transform;
+		ui.TutorialPanel.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
+		for (int i = 1; i <= 5; i++) Make.Text("Page" + i, ui.TutorialPanel, "Tutorial page " + i).gameObject.SetActive(false);
+		ui.TutorialPanel.gameObject.SetActive(false);
+
+		DeathPanel death = Panel<DeathPanel>("DeathPanel", canvas, false);
+		ui.deathPanel = death;
+		death.faderPanel = fader;
+		death.titleText = Make.Text("DeathTitle", death.transform);
+		death.descriptionText = Make.Text("DeathDescription", death.transform);
+		death.firstSelected = Button("DeathRestartRoom", death.transform, "Restart Room", death.CallRestartRoom).gameObject;
+		Button("DeathRestartDay", death.transform, "Restart Day", death.CallRestartDay);
+		Button("DeathQuit", death.transform, "Quit", death.CallQuit);
+	}
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Globalization;
+using System.IO;
+using Rewired;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+/// <summary>The engine's part: loads a scene, runs frames and turns typed commands into input.</summary>
+public static class StartApp {
+	/// <summary>Which game the splash screen leads to (start option --kg1).</summary>
+	public static bool Kg1;
+
+	public static void Begin(string scene) {
+		Host.Reset();
+		Builders.RegisterAll();
+		SceneManager.LoadScene(scene);
+		Host.Frame();
+	}
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	/// <summary>Runs one command line and returns what the screen shows after it.</summary>
+	public static string Command(string line) {
+		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0) return Host.ScreenText();
+		string arg = w.Length > 1 ? string.Join(" ", w, 1, w.Length - 1) : "";
+		switch (w[0]) {
+			case "press": InputFeed.Press(w[1]); Host.RunSeconds(0.1f); break;
+			case "hold": InputFeed.Hold(w[1], F(w[2])); Host.RunSeconds(F(w[2])); break;
+			case "axis": InputFeed.SetAxis(w[1], F(w[2]), F(w[3])); Host.RunSeconds(F(w[3])); break;
+			case "submit": UIInput.Submit(); Host.RunSeconds(0.1f); break;
+			case "up": UIInput.Move(0, 1); Host.Frame(); break;
+			case "down": UIInput.Move(0, -1); Host.Frame(); break;
+			case "left": UIInput.Move(-1, 0); Host.Frame(); break;
+			case "right": UIInput.Move(1, 0); Host.Frame(); break;
+			case "click": UIInput.Click(arg); Host.RunSeconds(0.1f); break;
+			case "hover": UIInput.Hover(arg); Host.Frame(); break;
+			case "wait": Host.RunSeconds(F(w[1])); break;
+			case "screen": break;
+			case "quit": Host.QuitRequested = true; break;
+			default: return "unknown command: " + w[0] + "\n";
+		}
+		return Host.ScreenText();
+	}
+
+	/// <summary>Reads commands from input until its end, "quit" or Application.Quit, printing the screen after each.</summary>
+	public static void Run(string scene, TextReader input, TextWriter output) {
+		Begin(scene);
+		output.Write(Host.ScreenText());
+		string line;
+		while (!Host.QuitRequested && (line = input.ReadLine()) != null) {
+			output.WriteLine("> " + line);
+			output.Write(Command(line));
+		}
+	}
+}

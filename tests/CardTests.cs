@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Reflection;
+using KG2;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>The card game (issue 11): a match loaded over a host as the code loads it, and the deck panel.</summary>
+public class CardTests {
+	const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+	/// <summary>
+	/// The host holds what the match reads from the day (save, NPC manager, sounds). The decks are set as the
+	/// code sets them (the save's deck, the opponent's name), the Monstermon scene is loaded additively, and
+	/// the opponent's deck may then be swapped for ten copies of one card before the deal.
+	/// </summary>
+	static Monstermon_GameManager Match(int playerCard, int opponentCard = 0, bool tutorialDone = true, string opponent = "Jerome", int seed = 1) {
+		Harness.Begin("MonstermonTestHost");
+		SaveData s = EnvironmentController.Instance.saveFile;
+		for (int i = 0; i < 10; i++) s.deck[i] = playerCard - 1;
+		s.playedMonstermonTutorial = tutorialDone;
+		NPCManager.instance.monstermonOpponent = opponent;
+		Random.InitState(seed);
+		SceneManager.LoadSceneAsync("Monstermon", LoadSceneMode.Additive);
+		Monstermon_GameManager gm = null;
+		for (int f = 0; f < 10 && gm == null; f++) { Host.Frame(); gm = Object.FindObjectOfType<Monstermon_GameManager>(); }
+		if (opponentCard > 0) {
+			MethodInfo get = typeof(Monstermon_GameManager).GetMethod("GetMonstermon", Private);
+			List<Monstermon> deck = new List<Monstermon>();
+			for (int i = 0; i < 10; i++) deck.Add((Monstermon)get.Invoke(gm, new object[] { opponentCard }));
+			typeof(Monstermon_GameManager).GetField("opponentDeck", Private).SetValue(gm, deck);
+		}
+		if (tutorialDone) Harness.Do("wait 3");
+		return gm;
+	}
+
+	static int Lit(GameObject[] orbs) {
+		int n = 0;
+		foreach (GameObject o in orbs) if (o.activeSelf) n++;
+		return n;
+	}
+
+	// Cards by id: 8 Coral (blocks Red), 9 Hermit Frog (reflects Red), 1 Celestial Slug (reduces Red by 3),
+	// 12 Chair of Spikes (Red, 4 damage for 2), 14 Dune Worm (6 damage, no reaction), 22 The Tallest Tree
+	// (3 damage +3 with an all-Green hand), 34 Marshmallow (swap HP for 3).
+	[Theory]
+	[InlineData(9, "6", "10", "Reflected!")]
+	[InlineData(8, "10", "10", "Blocked!")]
+	[InlineData(1, "10", "9", "-3 Damage!")]
+	public void OpponentsReactionReflectsBlocksOrReduces(int reactor, string playerHP, string opponentHP, string block) {
+		Monstermon_GameManager gm = Match(12, reactor);
+		Harness.Do("click PlayerCard1");
+		Harness.Do("wait 6");
+		Assert.Equal(block, gm.txtBlock.text);
+		Assert.Equal(playerHP, gm.txtPlayerHP.text);
+		Assert.Equal(opponentHP, gm.txtOpponentHP.text);
+	}
+
+	[Fact]
+	public void AllGreenHandEarnsTheBonus() {
+		Monstermon_GameManager gm = Match(22, 14);
+		Harness.Do("click PlayerCard2");
+		Harness.Do("wait 4");
+		Assert.Equal("4", gm.txtOpponentHP.text);
+		Assert.Equal(3, Lit(gm.playerManaObj));
+	}
+
+	[Fact]
+	public void OpponentAtFullManaIsForcedToPlayACardItWouldHoldBack() {
+		Monstermon_GameManager gm = Match(34, 34);
+		Harness.Do("click PlayerCard1");
+		string screen = Harness.Do("wait 7");
+		Assert.Contains("Will you play a Reaction?", screen);
+		Assert.True(gm.actionCardObj.activeSelf);
+		Assert.Equal("Marshmallow", gm.actionCardObj.GetComponent<UnityEngine.UI.Image>().sprite.name);
+		Assert.Equal(2, Lit(gm.opponentManaObj));
+	}
+
+	[Fact]
+	public void TurnsGainManaUpToFiveAndPassGivesOneMore() {
+		Monstermon_GameManager gm = Match(12, 34);
+		Assert.False(gm.buttonPass.activeSelf);
+		Harness.Do("click PlayerCard1");
+		Harness.Do("wait 7");
+		Assert.Equal("No Reaction", gm.txtPass.text);
+		Harness.Do("click Pass");
+		Harness.Do("wait 4");
+		Assert.Equal("6", gm.txtPlayerHP.text);
+		Assert.Equal(4, Lit(gm.playerManaObj));
+		Assert.Equal("Pass +1", gm.txtPass.text);
+		Harness.Do("click Pass");
+		Assert.Equal(5, Lit(gm.playerManaObj));
+		Harness.Do("wait 4");
+		Assert.Equal(5, Lit(gm.playerManaObj));
+		Assert.False(gm.buttonPass.activeSelf);
+	}
+}

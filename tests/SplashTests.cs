@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class SplashTests {
+	[Fact]
+	public void SplashLeadsToTheTitleSceneAfterItsHold() {
+		Harness.Begin("SplashScreen");
+		Harness.Do("wait 4");
+		Assert.Equal("SplashScreen", SceneManager.GetActiveScene().name);
+		string screen = Harness.Do("wait 1");
+		Assert.Equal("TitleScreenKG2", SceneManager.GetActiveScene().name);
+		Assert.Contains("TitleScreenKG2", screen);
+	}
+}
