@@ -80,6 +80,12 @@ public class SwitchTitleScreenBehavior : MonoBehaviour
 
         mInput = ReInput.players.GetPlayer(0);
 
+        // The first game's scene preloads here so CallPlayKG1 can activate it; the cards show
+        // each game's active slot.
+        StartCoroutine(PreloadKG1());
+        kg1File.LoadSaveFile(PlayerPrefs.GetInt("ActiveFile", 0));
+        kg2File.LoadSaveFile(PlayerPrefs.GetInt("ActiveFile", 0));
+
         canvasGroup.interactable = true;
 
         faderPanel.color = new Color(0, 0, 0, 1);
@@ -273,8 +279,21 @@ public class SwitchTitleScreenBehavior : MonoBehaviour
         currentState = s;
     }
 
+    /// <summary>
+    /// Erases the active slot of the game whose prompt is open, then closes the prompt.
+    /// </summary>
     public void ConfirmErase()
     {
+        if (currentState == SceneState.erasekg1)
+        {
+            kg1File.EraseData();
+            SaveLoadFile.EraseKG1Data(PlayerPrefs.GetInt("ActiveFile", 0));
+        }
+        else if (currentState == SceneState.erasekg2)
+        {
+            kg2File.EraseData();
+            SaveLoadFile.EraseKG2Data(PlayerPrefs.GetInt("ActiveFile", 0));
+        }
         CloseAreYouSure();
     }
 

@@ -20,6 +20,13 @@ public static class StartApp {
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
+	/// <summary>A stick or arrow press: moves the UI selection and is read as the axis for one frame.</summary>
+	static void Move(int dx, int dy) {
+		UIInput.Move(dx, dy);
+		InputFeed.SetAxis(dx != 0 ? "Horizontal" : "Vertical", dx + dy, 1 / 60f);
+		Host.Frame();
+	}
+
 	/// <summary>Runs one command line and returns what the screen shows after it.</summary>
 	public static string Command(string line) {
 		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -30,10 +37,10 @@ public static class StartApp {
 			case "hold": InputFeed.Hold(w[1], F(w[2])); Host.RunSeconds(F(w[2])); break;
 			case "axis": InputFeed.SetAxis(w[1], F(w[2]), F(w[3])); Host.RunSeconds(F(w[3])); break;
 			case "submit": UIInput.Submit(); Host.RunSeconds(0.1f); break;
-			case "up": UIInput.Move(0, 1); Host.Frame(); break;
-			case "down": UIInput.Move(0, -1); Host.Frame(); break;
-			case "left": UIInput.Move(-1, 0); Host.Frame(); break;
-			case "right": UIInput.Move(1, 0); Host.Frame(); break;
+			case "up": Move(0, 1); break;
+			case "down": Move(0, -1); break;
+			case "left": Move(-1, 0); break;
+			case "right": Move(1, 0); break;
 			case "click": UIInput.Click(arg); Host.RunSeconds(0.1f); break;
 			case "hover": UIInput.Hover(arg); Host.Frame(); break;
 			case "wait": Host.RunSeconds(F(w[1])); break;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using DialogueTreeKG2;
 using KG2;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -32,6 +33,88 @@ public class CardTests {
 		}
 		if (tutorialDone) Harness.Do("wait 3");
 		return gm;
+	}
+
+	/// <summary>Input only: each card in turn (an action on the player's turn, a reaction in the window), else Pass.</summary>
+	static void PlayToTheEnd(Monstermon_GameManager gm) {
+		for (int i = 0; i < 400 && !gm.menuResult.activeSelf; i++) {
+			foreach (string b in new[] { "PlayerCard1", "PlayerCard2", "PlayerCard3", "Pass" })
+				if (GameObject.Find(b) != null) Harness.Do("click " + b);
+			Harness.Do("wait 0.5");
+		}
+		Harness.Do("wait 1");
+	}
+
+	/// <summary>kg2's test room: its NPC's battle node runs StartMonstermonBattle, as a day's opponent does.</summary>
+	static NPCBehavior Battle(bool tutorialDone) {
+		Harness.Begin("KG2TestRoom");
+		new GameObject("Transition").AddComponent<SimpleBlit>().TransitionMaterial = Resources.Load<Material>("Transition");
+		SaveData s = EnvironmentController.Instance.saveFile;
+		for (int i = 0; i < 10; i++) s.deck[i] = i;
+		s.playedMonstermonTutorial = tutorialDone;
+		NPCBehavior kid = NPCManager.instance.GetNPC("TestKid");
+		kid.dialogue.Nodes[445] = new DialogueNode("Better luck next time.") { NodeID = 445 };
+		kid.dialogue.Nodes[450] = new DialogueNode("Good game!") { NodeID = 450 };
+		Random.InitState(1);
+		kid.Invoke("StartMonstermonBattle", 0f); // what the battle node's FunctionCall does
+		return kid;
+	}
+
+	[Fact]
+	public void MatchFromAnNpcsBattleNodeToItsClosingWords() {
+		NPCBehavior kid = Battle(false);
+		string screen = Harness.Do("wait 2");
+		Assert.Contains("Monstermon is a simple and fast paced card game!", screen);
+		Assert.True(SaveLoadFile.LoadKG2(EnvironmentController.Instance.saveFile.SaveSlot).playedMonstermonTutorial);
+		for (int i = 0; i < 8; i++) { Harness.Do("submit"); Harness.Do("wait 0.5"); }
+		Monstermon_GameManager gm = Object.FindObjectOfType<Monstermon_GameManager>();
+		Assert.False(gm.menuTutorial.activeSelf);
+		PlayToTheEnd(gm);
+		Assert.Equal("VICTORY", gm.txtResult.text);
+		Assert.Equal(450, kid.dialogue.currentConversation);
+		Assert.Contains("FirstBattle", Steamworks.SteamUserStats.Achievements);
+		Harness.Do("click Done");
+		screen = Harness.Do("wait 2");
+		Assert.Equal("[scenes] KG2TestRoom", screen.Split('\n')[0]);
+		Assert.Contains("Good game!", screen);
+	}
+
+	[Fact]
+	public void ForfeitFromThePauseMenuCountsAsALoss() {
+		NPCBehavior kid = Battle(true);
+		Harness.Do("wait 4");
+		Harness.Do("press Pause");
+		Harness.Do("click Forfeit");
+		Assert.Equal(445, kid.dialogue.currentConversation);
+		string screen = Harness.Do("wait 2");
+		Assert.Equal("[scenes] KG2TestRoom", screen.Split('\n')[0]);
+		Assert.Contains("Better luck next time.", screen);
+	}
+
+	[Fact]
+	public void DeckPanelAddsRemovesShowsAndSaves() {
+		Harness.Begin("MonstermonPanelTest");
+		SaveData s = EnvironmentController.Instance.saveFile;
+		Assert.Contains("Description: \"Celestial Slug, a Blue Magical Monstermon.\"", Harness.Do("wait 1"));
+		string screen = Harness.Do("click Card10");
+		Assert.Equal(9, s.deck[9]);
+		Assert.False(s.newMonstermon[9]);
+		Assert.DoesNotContain("Card10/ButtonColor/ButtonBorder/Text", screen);
+		Assert.Contains("TenthMonstermon", Steamworks.SteamUserStats.Achievements);
+		Harness.Do("click Card11");
+		Assert.Single(GameObject.Find("AudioController/Failed").GetComponent<AudioSource>().OneShots);
+		Harness.Do("click Slot02");
+		Assert.Equal(-1, s.deck[1]);
+		Harness.Do("click Card11");
+		Assert.Equal(10, s.deck[1]);
+		Assert.Contains("Description: \"???\"", Harness.Do("click Card13"));
+		s.BeatTheGame = true;
+		Assert.Contains("Description: \"Dune Worm is found somewhere in the school.\"", Harness.Do("right"));
+		Harness.Do("click Back");
+		Harness.Do("wait 1");
+		SaveData saved = SaveLoadFile.LoadKG2(s.SaveSlot);
+		Assert.Equal(new[] { 0, 10, 2, 3, 4, 5, 6, 7, 8, 9 }, saved.deck);
+		Assert.False(saved.newMonstermon[9]);
 	}
 
 	static int Lit(GameObject[] orbs) {

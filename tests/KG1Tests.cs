@@ -101,16 +101,6 @@ public class KG1Tests {
 	}
 
 	[Fact]
-	public void DeathPanelShowsItsMessage() {
-		Day();
-		UI.ShowDeath("You fell off the slide.", "Te caiste.");
-		string screen = Harness.Do("wait 0.5");
-		Assert.Contains("You died.", screen);
-		Assert.Contains("You fell off the slide.", screen);
-		Assert.Equal(UIController.UIState.Dead, UI.GetUIState());
-	}
-
-	[Fact]
 	public void DayStartShowsTheBannerWithTheSavesAgainCountAndPreloadsTheRestart() {
 		Harness.FreshData();
 		Host.Reset();
@@ -157,6 +147,14 @@ public class KG1Tests {
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume", -1f));
 		Assert.Contains("Restart Room", screen);
 
+		EnvironmentController.Instance.furthestRoom = Room.Classroom;   // past the bedroom, only the room restarts
+		Harness.Do("click PauseRestartRoom");
+		screen = Harness.Do("wait 0.5");
+		Assert.DoesNotContain("Restart Room", screen);
+		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
+
+		Harness.Do("press Pause");
+		Harness.Do("wait 0.3");
 		Harness.Do("click PauseHelp");
 		screen = Harness.Do("wait 0.5");
 		Assert.Contains("Tutorial page 1", screen);
@@ -207,9 +205,12 @@ public class KG1Tests {
 		Day();
 		Player.money = 4f;
 		UI.UpdateMoneyText(false);
-		UI.ShowDeath("You fell off the slide.", "");
-		Harness.Do("wait 0.5");
-		string screen = Harness.Do("click DeathRestartRoom");
+		UI.ShowDeath("You fell off the slide.", "Te caiste.");
+		string screen = Harness.Do("wait 0.5");
+		Assert.Contains("You died.", screen);
+		Assert.Contains("You fell off the slide.", screen);
+		Assert.Equal(UIController.UIState.Dead, UI.GetUIState());
+		Harness.Do("click DeathRestartRoom");
 		screen = Harness.Do("wait 0.5");
 		Assert.DoesNotContain("You died.", screen);
 		Assert.Contains("$0.00", screen);

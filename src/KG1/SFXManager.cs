@@ -18,7 +18,7 @@ namespace KG1 {
 
 		public void PlaySound(string s) {
 			if (mAudio.ContainsKey(s))
-				mAudio[s].Play();
+				mAudio[s].PlayOneShot(mAudio[s].clip);
 			else
 				Debug.Log("Failed to find audio " + s);
 		}

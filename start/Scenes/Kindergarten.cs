@@ -87,7 +87,7 @@ static class KindergartenScene {
 			Button b = Make.Button("Option" + i, ui.optionsPanel);
 			b.gameObject.AddComponent<LayoutElement>();
 			b.gameObject.AddComponent<Animator>();
-			OptionBehavior o = b.gameObject.AddComponent<OptionBehavior>();
+			KG1.OptionBehavior o = b.gameObject.AddComponent<KG1.OptionBehavior>();
 			o.rectTransform = b.GetComponent<RectTransform>();
 			o.selectable = b;
 			o.optionText = Make.Text("Text", b.transform);

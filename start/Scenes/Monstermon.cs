@@ -34,6 +34,8 @@ public static class MonstermonScene {
 		c.image = img;
 		c.cardBack = back;
 		c.isCovered = covered;
+		foreach (string f in new[] { "txtName", "txtType", "txtActionCost", "txtReactionCost", "txtActionDescription", "txtReactionDescription" })
+			Make.Set(c, f, Tmp(f, g.transform));
 		g.AddComponent<Shown>().Text = () => MonstermonPanelBuilder.Describe(img.sprite);
 		return At(g, x, y, false);
 	}

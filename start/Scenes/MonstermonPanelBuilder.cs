@@ -157,7 +157,11 @@ public static class MonstermonPanelBuilder {
 		public MonstermonPanel panel;
 		void Start() {
 			SaveData s = EnvironmentController.Instance.saveFile;
-			for (int i = 0; i < 12; i++) { s.Monstermon[i] = true; if (i < 9) { s.deck[i] = i; s.newMonstermon[i] = false; } }
+			for (int i = 0; i < 50; i++) {
+				s.Monstermon[i] = i < 12;
+				s.newMonstermon[i] = i >= 9;
+				if (i < 10) s.deck[i] = i < 9 ? i : -1;
+			}
 			panel.gameObject.SetActive(true);
 			panel.CallOpen();
 		}
@@ -172,9 +176,14 @@ public static class MonstermonPanelBuilder {
 		ec.Flags = new string[0];
 		ec.enabled = false;
 		GameObject audio = Make.Go("AudioController");
-		foreach (string n in new[] { "GetItem", "UseItem", "Failed", "Confirm" })
-			Make.Add<AudioSource>(n, audio.transform).clip = Resources.Load<AudioClip>(n);
-		audio.AddComponent<AudioController>();
+		AudioSource music = null;
+		foreach (string n in new[] { "Music", "GetItem", "UseItem", "Failed", "Confirm" }) {
+			AudioSource a = Make.Add<AudioSource>(n, audio.transform);
+			a.clip = Resources.Load<AudioClip>(n);
+			if (music == null) music = a;
+		}
+		AudioController ac = audio.AddComponent<AudioController>();
+		ac.bedroomTheme = ac.endDayTheme = ac.mainTheme = ac.earlyLairTheme = ac.lairTheme = ac.endWorldTheme = ac.currentMusic = music;
 		GameObject pause = Panel("PausePanel", canvas);
 		pause.AddComponent<PanelBehavior>();
 		Make.Text("Text", pause.transform, "Pause menu");

@@ -80,6 +80,7 @@ namespace UnityEngine
             inFrame = true;
             try
             {
+                RunDestroys();
                 Time.Advance();
                 Safe(FrameStart);
                 Safe(Physics);
@@ -93,8 +94,7 @@ namespace UnityEngine
                 Safe(AfterUpdate);
                 foreach (var c in live) if (Runs(c)) Call(c, "LateUpdate");
                 foreach (var c in coroutines.ToArray()) if (!c.done && c.eof) { c.eof = false; Advance(c); }
-                foreach (var d in destroyQueue.ToArray())
-                    if (d.at <= Time.t + 1e-6) { destroyQueue.Remove(d); DoDestroy(d.o); }
+                RunDestroys();
                 var loads = pendingLoads.ToList(); pendingLoads.Clear();
                 foreach (var l in loads) LoadSceneNow(l.name, l.mode);
                 foreach (var op in asyncOps.ToArray())
@@ -291,6 +291,11 @@ namespace UnityEngine
         internal static void QueueDestroy(Object o, float t)
         {
             destroyQueue.Add((o, Time.t + t));
+        }
+        static void RunDestroys()
+        {
+            foreach (var d in destroyQueue.ToArray())
+                if (d.at <= Time.t + 1e-6) { destroyQueue.Remove(d); DoDestroy(d.o); }
         }
         internal static void DoDestroy(Object o)
         {
@@ -493,7 +498,7 @@ namespace UnityEngine
             if (routine == null) { Debug.LogError("StartCoroutine: routine is null"); return null; }
             if (!mb.go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
                 return null;
             }
             var c = new Coroutine { owner = mb, routine = routine, methodName = methodName };

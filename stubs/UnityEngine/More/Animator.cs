@@ -23,7 +23,6 @@ namespace UnityEngine
         public int fullPathHash => Animator.StringToHash("Base Layer." + state);
         public bool loop;
         public bool IsName(string name) => name == state || name == "Base Layer." + state || name == "Base." + state;
-        public bool IsTag(string tag) => false;
     }
 
     public struct AnimatorClipInfo
@@ -94,9 +93,7 @@ namespace UnityEngine
         public void SetInteger(string name, int value) => Set(name, value, false);
         public int GetInteger(string name) => Get<int>(name);
         public void SetFloat(string name, float value) => Set(name, value, false);
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => Set(name, value, false);
         public float GetFloat(string name) => Get<float>(name);
-        public bool HasParameter(string name) => values.ContainsKey(name);
 
         float Length(string s) => StateLengths.TryGetValue(s, out var l) ? l : 1f;
         public void Play(string stateName) => Play(stateName, -1, 0f);
@@ -119,9 +116,6 @@ namespace UnityEngine
         }
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer) =>
             new[] { new AnimatorClipInfo { clip = new AnimationClip { name = state, length = Length(state) }, weight = 1f } };
-        public bool IsInTransition(int layer) => false;
-        public void Rebind() { values.Clear(); state = "Idle"; stateTime = 0f; }
-        public void Update(float deltaTime) => stateTime += deltaTime * speed;
     }
 
     // Legacy animation component: keeps the playing clip's name.

@@ -25,8 +25,6 @@ namespace UnityEngine
         }
         void Awake() { if (playOnAwake && clip) Play(); }
         public void Play() { playing = true; paused = false; looped = true; started = Now; end = Now + Len(clip); }
-        public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) { Play(); started += delay; end += delay; }
         public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
         public void PlayOneShot(AudioClip c, float volumeScale)
         {
@@ -51,25 +49,9 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object
     {
         public readonly Dictionary<string, float> Floats = new Dictionary<string, float>();
-        public AudioMixerGroup outputAudioMixerGroup;
-        readonly Dictionary<string, AudioMixerGroup> groups = new Dictionary<string, AudioMixerGroup>();
         public bool SetFloat(string name, float value) { Floats[name] = value; return true; }
         public bool GetFloat(string name, out float value) => Floats.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => Floats.Remove(name);
-        public AudioMixerGroup[] FindMatchingGroups(string subPath)
-        {
-            var key = subPath ?? "Master";
-            if (!groups.TryGetValue(key, out var g)) groups[key] = g = new AudioMixerGroup { name = key, audioMixer = this };
-            return new[] { g };
-        }
-        public AudioMixerSnapshot FindSnapshot(string name) => new AudioMixerSnapshot { name = name, audioMixer = this };
     }
 
     public class AudioMixerGroup : Object { public AudioMixer audioMixer; }
-
-    public class AudioMixerSnapshot : Object
-    {
-        public AudioMixer audioMixer;
-        public void TransitionTo(float timeToReach) { }
-    }
 }

@@ -23,10 +23,6 @@ namespace UnityEngine
         public void AddTorque(float t) => AddTorque(t, ForceMode2D.Force);
         public void AddTorque(float t, ForceMode2D mode) { if (bodyType != RigidbodyType2D.Dynamic) return; if (mode == ForceMode2D.Impulse) angularVelocity += t / mass * Mathf.Rad2Deg; else torque += t; }
         public void MovePosition(Vector2 p) => moveTo = p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public bool IsSleeping() => false;
-        public bool IsAwake() => true;
-        public void WakeUp() { }
     }
 
     public abstract class Collider2D : Behaviour
@@ -41,7 +37,6 @@ namespace UnityEngine
         public Bounds bounds { get { var c = Center; return new Bounds(new Vector3(c.x, c.y, transform.position.z), new Vector3(Half.x * 2f, Half.y * 2f, 0f)); } }
         internal virtual bool Contains(Vector2 p) { var c = Center; var h = Half; return Math.Abs(p.x - c.x) <= h.x && Math.Abs(p.y - c.y) <= h.y; }
         public bool OverlapPoint(Vector2 p) => Contains(p);
-        public bool IsTouching(Collider2D other) => Physics2D.Overlaps(this, other);
         internal bool Live => this && enabled && gameObject.activeInHierarchy;
         // Entry distance of the ray into this shape, or -1.
         internal virtual float Ray(Vector2 o, Vector2 d, float max)
@@ -89,27 +84,19 @@ namespace UnityEngine
         internal override Vector2 Half { get { var s = Scale; var mn = Vector2.Min(points[0], points[0]); var mx = mn; foreach (var p in points) { mn = Vector2.Min(mn, p); mx = Vector2.Max(mx, p); } return new Vector2((mx.x - mn.x) * s.x / 2f + edgeRadius, (mx.y - mn.y) * s.y / 2f + edgeRadius); } }
     }
 
-    public class ContactPoint2D
-    {
-        public Vector2 point, normal;
-        public Collider2D collider, otherCollider;
-    }
-
     public class Collision2D
     {
         public Collider2D collider, otherCollider;
         public Rigidbody2D rigidbody, otherRigidbody;
         public Vector2 relativeVelocity;
-        public ContactPoint2D[] contacts = new ContactPoint2D[0];
         public GameObject gameObject => collider ? collider.gameObject : null;
         public Transform transform => collider ? collider.transform : null;
-        public bool enabled => true;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point, normal, centroid;
+        public Vector2 point, normal;
         public float distance, fraction;
         public Transform transform => collider ? collider.transform : null;
         public Rigidbody2D rigidbody => collider ? collider.attachedRigidbody : null;
@@ -226,7 +213,7 @@ namespace UnityEngine
                 float t = c.Ray(origin, d, distance);
                 if (t < 0f || t >= bestT) continue;
                 bestT = t; var p = origin + d * t;
-                best = new RaycastHit2D { collider = c, point = p, centroid = p, distance = t, fraction = float.IsInfinity(distance) ? 0f : t / distance, normal = t == 0f ? Vector2.zero : (c is CircleCollider2D ? (p - c.Center).normalized : -d) };
+                best = new RaycastHit2D { collider = c, point = p, distance = t, fraction = float.IsInfinity(distance) ? 0f : t / distance, normal = t == 0f ? Vector2.zero : (c is CircleCollider2D ? (p - c.Center).normalized : -d) };
             }
             return best;
         }
@@ -234,20 +221,5 @@ namespace UnityEngine
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask) => Raycast(start, end - start, (end - start).magnitude, layerMask);
         public static Collider2D OverlapPoint(Vector2 point) => OverlapPoint(point, DefaultRaycastLayers);
         public static Collider2D OverlapPoint(Vector2 point, int layerMask) { foreach (var c in Colliders()) if (InMask(c, layerMask) && c.Contains(point)) return c; return null; }
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) => OverlapCircleAll(point, radius, DefaultRaycastLayers);
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask)
-        {
-            var l = new List<Collider2D>();
-            foreach (var c in Colliders())
-            {
-                if (!InMask(c, layerMask)) continue;
-                var cc = c.Center; var h = c.Half;
-                var q = c is CircleCollider2D ? cc + Vector2.ClampMagnitude(point - cc, ((CircleCollider2D)c).R) : new Vector2(Mathf.Clamp(point.x, cc.x - h.x, cc.x + h.x), Mathf.Clamp(point.y, cc.y - h.y, cc.y + h.y));
-                if ((q - point).sqrMagnitude <= radius * radius) l.Add(c);
-            }
-            return l.ToArray();
-        }
-        public static Collider2D OverlapCircle(Vector2 point, float radius) => OverlapCircle(point, radius, DefaultRaycastLayers);
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask) { var a = OverlapCircleAll(point, radius, layerMask); return a.Length > 0 ? a[0] : null; }
     }
 }

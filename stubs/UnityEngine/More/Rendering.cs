@@ -69,27 +69,10 @@ namespace UnityEngine
         public int cullingMask = -1;
         public RenderTexture targetTexture;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         public static Camera main
         {
             get { foreach (var c in FindObjectsOfType<Camera>()) if (c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c; return null; }
         }
-        public static Camera current => main;
-        public static Camera[] allCameras => Array.FindAll(FindObjectsOfType<Camera>(), c => c.isActiveAndEnabled);
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            var d = p - transform.position; float h = orthographicSize, w = h * aspect;
-            return new Vector3((d.x / w + 1f) * 0.5f * Screen.width, (d.y / h + 1f) * 0.5f * Screen.height, d.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            float h = orthographicSize, w = h * aspect; var c = transform.position;
-            return new Vector3(c.x + (s.x / Screen.width * 2f - 1f) * w, c.y + (s.y / Screen.height * 2f - 1f) * h, c.z + s.z);
-        }
-        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-        public void Render() { }
     }
 
     public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
@@ -150,7 +133,6 @@ namespace UnityEngine
             internal Settings s;
             public bool enabled { get => s.collision; set => s.collision = value; }
             public void SetPlane(int index, Transform t) { s.planes[index] = t; s.collision = true; }
-            public Transform GetPlane(int index) => s.planes.TryGetValue(index, out var t) ? t : null;
         }
         public MainModule main => new MainModule { s = set };
         public EmissionModule emission => new EmissionModule { s = set };
@@ -159,18 +141,12 @@ namespace UnityEngine
         /// <summary>Particles emitted with Emit (nothing is simulated).</summary>
         public int particleCount;
         public bool isPlaying => playing && !paused;
-        public bool isPaused => paused;
         public bool isStopped => !playing;
-        public bool isEmitting => playing && !paused;
         IEnumerable<ParticleSystem> All(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
         public void Play() => Play(true);
         public void Play(bool withChildren) { foreach (var p in All(withChildren)) { p.playing = true; p.paused = false; } }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) { foreach (var p in All(withChildren)) { p.playing = false; p.paused = false; } }
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren) { foreach (var p in All(withChildren)) if (p.playing) p.paused = true; }
-        public void Clear() => Clear(true);
-        public void Clear(bool withChildren) { foreach (var p in All(withChildren)) p.particleCount = 0; }
         public void Emit(int count) => particleCount = Math.Min(particleCount + count, set.maxParticles);
     }
 
@@ -178,9 +154,7 @@ namespace UnityEngine
     {
         public static Color color = Color.white;
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 
     public class RenderTexture : Texture
@@ -242,12 +216,13 @@ namespace UnityEngine
         UpArrow = 273, DownArrow, RightArrow, LeftArrow
     }
 
-    // Legacy input: the project reads it only in debug helpers; no keyboard here, so nothing is ever pressed.
+    // Legacy input: a key is the host's input action of the key's name (the start's "press R").
     public static class Input
     {
-        public static bool GetKeyDown(KeyCode k) => false;
-        public static bool GetKey(KeyCode k) => false;
-        public static bool GetKeyUp(KeyCode k) => false;
+        static Rewired.Player P => Rewired.ReInput.players.GetPlayer(0);
+        public static bool GetKeyDown(KeyCode k) => P.GetButtonDown(k.ToString());
+        public static bool GetKey(KeyCode k) => P.GetButton(k.ToString());
+        public static bool GetKeyUp(KeyCode k) => P.GetButtonUp(k.ToString());
         public static float GetAxis(string name) => 0f;
         public static float GetAxisRaw(string name) => 0f;
     }
