@@ -160,6 +160,15 @@ public class CardTests {
 	}
 
 	[Fact]
+	public void ManaGainedAtFullManaStaysAtFive() {
+		Monstermon_GameManager gm = Match(9, 34); // Hermit Frog: 1 damage and 1 Mana for 0
+		Harness.Do("click PlayerCard1");
+		Harness.Do("wait 4");
+		Assert.Equal("9", gm.txtOpponentHP.text);
+		Assert.Equal(5, (int)typeof(Monstermon_GameManager).GetField("playerMana", Private).GetValue(gm));
+	}
+
+	[Fact]
 	public void TurnsGainManaUpToFiveAndPassGivesOneMore() {
 		Monstermon_GameManager gm = Match(12, 34);
 		Assert.False(gm.buttonPass.activeSelf);

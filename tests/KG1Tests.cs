@@ -187,8 +187,8 @@ public class KG1Tests {
 		Assert.Contains("Cindy", hint.icon.sprite.name);
 		Assert.True(hint.newText.enabled);
 		Assert.True(Save.hints[7] && Save.newHints[7]);
-		Harness.Do("wait 0.6");
-		Assert.Equal(285f, UI.hintUnlockedPanel.anchoredPosition.x, 3);
+		Assert.Contains("Hint Unlocked!", Harness.Do("wait 0.6"));
+		Assert.DoesNotContain("Hint Unlocked!", Harness.Do("wait 1.5"));
 
 		Harness.Do("press Pause");
 		Harness.Do("wait 0.3");

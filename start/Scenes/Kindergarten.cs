@@ -13,6 +13,17 @@ static class KindergartenScene {
 		void ClipHidden() { GetComponent<CanvasGroup>().alpha = 0f; }
 	}
 
+	/// <summary>What an object's clip or the screen's edge shows: the object is seen only while the condition holds.</summary>
+	class ShownWhen : MonoBehaviour {
+		public System.Func<bool> shown;
+		void LateUpdate() { GetComponent<CanvasGroup>().alpha = shown() ? 1f : 0f; }
+	}
+
+	static void ShowWhen(Component c, System.Func<bool> shown) {
+		c.gameObject.AddComponent<CanvasGroup>();
+		c.gameObject.AddComponent<ShownWhen>().shown = shown;
+	}
+
 	static readonly string[] Sounds = { "Confirm", "DialoguePop", "DialoguePopQuiet", "DialoguePopQuiet3", "GetItem", "UseItem",
 		"ChaChing", "Failed", "DeathTone", "Yay", "BasicHit", "GoreSplat2", "EndDayTheme" };
 	static readonly string[] HintFaces = { "General", "Cindy", "Jerome", "Teacher", "Buggs", "Nugget", "Monty", "Lily", "Monstermon" };
@@ -93,6 +104,7 @@ static class KindergartenScene {
 			o.optionText = Make.Text("Text", b.transform);
 			o.itemIcon = Image("ItemIcon", b.transform);
 			o.actionIcon = Image("ActionIcon", b.transform);
+			ShowWhen(b, () => b.interactable);   // the Disabled transition hides an option
 		}
 		ui.moneyIcon = Sprite("KG1/Items/Money");
 
@@ -123,6 +135,10 @@ static class KindergartenScene {
 		ui.plannerUpdatedText = Make.Text("PlannerUpdatedText", ui.plannerUpdatedPanel);
 		ui.hintUnlockedPanel = Image("HintUnlockedPanel", canvas).rectTransform;
 		ui.hintUnlockedPanel.anchoredPosition = new Vector2(-300f, 0f);
+		Make.Text("HintUnlockedText", ui.hintUnlockedPanel, "Hint Unlocked!");
+		RectTransform planned = ui.plannerUpdatedPanel, hinted = ui.hintUnlockedPanel;
+		ShowWhen(planned, () => planned.anchoredPosition.x > -290f);   // parked off screen at x = -300
+		ShowWhen(hinted, () => hinted.anchoredPosition.x > -290f);
 
 		// Planner with its mission entries; the entry prefab waits under an inactive holder.
 		PlannerPanel planner = Panel<PlannerPanel>("PlannerPanel", canvas, true);

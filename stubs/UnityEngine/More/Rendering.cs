@@ -88,23 +88,22 @@ namespace UnityEngine
     {
         public struct MinMaxCurve
         {
-            public float constant, constantMin, constantMax;
-            public MinMaxCurve(float c) { constant = constantMin = constantMax = c; }
+            public float constant;
+            public MinMaxCurve(float c) { constant = c; }
             public static implicit operator MinMaxCurve(float c) => new MinMaxCurve(c);
         }
         public struct MinMaxGradient
         {
-            public Color color, colorMin, colorMax;
-            public MinMaxGradient(Color c) { color = colorMin = colorMax = c; }
+            public Color color;
+            public MinMaxGradient(Color c) { color = c; }
             public static implicit operator MinMaxGradient(Color c) => new MinMaxGradient(c);
         }
         internal class Settings
         {
-            public float duration = 5f, simulationSpeed = 1f, rateOverTime = 10f;
-            public bool loop = true, playOnAwake = true, emission = true, collision;
-            public MinMaxCurve startLifetime = 5f, startSpeed = 5f, startSize = 1f, startDelay;
+            public float duration = 5f;
+            public bool loop = true, emission = true, collision;
+            public MinMaxCurve startLifetime = 5f, rateOverTime = 10f;
             public MinMaxGradient startColor = Color.white;
-            public int maxParticles = 1000;
             public readonly Dictionary<int, Transform> planes = new Dictionary<int, Transform>();
         }
         internal Settings set = new Settings();
@@ -113,20 +112,14 @@ namespace UnityEngine
             internal Settings s;
             public float duration { get => s.duration; set => s.duration = value; }
             public bool loop { get => s.loop; set => s.loop = value; }
-            public bool playOnAwake { get => s.playOnAwake; set => s.playOnAwake = value; }
-            public float simulationSpeed { get => s.simulationSpeed; set => s.simulationSpeed = value; }
             public MinMaxCurve startLifetime { get => s.startLifetime; set => s.startLifetime = value; }
-            public MinMaxCurve startSpeed { get => s.startSpeed; set => s.startSpeed = value; }
-            public MinMaxCurve startSize { get => s.startSize; set => s.startSize = value; }
-            public MinMaxCurve startDelay { get => s.startDelay; set => s.startDelay = value; }
             public MinMaxGradient startColor { get => s.startColor; set => s.startColor = value; }
-            public int maxParticles { get => s.maxParticles; set => s.maxParticles = value; }
         }
         public struct EmissionModule
         {
             internal Settings s;
             public bool enabled { get => s.emission; set => s.emission = value; }
-            public MinMaxCurve rateOverTime { get => s.rateOverTime; set => s.rateOverTime = value.constant; }
+            public MinMaxCurve rateOverTime { get => s.rateOverTime; set => s.rateOverTime = value; }
         }
         public struct CollisionModule
         {
@@ -137,17 +130,17 @@ namespace UnityEngine
         public MainModule main => new MainModule { s = set };
         public EmissionModule emission => new EmissionModule { s = set };
         public CollisionModule collision => new CollisionModule { s = set };
-        bool playing, paused;
+        bool playing;
         /// <summary>Particles emitted with Emit (nothing is simulated).</summary>
         public int particleCount;
-        public bool isPlaying => playing && !paused;
+        public bool isPlaying => playing;
         public bool isStopped => !playing;
         IEnumerable<ParticleSystem> All(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
         public void Play() => Play(true);
-        public void Play(bool withChildren) { foreach (var p in All(withChildren)) { p.playing = true; p.paused = false; } }
+        public void Play(bool withChildren) { foreach (var p in All(withChildren)) p.playing = true; }
         public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { foreach (var p in All(withChildren)) { p.playing = false; p.paused = false; } }
-        public void Emit(int count) => particleCount = Math.Min(particleCount + count, set.maxParticles);
+        public void Stop(bool withChildren) { foreach (var p in All(withChildren)) p.playing = false; }
+        public void Emit(int count) => particleCount += count;
     }
 
     public static class Gizmos

@@ -1,0 +1,5 @@
+/// <summary>The first game's credits (see CreditsScenes).</summary>
+static class CreditsSceneKG1Scene {
+	[SceneBuilder("CreditsSceneKG1")]
+	static void Build() { CreditsScenes.Build("Kindergarten", "Thanks for playing Kindergarten!"); }
+}
