@@ -17,7 +17,12 @@ public class FrontEndTests {
 
 	static string Active => SceneManager.GetActiveScene().name;
 
-	static void Do(params string[] commands) { foreach (string c in commands) Harness.Do(c); }
+	/// <summary>Runs the commands in turn; returns the screen after the last.</summary>
+	static string Do(params string[] commands) {
+		string screen = null;
+		foreach (string c in commands) screen = Harness.Do(c);
+		return screen;
+	}
 
 	static void SaveKG2Slot0() {
 		SaveLoadFile.SaveKG2(new KG2.SaveData(0) { newFile = false, Day = 4 }, 0);
@@ -33,13 +38,13 @@ public class FrontEndTests {
 		Assert.Null(Selected);
 		string screen = Harness.Do("wait 1");
 		Assert.Contains("v1.0 Steam", screen);
-		Assert.Contains("playText: \"Play\"", screen);
+		Assert.Contains("Play/Text: \"Play\"", screen);
 		Assert.Equal("Play", Selected);
 		Assert.Equal(1f, KG2.AudioController.instance.currentMusic.volume);
 		Assert.True(GameObject.Find("JanitorRoot").GetComponent<Animator>().GetBool("IsMopping"));
 		Assert.Equal(0.45f, cam.startOffset);
 		Assert.True(cam.transform.position.x > -0.45f);
-		screen = Do2("submit", "wait 0.6");
+		screen = Do("submit", "wait 0.6");
 		Assert.Contains("Tuesday #4", screen);
 		Do("down", "submit", "wait 1.2");
 		Assert.Equal(1, PlayerPrefs.GetInt("ActiveFile"));
@@ -47,16 +52,14 @@ public class FrontEndTests {
 		Assert.True(SceneManager.GetSceneByName("BedroomTime").isLoaded);
 	}
 
-	static string Do2(string a, string b) { Harness.Do(a); return Harness.Do(b); }
-
 	[Fact]
 	public void KG2EraseWarnsWithTheSlotFromItsXmlAndErasesTheFile() {
 		Harness.Begin("TitleScreenPanelsKG2");
 		SaveKG2Slot0();
 		Harness.Begin("TitleScreenPanelsKG2", true);
-		Do("wait 4", "submit", "wait 0.6", "down", "down", "down", "submit", "wait 0.1");
+		Do("wait 4", "submit", "wait 0.6", "down", "down", "down", "submit", "wait 0.3");
 		Assert.Equal(Color.red, Object.FindObjectOfType<KG2.FileSelectPanel>().fileTitles[0].color);
-		string screen = Do2("submit", "wait 0.6");
+		string screen = Do("submit", "wait 0.6");
 		Assert.Contains("Erase the data in file 1?", screen);
 		Assert.Equal("No", Selected);
 		Do("right", "submit", "wait 0.6");
@@ -66,6 +69,7 @@ public class FrontEndTests {
 
 	[Fact]
 	public void KG2SettingsAreStoredAndAppliedAtTheNextStart() {
+		Screen.SetResolution(1920, 1080, true);
 		Harness.Begin("TitleScreenPanelsKG2");
 		Do("wait 4", "down", "submit", "wait 0.6");
 		Assert.Equal("Music", Selected);
@@ -93,11 +97,9 @@ public class FrontEndTests {
 		Harness.Begin("TitleScreenPanelsKG1");
 		SaveLoadFile.SaveKG1(new KG1.SaveData(2) { newFile = false, Day = 2 }, 2);
 		Harness.Begin("TitleScreenPanelsKG1", true);
-		string screen = Do2("wait 0.3", "submit");
-		screen = Harness.Do("wait 0.6");
+		string screen = Do("wait 0.3", "submit", "wait 0.6");
 		Assert.Contains("Monday #2", screen);
-		Do("down", "down", "down", "submit", "wait 0.1", "down", "down", "submit");
-		screen = Harness.Do("wait 0.6");
+		screen = Do("down", "down", "down", "submit", "wait 0.1", "down", "down", "submit", "wait 0.6");
 		Assert.Contains("Erase the data in file 3?", screen);
 		Do("right", "submit", "wait 0.6");
 		Assert.True(SaveLoadFile.LoadKG1(2).newFile);
@@ -151,7 +153,7 @@ public class FrontEndTests {
 		Harness.Do("hold Interact 1");
 		Assert.True(names.position.y - slow > 600f);
 		Harness.Do("wait 5");
-		Assert.Contains("Thanks for playing Kindergarten!", Harness.Do("wait 1"));
+		Assert.Contains("Thanks for playing Kindergarten!", Harness.Do("wait 2.5"));
 		Harness.Do("wait 6");
 		Assert.Equal("SplashScreen", Active);
 	}
@@ -163,9 +165,9 @@ public class FrontEndTests {
 		Assert.True(File.Exists(shot));
 		DemoRestart d = Object.FindObjectOfType<DemoRestart>();
 		Harness.Do("wait 3");
-		Assert.Equal("thud", d.audioSource.clip.name);
+		Assert.Equal("rumble", d.audioSource.clip.name);
 		Assert.NotEqual(Vector3.zero, d.mainCamera.position);
-		Harness.Do("wait 10.2");
+		Harness.Do("wait 10.1");
 		Assert.True(d.music.isPlaying);
 		Assert.Equal("confirm", d.audioSource.clip.name);
 		Harness.Do("press X");

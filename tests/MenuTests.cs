@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using KG2;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -5,29 +8,157 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The second game's deaths, restarts, end of day, unlocks and menus (start/Scenes/KG2Panels.cs).</summary>
+/// <summary>The second game's deaths, restarts, end of day, unlocks and menus (start/Scenes/KG2Panels.cs) in MasterScene.</summary>
 public class MenuTests {
-	static PlayerController Player => Object.FindObjectOfType<PlayerController>();
+	static PlayerController Player => UnityEngine.Object.FindObjectOfType<PlayerController>();
 	static EnvironmentController Env => EnvironmentController.Instance;
+	static UIController UI => UnityEngine.Object.FindObjectOfType<UIController>();
+	static TimeOfDay Time => UnityEngine.Object.FindObjectOfType<WorldEventManager>().time;
 	static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
-	static int Played(string clip) => Object.FindObjectOfType<AudioController>().transform.Find(clip).GetComponent<AudioSource>().OneShots.Count;
+	static int Played(string clip) => UnityEngine.Object.FindObjectOfType<AudioController>().transform.Find(clip).GetComponent<AudioSource>().OneShots.Count;
 	static string Selected => EventSystem.current.currentSelectedGameObject.name;
+	static SaveData Saved => SaveLoadFile.LoadKG2(0);
 
-	// Starts the test period and walks up to one of the objects that open the bedroom's menus.
-	static void OpenFrom(string obj, System.Action<SaveData> save) {
-		Harness.Begin("KG2PanelsTest");
-		Harness.Do("wait 1");
-		save(Env.saveFile);
+	/// <summary>A day of slot 0 (past its tutorials), in the bedroom once the day caption is gone.</summary>
+	static void Day(Action<SaveData> save = null) {
+		Harness.FreshData();
+		SaveData s = new SaveData(0) { newFile = false, itemTutorial = true };
+		save?.Invoke(s);
+		SaveLoadFile.SaveKG2(s, 0);
+		Harness.Begin("MasterScene", true);
+		Harness.Do("wait 5");
+		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
+	}
+
+	/// <summary>Stands beside a bedroom object and uses it.</summary>
+	static void Use(string obj) {
 		Player.transform.position = GameObject.Find(obj).transform.position - new Vector3(0.12f, 0f, 0f);
 		Harness.Do("press Interact");
 		Harness.Do("wait 0.5");
 		Assert.Equal(PlayerState.PauseState, Player.GetPlayerState());
 	}
 
+	static void Die(int x) {
+		UI.CallDeath(x);
+		Harness.Do("wait 1.5");
+		Assert.Equal(PlayerState.DeadState, Player.GetPlayerState());
+	}
+
+	[Fact]
+	public void DeathRestartsThePeriodAnotherPeriodOrTheDay() {
+		Day();
+		Env.FadeOutScene(TimeOfDay.SchoolYardTime);
+		Harness.Do("wait 3");
+		Env.AddFlag(Flag.AskedCindyAboutFlower);
+		Env.GetMoney(2f);
+		Env.FadeOutScene(TimeOfDay.MorningTime);
+		Harness.Do("wait 3");
+		Env.AddFlag(Flag.PaidLabFee);
+		Env.GetItem(Item.Battery);
+		Env.GetMoney(1f);
+		Die(21);
+		Assert.Equal("You Died!", Text("DeathPanel/Title"));
+		Assert.Equal("Death number 21.", Text("DeathPanel/Message"));
+
+		Harness.Do("submit");
+		Harness.Do("wait 3");
+		Assert.Equal(TimeOfDay.MorningTime, Time);
+		Assert.Contains(Flag.AskedCindyAboutFlower, Env.flags);
+		Assert.DoesNotContain(Flag.PaidLabFee, Env.flags);
+		Assert.Empty(Env.inventory);
+		Assert.Equal(2f, Env.money);
+		Assert.NotEqual(PlayerState.DeadState, Player.GetPlayerState());
+
+		Die(21);
+		Harness.Do("click DeathPanel/Buttons/RestartOther");
+		string screen = Harness.Do("wait 0.6");
+		foreach (string b in new[] { "Bedroom", "SchoolYard", "MorningTime" }) Assert.Contains("RestartPanel/Buttons/" + b + "/Text", screen);
+		Assert.DoesNotContain("RestartPanel/Buttons/Lunch/", screen);
+		Assert.Equal("MorningTime", Selected);
+		Harness.Do("up");
+		Harness.Do("submit");
+		Harness.Do("wait 3");
+		Assert.Equal(TimeOfDay.SchoolYardTime, Time);
+		Assert.DoesNotContain(Flag.AskedCindyAboutFlower, Env.flags);
+		Assert.Equal(0f, Env.money);
+		Assert.False(Env.saves.ContainsKey(TimeOfDay.MorningTime));
+
+		Env.saveFile.Day = 7;
+		Die(28);
+		Harness.Do("click DeathPanel/Buttons/RestartOther");
+		Harness.Do("wait 0.6");
+		Harness.Do("click RestartPanel/Buttons/Bedroom");
+		Harness.Do("wait 3");
+		Assert.Equal(TimeOfDay.BedroomTime, Time);
+		Assert.Equal(1, Env.saveFile.Day);
+	}
+
+	[Fact]
+	public void RestartListNamesStudyHallAndScienceByTheDaysFlags() {
+		Day();
+		Env.AddFlag(Flag.ForceToStudyHall);
+		Env.AddFlag(Flag.PaidLabFee);
+		foreach (TimeOfDay t in new[] { TimeOfDay.RecessTime, TimeOfDay.SupportTime })
+			Env.saves[t] = new EnvironmentController.SaveState(Env.flags, new List<Item>(), 0f, t);
+		Harness.Do("press Pause");
+		Harness.Do("wait 0.5");
+		Harness.Do("click PausePanel/Buttons/Restart");
+		string screen = Harness.Do("wait 0.6");
+		Assert.Contains("RestartPanel/Buttons/StudyHall/Text: \"Study Hall\"", screen);
+		Assert.Contains("RestartPanel/Buttons/Science/Text: \"Science\"", screen);
+		Assert.DoesNotContain("RestartPanel/Buttons/Recess/", screen);
+		Assert.DoesNotContain("RestartPanel/Buttons/Gym/", screen);
+		Assert.Equal("Science", Selected);
+		Harness.Do("click RestartPanel/Buttons/StudyHall");
+		Harness.Do("wait 3");
+		Assert.Equal(TimeOfDay.RecessTime, Time);
+	}
+
+	[Fact]
+	public void EndOfDayShowsTheUnlocksAddsADayAndSaves() {
+		Steamworks.SteamUserStats.Reset();
+		Day();
+		Env.SetUnlockedItem(Item.ToolBelt);
+		Env.UnlockFullOutfit(4);
+		Env.UnlockMonstermon(9);
+		Env.FadeOutScene(TimeOfDay.EndTime);
+		Harness.Do("wait 2");
+		int sounds = Played("GetItem");
+		string screen = Harness.Do("wait 15");
+		Assert.Contains("EndDayPanel/DayComplete: \"Day Complete!\"", screen);
+		Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Tool Belt\"", screen);
+		Assert.Equal(sounds + 1, Played("GetItem"));
+		Assert.Equal("Continue", Selected);
+		Harness.Do("submit");
+		Assert.Contains("UnlockedOutfits/Unlock1/Description: \"Outfit 4\"", Harness.Do("wait 1.5"));
+		Harness.Do("submit");
+		Assert.Contains("UnlockedMonstermon/Unlock1/Description: \"Monstermon 10\"", Harness.Do("wait 1.5"));
+		Assert.Equal(1, Saved.Day);
+		Harness.Do("submit");
+		Harness.Do("wait 2");
+		Assert.Equal(2, Saved.Day);
+		Assert.True(Saved.UnlockedToolBelt);
+		Assert.Equal(TimeOfDay.BedroomTime, Time);
+		Assert.Contains("JanitorMission", Steamworks.SteamUserStats.Achievements);
+		Assert.Contains("FirstDay", Steamworks.SteamUserStats.Achievements);
+	}
+
+	[Fact]
+	public void OutfitAndCardUnlocksPopUpAndSaveAtOnce() {
+		Day();
+		Env.UnlockFullOutfit(5);
+		Assert.Contains("OutfitUnlockPanel: \"New outfit unlocked: Outfit5\"", Harness.Do("wait 0.5"));
+		Assert.True(Saved.Outfits[5]);
+		Assert.DoesNotContain("OutfitUnlockPanel:", Harness.Do("wait 3"));
+		Env.UnlockMonstermon(7);
+		Harness.Do("wait 0.5");
+		Assert.Equal(MonstermonPanelBuilder.Cards()[7].name, UnityEngine.Object.FindObjectOfType<MonstermonUnlockPanel>().monstermonName.text);
+		Assert.True(Saved.Monstermon[7]);
+	}
+
 	[Fact]
 	public void PauseMenuResumesSetsOptionsPagesControlsAndQuits() {
-		Harness.Begin("KG2PanelsTest");
-		Harness.Do("wait 1");
+		Day();
 		Harness.Do("press Pause");
 		Harness.Do("wait 0.5");
 		Assert.Equal(PlayerState.PauseState, Player.GetPlayerState());
@@ -81,13 +212,9 @@ public class MenuTests {
 
 	[Fact]
 	public void MissionMapShowsOpenAndUnlockedMissionsWithRewards() {
-		Harness.Begin("KG2PanelsTest");
-		Harness.Do("wait 1");
-		Env.saveFile.UnlockedToolBelt = Env.saveFile.UnlockedAPlus = true;
-		Harness.Do("press Pause");
-		Harness.Do("wait 0.5");
-		Harness.Do("click PausePanel/Buttons/MissionMap");
-		string screen = Harness.Do("wait 0.6");
+		Day(s => s.UnlockedToolBelt = s.UnlockedAPlus = true);
+		Use("MissionMap");
+		string screen = Harness.Do("wait 0.3");
 		Assert.Equal("Mission1", Selected);
 		Assert.Equal("Help Janitor with their mission.", Text("MissionMapPanel/Description"));
 		foreach (string m in new[] { "Mission1/Text: \"Janitor\"", "Mission2/Text: \"Science Teacher\"", "Mission3/Text: \"Ted\"",
@@ -97,15 +224,16 @@ public class MenuTests {
 		Assert.DoesNotContain("Mission3/Reward", screen);
 		Harness.Do("right");
 		Assert.Equal("Help Science Teacher with their mission.", Text("MissionMapPanel/Description"));
-		Harness.Do("click MissionMapPanel/Back");
-		Harness.Do("wait 0.6");
-		Assert.Equal("Resume", Selected);
+		Harness.Do("press Pause");
+		Harness.Do("wait 0.5");
+		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
 	}
 
 	[Fact]
 	public void WardrobeAppliesOnlyUnlockedLooksAndPauseDiscards() {
 		Steamworks.SteamUserStats.Reset();
-		OpenFrom("Wardrobe", s => s.Outfits[3] = true);
+		Day(s => s.Outfits[3] = true);
+		Use("Wardrobe");
 		Harness.Do("click WardrobePanel/Hair/Hair3");
 		Assert.Equal("Hair style 3", Text("WardrobePanel/HairPreview/HairDescription"));
 		Harness.Do("press Pause");
@@ -113,25 +241,24 @@ public class MenuTests {
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
 		Assert.Equal(0, Env.saveFile.CurrentHairStyle);
 
-		Harness.Do("press Interact");
-		Harness.Do("wait 0.5");
+		Use("Wardrobe");
 		Harness.Do("click WardrobePanel/Outfits/Outfit5");
 		Assert.Equal("Outfit 0", Text("WardrobePanel/OutfitPreview/OutfitDescription"));
 		Harness.Do("click WardrobePanel/Outfits/Outfit3");
 		Harness.Do("click WardrobePanel/Apply");
 		Harness.Do("wait 0.5");
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
-		SaveData saved = SaveLoadFile.LoadKG2(Env.saveFile.SaveSlot);
-		Assert.Equal(3, saved.CurrentHairStyle);
-		Assert.Equal(3, saved.CurrentOutfit);
+		Assert.Equal(3, Saved.CurrentHairStyle);
+		Assert.Equal(3, Saved.CurrentOutfit);
 		Assert.Equal("Hair3", Player.headSpriteRenderer.sprite.name);
-		Assert.Equal("Outfit3", Player.transform.Find("body").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("Outfit3", Player.GetComponentsInChildren<SpriteRenderer>().Single(r => r.name == "body").sprite.name);
 		Assert.Contains("FirstOutfit", Steamworks.SteamUserStats.Achievements);
 	}
 
 	[Fact]
 	public void UpToThreeUnlockedItemsAreBrought() {
-		OpenFrom("ItemShelf", s => s.UnlockedToolBelt = s.UnlockedPin = s.UnlockedAPlus = s.UnlockedPlushie = true);
+		Day(s => s.UnlockedToolBelt = s.UnlockedPin = s.UnlockedAPlus = s.UnlockedPlushie = true);
+		Use("ItemChest");
 		string screen = Harness.Do("screen");
 		Assert.Contains("ToolBelt/ItemDescription: \"Tool Belt\"", screen);
 		Assert.Contains("LaserCutter/ItemDescription: \"???\"", screen);

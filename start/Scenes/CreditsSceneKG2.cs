@@ -13,7 +13,7 @@ static class CreditsScenes {
 		c.baseSpeed = c.scrollSpeed = 200f;
 		c.speedMultiplier = 4f;
 
-		// The names start below the screen; the bottom line is anchored one list height lower and must rise to 0.
+		// The bottom line sits one list height below the names; the scroll ends when it reaches its anchor (0).
 		Transform canvas = Make.Canvas().transform;
 		GameObject names = Make.Go("Names", canvas, true);
 		c.listofNamesGroup = names.AddComponent<CanvasGroup>();

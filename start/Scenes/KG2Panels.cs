@@ -11,16 +11,16 @@ using UnityEngine.UI;
 /// their Animator "Open" bool fires OnStartOpen/OnCompleteOpen and OnStartClose/OnCompleteClose as clips would.
 /// </summary>
 public static class KG2Panels {
-	public const float Clip = 0.25f;
+	const float Clip = 0.25f;
 
 	/// <summary>The nine missions in map order, with the item each one unlocks.</summary>
-	public static readonly Item[] MissionItems = { Item.ToolBelt, Item.APlus, Item.ApplesoftPin, Item.LaserCutter,
+	static readonly Item[] MissionItems = { Item.ToolBelt, Item.APlus, Item.ApplesoftPin, Item.LaserCutter,
 		Item.MonstermonPlushie, Item.Chemical, Item.UltraBomb, Item.Deck, Item.PennyController };
 
-	public static TextAsset Xml(string name) { return Resources.Load<TextAsset>("XML/Menus/" + name); }
+	static TextAsset Xml(string name) { return Resources.Load<TextAsset>("XML/Menus/" + name); }
 
 	/// <summary>Blank art named after what it shows.</summary>
-	public static Sprite Art(string name) {
+	static Sprite Art(string name) {
 		Sprite s = Resources.Load<Sprite>("Menus/" + name);
 		s.name = name;
 		return s;
@@ -32,8 +32,10 @@ public static class KG2Panels {
 		return a;
 	}
 
+	// A menu panel, placed clear of the dialogue option rows so that moving the selection stays within the menu.
 	static T Panel<T>(string name, Transform parent) where T : Component {
 		GameObject g = Make.Go(name, parent, true);
+		g.transform.localPosition = new Vector3(0f, 2000f, 0f);
 		g.AddComponent<CanvasGroup>().interactable = false;
 		Animator a = g.AddComponent<Animator>();
 		a.OnParameter("Open", true, "OnStartOpen", 0f);
@@ -128,26 +130,17 @@ public static class KG2Panels {
 		restart.deathPanel = death;
 		restart.restartTitleText = Make.Text("Title", restart.transform);
 		list = Group("Buttons", restart.transform);
-		restart.bedroomButton = Btn("Bedroom", list, restart.CallRestartBedroom).gameObject;
-		restart.schoolYardButton = Btn("SchoolYard", list, restart.CallRestartToSchoolYard).gameObject;
-		restart.morningTimeButton = Btn("MorningTime", list, restart.CallRestartToMorningTime).gameObject;
-		restart.lunchButton = Btn("Lunch", list, restart.CallRestartToLunch).gameObject;
-		restart.recessButton = Btn("Recess", list, restart.CallRestartToRecess).gameObject;
-		restart.studyHallButton = Btn("StudyHall", list, restart.CallRestartToRecess).gameObject;
-		restart.gymButton = Btn("Gym", list, restart.CallRestartToSupport).gameObject;
-		restart.scienceButton = Btn("Science", list, restart.CallRestartToSupport).gameObject;
-		restart.labButton = Btn("Lab", list, restart.CallRestartToLab).gameObject;
-		restart.showdownButton = Btn("Showdown", list, restart.CallRestartToShowdown).gameObject;
-		restart.fromBedroom = restart.bedroomButton.GetComponentInChildren<Text>();
-		restart.fromSchoolYardText = restart.schoolYardButton.GetComponentInChildren<Text>();
-		restart.fromMorningTimeText = restart.morningTimeButton.GetComponentInChildren<Text>();
-		restart.fromLunchText = restart.lunchButton.GetComponentInChildren<Text>();
-		restart.fromRecessText = restart.recessButton.GetComponentInChildren<Text>();
-		restart.fromStudyHallText = restart.studyHallButton.GetComponentInChildren<Text>();
-		restart.fromGymText = restart.gymButton.GetComponentInChildren<Text>();
-		restart.fromScienceText = restart.scienceButton.GetComponentInChildren<Text>();
-		restart.fromLabText = restart.labButton.GetComponentInChildren<Text>();
-		restart.fromShowdownText = restart.showdownButton.GetComponentInChildren<Text>();
+		// Each button (fields <name>Button and from<Name>Text) and what it restarts: study hall and recess share the
+		// recess snapshot, gym and science the support one.
+		var rows = new (string name, UnityAction act)[] { ("Bedroom", restart.CallRestartBedroom), ("SchoolYard", restart.CallRestartToSchoolYard),
+			("MorningTime", restart.CallRestartToMorningTime), ("Lunch", restart.CallRestartToLunch), ("Recess", restart.CallRestartToRecess),
+			("StudyHall", restart.CallRestartToRecess), ("Gym", restart.CallRestartToSupport), ("Science", restart.CallRestartToSupport),
+			("Lab", restart.CallRestartToLab), ("Showdown", restart.CallRestartToShowdown) };
+		foreach (var r in rows) {
+			Button b = Btn(r.name, list, r.act);
+			Make.Set(restart, char.ToLower(r.name[0]) + r.name.Substring(1) + "Button", b.gameObject);
+			Make.Set(restart, r.name == "Bedroom" ? "fromBedroom" : "from" + r.name + "Text", Label(b));
+		}
 		restart.backText = Label(Btn("Back", list, restart.CallBack));
 		restart.firstSelected = restart.bedroomButton;
 
@@ -389,32 +382,26 @@ public static class KG2Panels {
 		Shows(g, () => r.anchoredPosition.x < 100f ? "New outfit unlocked: " + o.bodySprite.sprite.name : "");
 	}
 
-	/// <summary>The sounds the menus play by name, as children of the scene's AudioController.</summary>
-	public static readonly string[] Sounds = { "Confirm", "Failed", "GetItem", "UseItem", "DialoguePop", "ChaChing", "DeathTone", "Yay" };
-
-	// The one-room test period with these panels, a sound per name, and objects that open the bedroom's menus.
-	[SceneBuilder("KG2PanelsTest")]
-	static void BuildTest() {
-		Type room = typeof(KG2Panels).Assembly.GetType("KG2TestRoomScene");
-		room.GetMethod("Build", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, null);
-		AudioController audio = UnityEngine.Object.FindObjectOfType<AudioController>();
-		foreach (string n in Sounds) Make.Add<AudioSource>(n, audio.transform).clip = Resources.Load<AudioClip>(n);
-		UIController ui = UnityEngine.Object.FindObjectOfType<UIController>();
-		Build(ui.transform, ui);
-		PlayerController player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-		player.hairStyles = Arts("Hair", 30);
-		player.outfits = Arts("Outfit", 30);
-		Transform npcs = player.transform.parent;
-		string[] names = { "Wardrobe", "ItemShelf", "MissionMap" };
-		UnityAction[] opens = { ui.OpenWardrobe, ui.OpenUnlockables, ui.OpenMissionMap };
-		for (int i = 0; i < 3; i++) {
-			GameObject g = Make.Go(names[i], npcs);
-			g.transform.localPosition = new Vector3(1f + i, 1f);
-			g.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 0.2f);
-			ObjectInteractable o = g.AddComponent<ObjectInteractable>();
-			o.dontLoadXML = true;
-			o.triggeredEvent = new ObjectInteractable.MyEvent();
-			o.triggeredEvent.AddListener(opens[i]);
+	/// <summary>The end of the day: once the school yard has faded in at EndTime, the gathering and closing talk run.
+	/// The player wears the hair and outfit art the wardrobe chooses from. In the bedroom, the wardrobe, card shelf, item chest and mission map open their menus when used (their event
+	/// replaces the talk, so the menu stores the walking state it restores on close).</summary>
+	[PeriodPart]
+	static void Menus(TimeOfDay t, System.Collections.Generic.Dictionary<Room, RoomEventManager> rooms) {
+		if (t == TimeOfDay.EndTime)
+			rooms[Room.SchoolYard].startFunction.AddListener(rooms[Room.SchoolYard].GetComponentInParent<WorldEventManager>().CallEndDay);
+		foreach (PlayerController p in rooms[Periods.Start[t]].GetComponentsInChildren<PlayerController>(true)) {
+			p.hairStyles = Arts("Hair", 30);
+			p.outfits = Arts("Outfit", 30);
+			p.arms = Arts("Arm", 30);
+		}
+		if (t != TimeOfDay.BedroomTime) return;
+		Transform objects = rooms[Room.Bedroom].transform.Find("Interactables");
+		string[] names = { "Wardrobe", "Bookshelf", "ItemChest", "MissionMap" };
+		Action<UIController>[] opens = { u => u.OpenWardrobe(), u => u.OpenMonstermon(), u => u.OpenUnlockables(), u => u.OpenMissionMap() };
+		for (int i = 0; i < names.Length; i++) {
+			Transform o = objects.Find(names[i]);
+			Action<UIController> open = opens[i];
+			if (o) o.GetComponent<ObjectInteractable>().triggeredEvent.AddListener(() => open(UnityEngine.Object.FindObjectOfType<UIController>()));
 		}
 	}
 }

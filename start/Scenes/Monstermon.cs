@@ -120,6 +120,7 @@ public static class MonstermonScene {
 		// Overlays: tutorial, result, pause/forfeit.
 		gm.menuTutorial = At(Make.Go("Tutorial", canvas, true), 0, 0, false);
 		gm.previewCard = Make.Add<Image>("PreviewCard", gm.menuTutorial.transform);
+		Shows(gm.previewCard.gameObject, () => MonstermonPanelBuilder.Describe(gm.previewCard.sprite));
 		gm.tutorialArrow = At(Make.Go("Arrow", gm.menuTutorial.transform, true), 0, 0, false);
 		gm.txtTutorial = Tmp("Text", gm.menuTutorial.transform);
 		gm.bTutorialConfirm = Button("Confirm", gm.menuTutorial.transform, gm.ConfirmTutorial, 300, -300).gameObject;

@@ -117,9 +117,14 @@ public static class MonstermonPanelBuilder {
 		MonstermonUnlockPanel up = u.AddComponent<MonstermonUnlockPanel>();
 		up.monstermonXML = CardsXml();
 		up.SmallCards = p.SmallCards;
-		up.monstermonName = Make.Text("Name", u.transform);
-		up.monstermonSprite = Make.Add<Image>("Card", u.transform);
-		((RectTransform)u.transform).anchoredPosition = new Vector2(-100, 0);
+		GameObject art = Make.Go("Art", u.transform, true);
+		up.monstermonName = Make.Text("Name", art.transform);
+		up.monstermonSprite = Make.Add<Image>("Card", art.transform);
+		art.SetActive(false);
+		RectTransform rect = (RectTransform)u.transform;
+		rect.anchoredPosition = new Vector2(-100, 0);
+		// Off screen at x = -100; the screen shows the card only while the panel is slid in.
+		u.AddComponent<Shown>().Text = () => rect.anchoredPosition.x > -100 ? "New Monstermon! " + up.monstermonName.text : "";
 		return p;
 	}
 

@@ -20,6 +20,7 @@ static class SwitchTrailerSceneScene {
 		DemoRestart d = Make.Add<DemoRestart>("Trailer");
 		d.audioSource = d.gameObject.AddComponent<AudioSource>();
 		d.music = Front.Sound("TrailerMusic", d.transform);
+		d.music.loop = true;
 		d.mainCamera = cam.transform;
 		d.nuggetAnimator = nugget.AddComponent<Animator>();
 		Animator timeline = d.gameObject.AddComponent<Animator>();
