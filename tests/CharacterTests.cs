@@ -51,7 +51,7 @@ public class CharacterTests {
 			Harness.Do("wait 1");
 			Assert.Equal(t, Object.FindObjectOfType<WorldEventManager>().time);
 			NPCBehavior[] npcs = Object.FindObjectsOfType<NPCBehavior>();
-			Assert.NotEmpty(npcs);
+			Assert.True(npcs.Length > 0, t + " has no one " + string.Join("\n", Errors));
 			foreach (NPCBehavior n in npcs)
 				Assert.True(n.dialogue != null && n.dialogue.Nodes.ContainsKey(n.dialogue.currentConversation), t + ": " + n.name);
 			Assert.True(Errors.Length == 0, t + ": " + string.Join("\n", Errors));
@@ -134,5 +134,53 @@ public class CharacterTests {
 		Assert.Equal(TimeOfDay.BedroomTime, Time);
 		Assert.True(SaveLoadFile.LoadKG2(1).UnlockedChemical);
 		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+
+	// A fresh day moved on to period t once the bedroom's caption is gone, with the given flags.
+	static void Period(TimeOfDay t, params Flag[] flags) {
+		Harness.Begin("MasterScene");
+		Harness.Do("wait 5");
+		foreach (Flag f in flags) Env.AddFlag(f);
+		Env.ChangeScene(t.ToString());
+		Harness.Do("wait 1");
+	}
+
+	[Fact]
+	public void FelixsNodeFollowsTheDaysFlagsWithTheLaterChecksWinning() {
+		Period(TimeOfDay.LunchTime, Flag.FelixStartedMorningTime, Flag.TedInOnIt);
+		Assert.Equal(60, Npc("Felix").dialogue.currentConversation);
+		Env.AddFlag(Flag.FelixTalkAboutVegan);
+		Env.ChangeScene("RecessTime");
+		Harness.Do("wait 1");
+		Assert.Equal(1, Npc("Felix").dialogue.currentConversation);
+		Env.AddFlag(Flag.FelixStartedLunch);
+		Npc("Felix").CheckStatus(TimeOfDay.RecessTime);
+		Assert.Equal(40, Npc("Felix").dialogue.currentConversation);
+	}
+
+	[Fact]
+	public void RecessBellCompletesFelixOnlyWhenTheSpidersWereDumped() {
+		Period(TimeOfDay.RecessTime, Flag.FelixPushedTedInHole);
+		Felix felix = (Felix)Npc("Felix");
+		felix.FelixEndKillTedScene();
+		Harness.Do("wait 1.5");
+		Assert.Equal("The bell. Ted is gone, and so are we.", Said);
+		Assert.False(Env.ContainsFlag(Flag.CompletedFelix));
+		Continue();
+		Env.AddFlag(Flag.FelixDumpedSpiders);
+		felix.FelixEndKillTedScene();
+		Harness.Do("wait 1.5");
+		Assert.Equal("There's the bell. Nice work, partner.", Said);
+		Assert.True(Env.ContainsFlag(Flag.CompletedFelix));
+	}
+
+	[Fact]
+	public void ClosingTalkOfFelixsMissionGoesToTedWhenHeWasInOnIt() {
+		Period(TimeOfDay.EndTime, Flag.CompletedFelix, Flag.TedInOnIt);
+		Harness.Do("wait 15");
+		Assert.Equal("Felix and I did it. Take this chemical.", Said);
+		Continue();
+		Assert.Equal(Item.Chemical, Env.unlockedItem);
+		Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: ", Harness.Do("wait 5"));
 	}
 }
