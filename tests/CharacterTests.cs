@@ -51,7 +51,7 @@ public class CharacterTests {
 			Harness.Do("wait 1");
 			Assert.Equal(t, Object.FindObjectOfType<WorldEventManager>().time);
 			NPCBehavior[] npcs = Object.FindObjectsOfType<NPCBehavior>();
-			Assert.True(npcs.Length > 0, t + " has no one " + string.Join("\n", Errors));
+			Assert.True(npcs.Length > 0, t.ToString());
 			foreach (NPCBehavior n in npcs)
 				Assert.True(n.dialogue != null && n.dialogue.Nodes.ContainsKey(n.dialogue.currentConversation), t + ": " + n.name);
 			Assert.True(Errors.Length == 0, t + ": " + string.Join("\n", Errors));

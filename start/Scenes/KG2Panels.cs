@@ -11,8 +11,6 @@ using UnityEngine.UI;
 /// their Animator "Open" bool fires OnStartOpen/OnCompleteOpen and OnStartClose/OnCompleteClose as clips would.
 /// </summary>
 public static class KG2Panels {
-	const float Clip = 0.25f;
-
 	/// <summary>The nine missions in map order, with the item each one unlocks.</summary>
 	static readonly Item[] MissionItems = { Item.ToolBelt, Item.APlus, Item.ApplesoftPin, Item.LaserCutter,
 		Item.MonstermonPlushie, Item.Chemical, Item.UltraBomb, Item.Deck, Item.PennyController };
@@ -20,11 +18,7 @@ public static class KG2Panels {
 	static TextAsset Xml(string name) { return Resources.Load<TextAsset>("XML/Menus/" + name); }
 
 	/// <summary>Blank art named after what it shows.</summary>
-	static Sprite Art(string name) {
-		Sprite s = Resources.Load<Sprite>("Menus/" + name);
-		s.name = name;
-		return s;
-	}
+	static Sprite Art(string name) { return MasterScene.Art("Menus/", name); }
 
 	static Sprite[] Arts(string prefix, int n) {
 		Sprite[] a = new Sprite[n];
@@ -34,21 +28,9 @@ public static class KG2Panels {
 
 	// A menu panel, placed clear of the dialogue option rows so that moving the selection stays within the menu.
 	static T Panel<T>(string name, Transform parent) where T : Component {
-		GameObject g = Make.Go(name, parent, true);
-		g.transform.localPosition = new Vector3(0f, 2000f, 0f);
-		g.AddComponent<CanvasGroup>().interactable = false;
-		Animator a = g.AddComponent<Animator>();
-		a.OnParameter("Open", true, "OnStartOpen", 0f);
-		a.OnParameter("Open", true, "OnCompleteOpen", Clip);
-		a.OnParameter("Open", false, "OnStartClose", 0f);
-		a.OnParameter("Open", false, "OnCompleteClose", Clip);
-		return g.AddComponent<T>();
-	}
-
-	static Transform Group(string name, Transform parent) {
-		GameObject g = Make.Go(name, parent, true);
-		g.AddComponent<VerticalLayoutGroup>();
-		return g.transform;
+		T p = Make.Panel<T>(name, parent, true);
+		p.transform.localPosition = new Vector3(0f, 2000f, 0f);
+		return p;
 	}
 
 	// Places an object below the panel's centre, where automatic navigation finds it.
@@ -64,30 +46,15 @@ public static class KG2Panels {
 	}
 
 	static Button Btn(string name, Transform parent, UnityAction click, string label = "") {
-		Button b = Make.Button(name, parent, label);
-		b.onClick.AddListener(click);
-		return b;
+		return Make.Button(name, parent, label, click);
 	}
 
 	static Text Label(Button b) { return b.GetComponentInChildren<Text>(); }
-
-	static void On(GameObject g, EventTriggerType id, Action act) {
-		EventTrigger t = g.GetComponent<EventTrigger>() ?? g.AddComponent<EventTrigger>();
-		EventTrigger.Entry e = new EventTrigger.Entry { eventID = id };
-		e.callback.AddListener(d => act());
-		t.triggers.Add(e);
-	}
 
 	static Shown Shows(GameObject g, Func<string> text) {
 		Shown s = g.AddComponent<Shown>();
 		s.Text = text;
 		return s;
-	}
-
-	static Image Img(string name, Transform parent, Color c) {
-		Image i = Make.Add<Image>(name, parent);
-		i.color = c;
-		return i;
 	}
 
 	/// <summary>Adds the panels under the canvas and sets the UIController's menu fields. The Monstermon deck panel
@@ -109,7 +76,7 @@ public static class KG2Panels {
 		// Pause: each choice queues its sub-panel; resume and quit close it.
 		pause.pausePanelXml = Xml("PausePanel");
 		pause.pauseTitleText = Make.Text("Title", pause.transform);
-		Transform list = Group("Buttons", pause.transform);
+		Transform list = Make.List("Buttons", pause.transform);
 		pause.resumeText = Label(Btn("Resume", list, pause.CallResume));
 		pause.restartText = Label(Btn("Restart", list, pause.CallRestart));
 		pause.monstermonText = Label(Btn("Monstermon", list, pause.CallMonstermon));
@@ -129,7 +96,7 @@ public static class KG2Panels {
 		restart.restartPanelData = Xml("RestartPanel");
 		restart.deathPanel = death;
 		restart.restartTitleText = Make.Text("Title", restart.transform);
-		list = Group("Buttons", restart.transform);
+		list = Make.List("Buttons", restart.transform);
 		// Each button (fields <name>Button and from<Name>Text) and what it restarts: study hall and recess share the
 		// recess snapshot, gym and science the support one.
 		var rows = new (string name, UnityAction act)[] { ("Bedroom", restart.CallRestartBedroom), ("SchoolYard", restart.CallRestartToSchoolYard),
@@ -149,7 +116,7 @@ public static class KG2Panels {
 		death.restartPanel = restart;
 		death.youDiedText = Make.Text("Title", death.transform);
 		death.deathMessage = Make.Text("Message", death.transform);
-		list = Group("Buttons", death.transform);
+		list = Make.List("Buttons", death.transform);
 		death.restartCurrentText = Label(Btn("RestartCurrent", list, death.RestartCurrentArea));
 		death.restartOtherText = Label(Btn("RestartOther", list, death.OpenRestartOtherArea, "Restart from another time"));
 		death.quitToMenuText = Label(Btn("Quit", list, ui.FadeOutWorldQuit));
@@ -158,7 +125,7 @@ public static class KG2Panels {
 		// Options: video, audio, controls, back to pause.
 		options.optionsPanelXml = Xml("OptionsPanel");
 		options.optionsTitleText = Make.Text("Title", options.transform);
-		list = Group("Buttons", options.transform);
+		list = Make.List("Buttons", options.transform);
 		options.videoText = Label(Btn("Video", list, options.CallVideo));
 		options.audioText = Label(Btn("Audio", list, options.CallAudio));
 		options.controlsText = Label(Btn("Controls", list, options.CallControls));
@@ -175,7 +142,7 @@ public static class KG2Panels {
 		video.videoTitleText = Make.Text("Title", video.transform);
 		video.resolutionText = Make.Text("Resolution", video.transform);
 		video.resolutionSettingText = Make.Text("ResolutionSetting", video.transform);
-		list = Group("Buttons", video.transform);
+		list = Make.List("Buttons", video.transform);
 		Btn("PrevRes", list, video.PrevRes, "<");
 		Btn("NextRes", list, video.NextRes, ">");
 		Button full = Btn("Fullscreen", list, video.ToggleFullScreen);
@@ -204,10 +171,10 @@ public static class KG2Panels {
 		Make.Set(audio.sfxSlider, "m_Value", 1f);
 		audio.sfxSlider.onValueChanged.AddListener(v => audio.UpdateSFXValue());
 		audio.sfxValue = Make.Text("Value", audio.sfxPanel);
-		On(audio.musicSlider.gameObject, EventTriggerType.Select, audio.SelectMusicBar);
-		On(audio.musicSlider.gameObject, EventTriggerType.Deselect, audio.DeselectMusicBar);
-		On(audio.sfxSlider.gameObject, EventTriggerType.Select, audio.SelectSFXBar);
-		On(audio.sfxSlider.gameObject, EventTriggerType.Deselect, audio.DeselectSFXBar);
+		Make.OnEvent(audio.musicSlider.gameObject, EventTriggerType.Select, audio.SelectMusicBar);
+		Make.OnEvent(audio.musicSlider.gameObject, EventTriggerType.Deselect, audio.DeselectMusicBar);
+		Make.OnEvent(audio.sfxSlider.gameObject, EventTriggerType.Select, audio.SelectSFXBar);
+		Make.OnEvent(audio.sfxSlider.gameObject, EventTriggerType.Deselect, audio.DeselectSFXBar);
 		audio.backText = Label(At(Btn("Back", audio.transform, audio.CallBack, "Back"), -200f));
 		audio.firstSelected = audio.musicSlider.gameObject;
 
@@ -219,7 +186,7 @@ public static class KG2Panels {
 			controls.tutorials[i] = Make.Text("Page" + (i + 1), controls.transform, pages[i]).gameObject;
 			controls.tutorials[i].SetActive(false);
 		}
-		list = Group("Buttons", controls.transform);
+		list = Make.List("Buttons", controls.transform);
 		Btn("Next", list, controls.NextPanel, "Next");
 		Btn("Prev", list, controls.PrevPanel, "Previous");
 		controls.firstSelected = list.GetChild(0).gameObject;
@@ -251,15 +218,15 @@ public static class KG2Panels {
 			Button b = Make.Button("Mission" + (i + 1), grid, "???");
 			MissionButton m = b.gameObject.AddComponent<MissionButton>();
 			m.title = Label(b);
-			m.face1 = Img("Face", b.transform, Color.black);
+			m.face1 = Make.Img("Face", b.transform, Color.black);
 			m.arrows = new[] { Make.Add<Image>("Arrow" + (i + 1), map.arrowParent) };
 			m.arrows[0].enabled = false;
 			m.itemToUnlock = MissionItems[i];
-			Image reward = Img("Reward", b.transform, Color.black);
+			Image reward = Make.Img("Reward", b.transform, Color.black);
 			reward.sprite = Art(m.itemToUnlock.ToString());
 			m.unlockedItem = reward;
 			Shows(reward.gameObject, () => reward.color == Color.white ? "reward unlocked: " + reward.sprite.name : "");
-			On(b.gameObject, EventTriggerType.Select, map.SelectMissionButton);
+			Make.OnEvent(b.gameObject, EventTriggerType.Select, map.SelectMissionButton);
 		}
 		map.missionDescription = Make.Text("Description", map.transform);
 		At(Btn("Back", map.transform, map.CallBack, "Back"), -400f);
@@ -300,7 +267,7 @@ public static class KG2Panels {
 		GameObject g = Make.Go(name, parent, true);
 		g.AddComponent<Selectable>();
 		g.AddComponent<EventTrigger>();
-		Image c = Img("ButtonColor", g.transform, Color.clear);
+		Image c = Make.Img("ButtonColor", g.transform, Color.clear);
 		Make.Add<Image>("ButtonBorder", c.transform);
 		return c.transform.Find("ButtonBorder");
 	}
@@ -315,7 +282,7 @@ public static class KG2Panels {
 		for (int i = 0; i < 8; i++) {
 			Button b = Make.Add<Button>(shown[i].ToString(), p.selectableButtons);
 			b.onClick.AddListener(picks[i]);
-			Image c = Img("ButtonColor", b.transform, new Color(0f, 1f, 0f, 0f));
+			Image c = Make.Img("ButtonColor", b.transform, new Color(0f, 1f, 0f, 0f));
 			Make.Add<Image>("UnlockItemImage", Make.Add<Image>("ButtonBorder", c.transform).transform).sprite = Art(shown[i].ToString());
 			Make.Text("ItemDescription", b.transform);
 			Shows(c.gameObject, () => b.interactable && c.color.a > 0.25f ? "(chosen)" : "");

@@ -7,12 +7,6 @@ using UnityEngine.UI;
 
 /// <summary>The first game's day scene: its interface layer, player, sounds and input.</summary>
 static class KindergartenScene {
-	/// <summary>What a panel's open and close clips show: the panel's CanvasGroup fading in or out.</summary>
-	class PanelClip : MonoBehaviour {
-		void ClipShown() { GetComponent<CanvasGroup>().alpha = 1f; }
-		void ClipHidden() { GetComponent<CanvasGroup>().alpha = 0f; }
-	}
-
 	/// <summary>What an object's clip or the screen's edge shows: the object is seen only while the condition holds.</summary>
 	class ShownWhen : MonoBehaviour {
 		public System.Func<bool> shown;
@@ -28,35 +22,23 @@ static class KindergartenScene {
 		"ChaChing", "Failed", "DeathTone", "Yay", "BasicHit", "GoreSplat2", "EndDayTheme" };
 	static readonly string[] HintFaces = { "General", "Cindy", "Jerome", "Teacher", "Buggs", "Nugget", "Monty", "Lily", "Monstermon" };
 
-	/// <summary>A panel driven by its Animator's "Open" bool, with the clip events the panel code expects.</summary>
+	/// <summary>A fading panel driven by its Animator's "Open" bool, its children laid out in a column.</summary>
 	static T Panel<T>(string name, Transform parent, bool active) where T : KG1.PanelBehavior {
-		GameObject g = Make.Go(name, parent, true);
-		CanvasGroup cg = g.AddComponent<CanvasGroup>();
-		cg.alpha = 0f;
-		cg.interactable = false;
-		g.AddComponent<PanelClip>();
-		Animator a = g.AddComponent<Animator>();
-		a.OnParameter("Open", true, "ClipShown", 0f);
-		a.OnParameter("Open", true, "OnStartOpen", 0f);
-		a.OnParameter("Open", true, "OnCompleteOpen", 0.25f);
-		a.OnParameter("Open", false, "OnStartClose", 0f);
-		a.OnParameter("Open", false, "ClipHidden", 0.25f);
-		a.OnParameter("Open", false, "OnCompleteClose", 0.25f);
-		g.AddComponent<VerticalLayoutGroup>();
-		g.SetActive(active);
-		return g.AddComponent<T>();
+		T p = Make.Panel<T>(name, parent, active, true);
+		p.gameObject.AddComponent<VerticalLayoutGroup>();
+		return p;
 	}
 
-	static Button Button(string name, Transform parent, string label, UnityEngine.Events.UnityAction action) {
-		Button b = Make.Button(name, parent, label);
-		b.onClick.AddListener(action);
-		return b;
-	}
-
-	static Image Image(string name, Transform parent, Color? color = null) {
-		Image i = Make.Add<Image>(name, parent);
-		i.color = color ?? Color.white;
-		return i;
+	/// <summary>A settings row: its panel with border, label, slider and value text, all named after it.</summary>
+	static Slider SliderRow(string name, Transform parent, out RectTransform panel, out Image border, out Text value,
+		UnityEngine.Events.UnityAction changed) {
+		panel = Make.Go(name + "Panel", parent, true).GetComponent<RectTransform>();
+		border = Make.Img(name + "Border", panel, Color.black);
+		Make.Text(name + "Label", panel, name);
+		Slider s = Make.Add<Slider>(name + "Slider", panel);
+		s.onValueChanged.AddListener(v => changed());
+		value = Make.Text(name + "Value", panel);
+		return s;
 	}
 
 	static Sprite Sprite(string path) { return Resources.Load<Sprite>(path); }
@@ -77,7 +59,7 @@ static class KindergartenScene {
 		Transform canvas = Make.Canvas().transform;
 		Transform prefabs = Make.Go("Prefabs", null, true).transform;
 		prefabs.gameObject.SetActive(false);
-		Image fader = Image("FaderPanel", canvas, new Color(0f, 0f, 0f, 0f));
+		Image fader = Make.Img("FaderPanel", canvas, new Color(0f, 0f, 0f, 0f));
 		fader.raycastTarget = false;
 
 		EnvironmentController env = Make.Add<EnvironmentController>("EnvironmentController");
@@ -88,8 +70,8 @@ static class KindergartenScene {
 		ui.UIStateText.color = new Color(0f, 0f, 0f, 0f);   // a debugging aid, not shown to the player
 
 		// Dialogue bubble with the speaker's face, and the six option panels under it.
-		ui.mDialoguePanel = Image("DialoguePanel", canvas).rectTransform;
-		ui.face = Image("Face", ui.mDialoguePanel);
+		ui.mDialoguePanel = Make.Img("DialoguePanel", canvas).rectTransform;
+		ui.face = Make.Img("Face", ui.mDialoguePanel);
 		ui.mDialogueText = Make.Add<TextMeshProUGUI>("DialogueText", ui.mDialoguePanel);
 		ui.optionsPanel = Make.Go("OptionsPanel", canvas, true).GetComponent<RectTransform>();
 		ui.optionsPanel.gameObject.AddComponent<CanvasGroup>();
@@ -102,8 +84,8 @@ static class KindergartenScene {
 			o.rectTransform = b.GetComponent<RectTransform>();
 			o.selectable = b;
 			o.optionText = Make.Text("Text", b.transform);
-			o.itemIcon = Image("ItemIcon", b.transform);
-			o.actionIcon = Image("ActionIcon", b.transform);
+			o.itemIcon = Make.Img("ItemIcon", b.transform);
+			o.actionIcon = Make.Img("ActionIcon", b.transform);
 			ShowWhen(b, () => b.interactable);   // the Disabled transition hides an option
 		}
 		ui.moneyIcon = Sprite("KG1/Items/Money");
@@ -119,21 +101,21 @@ static class KindergartenScene {
 		// Money, actions and the inventory bar.
 		ui.moneyText = Make.Text("MoneyText", canvas);
 		ui.actionsPanel = Make.Go("ActionsPanel", canvas, true).transform;
-		for (int i = 1; i <= 6; i++) Image("Action" + i, ui.actionsPanel);
+		for (int i = 1; i <= 6; i++) Make.Img("Action" + i, ui.actionsPanel);
 		ui.inventoryBar = Make.Go("InventoryBar", canvas, true).transform;
 		for (int i = 1; i <= 6; i++) {
-			Image slot = Image("Slot" + i, ui.inventoryBar, new Color(1f, 1f, 0f, 0.517f));
+			Image slot = Make.Img("Slot" + i, ui.inventoryBar, new Color(1f, 1f, 0f, 0.517f));
 			slot.gameObject.AddComponent<LayoutElement>();
-			Image("Icon", slot.transform);
+			Make.Img("Icon", slot.transform);
 			slot.gameObject.SetActive(false);
 		}
 
 		// Popups that slide in from the side.
-		ui.plannerUpdatedPanel = Image("PlannerUpdatedPanel", canvas).rectTransform;
+		ui.plannerUpdatedPanel = Make.Img("PlannerUpdatedPanel", canvas).rectTransform;
 		ui.plannerUpdatedPanel.anchoredPosition = new Vector2(-300f, 160f);
 		ui.plannerUpdatedTitle = Make.Text("PlannerUpdatedTitle", ui.plannerUpdatedPanel);
 		ui.plannerUpdatedText = Make.Text("PlannerUpdatedText", ui.plannerUpdatedPanel);
-		ui.hintUnlockedPanel = Image("HintUnlockedPanel", canvas).rectTransform;
+		ui.hintUnlockedPanel = Make.Img("HintUnlockedPanel", canvas).rectTransform;
 		ui.hintUnlockedPanel.anchoredPosition = new Vector2(-300f, 0f);
 		Make.Text("HintUnlockedText", ui.hintUnlockedPanel, "Hint Unlocked!");
 		RectTransform planned = ui.plannerUpdatedPanel, hinted = ui.hintUnlockedPanel;
@@ -149,7 +131,7 @@ static class KindergartenScene {
 		planner.scrollSpeed = 10f;
 		MissionUIBehavior entry = Make.Go("MissionEntry", prefabs, true).AddComponent<MissionUIBehavior>();
 		entry.background = entry.gameObject.AddComponent<Image>();
-		entry.face = Image("Face", entry.transform);
+		entry.face = Make.Img("Face", entry.transform);
 		entry.text = Make.Text("Text", entry.transform);
 		entry.text.color = Color.black;
 		planner.missionPrefab = entry.gameObject;
@@ -159,13 +141,13 @@ static class KindergartenScene {
 		PauseMenu pause = Panel<PauseMenu>("PauseMenu", canvas, false);
 		ui.pausePanel = pause;
 		pause.faderPanel = fader;
-		pause.firstSelected = Button("PauseResume", pause.transform, "Resume", () => pause.ClosePauseMenu(false)).gameObject;
-		Button("PauseRestartRoom", pause.transform, "Restart Room", pause.CallRestartRoom);
-		Button("PauseRestartDay", pause.transform, "Restart Day", pause.CallRestartDay);
-		Button("PauseHints", pause.transform, "Hints", pause.OpenHintsMenu);
-		Button("PauseSettings", pause.transform, "Settings", pause.OpenSettingsMenu);
-		Button("PauseHelp", pause.transform, "Help", pause.CallHelp);
-		Button("PauseQuit", pause.transform, "Quit", pause.CallQuit);
+		pause.firstSelected = Make.Button("PauseResume", pause.transform, "Resume", () => pause.ClosePauseMenu(false)).gameObject;
+		Make.Button("PauseRestartRoom", pause.transform, "Restart Room", pause.CallRestartRoom);
+		Make.Button("PauseRestartDay", pause.transform, "Restart Day", pause.CallRestartDay);
+		Make.Button("PauseHints", pause.transform, "Hints", pause.OpenHintsMenu);
+		Make.Button("PauseSettings", pause.transform, "Settings", pause.OpenSettingsMenu);
+		Make.Button("PauseHelp", pause.transform, "Help", pause.CallHelp);
+		Make.Button("PauseQuit", pause.transform, "Quit", pause.CallQuit);
 
 		// The hint book stays active (faded out) so its hints are loaded before any unlock.
 		HintsPanelBehavior hints = Panel<HintsPanelBehavior>("HintsPanel", canvas, true);
@@ -182,16 +164,14 @@ static class KindergartenScene {
 			h.hintsPanel = hints;
 			h.color = (Image)b.targetGraphic;
 			h.color.color = new Color(0f, 0f, 0f, 0f);
-			h.icon = Image("Icon", b.transform);
+			h.icon = Make.Img("Icon", b.transform);
 			h.icon.enabled = false;
 			h.numberText = Make.Text("Number", b.transform);
 			h.numberText.enabled = false;
 			h.newText = Make.Text("New", b.transform, "NEW!");
 			h.newText.enabled = false;
 			h.lockedText = Make.Text("Locked", b.transform, "?");
-			EventTrigger.Entry select = new EventTrigger.Entry { eventID = EventTriggerType.Select };
-			select.callback.AddListener(d => h.SelectHint());
-			b.gameObject.AddComponent<EventTrigger>().triggers.Add(select);
+			Make.OnEvent(b.gameObject, EventTriggerType.Select, h.SelectHint);
 			if (i == 1) hints.firstSelected = b.gameObject;
 		}
 
@@ -200,22 +180,12 @@ static class KindergartenScene {
 		settings.mixer = new AudioMixer { name = "Mixer" };
 		settings.mainMenuPanel = pause;
 		settings.resolutionSettingText = Make.Text("Resolution", settings.transform);
-		settings.checkMark = Image("CheckMark", settings.transform);
-		settings.musicPanel = Make.Go("MusicPanel", settings.transform, true).GetComponent<RectTransform>();
-		settings.musicBorder = Image("MusicBorder", settings.musicPanel, Color.black);
-		Make.Text("MusicLabel", settings.musicPanel, "Music");
-		settings.musicSlider = Make.Add<Slider>("MusicSlider", settings.musicPanel);
-		settings.musicSlider.onValueChanged.AddListener(v => settings.UpdateMusicValue());
-		settings.musicValue = Make.Text("MusicValue", settings.musicPanel);
-		settings.sfxPanel = Make.Go("SFXPanel", settings.transform, true).GetComponent<RectTransform>();
-		settings.sfxBorder = Image("SFXBorder", settings.sfxPanel, Color.black);
-		Make.Text("SFXLabel", settings.sfxPanel, "SFX");
-		settings.sfxSlider = Make.Add<Slider>("SFXSlider", settings.sfxPanel);
-		settings.sfxSlider.onValueChanged.AddListener(v => settings.UpdateSFXValue());
-		settings.sfxValue = Make.Text("SFXValue", settings.sfxPanel);
+		settings.checkMark = Make.Img("CheckMark", settings.transform);
+		settings.musicSlider = SliderRow("Music", settings.transform, out settings.musicPanel, out settings.musicBorder, out settings.musicValue, settings.UpdateMusicValue);
+		settings.sfxSlider = SliderRow("SFX", settings.transform, out settings.sfxPanel, out settings.sfxBorder, out settings.sfxValue, settings.UpdateSFXValue);
 		settings.firstSelected = settings.musicSlider.gameObject;
-		Button("SettingsApply", settings.transform, "Apply", () => { settings.ApplyChanges(); pause.OpenPauseMenu(); });
-		Button("SettingsBack", settings.transform, "Back", () => { settings.CallBack(); pause.OpenPauseMenu(); });
+		Make.Button("SettingsApply", settings.transform, "Apply", () => { settings.ApplyChanges(); pause.OpenPauseMenu(); });
+		Make.Button("SettingsBack", settings.transform, "Back", () => { settings.CallBack(); pause.OpenPauseMenu(); });
 
 		// Help: five tutorial pages, each passed with Interact.
 		ui.TutorialPanel = Make.Go("TutorialPanel", canvas, true).transform;
@@ -228,8 +198,8 @@ static class KindergartenScene {
 		death.faderPanel = fader;
 		death.titleText = Make.Text("DeathTitle", death.transform);
 		death.descriptionText = Make.Text("DeathDescription", death.transform);
-		death.firstSelected = Button("DeathRestartRoom", death.transform, "Restart Room", death.CallRestartRoom).gameObject;
-		Button("DeathRestartDay", death.transform, "Restart Day", death.CallRestartDay);
-		Button("DeathQuit", death.transform, "Quit", death.CallQuit);
+		death.firstSelected = Make.Button("DeathRestartRoom", death.transform, "Restart Room", death.CallRestartRoom).gameObject;
+		Make.Button("DeathRestartDay", death.transform, "Restart Day", death.CallRestartDay);
+		Make.Button("DeathQuit", death.transform, "Quit", death.CallQuit);
 	}
 }

@@ -4,128 +4,97 @@ using UnityEngine.Audio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-/// <summary>Building helpers shared by the other front ends' scenes.</summary>
+/// <summary>Building helpers shared by the front ends' scenes (the generic ones forward to Make's for the scenes that
+/// call them here).</summary>
 static class Front {
-	public const float Clip = 0.25f;
+	public static Image Img(string name, Transform parent, Color c, bool on = true) { return Make.Img(name, parent, c, on); }
+	public static AudioSource Sound(string clip, Transform parent) { return Make.Sound(clip, parent); }
+	public static Transform List(string name, Transform parent, bool horizontal = false) { return Make.List(name, parent, horizontal); }
+	public static void OnEvent(GameObject g, EventTriggerType id, Action act) { Make.OnEvent(g, id, act); }
 
-	/// <summary>What a clip shows: its object's CanvasGroup fading in or out.</summary>
-	public class ClipAlpha : MonoBehaviour {
-		void ClipShown() { GetComponent<CanvasGroup>().alpha = 1f; }
-		void ClipHidden() { GetComponent<CanvasGroup>().alpha = 0f; }
+	public static Button Button(string name, Transform parent, string label, UnityEngine.Events.UnityAction click, Type behaviour = null) {
+		return Make.Button(name, parent, label, click, behaviour);
 	}
 
-	public static Image Img(string name, Transform parent, Color c, bool on = true) {
-		Image i = Make.Add<Image>(name, parent);
-		i.color = c;
-		i.enabled = on;
-		return i;
-	}
-
-	public static AudioSource Sound(string clip, Transform parent) {
-		AudioSource s = Make.Add<AudioSource>(clip, parent);
-		s.clip = Resources.Load<AudioClip>(clip);
-		return s;
-	}
-
-	/// <summary>The second game's sound player with the clips the front ends play by name.</summary>
-	public static KG2.AudioController Audio() {
+	/// <summary>The second game's sound player with the clips the front ends play by name; the title music plays
+	/// (silent) unless play is false.</summary>
+	public static KG2.AudioController Audio(bool play = true) {
 		KG2.AudioController a = Make.Add<KG2.AudioController>("AudioController");
-		foreach (string s in new[] { "Yay", "Confirm", "Failed", "DialoguePop" }) Sound(s, a.transform);
-		AudioSource m = Sound("TitleTheme", a.transform);
-		m.volume = 0f;
-		m.Play();
+		foreach (string s in new[] { "Yay", "Confirm", "Failed", "DialoguePop" }) Make.Sound(s, a.transform);
+		AudioSource m = Make.Sound("TitleTheme", a.transform);
+		if (play) {
+			m.volume = 0f;
+			m.Play();
+		}
 		a.bedroomTheme = a.endDayTheme = a.mainTheme = a.earlyLairTheme = a.lairTheme = a.endWorldTheme = a.currentMusic = m;
 		return a;
 	}
 
-	public static Transform List(string name, Transform parent, bool horizontal = false) {
-		GameObject g = Make.Go(name, parent, true);
-		if (horizontal) g.AddComponent<HorizontalLayoutGroup>(); else g.AddComponent<VerticalLayoutGroup>();
-		return g.transform;
-	}
-
-	public static Button Button(string name, Transform parent, string label, UnityEngine.Events.UnityAction click, Type behaviour = null) {
-		Button b = Make.Button(name, parent, label);
-		if (behaviour != null) b.gameObject.AddComponent(behaviour);
-		if (click != null) b.onClick.AddListener(click);
-		return b;
-	}
-
-	public static void OnEvent(GameObject g, EventTriggerType id, Action act) {
-		EventTrigger t = g.GetComponent<EventTrigger>() ?? g.AddComponent<EventTrigger>();
-		EventTrigger.Entry e = new EventTrigger.Entry { eventID = id };
-		e.callback.AddListener(d => act());
-		t.triggers.Add(e);
-	}
-
-	/// <summary>An object whose Animator "Open" bool plays its open and close clips, shown by its CanvasGroup;
-	/// extra clip events (a panel's OnStartOpen…) are added by the caller. UI layer, as the tour camera expects.</summary>
+	/// <summary>Make.Animated on the UI layer, as the tour camera expects.</summary>
 	public static Animator Animated(GameObject g, bool open) {
-		CanvasGroup cg = g.AddComponent<CanvasGroup>();
-		cg.alpha = open ? 1f : 0f;
-		cg.interactable = false;
-		g.AddComponent<ClipAlpha>();
 		g.layer = 5;
-		Animator a = g.AddComponent<Animator>();
-		a.OnParameter("Open", true, "ClipShown", 0f);
-		a.OnParameter("Open", false, "ClipHidden", Clip);
-		return a;
+		return Make.Animated(g, open);
 	}
 
-	/// <summary>A menu panel (either game's PanelBehavior) with the clip events its code waits for.</summary>
+	/// <summary>A closed menu panel that fades, on the UI layer.</summary>
 	public static T Panel<T>(string name, Transform parent) where T : MonoBehaviour {
-		GameObject g = Make.Go(name, parent, true);
-		Animator a = Animated(g, false);
-		a.OnParameter("Open", true, "OnStartOpen", 0f);
-		a.OnParameter("Open", true, "OnCompleteOpen", Clip);
-		a.OnParameter("Open", false, "OnStartClose", 0f);
-		a.OnParameter("Open", false, "OnCompleteClose", Clip);
-		g.SetActive(false);
-		return g.AddComponent<T>();
+		T p = Make.Panel<T>(name, parent, false, true);
+		p.gameObject.layer = 5;
+		return p;
 	}
 
-	public static Slider Slider(string name, Transform parent, out Text value, out Image border, out RectTransform panel,
-		UnityEngine.Events.UnityAction changed, Action select, Action deselect) {
-		Slider s = Make.Add<Slider>(name, parent);
-		Make.Text("Label", s.transform, name);
-		value = Make.Text("Value", s.transform);
-		border = Img("Border", s.transform, Color.black);
-		panel = (RectTransform)s.transform;
-		s.onValueChanged.AddListener(v => changed());
-		OnEvent(s.gameObject, EventTriggerType.Select, select);
-		OnEvent(s.gameObject, EventTriggerType.Deselect, deselect);
-		return s;
-	}
-
-	/// <summary>A second-game slot card (a Button holding its UIFile); images left to placeholders.</summary>
+	/// <summary>A second-game slot card (a Button holding its UIFile) with its item icons locked.</summary>
 	public static KG2.UIFile KG2Card(string name, Transform parent, string empty, UnityEngine.Events.UnityAction click, Type behaviour = null) {
-		Button b = Button(name, parent, null, click, behaviour);
+		Button b = Make.Button(name, parent, null, click, behaviour);
 		KG2.UIFile f = b.gameObject.AddComponent<KG2.UIFile>();
 		f.emptyFile = Make.Text("Empty", b.transform, empty).gameObject;
-		f.usedFile = Make.Go("Used", b.transform, true);
-		f.usedFile.SetActive(false);
-		f.tuesdayText = Make.Text("Day", f.usedFile.transform);
-		f.monstermonText = Make.Text("Monstermon", f.usedFile.transform);
+		Transform used = Make.Go("Used", b.transform, true).transform;
+		f.usedFile = used.gameObject;
+		used.gameObject.SetActive(false);
+		f.tuesdayText = Make.Text("Day", used);
+		f.monstermonText = Make.Text("Monstermon", used);
 		f.monstermonText.gameObject.AddComponent<Outline>().enabled = false;
-		f.hairstyleText = Make.Text("Outfits", f.usedFile.transform);
+		f.hairstyleText = Make.Text("Outfits", used);
 		f.hairstyleText.gameObject.AddComponent<Outline>().enabled = false;
-		f.shine = Make.Go("Shine", b.transform, true);
+		f.toolbelt = Make.Img("ToolBelt", used, Locked);
+		f.pin = Make.Img("Pin", used, Locked);
+		f.aplus = Make.Img("APlus", used, Locked);
+		f.plushie = Make.Img("Plushie", used, Locked);
+		f.laser = Make.Img("Laser", used, Locked);
+		f.chemical = Make.Img("Chemical", used, Locked);
+		f.bomb = Make.Img("Bomb", used, Locked);
+		f.remote = Make.Img("Remote", used, Locked);
+		f.lilyFace = Make.Img("LilyFace", used, Color.white, false);
+		f.billyFace = Make.Img("BillyFace", used, Color.white, false);
+		f.monstermonSprite = Make.Img("MonstermonSprite", used, Color.white);
+		f.nuggetFace = Resources.Load<Sprite>("nuggetFace");
+		f.shine = Make.Go("Shine", used, true);
 		f.shine.SetActive(false);
-		f.mmShine = Make.Go("MMShine", b.transform, true);
+		f.mmShine = Make.Go("MMShine", used, true);
 		f.mmShine.SetActive(false);
 		return f;
 	}
 
-	/// <summary>A first-game slot card (a Button holding its UIFile); images left to placeholders.</summary>
-	public static KG1.UIFile KG1Card(string name, Transform parent, string empty, UnityEngine.Events.UnityAction click) {
-		Button b = Button(name, parent, null, click);
+	static readonly Color Locked = new Color(0.2f, 0.2f, 0.2f, 1f);
+
+	/// <summary>A first-game slot card (a Button holding its UIFile) with its item icons locked.</summary>
+	public static KG1.UIFile KG1Card(string name, Transform parent, string empty, UnityEngine.Events.UnityAction click, Type behaviour = null) {
+		Button b = Make.Button(name, parent, null, click, behaviour);
 		KG1.UIFile f = b.gameObject.AddComponent<KG1.UIFile>();
 		f.emptyFile = Make.Text("Empty", b.transform, empty).gameObject;
-		f.usedFile = Make.Go("Used", b.transform, true);
-		f.usedFile.SetActive(false);
-		f.mondayText = Make.Text("Day", f.usedFile.transform);
-		f.monstermonText = Make.Text("Monstermon", f.usedFile.transform);
-		f.billyFace = Img("BillyFace", f.usedFile.transform, Color.white, false);
+		Transform used = Make.Go("Used", b.transform, true).transform;
+		f.usedFile = used.gameObject;
+		used.gameObject.SetActive(false);
+		f.mondayText = Make.Text("Day", used);
+		f.monstermonText = Make.Text("Monstermon", used);
+		f.keyMold = Make.Img("KeyMold", used, Locked);
+		f.flower = Make.Img("Flower", used, Locked);
+		f.lunchPass = Make.Img("LunchPass", used, Locked);
+		f.phone = Make.Img("Phone", used, Locked);
+		f.key = Make.Img("Key", used, Locked);
+		f.note = Make.Img("Note", used, Locked);
+		f.billyFace = Make.Img("BillyFace", used, Color.white, false);
+		f.nuggetFace = Resources.Load<Sprite>("nuggetFace");
 		return f;
 	}
 }
@@ -151,7 +120,7 @@ static class TitleScreenPanels {
 		tsc.mixer = mixer;
 
 		Transform canvas = Make.Canvas().transform;
-		tsc.faderPanel = Front.Img("TourFader", canvas, new Color(0f, 0f, 0f, 1f));
+		tsc.faderPanel = Make.Img("TourFader", canvas, new Color(0f, 0f, 0f, 1f));
 		tsc.kgText = Make.Add<TextFx.TextFxUGUI>("KGText", canvas);
 		tsc.kgText.text = "Kindergarten 2";
 		tsc.logo = Make.Add<Animator>("Logo", canvas);
@@ -162,18 +131,18 @@ static class TitleScreenPanels {
 		KG2.TitleScreenPanel title = Front.Panel<KG2.TitleScreenPanel>("TitlePanel", canvas);
 		title.titleScreenXml = Resources.Load<TextAsset>("XML/TitleScreen/TitleScreenPanel");
 		title.versionNumber = tsc.versionNumber;
-		Transform list = Front.List("Buttons", title.transform);
-		title.playText = Front.Button("Play", list, "", title.CallPlay, KG2Button).GetComponentInChildren<Text>(true);
-		title.optionsText = Front.Button("Options", list, "", title.CallOptions, KG2Button).GetComponentInChildren<Text>(true);
-		title.quitText = Front.Button("Quit", list, "Quit", title.CallQuit, KG2Button).GetComponentInChildren<Text>(true);
-		Front.Button("Switch", list, "Console title", title.CallSwitch, KG2Button);
+		Transform list = Make.List("Buttons", title.transform);
+		title.playText = Make.Button("Play", list, "", title.CallPlay, KG2Button).GetComponentInChildren<Text>(true);
+		title.optionsText = Make.Button("Options", list, "", title.CallOptions, KG2Button).GetComponentInChildren<Text>(true);
+		title.quitText = Make.Button("Quit", list, "Quit", title.CallQuit, KG2Button).GetComponentInChildren<Text>(true);
+		Make.Button("Switch", list, "Console title", title.CallSwitch, KG2Button);
 		title.firstSelected = list.GetChild(0).gameObject;
 		tsc.titleButtons = title;
 
 		// File select: three slot cards, erase and back.
 		KG2.FileSelectPanel files = Front.Panel<KG2.FileSelectPanel>("FileSelectPanel", canvas);
 		files.titlePanel = title;
-		list = Front.List("Slots", files.transform);
+		list = Make.List("Slots", files.transform);
 		files.fileButtons = new KG2.UIFile[3];
 		files.fileTitles = new Text[3];
 		for (int i = 0; i < 3; i++) {
@@ -182,8 +151,8 @@ static class TitleScreenPanels {
 			files.fileTitles[i] = Make.Text("Title", files.fileButtons[i].transform, "File " + (i + 1));
 			files.fileTitles[i].color = Color.yellow;
 		}
-		files.eraseButton = Front.Button("Erase", list, "Erase", files.SetErasing, KG2Button);
-		Front.Button("Back", list, "Back", files.CallBack, KG2Button);
+		files.eraseButton = Make.Button("Erase", list, "Erase", files.SetErasing, KG2Button);
+		Make.Button("Back", list, "Back", files.CallBack, KG2Button);
 		files.firstSelected = files.fileButtons[0].gameObject;
 		tsc.kg2File = files.fileButtons;
 		title.fileSelectPanel = files;
@@ -193,10 +162,10 @@ static class TitleScreenPanels {
 		sure.areYouSureXML = Resources.Load<TextAsset>("XML/TitleScreen/AreYouSure");
 		sure.fileSelectPanel = files;
 		sure.warningText = Make.Text("Warning", sure.transform);
-		list = Front.List("Buttons", sure.transform, true);
-		Button no = Front.Button("No", list, "", sure.CallBack, KG2Button);
+		list = Make.List("Buttons", sure.transform, true);
+		Button no = Make.Button("No", list, "", sure.CallBack, KG2Button);
 		sure.noText = no.GetComponentInChildren<Text>(true);
-		sure.yesText = Front.Button("Yes", list, "", sure.CallErase, KG2Button).GetComponentInChildren<Text>(true);
+		sure.yesText = Make.Button("Yes", list, "", sure.CallErase, KG2Button).GetComponentInChildren<Text>(true);
 		sure.firstSelected = no.gameObject;
 		files.areYouSurePanel = sure;
 
@@ -206,42 +175,42 @@ static class TitleScreenPanels {
 		p.mixer = mixer;
 		p.tsc = tsc;
 		p.mainMenuPanel = title;
-		list = Front.List("Options", p.transform);
-		p.musicSlider = Front.Slider("Music", list, out p.musicValue, out p.musicBorder, out p.musicPanel, p.UpdateMusicValue, p.SelectMusicBar, p.DeselectMusicBar);
-		p.sfxSlider = Front.Slider("SFX", list, out p.sfxValue, out p.sfxBorder, out p.sfxPanel, p.UpdateSFXValue, p.SelectSFXBar, p.DeselectSFXBar);
+		list = Make.List("Options", p.transform);
+		p.musicSlider = Make.Slider("Music", list, out p.musicValue, out p.musicBorder, out p.musicPanel, p.UpdateMusicValue, p.SelectMusicBar, p.DeselectMusicBar);
+		p.sfxSlider = Make.Slider("SFX", list, out p.sfxValue, out p.sfxBorder, out p.sfxPanel, p.UpdateSFXValue, p.SelectSFXBar, p.DeselectSFXBar);
 		p.musicSlider.minValue = p.sfxSlider.minValue = 0.0001f;
-		Transform row = Front.List("Resolution", list, true);
-		Front.Button("ResolutionPrev", row, "<", () => { Rewired.InputFeed.Hold("Interact", 0.1f); p.PrevRes(); }, KG2Button);
-		Front.Button("ResolutionNext", row, ">", () => { Rewired.InputFeed.Hold("Interact", 0.1f); p.NextRes(); }, KG2Button);
+		Transform row = Make.List("Resolution", list, true);
+		Make.Button("ResolutionPrev", row, "<", () => { Rewired.InputFeed.Hold("Interact", 0.1f); p.PrevRes(); }, KG2Button);
+		Make.Button("ResolutionNext", row, ">", () => { Rewired.InputFeed.Hold("Interact", 0.1f); p.NextRes(); }, KG2Button);
 		p.resolutionSettingText = Make.Text("ResolutionText", row);
-		Button full = Front.Button("Fullscreen", list, "Fullscreen", p.ToggleFullScreen, KG2Button);
-		p.checkMark = Front.Img("CheckMark", full.transform, Color.white);
-		Front.Button("Apply", list, "Apply", p.ApplyChanges, KG2Button);
-		Front.Button("SettingsBack", list, "Back", p.CallBack, KG2Button);
+		Button full = Make.Button("Fullscreen", list, "Fullscreen", p.ToggleFullScreen, KG2Button);
+		p.checkMark = Make.Img("CheckMark", full.transform, Color.white);
+		Make.Button("Apply", list, "Apply", p.ApplyChanges, KG2Button);
+		Make.Button("SettingsBack", list, "Back", p.CallBack, KG2Button);
 		p.firstSelected = p.musicSlider.gameObject;
 		title.optionsPanel = p;
 
-		tsc.faderPanelFG = title.faderPanelFG = files.faderFg = Front.Img("Fader", canvas, Color.black);
+		tsc.faderPanelFG = title.faderPanelFG = files.faderFg = Make.Img("Fader", canvas, Color.black);
 		Make.EventSystem();
 	}
 
 	[SceneBuilder("TitleScreenPanelsKG1")]
 	static void BuildKG1() {
 		KG1.SFXManager sfx = Make.Add<KG1.SFXManager>("SFXManager");
-		foreach (string s in new[] { "Confirm", "DialoguePop" }) Front.Sound(s, sfx.transform);
+		foreach (string s in new[] { "Confirm", "DialoguePop" }) Make.Sound(s, sfx.transform);
 		AudioMixer mixer = new AudioMixer { name = "Mixer" };
 		Transform canvas = Make.Canvas().transform;
 
 		KG1.TitleScreenPanel title = Front.Panel<KG1.TitleScreenPanel>("TitlePanel", canvas);
-		Transform list = Front.List("Buttons", title.transform);
-		title.firstSelected = Front.Button("Play", list, "Play", title.CallPlay).gameObject;
-		Front.Button("Options", list, "Options", title.CallOptions);
-		Front.Button("Credits", list, "Credits", title.CallCredits);
-		Front.Button("Quit", list, "Quit", title.CallQuit);
+		Transform list = Make.List("Buttons", title.transform);
+		title.firstSelected = Make.Button("Play", list, "Play", title.CallPlay).gameObject;
+		Make.Button("Options", list, "Options", title.CallOptions);
+		Make.Button("Credits", list, "Credits", title.CallCredits);
+		Make.Button("Quit", list, "Quit", title.CallQuit);
 
 		KG1.FileSelectPanel files = Front.Panel<KG1.FileSelectPanel>("FileSelectPanel", canvas);
 		files.titlePanel = title;
-		list = Front.List("Slots", files.transform);
+		list = Make.List("Slots", files.transform);
 		files.fileButtons = new KG1.UIFile[3];
 		files.fileTitles = new Text[3];
 		for (int i = 0; i < 3; i++) {
@@ -250,8 +219,8 @@ static class TitleScreenPanels {
 			files.fileTitles[i] = Make.Text("Title", files.fileButtons[i].transform, "File " + (i + 1));
 			files.fileTitles[i].color = Color.yellow;
 		}
-		files.eraseButton = Front.Button("Erase", list, "Erase", files.SetErasing);
-		Front.Button("Back", list, "Back", files.CallBack);
+		files.eraseButton = Make.Button("Erase", list, "Erase", files.SetErasing);
+		Make.Button("Back", list, "Back", files.CallBack);
 		files.firstSelected = files.fileButtons[0].gameObject;
 		title.fileSelectPanel = files;
 
@@ -259,32 +228,32 @@ static class TitleScreenPanels {
 		sure.areYouSureXML = Resources.Load<TextAsset>("XML/TitleScreen/AreYouSureKG1");
 		sure.fileSelectPanel = files;
 		sure.warningText = Make.Text("Warning", sure.transform);
-		list = Front.List("Buttons", sure.transform, true);
-		Button no = Front.Button("No", list, "", sure.CallBack);
+		list = Make.List("Buttons", sure.transform, true);
+		Button no = Make.Button("No", list, "", sure.CallBack);
 		sure.noText = no.GetComponentInChildren<Text>(true);
-		sure.yesText = Front.Button("Yes", list, "", sure.CallErase).GetComponentInChildren<Text>(true);
+		sure.yesText = Make.Button("Yes", list, "", sure.CallErase).GetComponentInChildren<Text>(true);
 		sure.firstSelected = no.gameObject;
 		files.areYouSurePanel = sure;
 
 		KG1.PanelBehavior credits = Front.Panel<KG1.PanelBehavior>("CreditsPanel", canvas);
 		Make.Text("Names", credits.transform, "Made by the Kindergarten team");
-		credits.firstSelected = Front.Button("CreditsBack", credits.transform, "Back", () => credits.CallClose(title)).gameObject;
+		credits.firstSelected = Make.Button("CreditsBack", credits.transform, "Back", () => credits.CallClose(title)).gameObject;
 		title.creditsPanel = credits;
 
 		// Volumes only: the first game's resolution steps read SteamTitleScreenBehavior's input.
 		KG1.SettingsPanel p = Front.Panel<KG1.SettingsPanel>("SettingsPanel", canvas);
 		p.mixer = mixer;
 		p.mainMenuPanel = title;
-		list = Front.List("Options", p.transform);
-		p.musicSlider = Front.Slider("Music", list, out p.musicValue, out p.musicBorder, out p.musicPanel, p.UpdateMusicValue, p.SelectMusicBar, p.DeselectMusicBar);
-		p.sfxSlider = Front.Slider("SFX", list, out p.sfxValue, out p.sfxBorder, out p.sfxPanel, p.UpdateSFXValue, p.SelectSFXBar, p.DeselectSFXBar);
+		list = Make.List("Options", p.transform);
+		p.musicSlider = Make.Slider("Music", list, out p.musicValue, out p.musicBorder, out p.musicPanel, p.UpdateMusicValue, p.SelectMusicBar, p.DeselectMusicBar);
+		p.sfxSlider = Make.Slider("SFX", list, out p.sfxValue, out p.sfxBorder, out p.sfxPanel, p.UpdateSFXValue, p.SelectSFXBar, p.DeselectSFXBar);
 		p.musicSlider.minValue = p.sfxSlider.minValue = 0.0001f;
-		Front.Button("Apply", list, "Apply", () => { p.ApplyChanges(); p.CallClose(title); });
-		Front.Button("SettingsBack", list, "Back", () => { p.CallBack(); p.CallClose(title); });
+		Make.Button("Apply", list, "Apply", () => { p.ApplyChanges(); p.CallClose(title); });
+		Make.Button("SettingsBack", list, "Back", () => { p.CallBack(); p.CallClose(title); });
 		p.firstSelected = p.musicSlider.gameObject;
 		title.optionsPanel = p;
 
-		title.faderPanelFG = files.faderFg = Front.Img("Fader", canvas, new Color(0f, 0f, 0f, 0f));
+		title.faderPanelFG = files.faderFg = Make.Img("Fader", canvas, new Color(0f, 0f, 0f, 0f));
 		Make.EventSystem();
 		// The title panel's Animator enters its open state as the scene loads.
 		title.gameObject.SetActive(true);
