@@ -10,9 +10,11 @@ public class SceneBuilder : Attribute {
 }
 
 public static class Builders {
-	/// <summary>Registers every [SceneBuilder] method of this program with the engine host.</summary>
+	/// <summary>Registers every [SceneBuilder] method of the loaded assemblies (this program, and a test's own scenes) with the engine host.</summary>
 	public static void RegisterAll() {
-		foreach (Type t in typeof(Builders).Assembly.GetTypes())
+		foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+		if (asm == typeof(Builders).Assembly || Array.Exists(asm.GetReferencedAssemblies(), r => r.Name == typeof(Builders).Assembly.GetName().Name))
+		foreach (Type t in asm.GetTypes())
 			foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				foreach (SceneBuilder a in m.GetCustomAttributes<SceneBuilder>()) {
 					MethodInfo method = m;

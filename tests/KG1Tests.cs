@@ -27,6 +27,14 @@ public class KG1Tests {
 
 	static GameObject Find(string name) => UnityEngine.EventSystems.UIInput.Find(name);
 
+	/// <summary>Opens the pause menu, clicks one of its buttons and waits; returns the screen then.</summary>
+	static string FromPause(string button, string wait = "0.5") {
+		Harness.Do("press Pause");
+		Harness.Do("wait 0.3");
+		Harness.Do("click " + button);
+		return Harness.Do("wait " + wait);
+	}
+
 	[Fact]
 	public void DialogueIsTypedWithItsMarkupAndSkippedByInteract() {
 		Day();
@@ -137,10 +145,7 @@ public class KG1Tests {
 		Assert.DoesNotContain("Restart Room", screen);
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
 
-		Harness.Do("press Pause");
-		Harness.Do("wait 0.3");
-		Harness.Do("click PauseSettings");
-		screen = Harness.Do("wait 0.5");
+		screen = FromPause("PauseSettings");
 		Assert.Contains("50%", screen);
 		Harness.Do("click SettingsApply");
 		screen = Harness.Do("wait 0.6");
@@ -153,10 +158,7 @@ public class KG1Tests {
 		Assert.DoesNotContain("Restart Room", screen);
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
 
-		Harness.Do("press Pause");
-		Harness.Do("wait 0.3");
-		Harness.Do("click PauseHelp");
-		screen = Harness.Do("wait 0.5");
+		screen = FromPause("PauseHelp");
 		Assert.Contains("Tutorial page 1", screen);
 		for (int i = 0; i < 5; i++) { Harness.Do("press Interact"); Harness.Do("wait 0.3"); }
 		screen = Harness.Do("wait 1.5");
@@ -169,10 +171,7 @@ public class KG1Tests {
 		Assert.Equal("Kindergarten", SceneManager.GetActiveScene().name);
 
 		Harness.Do("wait 4.2");
-		Harness.Do("press Pause");
-		Harness.Do("wait 0.3");
-		Harness.Do("click PauseQuit");
-		Harness.Do("wait 0.5");
+		FromPause("PauseQuit");
 		Assert.Equal("TitleScreenKG1", SceneManager.GetActiveScene().name);
 	}
 
@@ -190,10 +189,7 @@ public class KG1Tests {
 		Assert.Contains("Hint Unlocked!", Harness.Do("wait 0.6"));
 		Assert.DoesNotContain("Hint Unlocked!", Harness.Do("wait 1.5"));
 
-		Harness.Do("press Pause");
-		Harness.Do("wait 0.3");
-		Harness.Do("click PauseHints");
-		Harness.Do("wait 0.6");
+		FromPause("PauseHints", "0.6");
 		string screen = Harness.Do("click Hint8");
 		Assert.Contains("Cindy hint 2.", screen);
 		Assert.False(Save.newHints[7]);

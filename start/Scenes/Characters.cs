@@ -9,9 +9,9 @@ using UnityEngine;
 /// the period scenes where the code gives them a role. Day's period builder runs Place (a PeriodPart) after its own layout.
 /// </summary>
 public static class Characters {
-	// NPC[=class when not named after it], then "Period:Room[@x,y]" for each period the character is in (room-local positions;
-	// without one the characters of a room stand in a row
-	// along the bottom, clear of day's cast and the player's start).
+	// NPC[=class when not named after it], then "Period:Room[@x,y]" for each period the character is in
+	// (room-local; without a position the room's characters stand in a row along the bottom, clear of
+	// day's cast and the player's start).
 	static readonly string[] Cast = {
 		"Felix SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:Gym EndTime:SchoolYard",
 		"Ted SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:Gym EndTime:SchoolYard",
@@ -42,7 +42,23 @@ public static class Characters {
 
 	const string Parked = "Closet";
 
-	// Period, room, then the objects there that the characters' code finds by name:
+	// What the clips fire: animator (a character's name, '*' for every character, or an object's name),
+	// parameter (bool set true, or trigger), message to the animator's object, seconds into the clip.
+	static readonly string[] Clips = {
+		"* PushButton PickUpObject 0.3", "* IsPunching ReleaseItem 0.1", "* Kiss SetKissingExpression 0", "* Kiss PlayKissSound 0.3",
+		"* Kiss SetNeutralExpression 1", "* Snap SnapFingers 0.2", "Cindy IsPunching CauseFlinch 0.1", "Teacher IsAttacking CauseFlinch 0.4",
+		"Janitor IsAttacking HitWithMop 0.4", "LunchLady IsAttacking KillWithSpoon 0.4", "ScienceTeacher Shoot ShootCharacter 0.5",
+		"Creature1 Roar Roar 0.3", "Creature1 Lift StabPlayer 0.5", "Creature1 Lift CheckStab 0.5", "Creature1 Lift SprayBlood 1",
+		"Creature1 Lift ThrowPlayer 2", "ClawRoot Drop CheckGrab 1", "ClawRoot GrabFinal FinalGrab 1", "Beast Roar PlayRoar 0.3",
+		"PiranhaPlant Bite TakeBiteOutOfPlayer 0.5", "PiranhaPlant Bite PlayChewSound 0.8",
+	};
+
+	static void ClipEvents(Animator a, string owner) {
+		foreach (string[] c in Clips.Select(l => l.Split(' ')).Where(c => c[0] == owner || c[0] == "*" && a.GetComponentInParent<NPCBehavior>()))
+			a.OnParameter(c[1], true, c[2], float.Parse(c[3], System.Globalization.CultureInfo.InvariantCulture));
+	}
+
+	// Period (School: each of the school's), room, then the objects there that the characters' code finds by name:
 	// Name:kinds; each has a SpriteRenderer and a box trigger, kinds add c circle collider, o ObjectInteractable
 	// (its node in XML/Objects/<Room> is its start index @n), p ParticleSystem, m SpriteMask,
 	// a Animator, plus the gameplay script named after '+'.
@@ -62,12 +78,12 @@ public static class Characters {
 		"RecessTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess1 NuggetBloodPathCafeteriaRecess2 NuggetBloodHeadBang StevieCafeteriaTrigger",
 		"RecessTime DumbClassroom NuggetBloodPathDumbClass",
 		"RecessTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch",
-		"RecessTime Underground CreatureTrigger",
-		"RecessTime ScienceClassroom DeadDannerScene PiranhaPlant:+PiranhaPlantBehavior",
+		"RecessTime Underground CreatureTrigger PlayerHeadBloodStream:p PlayerHeadBloodExplosion:p PlayerHeadBloodSplatter:p ArmBladeMask:m LilyHeadBloodSplatter:p",
+		"RecessTime ScienceClassroom DeadDannerScene PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents",
 		"RecessTime JanitorCloset BobBloodPuddle BobBloodStains ChainsawShelfProp",
 		"RecessTime Dumpster DumpsterOpenLeft DumpsterOpenRight Splat:+SplatNoiseMaker",
 		"SupportTime Gym DodgeballMiddle:c+Dodgeball NuggetDownstairsBloodGym",
-		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o MagnetBase:o PottedPlant:o PiranhaPlant:+PiranhaPlantBehavior",
+		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o MagnetBase:o PottedPlant:o PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents",
 		"SupportTime Dumpster DeadBodyBags Gate GooTrigger StevieBody StevieSplatter DumpsterOpenLeft DumpsterOpenRight",
 		"SupportTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess2",
 		"SupportTime Recess RecessBloodTrail1 RecessBloodTrail2",
@@ -75,8 +91,8 @@ public static class Characters {
 		"SupportTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch",
 		"EndTime SchoolYard BobAxeInHand TeacherExplodedBody:+ExplodedBodyBehavior",
 		"LairTime Lair Atomizer:+NPCAtomizer",
-		"Lair2Time Lair Beast:a+BeastBehavior Red_Claw:a+ClawAnimationEvents Atomizer:+NPCAtomizer AcidPoolRise:p WalkWay JackHammerObject",
-		"EndOfWorldTime SchoolYard Woods:+WoodsBehavior",
+		"Lair2Time Lair Beast:a+BeastBehavior+BeastAnimationEvents Red_Claw/ClawRoot:a+ClawAnimationEvents Green_Claw/ClawRoot:a+ClawAnimationEvents Blue_Claw/ClawRoot:a+ClawAnimationEvents Atomizer:+NPCAtomizer AcidPoolRise:p WalkWay JackHammerObject RedSwitch:o Creature1Explosion:p Creature1Stream:p Creature3Explosion:p Creature3Stream:p RubbleParticles:p",
+		"School Woods WoodsPath:+WoodsBehavior",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
@@ -99,7 +115,7 @@ public static class Characters {
 			Vector3 pos = at.Length > 1 ? V(at[1]) : new Vector3(-2.4f + 0.4f * (row[r] % 12), -1.2f - 0.25f * (row[r] / 12));
 			Npc(id[0], RoomOf(rooms, r).transform.Find("NPCs"), pos, id.Length > 1 ? id[1] : id[0]);
 		}
-		foreach (string line in Props.Where(l => l.StartsWith(p + " "))) {
+		foreach (string line in Props.Where(l => l.StartsWith(p + " ") || School(t) && l.StartsWith("School "))) {
 			string[] w = line.Split(' ');
 			Transform room = RoomOf(rooms, (Room)Enum.Parse(typeof(Room), w[1])).transform;
 			for (int i = 2; i < w.Length; i++) Prop(room, w[i].Replace('_', ' ')).localPosition = new Vector3(-2.6f + 0.25f * i, 0f);
@@ -135,9 +151,6 @@ public static class Characters {
 		GameObject root = Make.Go(name + "Root", g.transform);
 		Animator a = root.AddComponent<Animator>();
 		root.AddComponent<AnimationEvents>();
-		// The pick up clip takes the item at its middle; the throw clip lets go of it.
-		a.OnParameter("PushButton", true, "PickUpObject", 0.3f);
-		a.OnParameter("IsPunching", true, "ReleaseItem", 0.1f);
 		foreach (string b in new[] { "headBone/head", "bodyBone/body", "bodyBone/armRightBone/armRight", "bodyBone/armLeftBone/armLeft", "legRightBone/legRight", "legLeftBone/legLeft",
 			"armLeftBone/armLeft", "armRightBone/armRight", "armRight", "body", "bodyBone/body/New bone" })
 			Path(root.transform, b).AddComponent<SpriteRenderer>();
@@ -146,8 +159,12 @@ public static class Characters {
 		shadow.AddComponent<BoxCollider2D>().enabled = false;
 		Path(g.transform, "ScorchMark").AddComponent<SpriteRenderer>();
 		Type type = typeof(NPCBehavior).Assembly.GetType("KG2." + (cls ?? name)) ?? typeof(NPCBehavior);
-		if (type == typeof(CreatureBehavior)) root.AddComponent<CreatureAnimationEvents>();
+		if (type == typeof(CreatureBehavior)) {
+			root.AddComponent<CreatureAnimationEvents>();
+			Make.Go("armBlade", root.transform);
+		}
 		NPCBehavior n = (NPCBehavior)g.AddComponent(type);
+		ClipEvents(a, name);
 		n.dialogueColor = Color.white;
 		return n;
 	}
@@ -163,14 +180,13 @@ public static class Characters {
 		if (kinds.Contains('c')) g.AddComponent<CircleCollider2D>();
 		if (kinds.Contains('p')) g.AddComponent<ParticleSystem>();
 		if (kinds.Contains('m')) g.AddComponent<SpriteMask>().enabled = false;
-		if (kinds.Contains('a')) g.AddComponent<Animator>();
+		if (kinds.Contains('a')) ClipEvents(g.AddComponent<Animator>(), g.name);
 		if (kinds.Contains('o')) {
 			ObjectInteractable o = g.AddComponent<ObjectInteractable>();
 			o.triggeredEvent = new ObjectInteractable.MyEvent();
 			if (w[1].Contains('@')) o.startIndex = int.Parse(w[1].Split('@')[1]);
 		}
-		if (w[1].Contains('+')) {
-			string s = w[1].Split('+')[1];
+		foreach (string s in w[1].Split('@')[0].Split('+').Skip(1)) {
 			Type type = typeof(NPCBehavior).Assembly.GetType("KG2." + s) ?? typeof(NPCBehavior).Assembly.GetType(s);
 			if (type == typeof(Dodgeball)) g.AddComponent<Rigidbody2D>().gravityScale = 0f;
 			Component c = g.AddComponent(type);

@@ -58,7 +58,7 @@ public class OptionShown : MonoBehaviour {
 /// The scene every day runs in: camera, UI (dialogue, options, inventory, money, apples, fader, Tuesday panel and
 /// the menus of KG2Panels), audio, the managers and the EnvironmentController, which Starts after the UI and camera.
 /// </summary>
-static class MasterScene {
+public static class MasterScene {
 	public static readonly string[] Sounds = ("AcidDoorOpen AppleBite Bang BasicHit BeastMoan BeastRoar BeastSuck BeastTheme Beep Bees Bell " +
 		"BloodGush Bubbling CardAppear CatPop CatScream CeilingBreak ChaChing Chainsaw ClawMove Confirm CreatureEating CreatureRoar " +
 		"DeathTone Debris DialoguePop DialoguePopQuiet DialoguePopQuiet3 DodgeballHit DrawCard DumpsterBang DumpsterClose DumpsterOpen " +
@@ -118,9 +118,10 @@ static class MasterScene {
 		Make.Add<DayLoader>("DayLoader").waiting = waiting;
 	}
 
-	// The parts UIController.Start finds by name: the dialogue panel (text and face), twelve inventory slots, the
-	// money text, six option rows (selecting one sets currentOption, clicking one chooses it) and five apples.
-	static GameObject BuildUI() {
+	/// <summary>The parts UIController.Start finds by name under a "UI" canvas: the dialogue panel (text and face), the
+	/// inventory slots, the money text, six option rows (selecting one sets currentOption; option adds to each row)
+	/// and five apples.</summary>
+	public static UIController DialogueUI(int slots, System.Action<OptionBehavior, int> option = null) {
 		GameObject canvas = Make.Canvas("UI");
 		UIController ui = canvas.AddComponent<UIController>();
 		GameObject panel = Make.Go("DialoguePanel", canvas.transform, true);
@@ -129,25 +130,17 @@ static class MasterScene {
 		Make.Add<Image>("Face", panel.transform);
 
 		Transform items = Make.Go("ItemsPanel", Make.Go("Inventory", canvas.transform, true).transform, true).transform;
-		for (int i = 0; i < 12; i++) {
+		for (int i = 0; i < slots; i++) {
 			Transform slot = Make.Go("Slot" + i, items, true).transform;
 			Make.Add<Image>("Back", slot);
 			Make.Add<Image>("Icon", slot);
 		}
-		items.gameObject.AddComponent<Shown>().Text = () => {
-			List<string> held = new List<string>();
-			foreach (Transform s in items)
-				if (s.gameObject.activeSelf && s.GetChild(1).GetComponent<Image>().sprite) held.Add(s.GetChild(1).GetComponent<Image>().sprite.name);
-			return held.Count > 0 ? "Items: " + string.Join(", ", held) : "";
-		};
 		Make.Text("MoneyText", canvas.transform);
-		ui.moneyIcon = Art("Items/", "Money");
 
 		GameObject options = Make.Go("DialogueOptionsPanel", canvas.transform, true);
 		options.AddComponent<CanvasGroup>();
 		for (int i = 0; i < 6; i++) {
 			GameObject o = Make.Go("Option" + (i + 1), options.transform, true);
-			((RectTransform)o.transform).anchoredPosition = new Vector2(0f, -60f * i);
 			o.AddComponent<Image>();
 			o.AddComponent<LayoutElement>();
 			OptionBehavior ob = o.AddComponent<OptionBehavior>();
@@ -157,17 +150,35 @@ static class MasterScene {
 			ob.itemIcon = Make.Add<Image>("ItemIcon", o.transform);
 			ob.actionIcon = Make.Add<Image>("ActionIcon", o.transform);
 			int index = i;
-			EventTrigger.Entry select = new EventTrigger.Entry { eventID = EventTriggerType.Select };
-			select.callback.AddListener(d => ui.SetCurrentOption(index));
-			o.AddComponent<EventTrigger>().triggers.Add(select);
-			o.AddComponent<OptionShown>();
-			((Button)ob.selectable).onClick.AddListener(() => Object.FindObjectOfType<PlayerController>().ChooseOption());
+			Make.OnEvent(o, EventTriggerType.Select, () => ui.SetCurrentOption(index));
+			option?.Invoke(ob, i);
 		}
 
 		Transform apples = Make.Go("ApplePanel", canvas.transform, true).transform;
 		for (int i = 0; i < 5; i++)
 			Make.Add<Image>("Icon", Make.Go("Apple" + i, apples, true).transform);
 		ui.applePanel = apples;
+		return ui;
+	}
+
+	// MasterScene's UI: the dialogue parts with twelve slots and rows that show only while choosable and choose on a
+	// click, what is held and the apples printed, the Tuesday panel, KG2Panels' menus and the faders.
+	static GameObject BuildUI() {
+		UIController ui = DialogueUI(12, (ob, i) => {
+			ob.rectTransform.anchoredPosition = new Vector2(0f, -60f * i);
+			ob.gameObject.AddComponent<OptionShown>();
+			((Button)ob.selectable).onClick.AddListener(() => Object.FindObjectOfType<PlayerController>().ChooseOption());
+		});
+		GameObject canvas = ui.gameObject;
+		Transform items = canvas.transform.Find("Inventory/ItemsPanel");
+		items.gameObject.AddComponent<Shown>().Text = () => {
+			List<string> held = new List<string>();
+			foreach (Transform s in items)
+				if (s.gameObject.activeSelf && s.GetChild(1).GetComponent<Image>().sprite) held.Add(s.GetChild(1).GetComponent<Image>().sprite.name);
+			return held.Count > 0 ? "Items: " + string.Join(", ", held) : "";
+		};
+		ui.moneyIcon = Art("Items/", "Money");
+		Transform apples = ui.applePanel;
 		apples.gameObject.AddComponent<Shown>().Text = () => {
 			int n = 0;
 			foreach (Transform a in apples) if (a.localScale.x > 0.5f) n++;
@@ -186,11 +197,9 @@ static class MasterScene {
 
 		KG2Panels.Build(canvas.transform, ui);
 
-		ui.fadeBackgroundPanel = Make.Add<Image>("FadeBackground", canvas.transform);
-		ui.fadeBackgroundPanel.color = new Color(0f, 0f, 0f, 0f);
+		ui.fadeBackgroundPanel = Make.Img("FadeBackground", canvas.transform, new Color(0f, 0f, 0f, 0f));
 		ui.fadeBackgroundPanel.gameObject.SetActive(false);
-		ui.faderPanel = Make.Add<Image>("Fader", canvas.transform);
-		ui.faderPanel.color = Color.black;
+		ui.faderPanel = Make.Img("Fader", canvas.transform, Color.black);
 		return canvas;
 	}
 }

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using KG2;
-using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 /// <summary>
 /// A one-room period for the dialogue tests: the player, one NPC ("TestKid") and one box, with the
@@ -15,7 +12,7 @@ static class KG2TestRoomScene {
 	[SceneBuilder("KG2TestRoom")]
 	static void Build() {
 		Make.Add<Camera>("Main Camera").gameObject.AddComponent<CameraController>();
-		BuildUI();
+		MasterScene.DialogueUI(6);
 		Make.EventSystem();
 		AudioSource music = Make.Add<AudioSource>("MusicManager");
 		AudioController audio = Make.Add<AudioController>("AudioController");
@@ -68,47 +65,5 @@ static class KG2TestRoomScene {
 		env.Items = new Sprite[0];
 		env.inventory = new List<Item>();
 		env.currentActions = 5;
-	}
-
-	// The parts UIController.Start finds by name, six option rows whose selection sets
-	// UIController.currentOption, and five apples.
-	static void BuildUI() {
-		GameObject canvas = Make.Canvas("UI");
-		UIController ui = canvas.AddComponent<UIController>();
-		GameObject panel = Make.Go("DialoguePanel", canvas.transform, true);
-		panel.AddComponent<Image>();
-		Make.Add<TextMeshProUGUI>("DialogueText", panel.transform);
-		Make.Add<Image>("Face", panel.transform);
-
-		Transform items = Make.Go("ItemsPanel", Make.Go("Inventory", canvas.transform, true).transform, true).transform;
-		for (int i = 0; i < 6; i++) {
-			Transform slot = Make.Go("Slot" + i, items, true).transform;
-			Make.Add<Image>("Back", slot);
-			Make.Add<Image>("Icon", slot);
-		}
-		Make.Text("MoneyText", canvas.transform);
-
-		GameObject options = Make.Go("DialogueOptionsPanel", canvas.transform, true);
-		options.AddComponent<CanvasGroup>();
-		for (int i = 0; i < 6; i++) {
-			GameObject o = Make.Go("Option" + (i + 1), options.transform, true);
-			o.AddComponent<Image>();
-			o.AddComponent<LayoutElement>();
-			OptionBehavior ob = o.AddComponent<OptionBehavior>();
-			ob.rectTransform = o.GetComponent<RectTransform>();
-			ob.selectable = o.AddComponent<Button>();
-			ob.optionText = Make.Text("Text", o.transform);
-			ob.itemIcon = Make.Add<Image>("ItemIcon", o.transform);
-			ob.actionIcon = Make.Add<Image>("ActionIcon", o.transform);
-			int index = i;
-			EventTrigger.Entry select = new EventTrigger.Entry { eventID = EventTriggerType.Select };
-			select.callback.AddListener(d => ui.SetCurrentOption(index));
-			o.AddComponent<EventTrigger>().triggers.Add(select);
-		}
-
-		Transform apples = Make.Go("ApplePanel", canvas.transform, true).transform;
-		for (int i = 0; i < 5; i++)
-			Make.Add<Image>("Icon", Make.Go("Apple" + i, apples, true).transform);
-		ui.applePanel = apples;
 	}
 }
