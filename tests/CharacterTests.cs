@@ -49,7 +49,7 @@ public class CharacterTests {
 				TimeOfDay.SupportTime, TimeOfDay.EndTime, TimeOfDay.LairTime, TimeOfDay.Lair2Time, TimeOfDay.EndOfWorldTime }) {
 			Env.ChangeScene(t.ToString());
 			Harness.Do("wait 1");
-			Assert.Equal(t, Object.FindObjectOfType<WorldEventManager>().time);
+			Assert.Equal(t, Time);
 			NPCBehavior[] npcs = Object.FindObjectsOfType<NPCBehavior>();
 			Assert.True(npcs.Length > 0, t.ToString());
 			foreach (NPCBehavior n in npcs)
