@@ -30,9 +30,11 @@ public class MenuTests {
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
 	}
 
-	/// <summary>Stands beside a bedroom object and uses it.</summary>
+	/// <summary>Stands beside a bedroom object, uses it and takes its first option, which opens the object's menu.</summary>
 	static void Use(string obj) {
 		Player.transform.position = GameObject.Find(obj).transform.position - new Vector3(0.12f, 0f, 0f);
+		Harness.Do("press Interact");
+		Harness.Do("wait 2");
 		Harness.Do("press Interact");
 		Harness.Do("wait 0.5");
 		Assert.Equal(PlayerState.PauseState, Player.GetPlayerState());

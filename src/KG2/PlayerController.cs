@@ -188,9 +188,14 @@ namespace KG2
         }
 
         #region State
+        // While a menu holds the player (PauseState), a state set behind it (HideOptions ending the
+        // talk whose option opened the menu) becomes the one the menu restores on close.
         public void SetPlayerState(PlayerState s)
         {
-            mState = s;
+            if (mState == PlayerState.PauseState && s != PlayerState.PauseState)
+                mStoredState = s;
+            else
+                mState = s;
         }
 
         public PlayerState GetPlayerState()

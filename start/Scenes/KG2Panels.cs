@@ -350,8 +350,7 @@ public static class KG2Panels {
 	}
 
 	/// <summary>The end of the day: once the school yard has faded in at EndTime, the gathering and closing talk run.
-	/// The player wears the hair and outfit art the wardrobe chooses from. In the bedroom, the wardrobe, card shelf, item chest and mission map open their menus when used (their event
-	/// replaces the talk, so the menu stores the walking state it restores on close).</summary>
+	/// The player wears the hair and outfit art the wardrobe chooses from.</summary>
 	[PeriodPart]
 	static void Menus(TimeOfDay t, System.Collections.Generic.Dictionary<Room, RoomEventManager> rooms) {
 		if (t == TimeOfDay.EndTime)
@@ -360,15 +359,6 @@ public static class KG2Panels {
 			p.hairStyles = Arts("Hair", 30);
 			p.outfits = Arts("Outfit", 30);
 			p.arms = Arts("Arm", 30);
-		}
-		if (t != TimeOfDay.BedroomTime) return;
-		Transform objects = rooms[Room.Bedroom].transform.Find("Interactables");
-		string[] names = { "Wardrobe", "Bookshelf", "ItemChest", "MissionMap" };
-		Action<UIController>[] opens = { u => u.OpenWardrobe(), u => u.OpenMonstermon(), u => u.OpenUnlockables(), u => u.OpenMissionMap() };
-		for (int i = 0; i < names.Length; i++) {
-			Transform o = objects.Find(names[i]);
-			Action<UIController> open = opens[i];
-			if (o) o.GetComponent<ObjectInteractable>().triggeredEvent.AddListener(() => open(UnityEngine.Object.FindObjectOfType<UIController>()));
 		}
 	}
 }
