@@ -27,6 +27,14 @@ public static class StartApp {
 		Host.Frame();
 	}
 
+	/// <summary>A UI submit comes from the Interact button: it is held for 0.1 s and the UI acts in its first frame.</summary>
+	static void WithInteract(Action ui) {
+		InputFeed.Hold("Interact", 0.1f);
+		Action once = null;
+		Host.FrameStart += once = () => { Host.FrameStart -= once; ui(); };
+		Host.RunSeconds(0.1f);
+	}
+
 	/// <summary>Runs one command line and returns what the screen shows after it.</summary>
 	public static string Command(string line) {
 		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -36,12 +44,12 @@ public static class StartApp {
 			case "press": InputFeed.Press(w[1]); Host.RunSeconds(0.1f); break;
 			case "hold": InputFeed.Hold(w[1], F(w[2])); Host.RunSeconds(F(w[2])); break;
 			case "axis": InputFeed.SetAxis(w[1], F(w[2]), F(w[3])); Host.RunSeconds(F(w[3])); break;
-			case "submit": UIInput.Submit(); Host.RunSeconds(0.1f); break;
+			case "submit": WithInteract(UIInput.Submit); break;
 			case "up": Move(0, 1); break;
 			case "down": Move(0, -1); break;
 			case "left": Move(-1, 0); break;
 			case "right": Move(1, 0); break;
-			case "click": UIInput.Click(arg); Host.RunSeconds(0.1f); break;
+			case "click": WithInteract(() => UIInput.Click(arg)); break;
 			case "hover": UIInput.Hover(arg); Host.Frame(); break;
 			case "wait": Host.RunSeconds(F(w[1])); break;
 			case "screen": break;

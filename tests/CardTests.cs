@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using DialogueTreeKG2;
 using KG2;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -45,18 +44,21 @@ public class CardTests {
 		Harness.Do("wait 1");
 	}
 
-	/// <summary>kg2's test room: its NPC's battle node runs StartMonstermonBattle, as a day's opponent does.</summary>
+	/// <summary>kg2's test room: the player talks to its NPC at its battle node (3), whose FunctionCall runs
+	/// StartMonstermonBattle when the node is continued, as a day's opponent does.</summary>
 	static NPCBehavior Battle(bool tutorialDone) {
 		Harness.Begin("KG2TestRoom");
-		new GameObject("Transition").AddComponent<SimpleBlit>().TransitionMaterial = Resources.Load<Material>("Transition");
 		SaveData s = EnvironmentController.Instance.saveFile;
 		for (int i = 0; i < 10; i++) s.deck[i] = i;
 		s.playedMonstermonTutorial = tutorialDone;
 		NPCBehavior kid = NPCManager.instance.GetNPC("TestKid");
-		kid.dialogue.Nodes[445] = new DialogueNode("Better luck next time.") { NodeID = 445 };
-		kid.dialogue.Nodes[450] = new DialogueNode("Good game!") { NodeID = 450 };
+		kid.SetCurrentConversation(3);
+		Harness.Do("wait 1");
+		Object.FindObjectOfType<PlayerController>().transform.localPosition = new Vector3(-0.1f, 0f);
 		Random.InitState(1);
-		kid.Invoke("StartMonstermonBattle", 0f); // what the battle node's FunctionCall does
+		Harness.Do("press Interact");
+		Harness.Do("wait 2");
+		Harness.Do("press Interact");
 		return kid;
 	}
 
@@ -91,18 +93,37 @@ public class CardTests {
 		Assert.Contains("Better luck next time.", screen);
 	}
 
+	/// <summary>A day in the bedroom with twelve cards owned (the last three new) and nine in the deck; the shelf's first
+	/// option opens the deck panel.</summary>
 	[Fact]
-	public void DeckPanelAddsRemovesShowsAndSaves() {
-		Harness.Begin("MonstermonPanelTest");
-		SaveData s = EnvironmentController.Instance.saveFile;
+	public void DeckPanelFromTheShelfAddsRemovesShowsAndSaves() {
+		Steamworks.SteamUserStats.Reset();
+		Harness.FreshData();
+		SaveData s = new SaveData(0) { newFile = false, itemTutorial = true, toldAboutDeck = true };
+		for (int i = 0; i < 50; i++) {
+			s.Monstermon[i] = i < 12;
+			s.newMonstermon[i] = i >= 9;
+			if (i < 10) s.deck[i] = i < 9 ? i : -1;
+		}
+		SaveLoadFile.SaveKG2(s, 0);
+		Harness.Begin("MasterScene", true);
+		Harness.Do("wait 5");
+		PlayerController player = Object.FindObjectOfType<PlayerController>();
+		player.transform.position = GameObject.Find("Bookshelf").transform.position - new Vector3(0.12f, 0f, 0f);
+		Harness.Do("press Interact");
+		Harness.Do("wait 2");
+		Harness.Do("press Interact");
 		Assert.Contains("Description: \"Celestial Slug, a Blue Magical Monstermon.\"", Harness.Do("wait 1"));
+		s = EnvironmentController.Instance.saveFile;
 		string screen = Harness.Do("click Card10");
 		Assert.Equal(9, s.deck[9]);
 		Assert.False(s.newMonstermon[9]);
 		Assert.DoesNotContain("Card10/ButtonColor/ButtonBorder/Text", screen);
 		Assert.Contains("TenthMonstermon", Steamworks.SteamUserStats.Achievements);
+		AudioSource failed = GameObject.Find("AudioController/Failed").GetComponent<AudioSource>();
+		int n = failed.OneShots.Count;
 		Harness.Do("click Card11");
-		Assert.Single(GameObject.Find("AudioController/Failed").GetComponent<AudioSource>().OneShots);
+		Assert.Equal(n + 1, failed.OneShots.Count);
 		Harness.Do("click Slot02");
 		Assert.Equal(-1, s.deck[1]);
 		Harness.Do("click Card11");
@@ -112,7 +133,8 @@ public class CardTests {
 		Assert.Contains("Description: \"Dune Worm is found somewhere in the school.\"", Harness.Do("right"));
 		Harness.Do("click Back");
 		Harness.Do("wait 1");
-		SaveData saved = SaveLoadFile.LoadKG2(s.SaveSlot);
+		Assert.Equal(PlayerState.WalkState, player.GetPlayerState());
+		SaveData saved = SaveLoadFile.LoadKG2(0);
 		Assert.Equal(new[] { 0, 10, 2, 3, 4, 5, 6, 7, 8, 9 }, saved.deck);
 		Assert.False(saved.newMonstermon[9]);
 	}

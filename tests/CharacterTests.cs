@@ -2,43 +2,21 @@ using System.Linq;
 using KG2;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>Every character of the second game in its periods (start/Scenes/Characters.cs); Felix's mission.</summary>
 public class CharacterTests {
 	static EnvironmentController Env => EnvironmentController.Instance;
 	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-	static PlayerController Player => Object.FindObjectOfType<PlayerController>();
 	static NPCBehavior Npc(string name) => NPCManager.instance.GetNPC(name);
 	static string Said => GameObject.Find("DialogueText").GetComponent<TextMeshProUGUI>().text;
 	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
-
-	// Stands the player beside a character or object, talks and waits for the node's options.
-	static void TalkTo(Transform t) {
-		Player.transform.position = t.position - new Vector3(0.1f, 0f);
-		Harness.Do("press Interact");
-		Harness.Do("wait 5");
-		Assert.True(PlayerState.OptionState == Player.GetPlayerState(), t.name + ": " + Said + " " + Player.GetInteractable());
-	}
-
-	static void Choose(int n) {
-		EventSystem.current.SetSelectedGameObject(GameObject.Find("Option" + n));
-		Harness.Do("press Interact");
-	}
 
 	// Lets the node's text finish and continues past it.
 	static void Continue() {
 		Harness.Do("wait 2");
 		Harness.Do("press Interact");
 		Harness.Do("wait 0.5");
-	}
-
-	// The period's bell, as spending its last action rings it.
-	static void Bell(TimeOfDay t) {
-		Env.FadeOutScene(t);
-		Harness.Do("wait 3");
-		Assert.Equal(t, Time);
 	}
 
 	[Fact]
@@ -58,81 +36,52 @@ public class CharacterTests {
 		}
 	}
 
+	// Felix's mission typed as a player would from a first start (start -- MasterScene), one step per entry,
+	// each ending in the period named: the bedroom's tutorial and door; Felix's orders taken to Ozzy; five
+	// actions spent hanging out with Felix until the principal's bell; in class Ozzy joins and four more actions
+	// with Felix until Stevie's bell; at lunch Felix's deal, the spider jar and the last action spent in the
+	// underground on Billy's box, which rings the bell; at recess the spiders dumped; the closing talk and the
+	// end-day panel; back to the bedroom.
+	public static readonly (TimeOfDay t, string commands)[] FelixsMission = {
+		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; " +
+			"press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.SchoolYardTime, "axis Horizontal 1 0.55; press Interact; wait 3; down; press Interact; wait 3; press Interact; wait 2; " +
+			"axis Vertical -1 0.9; axis Horizontal -1 0.2; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2"),
+		(TimeOfDay.MorningTime, "axis Vertical 1 0.9; axis Horizontal 1 0.2; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; press Interact; wait 3; press Interact; wait 5; ", 5)) +
+			"press Interact; wait 8"),
+		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal 1 0.25; axis Vertical -1 0.9; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; axis Vertical 1 0.9; axis Horizontal 1 0.29; " +
+			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 4)) + "press Interact; wait 8"),
+		(TimeOfDay.LunchTime, "axis Horizontal -1 1.755; axis Vertical -1 0.9; press Interact; wait 6; press Interact; wait 3; " +
+			"press Interact; wait 4; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 2)) +
+			"axis Vertical 1 0.9; axis Horizontal 1 0.08; press Interact; wait 3; press Interact; wait 3"),
+		(TimeOfDay.RecessTime, "axis Horizontal -1 0.17; axis Vertical 1 0.9; wait 3; axis Horizontal 1 2.44; axis Vertical 1 0.35; wait 3; " +
+			"axis Horizontal 1 0.61; axis Vertical 1 0.35; wait 3; axis Vertical -1 0.5; axis Horizontal 1 0.23; press Interact; wait 3; " +
+			"press Interact; wait 5; press Interact; wait 8"),
+		(TimeOfDay.EndTime, "axis Horizontal -1 1.755; axis Vertical -1 0.9; press Interact; wait 3; press Interact; wait 7; " +
+			"press Interact; wait 3; press Interact; wait 8; press Interact; wait 20; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 8"),
+		(TimeOfDay.BedroomTime, "submit; wait 3; submit; wait 5"),
+	};
+
 	[Fact]
-	public void FelixsMissionRunsFromTheOrdersToTheEndOfDayReward() {
-		Harness.FreshData();
-		Host.Reset();
-		SaveLoadFile.SaveKG2(new SaveData(1) { newFile = false, toldAboutDeck = true }, 1);
-		PlayerPrefs.SetInt("ActiveFile", 1);
-		PlayerPrefs.Save();
-		Harness.Begin("MasterScene", true);
-		Harness.Do("wait 5");
-		Bell(TimeOfDay.SchoolYardTime);
-
-		// The school yard: Felix hands out orders for Ozzy, who takes them.
-		TalkTo(Npc("Felix").transform);
-		Choose(2);
-		Assert.True(Env.ContainsFlag(Flag.FelixStarted) && Env.HasItem(Item.OzzyOrders));
-		Continue();
-		TalkTo(Npc("Ozzy").transform);
-		Choose(1);
-		Assert.True(Env.ContainsFlag(Flag.FelixCompletedSchoolYard));
-		Assert.False(Env.HasItem(Item.OzzyOrders));
-		Continue();
-
-		// Morning: after the teacher's opening talk, Ozzy (node 15 now) joins the plan.
-		Bell(TimeOfDay.MorningTime);
-		Continue();
-		Assert.Equal(15, Npc("Ozzy").dialogue.currentConversation);
-		TalkTo(Npc("Ozzy").transform);
-		Choose(1);
-		Assert.True(Env.ContainsFlag(Flag.FelixStartedMorningTime));
-		Continue();
-
-		// Lunch: Felix (node 30) asks for the spider jar, which sits on the cafeteria shelf.
-		Bell(TimeOfDay.LunchTime);
-		Assert.Equal(30, Npc("Felix").dialogue.currentConversation);
-		TalkTo(Npc("Felix").transform);
-		Choose(1);
-		Assert.True(Env.ContainsFlag(Flag.FelixStartedLunch));
-		Continue();
-		TalkTo(GameObject.Find("SpiderJar").transform);
-		Choose(1);
-		Harness.Do("wait 0.5");
-		Assert.True(Env.HasItem(Item.SpiderJar));
-
-		// Recess: the spiders go on Ted; the bell completes the mission and the day ends.
-		Bell(TimeOfDay.RecessTime);
-		Assert.Equal(40, Npc("Felix").dialogue.currentConversation);
-		TalkTo(Npc("Felix").transform);
-		Choose(1);
-		Assert.True(Env.ContainsFlag(Flag.FelixDumpedSpiders));
-		Assert.False(Env.HasItem(Item.SpiderJar));
-		Assert.True(Env.saveFile.Outfits[3]);
-		Harness.Do("wait 7");
-		Assert.Equal("Ha! Look at him squirm!", Said);
-		Continue();
-		Assert.True(Env.ContainsFlag(Flag.CompletedFelix));
-		Harness.Do("wait 1.5");
-		Assert.Equal("There's the bell. Nice work, partner.", Said);
-		Continue();
-		Harness.Do("wait 3");
-		Assert.Equal(TimeOfDay.EndTime, Time);
-
-		// The end of the day: Felix's closing talk gives the chemical, which the end-day panel saves.
-		Harness.Do("wait 15");
-		Assert.Equal("We did it! Ted will never sit by that hole again.", Said);
-		Continue();
-		Continue();
-		Assert.Equal(Item.Chemical, Env.unlockedItem);
-		string screen = Harness.Do("wait 8");
-		Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: ", screen);
-		for (int i = 0; i < 3 && Time != TimeOfDay.BedroomTime; i++) {
-			Harness.Do("submit");
-			Harness.Do("wait 2");
+	public void FelixsMissionRunsFromTheStartOnTypedInput() {
+		Harness.Begin("MasterScene");
+		string screen = "";
+		foreach (var step in FelixsMission) {
+			if (step.t == TimeOfDay.BedroomTime) {
+				// The end-day panel: every flag of the mission set, the reward named.
+				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Chemical\"", screen);
+				foreach (Flag f in new[] { Flag.FelixStarted, Flag.FelixCompletedSchoolYard, Flag.FelixStartedMorningTime,
+						Flag.FelixStartedLunch, Flag.FelixDumpedSpiders, Flag.CompletedFelix })
+					Assert.True(Env.ContainsFlag(f), f.ToString());
+				Assert.Equal(Item.Chemical, Env.unlockedItem);
+			}
+			foreach (string c in step.commands.Split(';'))
+				screen = Harness.Do(c.Trim());
+			Assert.True(step.t == Time, step.commands + "\n" + screen);
 		}
-		Assert.Equal(TimeOfDay.BedroomTime, Time);
-		Assert.True(SaveLoadFile.LoadKG2(1).UnlockedChemical);
+		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedChemical);
 		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
 	}
 

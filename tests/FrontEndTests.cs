@@ -5,12 +5,6 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 public class FrontEndTests {
-	/// <summary>Blank stand-ins for the scenes a started game loads, until their builders are registered.</summary>
-	static FrontEndTests() {
-		foreach (string s in new[] { "Kindergarten", "MasterScene", "BedroomTime", "SchoolYardTime" })
-			if (!Host.HasScene(s)) Host.RegisterScene(s, () => { });
-	}
-
 	static string Selected {
 		get { GameObject g = EventSystem.current.currentSelectedGameObject; return g ? g.name : null; }
 	}

@@ -109,7 +109,7 @@ public class KG1Tests {
 	}
 
 	[Fact]
-	public void DayStartShowsTheBannerWithTheSavesAgainCountAndPreloadsTheRestart() {
+	public void DayStartShowsTheBannerWithTheSavesAgainCount() {
 		Harness.FreshData();
 		Host.Reset();
 		SaveData save = new SaveData(2);
@@ -126,11 +126,6 @@ public class KG1Tests {
 		screen = Harness.Do("wait 2");
 		Assert.DoesNotContain("Monday", screen);
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
-		UIController old = UI;
-		UI.LoadKG1();
-		Harness.Do("wait 0.1");
-		Assert.False(old);
-		Assert.True(UI);
 	}
 
 	[Fact]

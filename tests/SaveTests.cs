@@ -37,10 +37,7 @@ public class SaveTests {
 		Assert.Equal(2, new KG1.SaveData().LoadSave(2).SaveSlot);
 	}
 
-	static void RunConverter() {
-		new GameObject("Converter").AddComponent<KG2.SaveDataConverterKG2>();
-		Host.Frame();
-	}
+	static void RunConverter() { Harness.Begin("TitleScreenKG2", true); }
 
 	[Fact]
 	public void Kg2ConverterWritesSlotFilesFromPreferencesOnce() {

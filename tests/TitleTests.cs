@@ -4,12 +4,6 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 public class TitleTests {
-	/// <summary>Blank stand-ins for the scenes a started game loads, until their builders are registered.</summary>
-	static TitleTests() {
-		foreach (string s in new[] { "Kindergarten", "MasterScene", "BedroomTime" })
-			if (!Host.HasScene(s)) Host.RegisterScene(s, () => { });
-	}
-
 	static SteamTitleScreenBehavior Title => Object.FindObjectOfType<SteamTitleScreenBehavior>();
 
 	static string Selected {

@@ -12,12 +12,10 @@ namespace KG1 {
 		NullState,
 	}
 
-	/// <summary>Rooms in the order the day reaches them; furthestRoom compares by this order.</summary>
+	/// <summary>The rooms the files and jobs name; the day starts in the bedroom.</summary>
 	public enum Room {
 		Bedroom,
-		Hallway,
 		Classroom,
-		Playground,
 	}
 
 	/// <summary>Item names double as sprite names under Resources "KG1/Items/".</summary>
@@ -37,7 +35,6 @@ namespace KG1 {
 		None,
 		[Description("Help Cindy.")] Cindy,
 		[Description("Help Jerome.")] Jerome,
-		[Description("Help Monty.")] Monty,
 	}
 
 	/// <summary>Same order as Mission, which is cast to it.</summary>
@@ -45,7 +42,6 @@ namespace KG1 {
 		None,
 		[Description("Ayuda a Cindy.")] Cindy,
 		[Description("Ayuda a Jerome.")] Jerome,
-		[Description("Ayuda a Monty.")] Monty,
 	}
 
 	/// <summary>Names match the Monstermon Items; the day complete screen shows the Description.</summary>

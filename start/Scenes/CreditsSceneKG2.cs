@@ -8,7 +8,7 @@ static class CreditsScenes {
 
 	public static void Build(string game, string thanks) {
 		CreditsScene c = Make.Add<CreditsScene>("Credits");
-		c.music = Front.Sound("CreditsTheme", c.transform);
+		c.music = Make.Sound("CreditsTheme", c.transform);
 		c.music.volume = 0f;
 		c.baseSpeed = c.scrollSpeed = 200f;
 		c.speedMultiplier = 4f;
@@ -19,7 +19,7 @@ static class CreditsScenes {
 		c.listofNamesGroup = names.AddComponent<CanvasGroup>();
 		c.listofNames = (RectTransform)names.transform;
 		c.listofNames.sizeDelta = new Vector2(1000f, 1600f);
-		Transform list = Front.List("List", names.transform);
+		Transform list = Make.List("List", names.transform);
 		foreach (string line in new[] { game, "Design and programming", "Art", "Music and sound", "Writing", "Testing" })
 			Make.Text(line, list, line);
 		c.bottomLine = (RectTransform)Make.Go("BottomLine", canvas, true).transform;

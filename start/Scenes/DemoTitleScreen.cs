@@ -8,23 +8,23 @@ static class DemoTitleScreenScene {
 	[SceneBuilder("DemoTitleScreen")]
 	static void Build() {
 		DemoTitleScreen d = Make.Add<DemoTitleScreen>("DemoTitleScreen");
-		d.popSound = Front.Sound("DialoguePop", d.transform);
-		d.confirmSound = Front.Sound("Confirm", d.transform);
+		d.popSound = Make.Sound("DialoguePop", d.transform);
+		d.confirmSound = Make.Sound("Confirm", d.transform);
 
 		Transform canvas = Make.Canvas().transform;
-		d.appleIcon = Front.Img("AppleIcon", canvas, Color.white);
+		d.appleIcon = Make.Img("AppleIcon", canvas, Color.white);
 		Make.Text("Title", d.appleIcon.transform, "Kindergarten 2 Demo");
 		d.appleIcon.transform.localScale = Vector3.zero;
-		Transform list = Front.List("Buttons", canvas);
+		Transform list = Make.List("Buttons", canvas);
 		list.gameObject.AddComponent<CanvasGroup>();
-		d.playButton = Front.Button("Start", list, "Start", d.StartDemo).gameObject;
-		d.quitButton = Front.Button("Quit", list, "Quit", d.QuitDemo).gameObject;
+		d.playButton = Make.Button("Start", list, "Start", d.StartDemo).gameObject;
+		d.quitButton = Make.Button("Quit", list, "Quit", d.QuitDemo).gameObject;
 		foreach (GameObject b in new[] { d.playButton, d.quitButton }) {
 			b.transform.localScale = Vector3.zero;
-			Front.OnEvent(b, EventTriggerType.Select, d.PlayPop);
+			Make.OnEvent(b, EventTriggerType.Select, d.PlayPop);
 		}
 		Make.Text("TwitterPlug", canvas, "Follow us for news").color = new Color(1f, 1f, 1f, 0f);
-		d.fader = Front.Img("Fader", canvas, new Color(0f, 0f, 0f, 0f));
+		d.fader = Make.Img("Fader", canvas, new Color(0f, 0f, 0f, 0f));
 		Make.EventSystem();
 	}
 }

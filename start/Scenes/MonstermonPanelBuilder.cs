@@ -156,45 +156,4 @@ public static class MonstermonPanelBuilder {
 		}
 		return c;
 	}
-
-	/// <summary>Opens the panel in a test scene once the save is read: twelve cards owned, nine in the deck.</summary>
-	public class PanelTestStart : MonoBehaviour {
-		public MonstermonPanel panel;
-		void Start() {
-			SaveData s = EnvironmentController.Instance.saveFile;
-			for (int i = 0; i < 50; i++) {
-				s.Monstermon[i] = i < 12;
-				s.newMonstermon[i] = i >= 9;
-				if (i < 10) s.deck[i] = i < 9 ? i : -1;
-			}
-			panel.gameObject.SetActive(true);
-			panel.CallOpen();
-		}
-	}
-
-	[SceneBuilder("MonstermonPanelTest")]
-	static void BuildTest() {
-		Transform canvas = Make.Canvas().transform;
-		Make.EventSystem();
-		GameObject e = Make.Go("EnvironmentController");
-		EnvironmentController ec = e.AddComponent<EnvironmentController>();
-		ec.Flags = new string[0];
-		ec.enabled = false;
-		GameObject audio = Make.Go("AudioController");
-		AudioSource music = null;
-		foreach (string n in new[] { "Music", "GetItem", "UseItem", "Failed", "Confirm" }) {
-			AudioSource a = Make.Add<AudioSource>(n, audio.transform);
-			a.clip = Resources.Load<AudioClip>(n);
-			if (music == null) music = a;
-		}
-		AudioController ac = audio.AddComponent<AudioController>();
-		ac.bedroomTheme = ac.endDayTheme = ac.mainTheme = ac.earlyLairTheme = ac.lairTheme = ac.endWorldTheme = ac.currentMusic = music;
-		GameObject pause = Panel("PausePanel", canvas);
-		pause.AddComponent<PanelBehavior>();
-		Make.Text("Text", pause.transform, "Pause menu");
-		pause.SetActive(false);
-		MonstermonPanel p = Build(canvas);
-		p.pausePanel = pause.GetComponent<PanelBehavior>();
-		e.AddComponent<PanelTestStart>().panel = p;
-	}
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using KG2;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Marks a static method (TimeOfDay t, Dictionary&lt;Room, RoomEventManager&gt; rooms) that adds its own
@@ -67,6 +68,13 @@ public static class Periods {
 	[SceneBuilder("EndOfWorldTime")] static void EndOfWorldTime() { Build(TimeOfDay.EndOfWorldTime); }
 
 	public static void Build(TimeOfDay t) {
+		// Started alone (dotnet run -- SchoolYardTime), the period stays empty and brings up the day's MasterScene
+		// with itself loaded over it, as a day runs.
+		if (!SceneManager.GetSceneByName("MasterScene").isLoaded) {
+			SceneManager.LoadScene("MasterScene");
+			SceneManager.LoadSceneAsync(t.ToString(), LoadSceneMode.Additive);
+			return;
+		}
 		WorldEventManager w = DayKit.World(t);
 		Dictionary<Room, RoomEventManager> rooms = new Dictionary<Room, RoomEventManager>();
 		Room[] list = RoomsOf(t);
@@ -77,15 +85,17 @@ public static class Periods {
 				DayKit.Connect(rooms[h.a], h.sa, rooms[h.b], h.sb);
 		DayKit.Player(rooms[Start[t]], PlayerStart);
 		foreach (var c in Cast)
-			if (c.t == t) DayKit.Npc(rooms[c.room], c.type, c.name, c.pos, c.c);
+			if (c.t == t) Characters.Npc(c.name, rooms[c.room].transform.Find("NPCs"), c.pos, c.type.Name).dialogueColor = c.c;
 		if (t == TimeOfDay.BedroomTime) Bedroom(w, rooms[Room.Bedroom]);
 		if (t == TimeOfDay.SchoolYardTime) {
 			DayKit.Obj(rooms[Room.SchoolYard], "FrontDoor", new Vector3(1.6f, 0.6f), 0);
 			DayKit.Obj(rooms[Room.SchoolYard], "Flagpole", new Vector3(2.2f, -0.2f), 1);
 		}
 		// RoomEventManager.EndRoomDefault (the last action spent where no room event ends the period) interacts with
-		// "RoomEnder" at node 0; it stands in the closet, a room no script uses, whose objects file holds that node.
-		if (rooms.ContainsKey(Room.Closet)) DayKit.Obj(rooms[Room.Closet], "RoomEnder", Vector3.zero, 0).GetComponent<BoxCollider2D>().enabled = false;
+		// "RoomEnder" at node 0; it stands in the closet, a room no script uses (in the lair's periods, in the lair), whose
+		// objects file holds that node.
+		Room ender = rooms.ContainsKey(Room.Closet) ? Room.Closet : Room.Lair;
+		if (rooms.ContainsKey(ender)) DayKit.Obj(rooms[ender], "RoomEnder", Vector3.zero, 0).GetComponent<BoxCollider2D>().enabled = false;
 		foreach (MethodInfo m in Parts) m.Invoke(null, new object[] { t, rooms });
 	}
 

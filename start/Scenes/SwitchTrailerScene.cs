@@ -19,7 +19,7 @@ static class SwitchTrailerSceneScene {
 
 		DemoRestart d = Make.Add<DemoRestart>("Trailer");
 		d.audioSource = d.gameObject.AddComponent<AudioSource>();
-		d.music = Front.Sound("TrailerMusic", d.transform);
+		d.music = Make.Sound("TrailerMusic", d.transform);
 		d.music.loop = true;
 		d.mainCamera = cam.transform;
 		d.nuggetAnimator = nugget.AddComponent<Animator>();
@@ -39,7 +39,7 @@ static class SwitchTrailerSceneScene {
 		c.t = Make.Add<TextFxUGUI>("LogoText", c.logoRect);
 		c.t.text = "Kindergarten 2";
 		c.a = c.gameObject.AddComponent<Animation>();
-		c.fader = Front.Img("Fader", canvas, Color.black);
+		c.fader = Make.Img("Fader", canvas, Color.black);
 
 		Make.Add<ScreenShotter>("ScreenShotter").FileName = "Trailer.png";
 		// The timeline clip is the trailer object's entry state, playing from the scene's load.

@@ -1,5 +1,4 @@
 using System;
-using Rewired;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -47,6 +46,12 @@ static class TitleScreen {
 		// Sounds the code plays by clip name, and the music the controller holds.
 		Front.Audio(false);
 		Make.Sound("DialoguePop", Make.Add<KG1.SFXManager>("SFXManager").transform);
+
+		// The old preference-to-file converters run before the title reads the slots.
+		Make.Add<KG2.SaveDataConverterKG2>("SaveDataConverterKG2");
+		KG1.SaveDataConverter old = Make.Add<KG1.SaveDataConverter>("SaveDataConverter");
+		old.hintDataXML = Resources.Load<TextAsset>("KG1/HintData");
+		old.monstermonNames = new[] { "BlueEyesGoldDragon" };
 
 		SteamTitleScreenBehavior ts = Make.Add<SteamTitleScreenBehavior>("TitleScreen");
 		ts.KG1 = kg1;
@@ -121,10 +126,9 @@ static class TitleScreen {
 		p.musicSlider = Make.Slider("Music", list, out p.musicValue, out p.musicBorder, out p.musicPanel, p.UpdateMusicValue, p.SelectMusicBar, p.DeselectMusicBar, ButtonBehaviour);
 		p.sfxSlider = Make.Slider("SFX", list, out p.sfxValue, out p.sfxBorder, out p.sfxPanel, p.UpdateSFXValue, p.SelectSFXBar, p.DeselectSFXBar, ButtonBehaviour);
 
-		// The resolution arrows step while Interact is held; a press of the submit key is a short hold of it.
 		Transform row = Make.List("Resolution", list, true);
-		Button("ResolutionPrev", row, "<", () => { InputFeed.Hold("Interact", 0.1f); p.PrevRes(); });
-		Button("ResolutionNext", row, ">", () => { InputFeed.Hold("Interact", 0.1f); p.NextRes(); });
+		Button("ResolutionPrev", row, "<", p.PrevRes);
+		Button("ResolutionNext", row, ">", p.NextRes);
 		p.resolutionSettingText = Make.Text("ResolutionText", row);
 
 		Button full = Button("Fullscreen", list, "Fullscreen", p.ToggleFullScreen);

@@ -1,21 +1,10 @@
 using System;
 using UnityEngine;
 using UnityEngine.Audio;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-/// <summary>Building helpers shared by the front ends' scenes (the generic ones forward to Make's for the scenes that
-/// call them here).</summary>
+/// <summary>Building helpers shared by the front ends' scenes.</summary>
 static class Front {
-	public static Image Img(string name, Transform parent, Color c, bool on = true) { return Make.Img(name, parent, c, on); }
-	public static AudioSource Sound(string clip, Transform parent) { return Make.Sound(clip, parent); }
-	public static Transform List(string name, Transform parent, bool horizontal = false) { return Make.List(name, parent, horizontal); }
-	public static void OnEvent(GameObject g, EventTriggerType id, Action act) { Make.OnEvent(g, id, act); }
-
-	public static Button Button(string name, Transform parent, string label, UnityEngine.Events.UnityAction click, Type behaviour = null) {
-		return Make.Button(name, parent, label, click, behaviour);
-	}
-
 	/// <summary>The second game's sound player with the clips the front ends play by name; the title music plays
 	/// (silent) unless play is false.</summary>
 	public static KG2.AudioController Audio(bool play = true) {
@@ -180,8 +169,8 @@ static class TitleScreenPanels {
 		p.sfxSlider = Make.Slider("SFX", list, out p.sfxValue, out p.sfxBorder, out p.sfxPanel, p.UpdateSFXValue, p.SelectSFXBar, p.DeselectSFXBar);
 		p.musicSlider.minValue = p.sfxSlider.minValue = 0.0001f;
 		Transform row = Make.List("Resolution", list, true);
-		Make.Button("ResolutionPrev", row, "<", () => { Rewired.InputFeed.Hold("Interact", 0.1f); p.PrevRes(); }, KG2Button);
-		Make.Button("ResolutionNext", row, ">", () => { Rewired.InputFeed.Hold("Interact", 0.1f); p.NextRes(); }, KG2Button);
+		Make.Button("ResolutionPrev", row, "<", p.PrevRes, KG2Button);
+		Make.Button("ResolutionNext", row, ">", p.NextRes, KG2Button);
 		p.resolutionSettingText = Make.Text("ResolutionText", row);
 		Button full = Make.Button("Fullscreen", list, "Fullscreen", p.ToggleFullScreen, KG2Button);
 		p.checkMark = Make.Img("CheckMark", full.transform, Color.white);

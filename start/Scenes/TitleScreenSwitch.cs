@@ -18,29 +18,29 @@ static class TitleScreenSwitchScene {
 		Transform canvas = Make.Canvas().transform;
 		ts.canvasGroup = canvas.gameObject.AddComponent<CanvasGroup>();
 		ts.canvasGroup.interactable = false;
-		ts.KG1Fade = Front.Img("KG1Fade", canvas, new Color(0f, 0f, 0f, 0.65f), false);
-		ts.KG2Fade = Front.Img("KG2Fade", canvas, new Color(0f, 0f, 0f, 0.65f), false);
+		ts.KG1Fade = Make.Img("KG1Fade", canvas, new Color(0f, 0f, 0f, 0.65f), false);
+		ts.KG2Fade = Make.Img("KG2Fade", canvas, new Color(0f, 0f, 0f, 0.65f), false);
 
 		// The two cards side by side; selecting one dims the other game.
-		Transform cards = Front.List("Cards", canvas, true);
+		Transform cards = Make.List("Cards", canvas, true);
 		ts.kg1File = Front.KG1Card("KG1File", cards, "Kindergarten: New Game", ts.SubmitKG1);
 		ts.kg2File = Front.KG2Card("KG2File", cards, "Kindergarten 2: New Game", ts.SubmitKG2);
-		Front.OnEvent(ts.kg1File.gameObject, EventTriggerType.Select, ts.SelectKG1);
-		Front.OnEvent(ts.kg2File.gameObject, EventTriggerType.Select, ts.SelectKG2);
+		Make.OnEvent(ts.kg1File.gameObject, EventTriggerType.Select, ts.SelectKG1);
+		Make.OnEvent(ts.kg2File.gameObject, EventTriggerType.Select, ts.SelectKG2);
 
 		// Each game's play and erase buttons, opened under its card.
 		GameObject g = Make.Go("KG1Buttons", canvas, true);
 		ts.kg1ButtonsAnim = Front.Animated(g, false);
 		ts.kg1ButtonsCV = g.GetComponent<CanvasGroup>();
-		Transform list = Front.List("List", g.transform);
-		ts.KG1Play = Front.Button("KG1Play", list, "Play", ts.CallPlayKG1);
-		ts.KG1Erase = Front.Button("KG1Erase", list, "Erase", ts.EraseKG1);
+		Transform list = Make.List("List", g.transform);
+		ts.KG1Play = Make.Button("KG1Play", list, "Play", ts.CallPlayKG1);
+		ts.KG1Erase = Make.Button("KG1Erase", list, "Erase", ts.EraseKG1);
 		g = Make.Go("KG2Buttons", canvas, true);
 		ts.kg2ButtonsAnim = Front.Animated(g, false);
 		ts.kg2ButtonsCV = g.GetComponent<CanvasGroup>();
-		list = Front.List("List", g.transform);
-		ts.KG2Play = Front.Button("KG2Play", list, "Play", ts.CallPlayKG2);
-		ts.KG2Erase = Front.Button("KG2Erase", list, "Erase", ts.EraseKG2);
+		list = Make.List("List", g.transform);
+		ts.KG2Play = Make.Button("KG2Play", list, "Play", ts.CallPlayKG2);
+		ts.KG2Erase = Make.Button("KG2Erase", list, "Erase", ts.EraseKG2);
 
 		// The shared erase prompt; "No" is the default.
 		g = Make.Go("AreYouSure", canvas, true);
@@ -49,11 +49,11 @@ static class TitleScreenSwitchScene {
 		ts.areYouSure.canvasGroup = g.GetComponent<CanvasGroup>();
 		ts.eraseKG1Text = Make.Text("EraseKG1Text", g.transform, "Erase the Kindergarten save?");
 		ts.eraseKG2Text = Make.Text("EraseKG2Text", g.transform, "Erase the Kindergarten 2 save?");
-		list = Front.List("List", g.transform, true);
-		ts.dontDelete = Front.Button("DontDelete", list, "No", ts.CloseAreYouSure).gameObject;
-		Front.Button("Delete", list, "Yes", ts.ConfirmErase);
+		list = Make.List("List", g.transform, true);
+		ts.dontDelete = Make.Button("DontDelete", list, "No", ts.CloseAreYouSure).gameObject;
+		Make.Button("Delete", list, "Yes", ts.ConfirmErase);
 
-		ts.faderPanel = Front.Img("Fader", canvas, Color.black);
+		ts.faderPanel = Make.Img("Fader", canvas, Color.black);
 		Make.EventSystem().firstSelectedGameObject = ts.kg1File.gameObject;
 	}
 }

@@ -11,7 +11,9 @@ using UnityEngine;
 static class KG2TestRoomScene {
 	[SceneBuilder("KG2TestRoom")]
 	static void Build() {
-		Make.Add<Camera>("Main Camera").gameObject.AddComponent<CameraController>();
+		GameObject cam = Make.Add<Camera>("Main Camera").gameObject;
+		cam.AddComponent<CameraController>();
+		cam.AddComponent<SimpleBlit>();
 		MasterScene.DialogueUI(6);
 		Make.EventSystem();
 		AudioSource music = Make.Add<AudioSource>("MusicManager");

@@ -146,7 +146,6 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type type)
         {
-            if (Host.Assets.TryGetValue(path, out var a) && type.IsInstanceOfType(a)) return a;
             if (type == typeof(Object) || type == typeof(TextAsset))
             {
                 foreach (var ext in new[] { ".xml", ".txt", ".json", ".bytes", ".csv" })

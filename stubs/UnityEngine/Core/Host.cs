@@ -29,8 +29,6 @@ namespace UnityEngine
         public static event Action OnReset;
         public static Func<string> SelectedName;
         public static Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
-        /// <summary>Objects Resources.Load returns for a path before looking for files or placeholders.</summary>
-        public static Dictionary<string, Object> Assets = new Dictionary<string, Object>();
 
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static List<SceneData> loaded = new List<SceneData>();
@@ -61,6 +59,7 @@ namespace UnityEngine
             destroyQueue.Clear(); pendingLoads.Clear(); asyncOps.Clear(); loaded.Clear();
             active = building = ddol = null;
             Time.ResetClock();
+            Screen.Reset();
             Random.InitState(0);
             QuitRequested = false; inFrame = false;
             Log.Clear(); logShown = 0;
@@ -143,8 +142,6 @@ namespace UnityEngine
             return g;
         }
 
-        /// <summary>Turns a built hierarchy into a prefab (see Prefab); its components get no further messages.</summary>
-        public static void MakePrefab(GameObject g) => ToAsset(g);
         internal static void ToAsset(GameObject g)
         {
             if (g.tr.parentT == null) g.sceneData?.roots.Remove(g);

@@ -113,6 +113,7 @@ namespace UnityEngine
             new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
         static Resolution current = list[2];
+        internal static void Reset() { current = list[2]; fullScreen = true; }
         public static Resolution[] resolutions => (Resolution[])list.Clone();
         public static Resolution currentResolution => current;
         public static int width => current.width;
