@@ -147,7 +147,7 @@ public class FrontEndTests {
 		Harness.Do("hold Interact 1");
 		Assert.True(names.position.y - slow > 600f);
 		Harness.Do("wait 5");
-		Assert.Contains("Thanks for playing Kindergarten!", Harness.Do("wait 2.5"));
+		Assert.Contains("Thanks for playing game 1!", Harness.Do("wait 2.5"));
 		Harness.Do("wait 6");
 		Assert.Equal("SplashScreen", Active);
 	}

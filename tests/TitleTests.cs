@@ -76,7 +76,7 @@ public class TitleTests {
 		Assert.Contains("Tuesday #3", screen);
 		Assert.Contains("5/50", screen);
 		Assert.Contains("4/30", screen);
-		Assert.Contains("Kindergarten 2 file #1: New Game", screen);
+		Assert.Contains("Game 2 file #1: New Game", screen);
 		Assert.Equal(Color.white, Title.kg2File[1].toolbelt.color);
 		Assert.NotEqual(Color.white, Title.kg2File[1].pin.color);
 		SaveSlot1(true);

@@ -1,5 +1,5 @@
 /// <summary>The first game's credits (see CreditsScenes).</summary>
 static class CreditsSceneKG1Scene {
 	[SceneBuilder("CreditsSceneKG1")]
-	static void Build() { CreditsScenes.Build("Kindergarten", "Thanks for playing Kindergarten!"); }
+	static void Build() { CreditsScenes.Build("Game 1", "Thanks for playing game 1!"); }
 }

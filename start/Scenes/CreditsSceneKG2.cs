@@ -4,7 +4,7 @@ using UnityEngine.UI;
 /// <summary>The credits of either game: a column of names scrolling up to the bottom line's anchor, then the thanks.</summary>
 static class CreditsScenes {
 	[SceneBuilder("CreditsSceneKG2")]
-	static void BuildKG2() { Build("Kindergarten 2", "Thanks for playing Kindergarten 2!"); }
+	static void BuildKG2() { Build("Game 2", "Thanks for playing game 2!"); }
 
 	public static void Build(string game, string thanks) {
 		CreditsScene c = Make.Add<CreditsScene>("Credits");

@@ -13,7 +13,7 @@ static class DemoTitleScreenScene {
 
 		Transform canvas = Make.Canvas().transform;
 		d.appleIcon = Make.Img("AppleIcon", canvas, Color.white);
-		Make.Text("Title", d.appleIcon.transform, "Kindergarten 2 Demo");
+		Make.Text("Title", d.appleIcon.transform, "Game 2 Demo");
 		d.appleIcon.transform.localScale = Vector3.zero;
 		Transform list = Make.List("Buttons", canvas);
 		list.gameObject.AddComponent<CanvasGroup>();

@@ -37,7 +37,7 @@ static class SwitchTrailerSceneScene {
 		c.Logo = Make.Go("Logo", canvas, true).AddComponent<CanvasGroup>();
 		c.logoRect = (RectTransform)c.Logo.transform;
 		c.t = Make.Add<TextFxUGUI>("LogoText", c.logoRect);
-		c.t.text = "Kindergarten 2";
+		c.t.text = "Game 2";
 		c.a = c.gameObject.AddComponent<Animation>();
 		c.fader = Make.Img("Fader", canvas, Color.black);
 

@@ -77,8 +77,8 @@ static class TitleScreen {
 		// Main menu: the other game's button is shown but cannot be chosen, as its slots are not loaded here.
 		KG1.PanelBehavior menu = Make.Panel<KG1.PanelBehavior>("MainMenu", canvas, true);
 		Transform list = Make.List("Buttons", menu.transform);
-		Button playKG1 = Button("PlayKG1", list, "Kindergarten", ts.SubmitKG1);
-		Button playKG2 = Button("PlayKG2", list, "Kindergarten 2", ts.SubmitKG2);
+		Button playKG1 = Button("PlayKG1", list, "Game 1", ts.SubmitKG1);
+		Button playKG2 = Button("PlayKG2", list, "Game 2", ts.SubmitKG2);
 		(kg1 ? playKG2 : playKG1).interactable = false;
 		Button settings = Button("Settings", list, "Settings", ts.SubmitSettings);
 		Button quit = Button("Quit", list, "Quit", ts.CallQuit);
@@ -94,10 +94,10 @@ static class TitleScreen {
 
 		// Both games' slot lists and the buttons shown under a chosen slot.
 		ts.kg1File = FilePanels("KG1", canvas, ts, (i, slots) => Front.KG1Card("KG1File" + (i + 1), slots,
-			"Kindergarten file #" + (i + 1) + ": New Game", () => ts.SubmitKG1Button(i), ButtonBehaviour),
+			"Game 1 file #" + (i + 1) + ": New Game", () => ts.SubmitKG1Button(i), ButtonBehaviour),
 			ts.CloseKG1Files, ts.CallPlayKG1, ts.EraseKG1, ts.KG1BackToFileSelect);
 		ts.kg2File = FilePanels("KG2", canvas, ts, (i, slots) => Front.KG2Card("KG2File" + (i + 1), slots,
-			"Kindergarten 2 file #" + (i + 1) + ": New Game", () => ts.SubmitKG2Button(i), ButtonBehaviour),
+			"Game 2 file #" + (i + 1) + ": New Game", () => ts.SubmitKG2Button(i), ButtonBehaviour),
 			ts.CloseKG2Files, ts.CallPlayKG2, ts.EraseKG2, ts.KG2BackToFileSelect);
 
 		// Erase confirmation: "No" is the default.

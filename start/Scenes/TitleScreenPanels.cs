@@ -111,7 +111,7 @@ static class TitleScreenPanels {
 		Transform canvas = Make.Canvas().transform;
 		tsc.faderPanel = Make.Img("TourFader", canvas, new Color(0f, 0f, 0f, 1f));
 		tsc.kgText = Make.Add<TextFx.TextFxUGUI>("KGText", canvas);
-		tsc.kgText.text = "Kindergarten 2";
+		tsc.kgText.text = "Game 2";
 		tsc.logo = Make.Add<Animator>("Logo", canvas);
 		tsc.logo.gameObject.layer = 5;
 		tsc.versionNumber = Make.Text("Version", canvas);
@@ -225,7 +225,7 @@ static class TitleScreenPanels {
 		files.areYouSurePanel = sure;
 
 		KG1.PanelBehavior credits = Front.Panel<KG1.PanelBehavior>("CreditsPanel", canvas);
-		Make.Text("Names", credits.transform, "Made by the Kindergarten team");
+		Make.Text("Names", credits.transform, "Made by the team");
 		credits.firstSelected = Make.Button("CreditsBack", credits.transform, "Back", () => credits.CallClose(title)).gameObject;
 		title.creditsPanel = credits;
 

@@ -23,8 +23,8 @@ static class TitleScreenSwitchScene {
 
 		// The two cards side by side; selecting one dims the other game.
 		Transform cards = Make.List("Cards", canvas, true);
-		ts.kg1File = Front.KG1Card("KG1File", cards, "Kindergarten: New Game", ts.SubmitKG1);
-		ts.kg2File = Front.KG2Card("KG2File", cards, "Kindergarten 2: New Game", ts.SubmitKG2);
+		ts.kg1File = Front.KG1Card("KG1File", cards, "Game 1: New Game", ts.SubmitKG1);
+		ts.kg2File = Front.KG2Card("KG2File", cards, "Game 2: New Game", ts.SubmitKG2);
 		Make.OnEvent(ts.kg1File.gameObject, EventTriggerType.Select, ts.SelectKG1);
 		Make.OnEvent(ts.kg2File.gameObject, EventTriggerType.Select, ts.SelectKG2);
 
@@ -47,8 +47,8 @@ static class TitleScreenSwitchScene {
 		ts.areYouSure = g.AddComponent<BlankPanel>();
 		ts.areYouSure.animator = Front.Animated(g, false);
 		ts.areYouSure.canvasGroup = g.GetComponent<CanvasGroup>();
-		ts.eraseKG1Text = Make.Text("EraseKG1Text", g.transform, "Erase the Kindergarten save?");
-		ts.eraseKG2Text = Make.Text("EraseKG2Text", g.transform, "Erase the Kindergarten 2 save?");
+		ts.eraseKG1Text = Make.Text("EraseKG1Text", g.transform, "Erase the game 1 save?");
+		ts.eraseKG2Text = Make.Text("EraseKG2Text", g.transform, "Erase the game 2 save?");
 		list = Make.List("List", g.transform, true);
 		ts.dontDelete = Make.Button("DontDelete", list, "No", ts.CloseAreYouSure).gameObject;
 		Make.Button("Delete", list, "Yes", ts.ConfirmErase);
