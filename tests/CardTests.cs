@@ -44,22 +44,18 @@ public class CardTests {
 		Harness.Do("wait 1");
 	}
 
-	/// <summary>kg2's test room: the player talks to its NPC at its battle node (3), whose FunctionCall runs
-	/// StartMonstermonBattle when the node is continued, as a day's opponent does.</summary>
+	/// <summary>A day with a full deck, in the school yard: the player asks Jerome for a match, and his node's
+	/// FunctionCall runs StartMonstermonBattle when it is continued.</summary>
 	static NPCBehavior Battle(bool tutorialDone) {
-		Harness.Begin("KG2TestRoom");
-		SaveData s = EnvironmentController.Instance.saveFile;
-		for (int i = 0; i < 10; i++) s.deck[i] = i;
-		s.playedMonstermonTutorial = tutorialDone;
-		NPCBehavior kid = NPCManager.instance.GetNPC("TestKid");
-		kid.SetCurrentConversation(3);
-		Harness.Do("wait 1");
-		Object.FindObjectOfType<PlayerController>().transform.localPosition = new Vector3(-0.1f, 0f);
-		Random.InitState(1);
-		Harness.Do("press Interact");
-		Harness.Do("wait 2");
-		Harness.Do("press Interact");
-		return kid;
+		MenuTests.Day(s => {
+			for (int i = 0; i < 10; i++) s.deck[i] = i;
+			s.playedMonstermonTutorial = tutorialDone;
+		});
+		EnvironmentController.Instance.FadeOutScene(TimeOfDay.SchoolYardTime);
+		Harness.Do("wait 3");
+		Random.InitState(3); // a seed the first match below wins
+		MenuTests.Talk("Jerome", 1);
+		return NPCManager.instance.GetNPC("Jerome");
 	}
 
 	[Fact]
@@ -77,7 +73,7 @@ public class CardTests {
 		Assert.Contains("FirstBattle", Steamworks.SteamUserStats.Achievements);
 		Harness.Do("click Done");
 		screen = Harness.Do("wait 2");
-		Assert.Equal("[scenes] KG2TestRoom", screen.Split('\n')[0]);
+		Assert.Equal("[scenes] MasterScene, SchoolYardTime", screen.Split('\n')[0]);
 		Assert.Contains("Good game!", screen);
 	}
 
@@ -89,7 +85,7 @@ public class CardTests {
 		Harness.Do("click Forfeit");
 		Assert.Equal(445, kid.dialogue.currentConversation);
 		string screen = Harness.Do("wait 2");
-		Assert.Equal("[scenes] KG2TestRoom", screen.Split('\n')[0]);
+		Assert.Equal("[scenes] MasterScene, SchoolYardTime", screen.Split('\n')[0]);
 		Assert.Contains("Better luck next time.", screen);
 	}
 

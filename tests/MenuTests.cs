@@ -12,7 +12,6 @@ using Xunit;
 public class MenuTests {
 	static PlayerController Player => UnityEngine.Object.FindObjectOfType<PlayerController>();
 	static EnvironmentController Env => EnvironmentController.Instance;
-	static UIController UI => UnityEngine.Object.FindObjectOfType<UIController>();
 	static TimeOfDay Time => UnityEngine.Object.FindObjectOfType<WorldEventManager>().time;
 	static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
 	static int Played(string clip) => UnityEngine.Object.FindObjectOfType<AudioController>().transform.Find(clip).GetComponent<AudioSource>().OneShots.Count;
@@ -20,7 +19,7 @@ public class MenuTests {
 	static SaveData Saved => SaveLoadFile.LoadKG2(0);
 
 	/// <summary>A day of slot 0 (past its tutorials), in the bedroom once the day caption is gone.</summary>
-	static void Day(Action<SaveData> save = null) {
+	internal static void Day(Action<SaveData> save = null) {
 		Harness.FreshData();
 		SaveData s = new SaveData(0) { newFile = false, itemTutorial = true };
 		save?.Invoke(s);
@@ -40,9 +39,22 @@ public class MenuTests {
 		Assert.Equal(PlayerState.PauseState, Player.GetPlayerState());
 	}
 
-	static void Die(int x) {
-		UI.CallDeath(x);
-		Harness.Do("wait 1.5");
+	/// <summary>Stands beside the NPC, talks, takes option n and continues past the node it leads to.</summary>
+	internal static void Talk(string npc, int option) {
+		Player.transform.position = NPCManager.instance.GetNPC(npc).transform.position - new Vector3(0.1f, 0f, 0f);
+		Harness.Do("press Interact");
+		Harness.Do("wait 3");
+		Harness.Do("click Option" + option);
+		Harness.Do("wait 3");
+		Harness.Do("press Interact");
+	}
+
+	/// <summary>In class, past the teacher's opening words, the player presses the button on Jerome's bag (death 24).</summary>
+	static void Die() {
+		Harness.Do("press Interact");
+		Harness.Do("wait 1");
+		Talk("Jerome", 1);
+		Harness.Do("wait 6");
 		Assert.Equal(PlayerState.DeadState, Player.GetPlayerState());
 	}
 
@@ -58,9 +70,9 @@ public class MenuTests {
 		Env.AddFlag(Flag.PaidLabFee);
 		Env.GetItem(Item.Battery);
 		Env.GetMoney(1f);
-		Die(21);
+		Die();
 		Assert.Equal("You Died!", Text("DeathPanel/Title"));
-		Assert.Equal("Death number 21.", Text("DeathPanel/Message"));
+		Assert.Equal("Death number 24.", Text("DeathPanel/Message"));
 
 		Harness.Do("submit");
 		Harness.Do("wait 3");
@@ -71,7 +83,7 @@ public class MenuTests {
 		Assert.Equal(2f, Env.money);
 		Assert.NotEqual(PlayerState.DeadState, Player.GetPlayerState());
 
-		Die(21);
+		Die();
 		Harness.Do("click DeathPanel/Buttons/RestartOther");
 		string screen = Harness.Do("wait 0.6");
 		foreach (string b in new[] { "Bedroom", "SchoolYard", "MorningTime" }) Assert.Contains("RestartPanel/Buttons/" + b + "/Text", screen);
@@ -86,7 +98,9 @@ public class MenuTests {
 		Assert.False(Env.saves.ContainsKey(TimeOfDay.MorningTime));
 
 		Env.saveFile.Day = 7;
-		Die(28);
+		Env.FadeOutScene(TimeOfDay.MorningTime);
+		Harness.Do("wait 3");
+		Die();
 		Harness.Do("click DeathPanel/Buttons/RestartOther");
 		Harness.Do("wait 0.6");
 		Harness.Do("click RestartPanel/Buttons/Bedroom");
@@ -148,14 +162,16 @@ public class MenuTests {
 	[Fact]
 	public void OutfitAndCardUnlocksPopUpAndSaveAtOnce() {
 		Day();
-		Env.UnlockFullOutfit(5);
-		Assert.Contains("OutfitUnlockPanel: \"New outfit unlocked: Outfit5\"", Harness.Do("wait 0.5"));
-		Assert.True(Saved.Outfits[5]);
+		Env.FadeOutScene(TimeOfDay.SchoolYardTime);
+		Harness.Do("wait 3");
+		Talk("Jerome", 2); // his outfit, then his card
+		Assert.Contains("OutfitUnlockPanel: \"New outfit unlocked: Outfit11\"", Harness.Do("wait 0.5"));
+		Assert.True(Saved.Outfits[11]);
 		Assert.DoesNotContain("OutfitUnlockPanel:", Harness.Do("wait 3"));
-		Env.UnlockMonstermon(7);
+		Harness.Do("press Interact");
 		Harness.Do("wait 0.5");
-		Assert.Equal(MonstermonPanelBuilder.Cards()[7].name, UnityEngine.Object.FindObjectOfType<MonstermonUnlockPanel>().monstermonName.text);
-		Assert.True(Saved.Monstermon[7]);
+		Assert.Equal(MonstermonPanelBuilder.Cards()[19].name, UnityEngine.Object.FindObjectOfType<MonstermonUnlockPanel>().monstermonName.text);
+		Assert.True(Saved.Monstermon[19]);
 	}
 
 	[Fact]
