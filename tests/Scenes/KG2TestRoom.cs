@@ -11,9 +11,7 @@ using UnityEngine;
 static class KG2TestRoomScene {
 	[SceneBuilder("KG2TestRoom")]
 	static void Build() {
-		GameObject cam = Make.Add<Camera>("Main Camera").gameObject;
-		cam.AddComponent<CameraController>();
-		cam.AddComponent<SimpleBlit>();
+		Make.Add<Camera>("Main Camera").gameObject.AddComponent<CameraController>();
 		MasterScene.DialogueUI(6);
 		Make.EventSystem();
 		AudioSource music = Make.Add<AudioSource>("MusicManager");
