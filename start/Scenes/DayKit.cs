@@ -128,21 +128,4 @@ public static class DayKit {
 		Interactable near = pc.GetInteractable();
 		return r.room + " " + F(pc.transform.localPosition) + " " + pc.GetPlayerState() + (near ? ", by " + near.name : "") + "; here: " + string.Join("; ", seen);
 	}
-
-	/// <summary>The same rig for every character; type is its script (NPCBehavior or one of the character classes).</summary>
-	public static NPCBehavior Npc(RoomEventManager r, System.Type type, string name, Vector3 p, Color c) {
-		GameObject g = Make.Go(name, r.transform.Find("NPCs"));
-		g.transform.localPosition = p;
-		g.AddComponent<BoxCollider2D>().size = new Vector2(0.1f, 0.05f);
-		Rig(g, name + "Root");
-		g.AddComponent<DepthPositioner>();
-		NPCBehavior n = (NPCBehavior)g.AddComponent(type);
-		n.dialogueColor = c;
-		n.heightOffset = 0.3f;
-		return n;
-	}
-
-	public static T Npc<T>(RoomEventManager r, string name, Vector3 p, Color c) where T : NPCBehavior {
-		return (T)Npc(r, typeof(T), name, p, c);
-	}
 }
