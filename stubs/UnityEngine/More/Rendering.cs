@@ -216,7 +216,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode k) => P.GetButtonDown(k.ToString());
         public static bool GetKey(KeyCode k) => P.GetButton(k.ToString());
         public static bool GetKeyUp(KeyCode k) => P.GetButtonUp(k.ToString());
-        public static float GetAxis(string name) => 0f;
-        public static float GetAxisRaw(string name) => 0f;
+        public static float GetAxis(string name) => P.GetAxis(name);
+        public static float GetAxisRaw(string name) => P.GetAxisRaw(name);
     }
 }
