@@ -222,4 +222,32 @@ public class KG1Tests {
 		Harness.Do("wait 1.2");
 		Assert.Equal("TitleScreenKG1", SceneManager.GetActiveScene().name);
 	}
+
+	[Fact]
+	public void DayCompleteShowsMoneyOrItemAndCardsSavesTheSlotAndLoadsTheNextScene() {
+		Day();
+		UI.CompleteDay(Item.None);
+		Harness.Do("wait 1");
+		Assert.Equal(Vector3.one, Find("MoneyEarnedPanel").transform.localScale);
+		Harness.Do("press Interact");
+		Harness.Do("wait 1");
+		Assert.Equal(2, SaveLoadFile.LoadKG1(0).Day);
+		Assert.Equal("Kindergarten", SceneManager.GetActiveScene().name);
+
+		Harness.Do("wait 4.2");
+		Player.monstermon.Add(Item.BlueEyesGoldDragon);
+		UI.CompleteDay(Item.KeyMold);
+		Assert.Contains("Key mold!", Harness.Do("wait 2.5"));
+		Harness.Do("press Interact");
+		string screen = Harness.Do("wait 3.5");
+		Assert.Contains("Card1/Name: \"Blue Eyes Gold Dragon\"", screen);
+		Assert.Contains("Card1/New: \"NEW!\"", screen);
+		Harness.Do("press Interact");
+		Harness.Do("wait 1");
+		SaveData saved = SaveLoadFile.LoadKG1(0);
+		Assert.Equal(3, saved.Day);
+		Assert.True(saved.UnlockedKeyMold);
+		Assert.Contains("BlueEyesGoldDragon", saved.Monstermon);
+		Assert.Equal("CreditsSceneKG1", SceneManager.GetActiveScene().name);
+	}
 }

@@ -201,5 +201,29 @@ static class KindergartenScene {
 		death.firstSelected = Make.Button("DeathRestartRoom", death.transform, "Restart Room", death.CallRestartRoom).gameObject;
 		Make.Button("DeathRestartDay", death.transform, "Restart Day", death.CallRestartDay);
 		Make.Button("DeathQuit", death.transform, "Quit", death.CallQuit);
+
+		// Day complete: its box bounces in, then the unlocked item, today's cards (five cells, their children in the
+		// order the code reads them) or the money panel, each with the continue button, from nothing.
+		Image dayComplete = Make.Img("DayCompletePanel", canvas, new Color(0f, 0f, 0f, 0f));
+		ui.DayCompletePanel = dayComplete.gameObject;
+		Transform box = Make.Img("DayCompleteBox", dayComplete.transform).transform;
+		Transform itemPanel = Make.Img("DayCompleteItemPanel", box).transform;
+		Make.Img("DayCompleteItemIcon", itemPanel);
+		Make.Text("UnlockedItemName", itemPanel);
+		Transform cards = Make.List("MonstermonPanel", box, true);
+		for (int i = 1; i <= 5; i++) {
+			GameObject cell = Make.Go("Card" + i, cards, true);
+			cell.AddComponent<LayoutElement>().ignoreLayout = true;
+			Make.Img("Back", cell.transform);
+			Make.Img("Icon", cell.transform);
+			Make.Text("Name", cell.transform);
+			Make.Img("Frame", cell.transform);
+			Make.Text("New", cell.transform);
+			cell.SetActive(false);
+		}
+		Transform money = Make.Img("MoneyEarnedPanel", box).transform;
+		Transform next = Make.Img("DayCompleteContinueButton", box).transform;
+		foreach (Transform t in new[] { box, itemPanel, cards, money, next }) t.localScale = Vector3.zero;
+		dayComplete.gameObject.SetActive(false);
 	}
 }
