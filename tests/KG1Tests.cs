@@ -250,4 +250,20 @@ public class KG1Tests {
 		Assert.Contains("BlueEyesGoldDragon", saved.Monstermon);
 		Assert.Equal("CreditsSceneKG1", SceneManager.GetActiveScene().name);
 	}
+
+	[Fact]
+	public void EraseConfirmationNamesAndErasesEachChosenSlot() {
+		Harness.FreshData();
+		Host.Reset();
+		SaveLoadFile.SaveKG1(new SaveData(1) { newFile = false, Day = 2 }, 1);
+		SaveLoadFile.SaveKG1(new SaveData(2) { newFile = false, Day = 2 }, 2);
+		Harness.Begin("TitleScreenPanelsKG1", true);
+		foreach (string c in new[] { "wait 0.3", "click Play", "wait 0.6", "click Erase", "click File3", "wait 0.6", "click Yes", "wait 0.6", "click Erase", "click File2" })
+			Harness.Do(c);
+		Assert.Contains("Erase the data in file 2?", Harness.Do("wait 0.6"));
+		Harness.Do("click Yes");
+		Harness.Do("wait 0.6");
+		Assert.True(SaveLoadFile.LoadKG1(1).newFile);
+		Assert.True(SaveLoadFile.LoadKG1(2).newFile);
+	}
 }

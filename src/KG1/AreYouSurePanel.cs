@@ -18,8 +18,7 @@ namespace KG1
     {
       AreYouSureData areYouSureData = new AreYouSureData();
       AreYouSureData data = areYouSureData.LoadAreYouSureData(areYouSureXML);
-      // LoadData runs only on the first open, so this index and the warning text reflect the file
-      // that was active then.
+      // Run on every open (OnStartOpen), so this index and the warning text follow the file chosen last.
       mActiveFile = PlayerPrefs.GetInt("ActiveFile");
       // Every "#" becomes the one-based file number. A stored ActiveFile of 0 shows as "1".
       data.WarningText = data.WarningText.Replace("#", (mActiveFile + 1).ToString());
@@ -27,6 +26,8 @@ namespace KG1
       noText.text = data.NoText;
       yesText.text = data.YesText;
     }
+
+    public override void OnStartOpen() => LoadData();
 
     public void CallBack()
     {
