@@ -266,4 +266,20 @@ public class KG1Tests {
 		Assert.True(SaveLoadFile.LoadKG1(1).newFile);
 		Assert.True(SaveLoadFile.LoadKG1(2).newFile);
 	}
+
+	[Fact]
+	public void ConvertedViewedHintShowsNoNewMarker() {
+		Harness.FreshData();
+		Host.Reset();
+		PlayerPrefs.SetInt("DaysComplete", 3);
+		PlayerPrefs.SetInt("Cindy2", 2);
+		PlayerPrefs.SetInt("Cindy3", 1);
+		PlayerPrefs.Save();
+		Harness.Begin("TitleScreenKG1", true);
+		Harness.Begin("Kindergarten", true);
+		Harness.Do("wait 4.2");
+		string screen = FromPause("PauseHints", "0.6");
+		Assert.Contains("Hint9/New: \"NEW!\"", screen);
+		Assert.DoesNotContain("Hint8/New", screen);
+	}
 }

@@ -97,10 +97,7 @@ namespace KG1
                     if (playerPrefStatus2 > 0)
                     {
                         sd.hints[arrayPlace] = true;
-                        if (playerPrefStatus2 == 1)
-                        {
-                            sd.newHints[arrayPlace] = true;
-                        }
+                        sd.newHints[arrayPlace] = playerPrefStatus2 == 1;
                     }
                     arrayPlace++;
                 }
