@@ -282,4 +282,19 @@ public class KG1Tests {
 		Assert.Contains("Hint9/New: \"NEW!\"", screen);
 		Assert.DoesNotContain("Hint8/New", screen);
 	}
+
+	[Fact]
+	public void SettingsNavigationReachesBothSlidersAndTheButtons() {
+		Day();
+		FromPause("PauseSettings");
+		string[] path = { "SFX", "SettingsApply", "SettingsBack", "SettingsApply", "SFX", "Music" };
+		for (int i = 0; i < path.Length; i++) {
+			Harness.Do(i < 3 ? "down" : "up");
+			Assert.Equal(path[i], UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+		}
+		Harness.Do("down");
+		Harness.Do("right");
+		Harness.Do("click SettingsApply");
+		Assert.Equal(0.6f, PlayerPrefs.GetFloat("SFXVolume", -1f), 3);
+	}
 }

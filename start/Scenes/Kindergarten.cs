@@ -29,18 +29,6 @@ static class KindergartenScene {
 		return p;
 	}
 
-	/// <summary>A settings row: its panel with border, label, slider and value text, all named after it.</summary>
-	static Slider SliderRow(string name, Transform parent, out RectTransform panel, out Image border, out Text value,
-		UnityEngine.Events.UnityAction changed) {
-		panel = Make.Go(name + "Panel", parent, true).GetComponent<RectTransform>();
-		border = Make.Img(name + "Border", panel, Color.black);
-		Make.Text(name + "Label", panel, name);
-		Slider s = Make.Add<Slider>(name + "Slider", panel);
-		s.onValueChanged.AddListener(v => changed());
-		value = Make.Text(name + "Value", panel);
-		return s;
-	}
-
 	static Sprite Sprite(string path) { return Resources.Load<Sprite>(path); }
 
 	[SceneBuilder("Kindergarten")]
@@ -181,8 +169,8 @@ static class KindergartenScene {
 		settings.mainMenuPanel = pause;
 		settings.resolutionSettingText = Make.Text("Resolution", settings.transform);
 		settings.checkMark = Make.Img("CheckMark", settings.transform);
-		settings.musicSlider = SliderRow("Music", settings.transform, out settings.musicPanel, out settings.musicBorder, out settings.musicValue, settings.UpdateMusicValue);
-		settings.sfxSlider = SliderRow("SFX", settings.transform, out settings.sfxPanel, out settings.sfxBorder, out settings.sfxValue, settings.UpdateSFXValue);
+		settings.musicSlider = Make.Slider("Music", settings.transform, out settings.musicValue, out settings.musicBorder, out settings.musicPanel, settings.UpdateMusicValue, settings.SelectMusicBar, settings.DeselectMusicBar);
+		settings.sfxSlider = Make.Slider("SFX", settings.transform, out settings.sfxValue, out settings.sfxBorder, out settings.sfxPanel, settings.UpdateSFXValue, settings.SelectSFXBar, settings.DeselectSFXBar);
 		settings.firstSelected = settings.musicSlider.gameObject;
 		Make.Button("SettingsApply", settings.transform, "Apply", () => { settings.ApplyChanges(); pause.OpenPauseMenu(); });
 		Make.Button("SettingsBack", settings.transform, "Back", () => { settings.CallBack(); pause.OpenPauseMenu(); });
