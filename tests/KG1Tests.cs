@@ -222,4 +222,79 @@ public class KG1Tests {
 		Harness.Do("wait 1.2");
 		Assert.Equal("TitleScreenKG1", SceneManager.GetActiveScene().name);
 	}
+
+	[Fact]
+	public void DayCompleteShowsMoneyOrItemAndCardsSavesTheSlotAndLoadsTheNextScene() {
+		Day();
+		UI.CompleteDay(Item.None);
+		Harness.Do("wait 1");
+		Assert.Equal(Vector3.one, Find("MoneyEarnedPanel").transform.localScale);
+		Harness.Do("press Interact");
+		Harness.Do("wait 1");
+		Assert.Equal(2, SaveLoadFile.LoadKG1(0).Day);
+		Assert.Equal("Kindergarten", SceneManager.GetActiveScene().name);
+
+		Harness.Do("wait 4.2");
+		Player.monstermon.Add(Item.BlueEyesGoldDragon);
+		UI.CompleteDay(Item.KeyMold);
+		Assert.Contains("Key mold!", Harness.Do("wait 2.5"));
+		Harness.Do("press Interact");
+		string screen = Harness.Do("wait 3.5");
+		Assert.Contains("Card1/Name: \"Blue Eyes Gold Dragon\"", screen);
+		Assert.Contains("Card1/New: \"NEW!\"", screen);
+		Harness.Do("press Interact");
+		Harness.Do("wait 1");
+		SaveData saved = SaveLoadFile.LoadKG1(0);
+		Assert.Equal(3, saved.Day);
+		Assert.True(saved.UnlockedKeyMold);
+		Assert.Contains("BlueEyesGoldDragon", saved.Monstermon);
+		Assert.Equal("CreditsSceneKG1", SceneManager.GetActiveScene().name);
+	}
+
+	[Fact]
+	public void EraseConfirmationNamesAndErasesEachChosenSlot() {
+		Harness.FreshData();
+		Host.Reset();
+		SaveLoadFile.SaveKG1(new SaveData(1) { newFile = false, Day = 2 }, 1);
+		SaveLoadFile.SaveKG1(new SaveData(2) { newFile = false, Day = 2 }, 2);
+		Harness.Begin("TitleScreenPanelsKG1", true);
+		foreach (string c in new[] { "wait 0.3", "click Play", "wait 0.6", "click Erase", "click File3", "wait 0.6", "click Yes", "wait 0.6", "click Erase", "click File2" })
+			Harness.Do(c);
+		Assert.Contains("Erase the data in file 2?", Harness.Do("wait 0.6"));
+		Harness.Do("click Yes");
+		Harness.Do("wait 0.6");
+		Assert.True(SaveLoadFile.LoadKG1(1).newFile);
+		Assert.True(SaveLoadFile.LoadKG1(2).newFile);
+	}
+
+	[Fact]
+	public void ConvertedViewedHintShowsNoNewMarker() {
+		Harness.FreshData();
+		Host.Reset();
+		PlayerPrefs.SetInt("DaysComplete", 3);
+		PlayerPrefs.SetInt("Cindy2", 2);
+		PlayerPrefs.SetInt("Cindy3", 1);
+		PlayerPrefs.Save();
+		Harness.Begin("TitleScreenKG1", true);
+		Harness.Begin("Kindergarten", true);
+		Harness.Do("wait 4.2");
+		string screen = FromPause("PauseHints", "0.6");
+		Assert.Contains("Hint9/New: \"NEW!\"", screen);
+		Assert.DoesNotContain("Hint8/New", screen);
+	}
+
+	[Fact]
+	public void SettingsNavigationReachesBothSlidersAndTheButtons() {
+		Day();
+		FromPause("PauseSettings");
+		string[] path = { "SFX", "SettingsApply", "SettingsBack", "SettingsApply", "SFX", "Music" };
+		for (int i = 0; i < path.Length; i++) {
+			Harness.Do(i < 3 ? "down" : "up");
+			Assert.Equal(path[i], UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
+		}
+		Harness.Do("down");
+		Harness.Do("right");
+		Harness.Do("click SettingsApply");
+		Assert.Equal(0.6f, PlayerPrefs.GetFloat("SFXVolume", -1f), 3);
+	}
 }

@@ -29,18 +29,6 @@ static class KindergartenScene {
 		return p;
 	}
 
-	/// <summary>A settings row: its panel with border, label, slider and value text, all named after it.</summary>
-	static Slider SliderRow(string name, Transform parent, out RectTransform panel, out Image border, out Text value,
-		UnityEngine.Events.UnityAction changed) {
-		panel = Make.Go(name + "Panel", parent, true).GetComponent<RectTransform>();
-		border = Make.Img(name + "Border", panel, Color.black);
-		Make.Text(name + "Label", panel, name);
-		Slider s = Make.Add<Slider>(name + "Slider", panel);
-		s.onValueChanged.AddListener(v => changed());
-		value = Make.Text(name + "Value", panel);
-		return s;
-	}
-
 	static Sprite Sprite(string path) { return Resources.Load<Sprite>(path); }
 
 	[SceneBuilder("Kindergarten")]
@@ -181,8 +169,8 @@ static class KindergartenScene {
 		settings.mainMenuPanel = pause;
 		settings.resolutionSettingText = Make.Text("Resolution", settings.transform);
 		settings.checkMark = Make.Img("CheckMark", settings.transform);
-		settings.musicSlider = SliderRow("Music", settings.transform, out settings.musicPanel, out settings.musicBorder, out settings.musicValue, settings.UpdateMusicValue);
-		settings.sfxSlider = SliderRow("SFX", settings.transform, out settings.sfxPanel, out settings.sfxBorder, out settings.sfxValue, settings.UpdateSFXValue);
+		settings.musicSlider = Make.Slider("Music", settings.transform, out settings.musicValue, out settings.musicBorder, out settings.musicPanel, settings.UpdateMusicValue, settings.SelectMusicBar, settings.DeselectMusicBar);
+		settings.sfxSlider = Make.Slider("SFX", settings.transform, out settings.sfxValue, out settings.sfxBorder, out settings.sfxPanel, settings.UpdateSFXValue, settings.SelectSFXBar, settings.DeselectSFXBar);
 		settings.firstSelected = settings.musicSlider.gameObject;
 		Make.Button("SettingsApply", settings.transform, "Apply", () => { settings.ApplyChanges(); pause.OpenPauseMenu(); });
 		Make.Button("SettingsBack", settings.transform, "Back", () => { settings.CallBack(); pause.OpenPauseMenu(); });
@@ -201,5 +189,29 @@ static class KindergartenScene {
 		death.firstSelected = Make.Button("DeathRestartRoom", death.transform, "Restart Room", death.CallRestartRoom).gameObject;
 		Make.Button("DeathRestartDay", death.transform, "Restart Day", death.CallRestartDay);
 		Make.Button("DeathQuit", death.transform, "Quit", death.CallQuit);
+
+		// Day complete: its box bounces in, then the unlocked item, today's cards (five cells, their children in the
+		// order the code reads them) or the money panel, each with the continue button, from nothing.
+		Image dayComplete = Make.Img("DayCompletePanel", canvas, new Color(0f, 0f, 0f, 0f));
+		ui.DayCompletePanel = dayComplete.gameObject;
+		Transform box = Make.Img("DayCompleteBox", dayComplete.transform).transform;
+		Transform itemPanel = Make.Img("DayCompleteItemPanel", box).transform;
+		Make.Img("DayCompleteItemIcon", itemPanel);
+		Make.Text("UnlockedItemName", itemPanel);
+		Transform cards = Make.List("MonstermonPanel", box, true);
+		for (int i = 1; i <= 5; i++) {
+			GameObject cell = Make.Go("Card" + i, cards, true);
+			cell.AddComponent<LayoutElement>().ignoreLayout = true;
+			Make.Img("Back", cell.transform);
+			Make.Img("Icon", cell.transform);
+			Make.Text("Name", cell.transform);
+			Make.Img("Frame", cell.transform);
+			Make.Text("New", cell.transform);
+			cell.SetActive(false);
+		}
+		Transform money = Make.Img("MoneyEarnedPanel", box).transform;
+		Transform next = Make.Img("DayCompleteContinueButton", box).transform;
+		foreach (Transform t in new[] { box, itemPanel, cards, money, next }) t.localScale = Vector3.zero;
+		dayComplete.gameObject.SetActive(false);
 	}
 }
