@@ -87,6 +87,9 @@ public class DayTests {
 		Assert.Equal("Downstairs", Felix.transform.parent.parent.name);
 		Assert.Equal(GameObject.Find("Downstairs/PlayerPos/FromSchoolYard").transform.localPosition.x - 0.15f, Felix.transform.localPosition.x, 2);
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
+		// The room's left wall stops the walk at its edge.
+		Harness.Do("axis Horizontal -1 4");
+		Assert.InRange(Player.transform.localPosition.x, -3f, -2.9f);
 		Assert.Empty(Errors);
 	}
 

@@ -59,7 +59,7 @@ public static class Characters {
 	}
 
 	// Period (School: each of the school's), room, then the objects there that the characters' code finds by name:
-	// Name:kinds; each has a SpriteRenderer and a box trigger, kinds add c circle collider, o ObjectInteractable
+	// Name:kinds; each has a SpriteRenderer and a box trigger (s: a solid box instead), kinds add c circle collider, o ObjectInteractable
 	// (its node in XML/Objects/<Room> is its start index @n), p ParticleSystem, m SpriteMask,
 	// a Animator, plus the gameplay script named after '+'.
 	static readonly string[] Props = {
@@ -67,7 +67,7 @@ public static class Characters {
 		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o FidgetSpinner NuggetBloodPathDumbClass",
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
-		"MorningTime BathroomGirl BobLadderTrigger:o AirVentHigh:o Ladder LadderPole1 LadderPole2 LadderWallBlocker",
+		"MorningTime BathroomGirl BobLadderTrigger:o AirVentHigh:o Ladder LadderPole1:s LadderPole2:s LadderWallBlocker:s",
 		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon",
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter StevieHeadBloodStream:p",
 		"LunchTime Office LoungeTrigger",
@@ -176,7 +176,7 @@ public static class Characters {
 		GameObject g = Path(room, "Interactables/" + w[0]);
 		g.AddComponent<SpriteRenderer>();
 		BoxCollider2D box = g.AddComponent<BoxCollider2D>();
-		box.isTrigger = true;
+		box.isTrigger = !kinds.Contains('s');
 		box.size = new Vector2(0.1f, 0.1f);
 		if (kinds.Contains('c')) g.AddComponent<CircleCollider2D>();
 		if (kinds.Contains('p')) g.AddComponent<ParticleSystem>();

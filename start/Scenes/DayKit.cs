@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Building blocks of the second game's period scenes, as a scene file would lay them out: a root "World"
 /// (WorldEventManager), one RoomEventManager per room named after its Room (children NPCs, Interactables,
-/// PlayerPos/From&lt;Room&gt;, CameraBounds with left/right/top/bottom edges, Lights, PathFinder), the player
+/// PlayerPos/From&lt;Room&gt;, CameraBounds with left/right/top/bottom edges, solid Walls along them, Lights, PathFinder), the player
 /// under its room's NPCs, NPC rigs ("&lt;Name&gt;Root/headBone/head", bodyBone/body, arm bones, shadow) and
 /// ObjectInteractables. Rooms sit Spacing apart on x; positions are local to the room.
 /// </summary>
@@ -31,6 +31,13 @@ public static class DayKit {
 		Transform bounds = Make.Go("CameraBounds", m.transform).transform;
 		foreach (Vector3 v in new[] { new Vector3(-3f, 0f), new Vector3(3f, 0f), new Vector3(0f, 1.5f), new Vector3(0f, -1.5f) })
 			Make.Go("Edge", bounds).transform.localPosition = v;
+		// Solid walls just outside the edges keep walkers in the room.
+		Transform walls = Make.Go("Walls", m.transform).transform;
+		foreach (Vector4 v in new[] { new Vector4(-3.5f, 0f, 1f, 5f), new Vector4(3.5f, 0f, 1f, 5f), new Vector4(0f, 2f, 8f, 1f), new Vector4(0f, -2f, 8f, 1f) }) {
+			BoxCollider2D b = Make.Add<BoxCollider2D>("Wall", walls);
+			b.transform.localPosition = new Vector3(v.x, v.y);
+			b.size = new Vector2(v.z, v.w);
+		}
 		Make.Add<Light>("Light", Make.Go("Lights", m.transform).transform).enabled = false;
 		// With only a start node and a destination, paths are straight lines to the point.
 		PathFinder p = Make.Add<PathFinder>("PathFinder", m.transform);

@@ -138,7 +138,7 @@ namespace UnityEngine
 
         static void Step()
         {
-            float dt = Time.deltaTime;
+            float dt = Time.deltaTime; List<Collider2D> solid = null;
             foreach (var rb in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 if (!rb || !rb.simulated || !rb.gameObject.activeInHierarchy || rb.bodyType == RigidbodyType2D.Static) { if (rb) rb.force = Vector2.zero; continue; }
@@ -150,10 +150,33 @@ namespace UnityEngine
                 }
                 rb.force = Vector2.zero; rb.torque = 0f;
                 if (dt <= 0f) continue;
-                var t = rb.transform; t.position += (Vector3)(rb.velocity * dt);
+                var t = rb.transform;
+                for (int i = 0; i < 2; i++) { var d = Vector2.zero; d[i] = Blocked(rb, i, rb.velocity[i] * dt, ref solid); t.position += (Vector3)d; }
                 if (!rb.freezeRotation && rb.angularVelocity != 0f) rb.rotation += rb.angularVelocity * dt;
             }
             Contacts();
+        }
+
+        // A dynamic body moved along one axis stops where its solid (non-trigger) colliders would enter another solid
+        // collider (a circle by the box around it) and loses its speed along that axis; ones it already overlaps don't hold it.
+        static float Blocked(Rigidbody2D rb, int i, float move, ref List<Collider2D> solid)
+        {
+            if (move == 0f || rb.bodyType != RigidbodyType2D.Dynamic) return move;
+            if (solid == null) solid = Colliders().FindAll(c => !c.isTrigger);
+            const float slack = 1e-4f; int j = 1 - i; float dir = Math.Sign(move), left = Math.Abs(move);
+            foreach (var a in solid)
+            {
+                if (a.attachedRigidbody != rb) continue;
+                foreach (var b in solid)
+                {
+                    if (b.attachedRigidbody == rb) continue;
+                    Vector2 ac = a.Center, ah = a.Half, bc = b.Center, bh = b.Half;
+                    float gap = (bc[i] - ac[i]) * dir - ah[i] - bh[i];
+                    if (Math.Abs(ac[j] - bc[j]) >= ah[j] + bh[j] - slack || gap < -slack || gap >= left) continue;
+                    left = Math.Max(gap, 0f); rb.velocity[i] = 0f;
+                }
+            }
+            return left * dir;
         }
 
         static void Contacts()
