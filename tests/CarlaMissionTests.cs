@@ -1,0 +1,46 @@
+using System.Linq;
+using KG2;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Carla's mission typed from the title screen.</summary>
+public class CarlaMissionTests {
+	static EnvironmentController Env => EnvironmentController.Instance;
+	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
+	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
+
+	// Carla's mission typed as a player would, one step per entry, each ending in the period named. The mission map
+	// opens it only once the A+, the laser cutter and the plushie are unlocked, so the test starts from slot 1 saved
+	// with them through SaveLoadFile: the title, slot 1 and its play button; in the bedroom the tutorial, the mission
+	// map (Carla's mission open) and the door; in the schoolyard Carla takes the player in and five actions are spent
+	// with her until the principal's bell; in class the way up to the science classroom, where Carla names the next
+	// step, Jerome's bomb at lunch. The route ends there (see the report of issue 25): spending an action in the
+	// science classroom runs the science teacher's assessment and kick-out.
+	public static readonly (TimeOfDay t, string commands)[] CarlasMission = {
+		(TimeOfDay.BedroomTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; hover Mission7; wait 0.5"),
+		(TimeOfDay.SchoolYardTime, "click Back; wait 3; press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.SchoolYardTime, "axis Horizontal -1 0.86; axis Vertical -1 0.9; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2"),
+		(TimeOfDay.MorningTime, string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 5; ", 5)) + "press Interact; wait 8"),
+		(TimeOfDay.MorningTime, "press Interact; wait 2; axis Horizontal -1 1.87; axis Vertical 1 0.9; wait 3; axis Vertical -1 0.2; axis Horizontal -1 0.62; " +
+			"axis Vertical 1 0.9; wait 3; axis Vertical -1 0.2; axis Horizontal 1 0.62; axis Vertical 1 0.9; wait 3; " +
+			"axis Horizontal 1 0.1; axis Vertical -1 1.44; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2"),
+	};
+
+	[Fact]
+	public void CarlasMissionRunsFromTheStartOnTypedInput() {
+		Harness.FreshData();
+		SaveLoadFile.SaveKG2(new SaveData(0) { UnlockedAPlus = true, UnlockedLaser = true, UnlockedPlushie = true }, 0);
+		Harness.Begin("TitleScreenKG2", true);
+		string screen = "";
+		foreach (var step in CarlasMission) {
+			foreach (string c in step.commands.Split(';'))
+				screen = Harness.Do(c.Trim());
+			Assert.True(step.t == Time, step.commands + "\n" + screen);
+			if (step.t == TimeOfDay.BedroomTime)
+				Assert.Contains("MissionMapPanel/Description: \"Help Carla with their mission.\"", screen);
+		}
+		Assert.True(Env.ContainsFlag(Flag.CarlaCompletedSchoolyard) && Env.ContainsFlag(Flag.CarlaCompletedMorningTime));
+		Assert.Equal(13, NPCManager.instance.GetNPC("Carla").dialogue.currentConversation);
+		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+}
