@@ -202,6 +202,21 @@ public class DayTests {
 	}
 
 	[Fact]
+	public void AnActionSpentWhileJeromeFollowsRunsHisInterruptTalk() {
+		Day(TimeOfDay.LunchTime);
+		NPCManager.instance.GetNPC("Jerome").Invoke("ReturnCarlaToStart", 0f);
+		Felix.SetCurrentConversation(31);
+		Harness.Do("wait 1");
+		Assert.Equal("Jerome", Env.GetFollowerName());
+		TalkToFelix();
+		Choose(1);
+		Harness.Do("wait 3");
+		Assert.Equal("Hey, don't wander off. I'm hungry.", Said);
+		Assert.Equal(5, Env.currentActions);
+		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+
+	[Fact]
 	public void RoomActionsRunInTheRoomThePlayerEndsUpIn() {
 		Day(TimeOfDay.SchoolYardTime);
 		RoomEventManager yard = Env.GetRoomEventManager(Room.SchoolYard), hall = Env.GetRoomEventManager(Room.Downstairs);
