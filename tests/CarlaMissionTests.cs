@@ -21,9 +21,9 @@ public class CarlaMissionTests {
 		(TimeOfDay.SchoolYardTime, "click Back; wait 3; press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
 		(TimeOfDay.SchoolYardTime, "axis Horizontal -1 0.86; axis Vertical -1 0.9; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2"),
 		(TimeOfDay.MorningTime, string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 5; ", 5)) + "press Interact; wait 8"),
-		(TimeOfDay.MorningTime, "press Interact; wait 2; axis Horizontal -1 1.87; axis Vertical 1 0.9; wait 3; axis Vertical -1 0.2; axis Horizontal -1 0.62; " +
-			"axis Vertical 1 0.9; wait 3; axis Vertical -1 0.2; axis Horizontal 1 0.62; axis Vertical 1 0.9; wait 3; " +
-			"axis Horizontal 1 0.1; axis Vertical -1 1.44; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2"),
+		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.83; axis Vertical -1 0.3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 2; press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Vertical 1 0.84; axis Horizontal 1 2.61; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 5; ", 4)) + "press Interact; wait 8"),
 	};
 
 	[Fact]
@@ -40,7 +40,7 @@ public class CarlaMissionTests {
 				Assert.Contains("MissionMapPanel/Description: \"Help Carla with their mission.\"", screen);
 		}
 		Assert.True(Env.ContainsFlag(Flag.CarlaCompletedSchoolyard) && Env.ContainsFlag(Flag.CarlaCompletedMorningTime));
-		Assert.Equal(13, NPCManager.instance.GetNPC("Carla").dialogue.currentConversation);
+		Assert.True(Env.ContainsFlag(Flag.TookAssessment));
 		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
 	}
 }
