@@ -72,6 +72,7 @@ public static class Characters {
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter StevieHeadBloodStream:p",
 		"LunchTime Office LoungeTrigger",
 		"LunchTime Underground BillyBoxTrigger:o",
+		"LunchTime BathroomBoy BoysStall1:o",
 		"LunchTime BathroomGirl GirlStall2Open:o GirlStall3Open:o BobBody BobRoot",
 		"RecessTime Recess NuggetHole:o@20 NuggetHoleSpriteMask:m SpiderJarRecessSprite SpiderParticles:p FelixRecessTrigger BobMopRecess TeacherStickRecess FelixBlockRecessEscapeTriggerHorizontal FelixBlockRecessEscapeTriggerVertical RecessBloodTrail1 RecessBloodTrail2 CafeteriaTrigger ApplegateBodyTrigger TeacherStabbedBloodStream:p BuggsKnifeForTeacher",
 		"RecessTime Gym DodgeballMiddle:c+Dodgeball DodgeballLeft:c+Dodgeball",

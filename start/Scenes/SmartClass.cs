@@ -4,9 +4,11 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// The morning scene's start event that seats a player who joined the smart class in the science classroom
-/// (ScienceTeacher.CheckStartInSmartClass). The engine starts a loaded scene's objects once the loader has set the
-/// scene up; here Start runs while the period is still loading, so the call waits for the load to end.
+/// The morning's smart class and Carla's way out of it. The morning scene's start event seats a player who joined
+/// the smart class in the science classroom (ScienceTeacher.CheckStartInSmartClass); the engine starts a loaded
+/// scene's objects once the loader has set the scene up, here Start runs while the period is still loading, so the
+/// call waits for the load to end. The two triggers Carla's walk out turns on: the hall monitor's upstairs and
+/// Stevie's downstairs, whose touch starts her talk with Stevie (Carla.StartStevieConversation).
 /// </summary>
 public static class SmartClass {
 	[PeriodPart]
@@ -14,6 +16,18 @@ public static class SmartClass {
 		if (t != TimeOfDay.MorningTime) return;
 		ScienceTeacher teacher = rooms[Room.ScienceClassroom].GetComponentInChildren<ScienceTeacher>();
 		rooms[Room.ScienceClassroom].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => teacher.StartCoroutine(AfterLoad(teacher)));
+		ObjectInteractable monitor = DayKit.Obj(rooms[Room.Upstairs], "CarlaHallMonitorTrigger", new Vector3(-1.6f, 0.3f), new Vector2(0.3f, 0.2f), sprite: false);
+		ObjectInteractable stevie = DayKit.Obj(rooms[Room.Downstairs], "StevieCarlaTrigger", new Vector3(-1.6f, 0.3f), new Vector2(0.3f, 0.2f), sprite: false);
+		monitor.dontLoadXML = stevie.dontLoadXML = stevie.activateOnTouch = true;
+		stevie.triggeredEvent.AddListener(rooms[Room.ScienceClassroom].GetComponentInChildren<Carla>().StartStevieConversation);
+		monitor.GetComponent<BoxCollider2D>().enabled = stevie.GetComponent<BoxCollider2D>().enabled = false;
+	}
+
+	/// <summary>The lunch's boys' stall that Ozzy takes (Ozzy.OzzyEnterStall), with its taken look.</summary>
+	[PeriodPart]
+	static void Stall(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
+		if (t != TimeOfDay.LunchTime) return;
+		rooms[Room.BathroomBoy].transform.Find("Interactables/BoysStall1").GetComponent<ObjectInteractable>().alternateSprites = new[] { Resources.Load<Sprite>("Art/BoysStallTaken") };
 	}
 
 	static IEnumerator AfterLoad(ScienceTeacher teacher) {
