@@ -263,8 +263,10 @@ public class MenuTests {
 		Harness.Do("click WardrobePanel/Outfits/Outfit5");
 		Assert.Equal("Outfit 0", Text("WardrobePanel/OutfitPreview/OutfitDescription"));
 		Harness.Do("click WardrobePanel/Outfits/Outfit3");
-		Harness.Do("click WardrobePanel/Apply");
 		Harness.Do("wait 0.5");
+		// The press that applies is not read again by the player beside the wardrobe.
+		Harness.Do("click WardrobePanel/Apply");
+		Assert.DoesNotContain("DialogueText", Harness.Do("wait 0.5"));
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
 		Assert.Equal(3, Saved.CurrentHairStyle);
 		Assert.Equal(3, Saved.CurrentOutfit);

@@ -33,6 +33,8 @@ namespace KG2
         Interactable mTouched;
         bool mOverrideMovement;
         Vector3 mOldPos;
+        // The frame a panel handed the player back its state; the press that closed the panel is not read again.
+        int mRestoredFrame = -1;
 
         Rigidbody2D mRigidbody;
         Collider2D mCollider;
@@ -83,6 +85,8 @@ namespace KG2
                     mAnimator.SetBool("IsMoving", move != Vector2.zero || transform.position.x != mOldPos.x || transform.position.y != mOldPos.y);
             }
             mOldPos = transform.position;
+            if (Time.frameCount == mRestoredFrame)
+                return;
 
             switch (s)
             {
@@ -211,6 +215,7 @@ namespace KG2
         public void RestorePlayerState()
         {
             mState = mStoredState;
+            mRestoredFrame = Time.frameCount;
         }
 
         // Sets the state and the stored one, so a later RestorePlayerState keeps it.
