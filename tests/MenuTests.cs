@@ -212,6 +212,14 @@ public class MenuTests {
 		Assert.Equal(0.18f, PlayerPrefs.GetFloat("MusicVolume"), 3);
 		Assert.Equal(0.9f, PlayerPrefs.GetFloat("SFXVolume"), 3);
 		Harness.Do("wait 0.6");
+		// Reopened, the page shows the stored level, and the mixer holds it.
+		Harness.Do("click OptionsPanel/Buttons/Audio");
+		Harness.Do("wait 0.6");
+		Assert.Equal(0.18f, GameObject.Find("MusicSlider").GetComponent<Slider>().value, 3);
+		Assert.True(AudioController.instance.mixer.GetFloat("MusicVolume", out float db));
+		Assert.Equal(Mathf.Log10(0.18f) * 20, db, 3);
+		Harness.Do("click AudioPanel/Back");
+		Harness.Do("wait 0.6");
 
 		Harness.Do("click OptionsPanel/Buttons/Controls");
 		Harness.Do("wait 0.6");

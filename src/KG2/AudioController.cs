@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Audio;
 
 namespace KG2
 {
@@ -19,6 +20,7 @@ namespace KG2
         public AudioSource lairTheme;
         public AudioSource endWorldTheme;
         public AudioSource currentMusic;
+        public AudioMixer mixer;
        
 
         private void Awake()
@@ -278,18 +280,21 @@ namespace KG2
 
         public void SetMusicVolume(float x)
         {
+            // Linear 0..1 to decibels, as the title's settings panel sets the mixer.
+            mixer.SetFloat("MusicVolume", Mathf.Log10(x) * 20);
         }
         public void SetSFXVolume(float x)
         {
+            mixer.SetFloat("SFXVolume", Mathf.Log10(x) * 20);
         }
 
         public float GetMusicVolume()
         {
-            return 1.0f;
+            return PlayerPrefs.GetFloat("MusicVolume", .5f);
         }
         public float GetSFXVolume()
         {
-            return 1.0f;
+            return PlayerPrefs.GetFloat("SFXVolume", .5f);
         }
 
     }

@@ -92,6 +92,7 @@ public static class MasterScene {
 			a.clip.name = s;
 		}
 		audio.gameObject.AddComponent<SoundLog>();
+		audio.mixer = new UnityEngine.Audio.AudioMixer { name = "Mixer" };
 		AudioSource music = Make.Add<AudioSource>("MusicManager");
 		music.volume = 0f;
 		audio.currentMusic = music;
