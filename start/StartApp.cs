@@ -49,7 +49,7 @@ public static class StartApp {
 			case "down": Move(0, -1); break;
 			case "left": Move(-1, 0); break;
 			case "right": Move(1, 0); break;
-			case "click": WithInteract(() => UIInput.Click(arg)); break;
+			case "click": if (UIInput.Clickable(arg)) WithInteract(() => UIInput.Click(arg)); else UIInput.Click(arg); break;
 			case "hover": UIInput.Hover(arg); Host.Frame(); break;
 			case "wait": Host.RunSeconds(F(w[1])); break;
 			case "screen": break;

@@ -164,7 +164,17 @@ public class MenuTests {
 		Day();
 		Env.FadeOutScene(TimeOfDay.SchoolYardTime);
 		Harness.Do("wait 3");
-		Talk("Jerome", 2); // his outfit, then his card
+		// Without a deck his match option is hidden: a click on it chooses nothing; then his outfit and his card.
+		Player.transform.position = NPCManager.instance.GetNPC("Jerome").transform.position - new Vector3(0.1f, 0f, 0f);
+		Harness.Do("press Interact");
+		Harness.Do("wait 3");
+		Harness.Do("click Option1");
+		Harness.Do("wait 3");
+		Assert.False(SceneManager.GetSceneByName("Monstermon").isLoaded);
+		Assert.Equal(PlayerState.OptionState, Player.GetPlayerState());
+		Harness.Do("click Option2");
+		Harness.Do("wait 3");
+		Harness.Do("press Interact");
 		Assert.Contains("OutfitUnlockPanel: \"New outfit unlocked: Outfit11\"", Harness.Do("wait 0.5"));
 		Assert.True(Saved.Outfits[11]);
 		Assert.DoesNotContain("OutfitUnlockPanel:", Harness.Do("wait 3"));

@@ -208,11 +208,19 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
+        // The pointer passes over an object whose Selectable is not interactable.
+        public static bool Clickable(string name)
+        {
+            GameObject g = Find(name);
+            Selectable s = g ? g.GetComponent<Selectable>() : null;
+            return g && (!s || s.IsInteractable());
+        }
+
         public static void Click(string name)
         {
             EventSystem es = EventSystem.current;
             GameObject g = Find(name);
-            if (!g) { Debug.Log("click: no active object named " + name); return; }
+            if (!Clickable(name)) { Debug.Log("click: no active, interactable object named " + name); return; }
             Hover(name);
             if (es) es.SetSelectedGameObject(g);
             ExecuteEvents.Execute<ISubmitHandler>(g, new BaseEventData(es), (h, d) => h.OnSubmit(d));
