@@ -244,6 +244,11 @@ public class MenuTests {
 		Harness.Do("click PausePanel/Buttons/Quit");
 		Harness.Do("wait 1.5");
 		Assert.Equal("TitleScreenKG2", SceneManager.GetActiveScene().name);
+		// The next start keeps the applied screen settings.
+		Resolution applied = Screen.currentResolution;
+		Harness.Begin("MasterScene", true);
+		Assert.Equal(applied.width, Screen.currentResolution.width);
+		Assert.Equal(!full, Screen.fullScreen);
 	}
 
 	[Fact]

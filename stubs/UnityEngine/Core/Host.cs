@@ -59,7 +59,6 @@ namespace UnityEngine
             destroyQueue.Clear(); pendingLoads.Clear(); asyncOps.Clear(); loaded.Clear();
             active = building = ddol = null;
             Time.ResetClock();
-            Screen.Reset();
             Random.InitState(0);
             QuitRequested = false; inFrame = false;
             Log.Clear(); logShown = 0;

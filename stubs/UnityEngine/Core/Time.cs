@@ -112,18 +112,19 @@ namespace UnityEngine
             new Resolution { width = 1280, height = 720, refreshRate = 60 },
             new Resolution { width = 1600, height = 900, refreshRate = 60 },
             new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
-        static Resolution current = list[2];
-        internal static void Reset() { current = list[2]; fullScreen = true; }
+        // Kept in the preferences, as the engine keeps its screen settings between starts.
+        static Resolution current => new Resolution { width = PlayerPrefs.GetInt("Screenmanager Resolution Width", list[2].width), height = PlayerPrefs.GetInt("Screenmanager Resolution Height", list[2].height), refreshRate = 60 };
         public static Resolution[] resolutions => (Resolution[])list.Clone();
         public static Resolution currentResolution => current;
         public static int width => current.width;
         public static int height => current.height;
         public static float dpi => 96f;
-        public static bool fullScreen { get; set; } = true;
+        public static bool fullScreen { get => PlayerPrefs.GetInt("Screenmanager Fullscreen mode", 1) != 3; set => PlayerPrefs.SetInt("Screenmanager Fullscreen mode", value ? 1 : 3); }
         public static FullScreenMode fullScreenMode { get => fullScreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; set => fullScreen = value != FullScreenMode.Windowed; }
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            current = new Resolution { width = width, height = height, refreshRate = 60 };
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", height);
             fullScreen = fullscreen;
         }
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) => SetResolution(width, height, fullscreen);
