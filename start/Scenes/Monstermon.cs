@@ -59,6 +59,12 @@ public static class MonstermonScene {
 
 	[SceneBuilder("Monstermon")]
 	static void Build() {
+		// Started alone (dotnet run -- Monstermon), there is no day to hold the match: it brings up the day's
+		// MasterScene, from which a character's match loads this scene as the game does.
+		if (!EnvironmentController.Instance) {
+			UnityEngine.SceneManagement.SceneManager.LoadScene("MasterScene");
+			return;
+		}
 		Make.Go("Rewired Event System").AddComponent<EventSystem>();
 		Make.Go("MonstermonMusic").AddComponent<AudioSource>();
 		Transform canvas = Make.Canvas("MonstermonCanvas").transform;
