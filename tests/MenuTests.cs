@@ -148,7 +148,7 @@ public class MenuTests {
 		Harness.Do("submit");
 		Assert.Contains("UnlockedOutfits/Unlock1/Description: \"Outfit 4\"", Harness.Do("wait 1.5"));
 		Harness.Do("submit");
-		Assert.Contains("UnlockedMonstermon/Unlock1/Description: \"Monstermon 10\"", Harness.Do("wait 1.5"));
+		Assert.Contains("UnlockedMonstermon/Unlock1/Description: \"" + MonstermonPanelBuilder.Cards()[9].name + "\"", Harness.Do("wait 1.5"));
 		Assert.Equal(1, Saved.Day);
 		Harness.Do("submit");
 		Harness.Do("wait 2");
