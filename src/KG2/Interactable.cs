@@ -61,8 +61,9 @@ namespace KG2
         /// <summary>
         /// The player chose option i of the current node. A money-locked option the player can't
         /// pay for shakes and changes nothing; otherwise the money is taken, the item used and the
-        /// action spent (by the follower's ActionInterrupt while one follows), then DoBaseFunction moves the conversation on and the option's function
-        /// call (or the node's, when the option has none) runs on this object by name.
+        /// action spent (by the follower's ActionInterrupt while one follows), then DoBaseFunction
+        /// moves the conversation on and the option's function call (or the node's, when the option
+        /// has none) runs on this object by name.
         /// </summary>
         public void SelectOption(int i)
         {
