@@ -10,7 +10,7 @@ public class DialogueDataTests {
 	// From the start: the bedroom's tutorial and door; in the school yard four actions spent going in by the front
 	// door and back out, the last one going in, where Penny's downstairs period end (node 123) rings in the morning.
 	const string ToSchoolYard = "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; " +
-		"press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8; axis Horizontal 1 1.2; axis Vertical 1 0.4; ";
+		"press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8; axis Vertical 1 0.4; axis Horizontal 1 1.2; ";
 	const string InAndOut = "press Interact; wait 3; press Interact; wait 5; axis Vertical 1 0.3; press Interact; wait 3; " +
 		"axis Horizontal 1 3.05; axis Vertical -1 0.1; ";
 	const string LastAction = "press Interact; wait 3; press Interact; wait 8; press Interact; wait 8";
