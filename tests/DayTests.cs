@@ -202,6 +202,19 @@ public class DayTests {
 	}
 
 	[Fact]
+	public void LastActionWhereNoRoomEventEndsThePeriodRingsTheBellAndLoadsTheNext() {
+		Day(TimeOfDay.LunchTime);
+		Env.GetCurrentRoomEventManager().RoomAction[4].baseEvents.Clear();
+		Env.currentActions = 1;
+		Env.DecreaseActions();
+		string screen = Harness.Do("wait 0.5");
+		Assert.Contains("[sound] Bell", screen);
+		Harness.Do("wait 5");
+		Assert.Equal(TimeOfDay.RecessTime, Object.FindObjectOfType<WorldEventManager>().time);
+		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+
+	[Fact]
 	public void AnActionSpentWhileJeromeFollowsRunsHisInterruptTalk() {
 		Day(TimeOfDay.LunchTime);
 		NPCManager.instance.GetNPC("Jerome").Invoke("ReturnCarlaToStart", 0f);

@@ -93,9 +93,14 @@ public static class Periods {
 		}
 		// RoomEventManager.EndRoomDefault (the last action spent where no room event ends the period) interacts with
 		// "RoomEnder" at node 0; it stands in the closet, a room no script uses (in the lair's periods, in the lair), whose
-		// objects file holds that node.
+		// objects file holds that node. As a scene wires it, its event loads the next period of the school day.
 		Room ender = rooms.ContainsKey(Room.Closet) ? Room.Closet : Room.Lair;
-		if (rooms.ContainsKey(ender)) DayKit.Obj(rooms[ender], "RoomEnder", Vector3.zero, 0).GetComponent<BoxCollider2D>().enabled = false;
+		if (rooms.ContainsKey(ender)) {
+			ObjectInteractable roomEnder = DayKit.Obj(rooms[ender], "RoomEnder", Vector3.zero, 0);
+			roomEnder.GetComponent<BoxCollider2D>().enabled = false;
+			if (t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime || t == TimeOfDay.LairTime)
+				roomEnder.triggeredEvent.AddListener(() => EnvironmentController.Instance.FadeOutScene(t + 1));
+		}
 		foreach (MethodInfo m in Parts) m.Invoke(null, new object[] { t, rooms });
 	}
 
