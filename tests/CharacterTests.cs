@@ -115,9 +115,8 @@ public class CharacterTests {
 		Harness.Do("wait 1.5");
 		Assert.Equal("The bell. Ted is gone, and so are we.", Said);
 		Assert.False(Env.ContainsFlag(Flag.CompletedFelix));
-		Continue();
-		Env.AddFlag(Flag.FelixDumpedSpiders);
-		felix.FelixEndKillTedScene();
+		Period(TimeOfDay.RecessTime, Flag.FelixDumpedSpiders);
+		((Felix)Npc("Felix")).FelixEndKillTedScene();
 		Harness.Do("wait 1.5");
 		Assert.Equal("There's the bell. Nice work, partner.", Said);
 		Assert.True(Env.ContainsFlag(Flag.CompletedFelix));
