@@ -43,11 +43,12 @@ public static class Characters {
 	const string Parked = "Closet";
 
 	// What the clips fire: animator (a character's name, '*' for every character, or an object's name),
-	// parameter (bool set true, or trigger), message to the animator's object, seconds into the clip.
+	// parameter (bool set true, or trigger), message to the animator's object, seconds into the clip[, then again
+	// every so many seconds while the bool stays true (a looping clip)].
 	static readonly string[] Clips = {
 		"* PushButton PickUpObject 0.3", "* IsPunching ReleaseItem 0.1", "* Kiss SetKissingExpression 0", "* Kiss PlayKissSound 0.3",
 		"* Kiss SetNeutralExpression 1", "* Snap SnapFingers 0.2", "Cindy IsPunching CauseFlinch 0.1", "Teacher IsAttacking CauseFlinch 0.4",
-		"Janitor IsAttacking HitWithMop 0.4", "LunchLady IsAttacking KillWithSpoon 0.4", "ScienceTeacher Shoot ShootCharacter 0.5",
+		"Janitor IsAttacking HitWithMop 0.4 0.5", "LunchLady IsAttacking KillWithSpoon 0.4", "ScienceTeacher Shoot ShootCharacter 0.5",
 		"Creature1 Roar Roar 0.3", "Creature1 Lift StabPlayer 0.5", "Creature1 Lift CheckStab 0.5", "Creature1 Lift SprayBlood 1",
 		"Creature1 Lift ThrowPlayer 2", "ClawRoot Drop CheckGrab 1", "ClawRoot GrabFinal FinalGrab 1", "Beast Roar PlayRoar 0.3",
 		"PiranhaPlant Bite TakeBiteOutOfPlayer 0.5", "PiranhaPlant Bite PlayChewSound 0.8",
@@ -55,7 +56,8 @@ public static class Characters {
 
 	static void ClipEvents(Animator a, string owner) {
 		foreach (string[] c in Clips.Select(l => l.Split(' ')).Where(c => c[0] == owner || c[0] == "*" && a.GetComponentInParent<NPCBehavior>()))
-			a.OnParameter(c[1], true, c[2], float.Parse(c[3], System.Globalization.CultureInfo.InvariantCulture));
+			if (c.Length > 4) a.OnParameter(c[1], true, c[2], float.Parse(c[3], System.Globalization.CultureInfo.InvariantCulture), float.Parse(c[4], System.Globalization.CultureInfo.InvariantCulture));
+			else a.OnParameter(c[1], true, c[2], float.Parse(c[3], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	// Period (School: each of the school's), room, then the objects there that the characters' code finds by name:
@@ -65,14 +67,16 @@ public static class Characters {
 	static readonly string[] Props = {
 		"SchoolYardTime SchoolYard Poster:+Poster Arrow:+InteractableArrowBehavior",
 		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o FidgetSpinner NuggetBloodPathDumbClass",
-		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger",
+		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger StevieHeadBloodStream:p StevieBloodSplatter:p ElevatorDoorRight ElevatorDoorLeft",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
 		"MorningTime BathroomGirl BobLadderTrigger:o AirVentHigh:o Ladder LadderPole1 LadderPole2 LadderWallBlocker",
 		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon",
-		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter StevieHeadBloodStream:p",
+		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter:p StevieHeadBloodStream:p ElevatorDoorRight ElevatorDoorLeft",
 		"LunchTime Office LoungeTrigger",
 		"LunchTime Underground BillyBoxTrigger:o",
-		"LunchTime BathroomGirl GirlStall2Open:o GirlStall3Open:o BobBody BobRoot",
+		"LunchTime BathroomGirl GirlStall2Open:o GirlStall3Open:o BobBody BobBody/BobRoot:a",
+		"LunchTime JanitorCloset ChainsawShelf:o ChainsawShelfProp JanitorChainsaw",
+		"LunchTime BathroomBoy BoysStall1:o BoysStall2:o Stall1SpriteMask:m Stall2SpriteMask:m",
 		"RecessTime Recess NuggetHole:o@20 NuggetHoleSpriteMask:m SpiderJarRecessSprite SpiderParticles:p FelixRecessTrigger BobMopRecess TeacherStickRecess FelixBlockRecessEscapeTriggerHorizontal FelixBlockRecessEscapeTriggerVertical RecessBloodTrail1 RecessBloodTrail2 CafeteriaTrigger ApplegateBodyTrigger TeacherStabbedBloodStream:p BuggsKnifeForTeacher",
 		"RecessTime Gym DodgeballMiddle:c+Dodgeball DodgeballLeft:c+Dodgeball",
 		"RecessTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess1 NuggetBloodPathCafeteriaRecess2 NuggetBloodHeadBang StevieCafeteriaTrigger",
@@ -165,6 +169,8 @@ public static class Characters {
 			Make.Go("armBlade", root.transform);
 		}
 		NPCBehavior n = (NPCBehavior)g.AddComponent(type);
+		// The janitor's bloody look swaps four sprites (ApplySprites reads 1 to 3), art a scene file would hold.
+		if (n is Janitor janitor) janitor.mBloodySprites = Enumerable.Range(0, 4).Select(i => Resources.Load<Sprite>("Art/JanitorBloody" + i)).ToArray();
 		ClipEvents(a, name);
 		n.dialogueColor = Color.white;
 		return n;
@@ -186,6 +192,8 @@ public static class Characters {
 			ObjectInteractable o = g.AddComponent<ObjectInteractable>();
 			o.triggeredEvent = new ObjectInteractable.MyEvent();
 			if (w[1].Contains('@')) o.startIndex = int.Parse(w[1].Split('@')[1]);
+			// The look SwapSprites(0) changes to (a stall's door closing), art a scene file would hold.
+			o.alternateSprites = new[] { Resources.Load<Sprite>("Art/" + g.name + "Alt") };
 		}
 		foreach (string s in w[1].Split('@')[0].Split('+').Skip(1)) {
 			Type type = typeof(NPCBehavior).Assembly.GetType("KG2." + s) ?? typeof(NPCBehavior).Assembly.GetType(s);

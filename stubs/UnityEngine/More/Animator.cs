@@ -50,6 +50,9 @@ namespace UnityEngine
 
         /// <summary>Declares a clip event: when param is set to value (a trigger: when set), method is sent after delay s.</summary>
         public void OnParameter(string param, object value, string method, float delay) => paramEvents.Add((param, value, method, delay));
+        /// <summary>A looping clip's event: as above, then sent again every repeat s while param still holds value.</summary>
+        public void OnParameter(string param, object value, string method, float delay, float repeat) { OnParameter(param, value, method, delay); loops[method] = (param, value, repeat); }
+        readonly Dictionary<string, (string param, object value, float repeat)> loops = new Dictionary<string, (string, object, float)>();
         /// <summary>Declares a clip event: when state is played, method is sent after delay s.</summary>
         public void OnState(string state, string method, float delay) => stateEvents.Add((state, method, delay));
         public string CurrentState => state;
@@ -64,7 +67,11 @@ namespace UnityEngine
                 if (!p.a) { pending.RemoveAt(i--); continue; }
                 if (!p.a.isActiveAndEnabled) continue;
                 p.left -= dt * p.a.speed; pending[i] = p;
-                if (p.left <= 0f) { pending.RemoveAt(i--); p.a.gameObject.SendMessage(p.method, SendMessageOptions.DontRequireReceiver); }
+                if (p.left <= 0f) {
+                    pending.RemoveAt(i--);
+                    p.a.gameObject.SendMessage(p.method, SendMessageOptions.DontRequireReceiver);
+                    if (p.a && p.a.loops.TryGetValue(p.method, out var l) && p.a.values.TryGetValue(l.param, out var v) && Equals(v, l.value)) pending.Add((p.a, p.method, l.repeat));
+                }
             }
         }
 
