@@ -61,7 +61,7 @@ public static class Characters {
 	// Period (School: each of the school's), room, then the objects there that the characters' code finds by name:
 	// Name:kinds; each has a SpriteRenderer and a box trigger, kinds add c circle collider, o ObjectInteractable
 	// (its node in XML/Objects/<Room> is its start index @n), p ParticleSystem, m SpriteMask,
-	// a Animator, plus the gameplay script named after '+'.
+	// a Animator, x its box switched off, plus the gameplay script named after '+'.
 	static readonly string[] Props = {
 		"SchoolYardTime SchoolYard Poster:+Poster Arrow:+InteractableArrowBehavior",
 		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o FidgetSpinner NuggetBloodPathDumbClass",
@@ -83,7 +83,7 @@ public static class Characters {
 		"RecessTime JanitorCloset BobBloodPuddle BobBloodStains ChainsawShelfProp",
 		"RecessTime Dumpster DumpsterOpenLeft DumpsterOpenRight Splat:+SplatNoiseMaker",
 		"SupportTime Gym DodgeballMiddle:c+Dodgeball NuggetDownstairsBloodGym",
-		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o MagnetBase:o PottedPlant:o PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents",
+		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o MagnetBase:o PottedPlant:o PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents+DepthPositioner MicroscopeTable:o@56 PiranhaPlantTrigger:ox@30",
 		"SupportTime Dumpster DeadBodyBags Gate GooTrigger StevieBody StevieSplatter DumpsterOpenLeft DumpsterOpenRight",
 		"SupportTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess2",
 		"SupportTime Recess RecessBloodTrail1 RecessBloodTrail2",
@@ -94,6 +94,11 @@ public static class Characters {
 		"LairTime Lair Atomizer:+NPCAtomizer",
 		"Lair2Time Lair Beast:a+BeastBehavior+BeastAnimationEvents Red_Claw/ClawRoot:a+ClawAnimationEvents Green_Claw/ClawRoot:a+ClawAnimationEvents Blue_Claw/ClawRoot:a+ClawAnimationEvents Atomizer:+NPCAtomizer AcidPoolRise:p Particle_Inhale:p WalkWay JackHammerObject RedSwitch:o@1 Creature1Explosion:p Creature1Stream:p Creature3Explosion:p Creature3Stream:p RubbleParticles:p",
 		"School Woods WoodsPath:+WoodsBehavior",
+		"SchoolYardTime SideYard Flower:o@0 RedFlowers:o@2",
+		"LunchTime Lounge LoungeFlower:o@0",
+		"RecessTime Lounge LoungeFlower",
+		"RecessTime Dumpster DumpsterFlower:o@0",
+		"SupportTime Lounge LoungeFlower",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
@@ -177,6 +182,7 @@ public static class Characters {
 		g.AddComponent<SpriteRenderer>();
 		BoxCollider2D box = g.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
+		box.enabled = !kinds.Contains('x');
 		box.size = new Vector2(0.1f, 0.1f);
 		if (kinds.Contains('c')) g.AddComponent<CircleCollider2D>();
 		if (kinds.Contains('p')) g.AddComponent<ParticleSystem>();
