@@ -1,0 +1,87 @@
+using System.Linq;
+using KG2;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The science teacher's mission (ScienceTeacher.cs) typed from the start.</summary>
+public class ScienceTeacherMissionTests {
+	static EnvironmentController Env => EnvironmentController.Instance;
+	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
+	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
+
+	// The mission typed as a player would from a first start (start -- MasterScene), one step per entry, each
+	// ending in the period named: the bedroom's tutorial and door; in the school yard Felix's five bucks, Cindy
+	// asked for a flower, the blue and red flowers picked in the side yard and the last action spent with Felix
+	// until the principal's bell; in class Cindy's purple flower, the teacher met in the science room (the
+	// mission and the flower book, then thrown out) and four actions with Felix until Stevie's bell; at lunch
+	// the yellow flower taken from the lounge's vase (thrown out again), three actions with Cindy while the
+	// teacher walks off, the last on Billy's box underground; at recess the green flower dug from the dumpster
+	// and the last action with Felix until the teacher's bell; in support the lab fee paid upstairs, the
+	// plant fetched and fed the five flowers in the book's order, the A+; the end-day panel; back to the bedroom.
+	public static readonly (TimeOfDay t, string commands)[] ScienceTeachersMission = {
+		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; " +
+			"press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.SchoolYardTime, "axis Horizontal 1 0.55; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 2; axis Horizontal -1 1.15; axis Vertical -1 0.9; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 2; axis Horizontal -1 0.65; axis Vertical 1 1.9; wait 3"),
+		(TimeOfDay.SchoolYardTime, "axis Horizontal 1 0.24; axis Vertical -1 0.5; press Interact; wait 3; press Interact; wait 4; " +
+			"axis Horizontal 1 0.2; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; axis Horizontal -1 0.4; " +
+			"axis Vertical 1 1; wait 3"),
+		(TimeOfDay.MorningTime, "axis Horizontal 1 1.9; axis Vertical -1 0.5; press Interact; wait 3; down; down; down; press Interact; " +
+			"wait 3; press Interact; wait 5; press Interact; wait 8"),
+		(TimeOfDay.MorningTime, "press Interact; wait 2; axis Horizontal -1 0.63; axis Vertical -1 0.94; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 2; axis Horizontal -1 1.26; axis Vertical 1 1.9; wait 3; " +
+			"axis Horizontal -1 0.63; axis Vertical 1 0.6; wait 3; axis Horizontal 1 0.63; axis Vertical 1 0.6; wait 3"),
+		(TimeOfDay.MorningTime, "axis Horizontal 1 0.32; axis Vertical -1 1.4; press Interact; wait 3; press Interact; wait 3; press Interact; " +
+			"wait 3; press Interact; wait 4; axis Horizontal -1 0.63; axis Vertical 1 0.6; wait 3; axis Horizontal 1 0.63; " +
+			"axis Vertical 1 0.6; wait 3; axis Horizontal 1 2.44; axis Vertical -1 0.5; press Interact; wait 3; " +
+			"press Interact; wait 4"),
+		(TimeOfDay.LunchTime, "press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 5; press Interact; wait 8"),
+		(TimeOfDay.LunchTime, "axis Horizontal -1 1.9; axis Vertical 1 0.9; wait 3; axis Horizontal -1 1.26; axis Vertical 1 0.6; wait 3; " +
+			"axis Horizontal 1 1.89; axis Vertical 1 0.6; wait 3; press Interact; wait 2; axis Horizontal 1 0.24; " +
+			"axis Vertical -1 0.5; press Interact; wait 3; press Interact; wait 4; press Interact; wait 4"),
+		(TimeOfDay.LunchTime, "axis Horizontal 1 0.32; axis Vertical -1 0.92; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 8; press Interact; wait 3; press Interact; wait 8; " +
+			"axis Horizontal -1 2.23; axis Vertical 1 1.9; wait 3; axis Horizontal 1 2.6; axis Vertical 1 0.6; wait 3"),
+		(TimeOfDay.RecessTime, "axis Horizontal 1 0.63; axis Vertical 1 0.6; wait 3; axis Horizontal 1 0.24; axis Vertical -1 0.5; " +
+			"press Interact; wait 3; press Interact; wait 5; press Interact; wait 8"),
+		(TimeOfDay.SupportTime, "axis Horizontal -1 1.26; axis Vertical 1 0.9; wait 3; axis Horizontal 1 0.24; axis Vertical -1 0.5; " +
+			"press Interact; wait 3; down; press Interact; wait 4; press Interact; wait 3; down; press Interact; wait 4; " +
+			"press Interact; wait 3; down; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
+			"axis Horizontal -1 0.25; axis Vertical 1 0.9; wait 3; axis Horizontal -1 0.63; axis Vertical -1 1.45; " +
+			"press Interact; wait 3; press Interact; wait 5; press Interact; wait 8"),
+		(TimeOfDay.SupportTime, "axis Vertical 1 0.85; axis Horizontal -1 2.2; wait 3; axis Horizontal -1 3.15; axis Vertical 1 0.6; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 10; press Interact; wait 3; press Interact; wait 5"),
+		(TimeOfDay.SupportTime, "axis Vertical -1 0.5; axis Horizontal 1 1.41; press Interact; wait 3; press Interact; wait 4; press Interact; " +
+			"wait 3; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 6"),
+		(TimeOfDay.EndTime, "press Interact; wait 3; press Interact; wait 3; press Interact; wait 8; wait 25"),
+		(TimeOfDay.BedroomTime, "submit; wait 3; submit; wait 5"),
+	};
+
+	[Fact]
+	public void ScienceTeachersMissionRunsFromTheStartOnTypedInput() {
+		Harness.Begin("MasterScene");
+		string screen = "";
+		foreach (var step in ScienceTeachersMission) {
+			if (step.t == TimeOfDay.BedroomTime) {
+				// The end-day panel names the reward and the achievement is given.
+				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: A+\"", screen);
+				foreach (Flag f in new[] { Flag.DannerStartedMission, Flag.DannerCollectedAllFlowers, Flag.PaidLabFee, Flag.FedGreenFlower })
+					Assert.True(Env.ContainsFlag(f), f.ToString());
+				Assert.False(Env.ContainsFlag(Flag.FailedFlower));
+				Assert.Equal(Item.APlus, Env.unlockedItem);
+				Assert.Contains("Achievement unlocked: DannerMission", Host.Log);
+			}
+			foreach (string c in step.commands.Split(';'))
+				screen = Harness.Do(c.Trim());
+			Assert.True(step.t == Time, step.commands + "\n" + screen);
+		}
+		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedAPlus);
+		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+}
