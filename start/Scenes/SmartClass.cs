@@ -23,13 +23,6 @@ public static class SmartClass {
 		monitor.GetComponent<BoxCollider2D>().enabled = stevie.GetComponent<BoxCollider2D>().enabled = false;
 	}
 
-	/// <summary>The lunch's boys' stall that Ozzy takes (Ozzy.OzzyEnterStall), with its taken look.</summary>
-	[PeriodPart]
-	static void Stall(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
-		if (t != TimeOfDay.LunchTime) return;
-		rooms[Room.BathroomBoy].transform.Find("Interactables/BoysStall1").GetComponent<ObjectInteractable>().alternateSprites = new[] { Resources.Load<Sprite>("Art/BoysStallTaken") };
-	}
-
 	static IEnumerator AfterLoad(ScienceTeacher teacher) {
 		while (EnvironmentController.Instance.changing)
 			yield return null;
