@@ -95,7 +95,7 @@ public static class Characters {
 		"Lair2Time Lair Beast:a+BeastBehavior+BeastAnimationEvents Red_Claw/ClawRoot:a+ClawAnimationEvents Green_Claw/ClawRoot:a+ClawAnimationEvents Blue_Claw/ClawRoot:a+ClawAnimationEvents Atomizer:+NPCAtomizer AcidPoolRise:p Particle_Inhale:p WalkWay JackHammerObject RedSwitch:o@1 Creature1Explosion:p Creature1Stream:p Creature3Explosion:p Creature3Stream:p RubbleParticles:p",
 		"School Woods WoodsPath:+WoodsBehavior",
 		"SchoolYardTime SideYard Flower:o@0 RedFlowers:o@2",
-		"LunchTime Lounge LoungeFlower:o@0",
+		"LunchTime Lounge LoungeFlower:o@40",
 		"RecessTime Lounge LoungeFlower",
 		"RecessTime Dumpster DumpsterFlower:o@0",
 		"SupportTime Lounge LoungeFlower",
