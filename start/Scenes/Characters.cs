@@ -59,7 +59,7 @@ public static class Characters {
 	}
 
 	// Period (School: each of the school's), room, then the objects there that the characters' code finds by name:
-	// Name:kinds; each has a SpriteRenderer and a box trigger, kinds add c circle collider, o ObjectInteractable
+	// Name:kinds; each has a SpriteRenderer and a box trigger, kinds add c circle collider, d the box off, r Rigidbody2D, o ObjectInteractable
 	// (its node in XML/Objects/<Room> is its start index @n), p ParticleSystem, m SpriteMask,
 	// a Animator, plus the gameplay script named after '+'.
 	static readonly string[] Props = {
@@ -68,9 +68,11 @@ public static class Characters {
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
 		"MorningTime BathroomGirl BobLadderTrigger:o AirVentHigh:o Ladder LadderPole1 LadderPole2 LadderWallBlocker",
-		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon",
+		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon LabSignUp:o@110",
+		"LunchTime Cafeteria Burger1FoodFight:r Burger2FoodFight:r SlopBuggs SlopCindy SlopNugget SlopOzzy LunchCounterTrigger CafeteriaCounterDoor HallMonitorTrigger",
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter StevieHeadBloodStream:p",
 		"LunchTime Office LoungeTrigger",
+		"LunchTime Office PrincipalComputer:od@200 PrinterDocument PrinterEnvelope PrincipalPrinter:od@210",
 		"LunchTime Underground BillyBoxTrigger:o",
 		"LunchTime BathroomGirl GirlStall2Open:o GirlStall3Open:o BobBody BobRoot",
 		"RecessTime Recess NuggetHole:o@20 NuggetHoleSpriteMask:m SpiderJarRecessSprite SpiderParticles:p FelixRecessTrigger BobMopRecess TeacherStickRecess FelixBlockRecessEscapeTriggerHorizontal FelixBlockRecessEscapeTriggerVertical RecessBloodTrail1 RecessBloodTrail2 CafeteriaTrigger ApplegateBodyTrigger TeacherStabbedBloodStream:p BuggsKnifeForTeacher",
@@ -166,6 +168,8 @@ public static class Characters {
 		}
 		NPCBehavior n = (NPCBehavior)g.AddComponent(type);
 		ClipEvents(a, name);
+		// The lunch lady's food-fight look: the art for her first four renderers.
+		if (n is LunchLady lady) lady.foodFight = Enumerable.Repeat(Resources.Load<Sprite>("Art/LunchLadyFoodFight"), 4).ToArray();
 		n.dialogueColor = Color.white;
 		return n;
 	}
@@ -178,7 +182,9 @@ public static class Characters {
 		BoxCollider2D box = g.AddComponent<BoxCollider2D>();
 		box.isTrigger = true;
 		box.size = new Vector2(0.1f, 0.1f);
+		box.enabled = !kinds.Contains('d');
 		if (kinds.Contains('c')) g.AddComponent<CircleCollider2D>();
+		if (kinds.Contains('r')) g.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 		if (kinds.Contains('p')) g.AddComponent<ParticleSystem>();
 		if (kinds.Contains('m')) g.AddComponent<SpriteMask>().enabled = false;
 		if (kinds.Contains('a')) ClipEvents(g.AddComponent<Animator>(), g.name);

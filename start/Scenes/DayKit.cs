@@ -23,6 +23,8 @@ public static class DayKit {
 		RoomEventManager m = Make.Add<RoomEventManager>(r.ToString(), w.transform);
 		m.transform.localPosition = new Vector3(index * Spacing, 0f);
 		m.room = r;
+		// The room's background art (LunchLady swaps the cafeteria's for the food fight's).
+		m.gameObject.AddComponent<SpriteRenderer>();
 		m.startFunction = new RoomEventManager.BaseEvent();
 		for (int i = 0; i < 5; i++)
 			m.RoomAction[i] = new RoomEventManager.RoomEvent { baseEvents = new List<RoomEventManager.BaseEvent>(), inactiveEvent = new RoomEventManager.BaseEvent() };
