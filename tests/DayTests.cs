@@ -87,6 +87,9 @@ public class DayTests {
 		Assert.Equal("Downstairs", Felix.transform.parent.parent.name);
 		Assert.Equal(GameObject.Find("Downstairs/PlayerPos/FromSchoolYard").transform.localPosition.x - 0.15f, Felix.transform.localPosition.x, 2);
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
+		// The room's left wall stops the walk at its edge.
+		Harness.Do("axis Horizontal -1 4");
+		Assert.InRange(Player.transform.localPosition.x, -3f, -2.9f);
 		Assert.Empty(Errors);
 	}
 
@@ -195,6 +198,21 @@ public class DayTests {
 		Assert.True(Env.HasItem(Item.HallPass));
 		Assert.Equal(2.5f, Env.money);
 		Assert.Contains(Flag.FelixStarted, Env.saves[TimeOfDay.MorningTime].flags);
+		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+
+	[Fact]
+	public void AnActionSpentWhileJeromeFollowsRunsHisInterruptTalk() {
+		Day(TimeOfDay.LunchTime);
+		NPCManager.instance.GetNPC("Jerome").Invoke("ReturnCarlaToStart", 0f);
+		Felix.SetCurrentConversation(31);
+		Harness.Do("wait 1");
+		Assert.Equal("Jerome", Env.GetFollowerName());
+		TalkToFelix();
+		Choose(1);
+		Harness.Do("wait 3");
+		Assert.Equal("Hey, don't wander off. I'm hungry.", Said);
+		Assert.Equal(5, Env.currentActions);
 		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
 	}
 
