@@ -1,0 +1,70 @@
+using System.Linq;
+using KG2;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Buggs's mission (issue 24), typed from the title screen to the laser cutter.</summary>
+public class BuggsMissionTests {
+	static EnvironmentController Env => EnvironmentController.Instance;
+	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
+	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
+
+	// Buggs's mission typed as a player would (TitleScreenKG2, slot 1 saved with the tool belt and the A+, which open the
+	// mission on the map), one step per entry, each ending in the period named: the title, the slot, the bedroom's
+	// mission map on Buggs and the door; in the school yard Felix's five dollars, then Buggs's plan and four actions
+	// with him until the principal's bell; in class Buggs calls Penny over, hides his knife and lighter with the player
+	// through her check and wants her file, three more actions until Stevie's bell; at lunch Buggs's food fight, the
+	// magnet lab signed up on the way out, the principal and the lunch lady called out of the office, Penny's disk
+	// printed on his computer and her file given to Buggs for his walkie-talkie, one more action with him and the last
+	// in the underground on Billy's box, which rings the bell.
+	public static readonly (TimeOfDay t, string commands)[] BuggsMission = {
+		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
+			"axis Horizontal 1 1.05; axis Vertical 1 0.45; press Interact; wait 2; press Interact; wait 0.5; down; wait 0.3; " +
+			"press Pause; wait 0.5; axis Horizontal -1 1.05; axis Vertical 1 0.5; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.MorningTime, "axis Horizontal 1 0.57; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 2; axis Horizontal -1 0.55; axis Vertical -1 0.88; " +
+			string.Concat(Enumerable.Repeat("press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; ", 4)) +
+			"wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 4; press Interact; wait 8"),
+		(TimeOfDay.LunchTime, "axis Vertical -1 0.88; press Interact; wait 4; press Interact; wait 4; press Interact; wait 6; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 8; " +
+			"press Interact; wait 4; press Interact; wait 4; " +
+			string.Concat(Enumerable.Repeat("press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; ", 3)) +
+			"press Interact; wait 8"),
+		(TimeOfDay.LunchTime, "press Interact; wait 8; press Interact; wait 6; press Interact; wait 4; press Interact; wait 4; " +
+			"press Interact; wait 4; press Interact; wait 4; press Interact; wait 6; press Interact; wait 8; " +
+			"axis Vertical 1 0.88; axis Horizontal -1 1.9; press Interact; wait 4; down; press Interact; wait 3; " +
+			"axis Vertical 1 0.5; axis Horizontal -1 1.6; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.3; axis Vertical 1 0.5; " +
+			"wait 7; press Interact; wait 4; press Interact; wait 4; press Interact; wait 8; " +
+			"axis Horizontal 1 1.38; axis Vertical -1 0.76; press Interact; wait 5; press Interact; wait 6; press Interact; wait 3; " +
+			"axis Vertical 1 0.28; axis Horizontal -1 1.1; press Interact; wait 4; press Interact; wait 4; " +
+			"axis Horizontal 1 0.43; press Interact; wait 4; press Interact; wait 3; " +
+			"axis Horizontal -1 0.8; axis Vertical 1 0.9; wait 3; axis Horizontal -1 1.26; axis Vertical 1 0.5; wait 3; " +
+			"axis Horizontal 1 0.65; axis Vertical -1 0.94; press Interact; wait 4; press Interact; wait 6; press Interact; wait 3; " +
+			"wait 5; press Interact; wait 4; press Interact; wait 4; press Interact; wait 3"),
+		(TimeOfDay.RecessTime, "axis Vertical 1 0.97; axis Horizontal -1 0.67; axis Vertical 1 0.5; wait 3; " +
+			"axis Horizontal 1 2.52; axis Vertical 1 0.5; wait 3; axis Horizontal 1 0.63; axis Vertical 1 0.5; wait 3; " +
+			"axis Vertical -1 0.51; axis Horizontal 1 0.12; wait 1; press Interact; wait 4; press Interact; wait 8; press Interact; wait 8"),
+	};
+
+	[Fact]
+	public void BuggsMissionRunsFromTheTitleToRecessOnTypedInput() {
+		// The slot a player has after the janitor's and the science teacher's missions.
+		Harness.FreshData();
+		Host.Reset();
+		SaveLoadFile.SaveKG2(new SaveData(0) { newFile = false, itemTutorial = true, Day = 3, UnlockedToolBelt = true, UnlockedAPlus = true }, 0);
+		Harness.Begin("TitleScreenKG2", true);
+		string screen = "";
+		foreach (var step in BuggsMission) {
+			foreach (string c in step.commands.Split(';'))
+				screen = Harness.Do(c.Trim());
+			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Time, step.commands + "\n" + screen);
+		}
+		// As far as the mission runs today: recess, with every flag and item of the periods before it.
+		foreach (Flag f in new[] { Flag.BuggsCompletedSchoolYardTime, Flag.BuggsCompletedMorningTime, Flag.BuggsReconPenny,
+				Flag.BuggsFoodFight, Flag.ChangeToMagnets, Flag.BuggsCompletedLunchTime })
+			Assert.True(Env.ContainsFlag(f), f.ToString());
+		Assert.True(Env.HasItem(Item.WalkieTalkie));
+		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+}
