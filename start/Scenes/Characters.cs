@@ -61,7 +61,7 @@ public static class Characters {
 	}
 
 	// Period (School: each of the school's), room, then the objects there that the characters' code finds by name:
-	// Name:kinds; each has a SpriteRenderer and a box trigger (s: a solid box instead), kinds add c circle collider, o ObjectInteractable
+	// Name:kinds; each has a SpriteRenderer and a box trigger (s: a solid box instead), kinds add c circle collider, r Rigidbody2D, o ObjectInteractable
 	// (its node in XML/Objects/<Room> is its start index @n), p ParticleSystem, m SpriteMask,
 	// a Animator, x its box switched off, plus the gameplay script named after '+'.
 	static readonly string[] Props = {
@@ -70,9 +70,11 @@ public static class Characters {
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger StevieHeadBloodStream:p StevieBloodSplatter:p ElevatorDoorRight ElevatorDoorLeft",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
 		"MorningTime BathroomGirl BobLadderTrigger:o AirVentHigh:o Ladder LadderPole1:s LadderPole2:s LadderWallBlocker:s",
-		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon",
+		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon LabSignUp:o@110",
+		"LunchTime Cafeteria Burger1FoodFight:r Burger2FoodFight:r SlopBuggs SlopCindy SlopNugget SlopOzzy LunchCounterTrigger CafeteriaCounterDoor HallMonitorTrigger",
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter:p StevieHeadBloodStream:p ElevatorDoorRight ElevatorDoorLeft",
 		"LunchTime Office LoungeTrigger",
+		"LunchTime Office PrincipalComputer:ox@200 PrinterDocument PrinterEnvelope PrincipalPrinter:ox@210",
 		"LunchTime Underground BillyBoxTrigger:o",
 		"LunchTime BathroomGirl GirlStall2Open:o GirlStall3Open:o BobBody BobBody/BobRoot:a",
 		"LunchTime JanitorCloset ChainsawShelf:o ChainsawShelfProp JanitorChainsaw",
@@ -177,6 +179,8 @@ public static class Characters {
 		// The janitor's bloody look swaps four sprites (ApplySprites reads 1 to 3), art a scene file would hold.
 		if (n is Janitor janitor) janitor.mBloodySprites = Enumerable.Range(0, 4).Select(i => Resources.Load<Sprite>("Art/JanitorBloody" + i)).ToArray();
 		ClipEvents(a, name);
+		// The lunch lady's food-fight look: the art for her first four renderers.
+		if (n is LunchLady lady) lady.foodFight = Enumerable.Repeat(Resources.Load<Sprite>("Art/LunchLadyFoodFight"), 4).ToArray();
 		n.dialogueColor = Color.white;
 		return n;
 	}
@@ -191,6 +195,7 @@ public static class Characters {
 		box.enabled = !kinds.Contains('x');
 		box.size = new Vector2(0.1f, 0.1f);
 		if (kinds.Contains('c')) g.AddComponent<CircleCollider2D>();
+		if (kinds.Contains('r')) g.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
 		if (kinds.Contains('p')) g.AddComponent<ParticleSystem>();
 		if (kinds.Contains('m')) g.AddComponent<SpriteMask>().enabled = false;
 		if (kinds.Contains('a')) ClipEvents(g.AddComponent<Animator>(), g.name);
