@@ -1,0 +1,90 @@
+using System.Linq;
+using KG2;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The janitor's mission (src/KG2/Janitor.cs and the characters its steps name), typed from the start.</summary>
+public class JanitorMissionTests {
+	static EnvironmentController Env => EnvironmentController.Instance;
+	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
+	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
+
+	// The janitor's mission typed as a player would from a first start (start -- MasterScene), one step per entry,
+	// each ending in the period named: the bedroom's tutorial and door; five actions hanging out with Felix until the
+	// bell; in the morning the janitor's contract (boys' room) signed by Bob (girls' room), the walk down to Stevie,
+	// the hall monitor sent off and Bob radioed, the last action spent downstairs where Stevie's bell rings; at lunch
+	// the janitor's call, his chainsaw from the closet taken to him in the girls' room, Bob's head, the last actions
+	// in Billy's box underground; at recess the study-hall job in the closet, the toy car from the classroom left on
+	// the stairs, two actions with the hall monitor upstairs while Penny comes up them, the head dropped in the hole
+	// at the teacher's bell; at support Stevie's body dragged to the janitor at the dumpster and his bell; the
+	// closing talk, the tool belt and the end-day panel; back to the bedroom.
+	public static readonly (TimeOfDay t, string commands)[] JanitorsMission = {
+		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; press Interact; " +
+			"wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.MorningTime, "axis Horizontal 1 0.55; " +
+			string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; ", 5)) + "press Interact; wait 8"),
+		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.85; axis Vertical 1 0.9; wait 2; axis Horizontal 1 1.24; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.4; axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; " +
+			"wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; " +
+			"axis Horizontal -1 1.86; axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 0.4; axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 3; press Interact; " +
+			"wait 3; press Interact; wait 10; press Interact; wait 3; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; " +
+			"axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.86; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 0.4; axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 3; press Interact; " +
+			"wait 3; press Interact; wait 8; press Interact; wait 6; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; press Interact; " +
+			"wait 8"),
+		(TimeOfDay.RecessTime, "wait 2; press Interact; wait 1; axis Horizontal -1 1.86; axis Vertical 1 0.9; wait 2; axis Horizontal 1 2.48; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; " +
+			"wait 2; axis Horizontal -1 0.23; axis Vertical 1 1.0; wait 2; axis Horizontal -1 3.72; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; press Interact; " +
+			"wait 3; press Interact; wait 3; press Interact; wait 12; press Interact; wait 3; axis Vertical 1 1.0; " +
+			"axis Horizontal -1 2.22; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 3.72; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 4; press Interact; " +
+			"wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 8"),
+		(TimeOfDay.SupportTime, "axis Vertical 1 0.5; axis Horizontal -1 1.86; axis Vertical 1 0.5; wait 2; axis Horizontal -1 0.62; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 2.48; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.4; " +
+			"axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 5; press Interact; wait 5; press Interact; " +
+			"wait 4; press Interact; wait 2; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; axis Horizontal -1 3.1; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.43; axis Vertical -1 0.5; press Interact; wait 3; press Interact; " +
+			"wait 2; axis Horizontal -1 0.43; axis Vertical 1 1.0; wait 2; axis Horizontal -1 0.62; axis Vertical -1 0.5; " +
+			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 1.0; wait 2; axis Horizontal 1 0.4; " +
+			"axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 3; press Interact; wait 4; press Interact; " +
+			"wait 3; press Interact; wait 8; press Interact; wait 2; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; " +
+			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 6; press Interact; " +
+			"wait 8"),
+		(TimeOfDay.EndTime, "axis Vertical 1 0.5; axis Horizontal -1 1.86; axis Vertical 1 0.5; wait 2; axis Horizontal -1 1.86; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; " +
+			"axis Vertical 1 0.6; wait 3; press Interact; wait 5; press Interact; wait 2; axis Horizontal 1 0.81; " +
+			"axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 2; axis Vertical -1 0.25; axis Horizontal 1 1.48; " +
+			"press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 4; press Interact; " +
+			"wait 8; wait 20; press Interact; wait 6; press Interact; wait 3; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.BedroomTime, "submit; wait 3; submit; wait 5"),
+	};
+
+	[Fact]
+	public void JanitorsMissionRunsFromTheStartOnTypedInput() {
+		Harness.Begin("MasterScene");
+		string screen = "";
+		foreach (var step in JanitorsMission) {
+			if (step.t == TimeOfDay.BedroomTime) {
+				// The end-day panel: the mission's flags set, the tool belt named and its achievement recorded.
+				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Tool Belt\"", screen);
+				foreach (Flag f in new[] { Flag.JanitorToldGaveContract, Flag.JanitorKilledStevie, Flag.JanitorCompletedMorningTime,
+						Flag.JanitorKilledBob, Flag.JanitorGaveChainsaw, Flag.PutCarOnStairs, Flag.JanitorPennyFellDownStairs, Flag.CompletedJanitor })
+					Assert.True(Env.ContainsFlag(f), f.ToString());
+				Assert.Equal(Item.ToolBelt, Env.unlockedItem);
+				Assert.Contains("Achievement unlocked: JanitorMission", Host.Log);
+			}
+			foreach (string c in step.commands.Split(';'))
+				screen = Harness.Do(c.Trim());
+			Assert.True(step.t == Time, step.commands + "\n" + screen);
+		}
+		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedToolBelt);
+		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+}
