@@ -64,7 +64,7 @@ public static class Characters {
 	// a Animator, plus the gameplay script named after '+'.
 	static readonly string[] Props = {
 		"SchoolYardTime SchoolYard Poster:+Poster Arrow:+InteractableArrowBehavior",
-		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o FidgetSpinner NuggetBloodPathDumbClass",
+		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o FidgetSpinner NuggetBloodPathDumbClass Doll SpatCollider OzzyCubby:o@40 InhalerInCubby",
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
 		"MorningTime BathroomGirl BobLadderTrigger:o AirVentHigh:o Ladder LadderPole1 LadderPole2 LadderWallBlocker",
