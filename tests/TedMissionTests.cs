@@ -1,0 +1,94 @@
+using System.Linq;
+using KG2;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Ted's mission typed from the start, to the pin on the end-day panel.</summary>
+public class TedMissionTests {
+	static EnvironmentController Env => EnvironmentController.Instance;
+	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
+	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
+
+	// Ted's mission typed as a player would from a first start (start -- MasterScene), one step per entry, each
+	// ending in the period named: the bedroom's tutorial and door; five dollars from Felix, Ted's plan, Cindy's gum
+	// and the gum in Carla's hair; hanging out with Ted until the principal's bell; in class Ted's plan, Cindy's spat
+	// with Ted, Ozzy's inhaler from his cubby while the teacher is busy and Ted's report, until Stevie's bell; at lunch
+	// Ted's wait for Ozzy, the bathroom door jammed, chemistry on the lab sheet and the last action on Billy's box; at
+	// recess Ozzy's search, Ted following to Carla for her screwdriver, Ted keeping Monty busy while his wheelchair is
+	// unscrewed, Carla's locker and the spare inhaler, Ted until the teacher's bell; the gym, the lab fee upstairs, the
+	// chemistry lab where Ozzy's asthma finds no inhaler, the lab until the bell; the closing talk with Ted's pin and
+	// the end-day panel; its pages to the bedroom.
+	public static readonly (TimeOfDay t, string commands)[] TedsMission = {
+		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; " +
+			"press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.SchoolYardTime, "axis Horizontal 1 0.55; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 2; axis Horizontal -1 0.55; axis Horizontal -1 1.85; axis Vertical -1 0.9; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 4; axis Vertical 1 0.42; " +
+			"axis Horizontal 1 2.4; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 2.4; " +
+			"axis Vertical -1 0.42; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; " +
+			"press Interact; wait 5; press Interact; wait 6; press Interact; wait 3"),
+		(TimeOfDay.MorningTime, "press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 6; press Interact; wait 3; press Interact; wait 8; press Interact; wait 8"),
+		(TimeOfDay.MorningTime, "press Interact; wait 2; axis Horizontal -1 1.85; axis Vertical -1 0.9; press Interact; wait 5; " +
+			"press Interact; wait 2; axis Horizontal 1 1.25; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 4; press Interact; wait 4; " +
+			"press Interact; wait 2; axis Vertical 1 0.9; axis Horizontal 1 0.53; press Interact; wait 3; " +
+			"press Interact; wait 3; axis Horizontal -1 1.58; axis Vertical -1 0.2; press Interact; wait 3; " +
+			"press Interact; wait 6; press Interact; wait 8; press Interact; wait 3"),
+		(TimeOfDay.LunchTime, "axis Vertical -1 0.12; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
+			"press Interact; wait 6; press Interact; wait 8"),
+		(TimeOfDay.LunchTime, "wait 3; press Interact; wait 2; axis Vertical -1 0.8; axis Horizontal -1 0.17; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 8; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 2; axis Vertical 1 0.82; axis Horizontal -1 0.28; " +
+			"press Interact; wait 3; press Interact; wait 2; axis Horizontal -1 1.25"),
+		(TimeOfDay.RecessTime, "axis Horizontal -1 0.17; axis Vertical 1 0.9; wait 3; axis Horizontal 1 2.44; axis Vertical 1 0.35; " +
+			"wait 3; axis Horizontal 1 0.61; axis Vertical 1 0.35; wait 3; axis Vertical -1 0.5; " +
+			"axis Horizontal 1 0.23; press Interact; wait 3; press Interact; wait 5; press Interact; wait 8; " +
+			"press Interact; wait 3"),
+		(TimeOfDay.RecessTime, "axis Horizontal -1 1.56; axis Vertical -1 0.9; press Interact; wait 6; press Interact; wait 2; " +
+			"axis Vertical 1 0.4; axis Horizontal 1 1.88; axis Vertical -1 0.4; press Interact; wait 3; " +
+			"press Interact; wait 3; axis Vertical 1 0.15; press Interact; wait 4; press Interact; wait 5; " +
+			"axis Vertical 1 0.77; axis Horizontal 1 0.97; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 2; axis Horizontal -1 1.0; axis Vertical -1 0.93; press Interact; wait 4; " +
+			"press Interact; wait 3; axis Vertical 1 0.9; axis Horizontal 1 1.37; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 1.53; " +
+			"axis Vertical -1 0.7; press Interact; wait 3; press Interact; wait 3"),
+		(TimeOfDay.SupportTime, "press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 8"),
+		(TimeOfDay.SupportTime, "axis Horizontal -1 1.875; axis Vertical 1 0.9; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
+			"wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.625; " +
+			"axis Vertical 1 0.4; wait 4; wait 3; press Interact; wait 2; axis Horizontal 1 0.94; " +
+			"axis Vertical -1 1.45; press Interact; wait 3; press Interact; wait 6; press Interact; wait 10; " +
+			"press Interact; wait 3"),
+		(TimeOfDay.EndTime, "axis Vertical 1 0.12; axis Horizontal -1 0.06; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 8; wait 12"),
+		(TimeOfDay.EndTime, "press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.BedroomTime, "submit; wait 3; submit; wait 3; submit; wait 5"),
+	};
+
+	[Fact]
+	public void TedsMissionRunsFromTheStartOnTypedInput() {
+		Harness.Begin("MasterScene");
+		string screen = "";
+		foreach (var step in TedsMission) {
+			if (step.t == TimeOfDay.BedroomTime) {
+				// The end-day panel: every flag of the mission set, the reward named and its achievement.
+				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Pin\"", screen);
+				foreach (Flag f in new[] { Flag.TedStartedMission, Flag.TedStuckGum, Flag.TedCompletedSchoolYard, Flag.TedStartedMorningTime,
+						Flag.TookInhaler, Flag.TedCompletedMorningTime, Flag.TedStartedLunch, Flag.BlockedOzzyFromBathroom, Flag.TedCompletedLunch,
+						Flag.ChangeToChemistry, Flag.UnscrewedMontyWheelchair, Flag.TookSecondInhaler, Flag.TedCompletedRecess, Flag.PaidLabFee,
+						Flag.OzzyDead, Flag.CompletedTed })
+					Assert.True(Env.ContainsFlag(f), f.ToString());
+				Assert.Equal(Item.ApplesoftPin, Env.unlockedItem);
+				Assert.Contains("TedMission", Steamworks.SteamUserStats.Achievements);
+			}
+			foreach (string c in step.commands.Split(';'))
+				screen = Harness.Do(c.Trim());
+			Assert.True(step.t == Time, step.commands + "\n" + screen);
+		}
+		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedPin);
+		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+}
