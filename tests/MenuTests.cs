@@ -148,7 +148,7 @@ public class MenuTests {
 		Harness.Do("submit");
 		Assert.Contains("UnlockedOutfits/Unlock1/Description: \"Outfit 4\"", Harness.Do("wait 1.5"));
 		Harness.Do("submit");
-		Assert.Contains("UnlockedMonstermon/Unlock1/Description: \"Monstermon 10\"", Harness.Do("wait 1.5"));
+		Assert.Contains("UnlockedMonstermon/Unlock1/Description: \"" + MonstermonPanelBuilder.Cards()[9].name + "\"", Harness.Do("wait 1.5"));
 		Assert.Equal(1, Saved.Day);
 		Harness.Do("submit");
 		Harness.Do("wait 2");
@@ -164,7 +164,17 @@ public class MenuTests {
 		Day();
 		Env.FadeOutScene(TimeOfDay.SchoolYardTime);
 		Harness.Do("wait 3");
-		Talk("Jerome", 2); // his outfit, then his card
+		// Without a deck his match option is hidden: a click on it chooses nothing; then his outfit and his card.
+		Player.transform.position = NPCManager.instance.GetNPC("Jerome").transform.position - new Vector3(0.1f, 0f, 0f);
+		Harness.Do("press Interact");
+		Harness.Do("wait 3");
+		Harness.Do("click Option1");
+		Harness.Do("wait 3");
+		Assert.False(SceneManager.GetSceneByName("Monstermon").isLoaded);
+		Assert.Equal(PlayerState.OptionState, Player.GetPlayerState());
+		Harness.Do("click Option2");
+		Harness.Do("wait 3");
+		Harness.Do("press Interact");
 		Assert.Contains("OutfitUnlockPanel: \"New outfit unlocked: Outfit11\"", Harness.Do("wait 0.5"));
 		Assert.True(Saved.Outfits[11]);
 		Assert.DoesNotContain("OutfitUnlockPanel:", Harness.Do("wait 3"));
@@ -212,6 +222,14 @@ public class MenuTests {
 		Assert.Equal(0.18f, PlayerPrefs.GetFloat("MusicVolume"), 3);
 		Assert.Equal(0.9f, PlayerPrefs.GetFloat("SFXVolume"), 3);
 		Harness.Do("wait 0.6");
+		// Reopened, the page shows the stored level, and the mixer holds it.
+		Harness.Do("click OptionsPanel/Buttons/Audio");
+		Harness.Do("wait 0.6");
+		Assert.Equal(0.18f, GameObject.Find("MusicSlider").GetComponent<Slider>().value, 3);
+		Assert.True(AudioController.instance.mixer.GetFloat("MusicVolume", out float db));
+		Assert.Equal(Mathf.Log10(0.18f) * 20, db, 3);
+		Harness.Do("click AudioPanel/Back");
+		Harness.Do("wait 0.6");
 
 		Harness.Do("click OptionsPanel/Buttons/Controls");
 		Harness.Do("wait 0.6");
@@ -226,6 +244,11 @@ public class MenuTests {
 		Harness.Do("click PausePanel/Buttons/Quit");
 		Harness.Do("wait 1.5");
 		Assert.Equal("TitleScreenKG2", SceneManager.GetActiveScene().name);
+		// The next start keeps the applied screen settings.
+		Resolution applied = Screen.currentResolution;
+		Harness.Begin("MasterScene", true);
+		Assert.Equal(applied.width, Screen.currentResolution.width);
+		Assert.Equal(!full, Screen.fullScreen);
 	}
 
 	[Fact]
@@ -263,8 +286,10 @@ public class MenuTests {
 		Harness.Do("click WardrobePanel/Outfits/Outfit5");
 		Assert.Equal("Outfit 0", Text("WardrobePanel/OutfitPreview/OutfitDescription"));
 		Harness.Do("click WardrobePanel/Outfits/Outfit3");
-		Harness.Do("click WardrobePanel/Apply");
 		Harness.Do("wait 0.5");
+		// The press that applies is not read again by the player beside the wardrobe.
+		Harness.Do("click WardrobePanel/Apply");
+		Assert.DoesNotContain("DialogueText", Harness.Do("wait 0.5"));
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
 		Assert.Equal(3, Saved.CurrentHairStyle);
 		Assert.Equal(3, Saved.CurrentOutfit);

@@ -56,14 +56,14 @@ public class TedMissionTests {
 			"axis Vertical -1 0.7; press Interact; wait 3; press Interact; wait 3"),
 		(TimeOfDay.SupportTime, "press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
 			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 8"),
-		(TimeOfDay.SupportTime, "axis Horizontal -1 1.875; axis Vertical 1 0.9; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
+		(TimeOfDay.SupportTime, "axis Vertical 1 0.9; axis Horizontal -1 1.875; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.625; " +
 			"axis Vertical 1 0.4; wait 4; wait 3; press Interact; wait 2; axis Horizontal 1 0.94; " +
 			"axis Vertical -1 1.45; press Interact; wait 3; press Interact; wait 6; press Interact; wait 10; " +
 			"press Interact; wait 3"),
-		(TimeOfDay.EndTime, "axis Vertical 1 0.12; axis Horizontal -1 0.06; press Interact; wait 3; press Interact; wait 4; " +
-			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
-			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 8; wait 12"),
+		(TimeOfDay.EndTime, "axis Vertical 1 0.3; axis Horizontal -1 0.06; axis Vertical -1 0.25; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 6; press Interact; wait 8; wait 12"),
 		(TimeOfDay.EndTime, "press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 8"),
 		(TimeOfDay.BedroomTime, "submit; wait 3; submit; wait 3; submit; wait 5"),
 	};
