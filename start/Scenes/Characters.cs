@@ -64,12 +64,15 @@ public static class Characters {
 	// a Animator, plus the gameplay script named after '+'.
 	static readonly string[] Props = {
 		"SchoolYardTime SchoolYard Poster:+Poster Arrow:+InteractableArrowBehavior",
+		"SchoolYardTime SchoolYard SideYardTrigger",
+		"SchoolYardTime SideYard NuggetGrate:o NuggetSpriteMask:m",
 		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o FidgetSpinner NuggetBloodPathDumbClass",
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
 		"MorningTime BathroomGirl BobLadderTrigger:o AirVentHigh:o Ladder LadderPole1:s LadderPole2:s LadderWallBlocker:s",
 		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon",
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter StevieHeadBloodStream:p",
+		"LunchTime Cafeteria Burger1 EmptyObject",
 		"LunchTime Office LoungeTrigger",
 		"LunchTime Underground BillyBoxTrigger:o",
 		"LunchTime BathroomGirl GirlStall2Open:o GirlStall3Open:o BobBody BobRoot",

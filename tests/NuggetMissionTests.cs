@@ -1,0 +1,58 @@
+using System.Linq;
+using KG2;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Nugget's mission (src/KG2/Nugget.cs, src/Resources/XML/Nugget) typed from the title screen.</summary>
+public class NuggetMissionTests {
+	static EnvironmentController Env => EnvironmentController.Instance;
+	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
+	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
+
+	const string Action = "press Interact; wait 3; click Option{0}; wait 3; press Interact; wait {1}; ";
+
+	// Nugget's mission typed as a player would into `start -- TitleScreenKG2`, on slot 1 saved with the tool belt and
+	// the pin (SaveData.NuggetUnlocked), one step per entry, each ending in the period named: the slot played, the
+	// mission map's Nugget chosen, the tool belt brought from the chest; Bob opens the grate with it, Nugget is met in
+	// the side yard and the yard's last actions are spent with Felix until the bell; in class Nugget agrees to lunch;
+	// at lunch he takes his burger and eats with the player until the bell.
+	public static readonly (TimeOfDay t, string commands)[] NuggetsMission = {
+		(TimeOfDay.BedroomTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
+			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
+			"click MissionMapPanel/Missions/Mission5; wait 0.3; press Pause; wait 0.5; " +
+			"axis Horizontal -1 0.3; press Interact; wait 2; press Interact; wait 0.5; submit; click UnlockableItemsPanel/Back; wait 0.5"),
+		(TimeOfDay.SchoolYardTime, "axis Vertical -1 0.3; axis Horizontal -1 0.66; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.SchoolYardTime, "axis Vertical -1 0.66; axis Horizontal 1 2; press Interact; wait 3; click Option2; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 6; press Interact; wait 3; " +
+			"axis Vertical 1 1.37; axis Horizontal -1 2.77; axis Vertical 1 0.3; press Interact; wait 3; " +
+			"axis Vertical -1 0.6; axis Horizontal 1 3.5; " + string.Format(Action, 1, 2) + string.Format(Action, 2, 2) +
+			"axis Horizontal -1 3.2; axis Vertical 1 0.9; wait 3; axis Vertical -1 0.5; axis Horizontal 1 2; " +
+			string.Format(Action, 5, 4) + string.Format(Action, 5, 8)),
+		(TimeOfDay.MorningTime, "press Interact; wait 8; press Interact; wait 2; axis Vertical -1 0.52; axis Horizontal 1 0.5; " +
+			string.Format(Action, 1, 4) + string.Concat(Enumerable.Repeat(string.Format(Action, 2, 4), 3)) + string.Format(Action, 2, 8)),
+		(TimeOfDay.LunchTime, "press Interact; wait 8; press Interact; wait 3; press Interact; wait 4; " +
+			"axis Vertical -1 0.73; axis Horizontal -1 0.6; " + string.Format(Action, 1, 4) +
+			string.Concat(Enumerable.Repeat(string.Format(Action, 2, 4), 3)) + string.Format(Action, 2, 8)),
+	};
+
+	[Fact]
+	public void NuggetsMissionRunsFromTheTitleOnTypedInputThroughLunch() {
+		Harness.FreshData();
+		Host.Reset();
+		SaveLoadFile.SaveKG2(new SaveData(0) { newFile = false, itemTutorial = true, toldAboutDeck = true, Day = 2,
+			UnlockedToolBelt = true, UnlockedPin = true }, 0);
+		Harness.Begin("TitleScreenKG2", true);
+		string screen = "";
+		foreach (var step in NuggetsMission) {
+			foreach (string c in step.commands.Split(';'))
+				screen = Harness.Do(c.Trim());
+			Assert.True(step.t == Time, step.commands + "\n" + screen);
+		}
+		Assert.Contains("LunchLady", screen);
+		foreach (Flag f in new[] { Flag.NuggetRescuedFromGrate, Flag.NuggetCompletedSchoolYard, Flag.NuggetCompletedMorningTime,
+				Flag.Burger1Taken, Flag.NuggetCompletedLunchTime })
+			Assert.True(Env.ContainsFlag(f), f.ToString());
+		Assert.Equal(20, NPCManager.instance.GetNPC("Nugget").dialogue.currentConversation);
+		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+	}
+}
