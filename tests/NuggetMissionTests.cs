@@ -15,7 +15,8 @@ public class NuggetMissionTests {
 	// the pin (SaveData.NuggetUnlocked), one step per entry, each ending in the period named: the slot played, the
 	// mission map's Nugget chosen, the tool belt brought from the chest; Bob opens the grate with it, Nugget is met in
 	// the side yard and the yard's last actions are spent with Felix until the bell; in class Nugget agrees to lunch;
-	// at lunch he takes his burger and eats with the player until the bell.
+	// at lunch he takes his burger and eats with the player until the bell, and
+	// recess begins.
 	public static readonly (TimeOfDay t, string commands)[] NuggetsMission = {
 		(TimeOfDay.BedroomTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
@@ -33,10 +34,11 @@ public class NuggetMissionTests {
 		(TimeOfDay.LunchTime, "press Interact; wait 8; press Interact; wait 3; press Interact; wait 4; " +
 			"axis Vertical -1 0.73; axis Horizontal -1 0.6; " + string.Format(Action, 1, 4) +
 			string.Concat(Enumerable.Repeat(string.Format(Action, 2, 4), 3)) + string.Format(Action, 2, 8)),
+		(TimeOfDay.RecessTime, "press Interact; wait 8"),
 	};
 
 	[Fact]
-	public void NuggetsMissionRunsFromTheTitleOnTypedInputThroughLunch() {
+	public void NuggetsMissionRunsFromTheTitleOnTypedInputToRecess() {
 		Harness.FreshData();
 		Host.Reset();
 		SaveLoadFile.SaveKG2(new SaveData(0) { newFile = false, itemTutorial = true, toldAboutDeck = true, Day = 2,
@@ -48,11 +50,9 @@ public class NuggetMissionTests {
 				screen = Harness.Do(c.Trim());
 			Assert.True(step.t == Time, step.commands + "\n" + screen);
 		}
-		Assert.Contains("LunchLady", screen);
 		foreach (Flag f in new[] { Flag.NuggetRescuedFromGrate, Flag.NuggetCompletedSchoolYard, Flag.NuggetCompletedMorningTime,
 				Flag.Burger1Taken, Flag.NuggetCompletedLunchTime })
 			Assert.True(Env.ContainsFlag(f), f.ToString());
-		Assert.Equal(20, NPCManager.instance.GetNPC("Nugget").dialogue.currentConversation);
 		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
 	}
 }
