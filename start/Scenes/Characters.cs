@@ -67,7 +67,6 @@ public static class Characters {
 	static readonly string[] Props = {
 		"SchoolYardTime SchoolYard Poster:+Poster Arrow:+InteractableArrowBehavior",
 		"SchoolYardTime SchoolYard SideYardTrigger",
-		"SchoolYardTime SideYard NuggetGrate:o@5 NuggetSpriteMask:m",
 		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o FidgetSpinner NuggetBloodPathDumbClass",
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger StevieHeadBloodStream:p StevieBloodSplatter:p ElevatorDoorRight ElevatorDoorLeft",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
@@ -101,7 +100,7 @@ public static class Characters {
 		"LairTime Lair Atomizer:+NPCAtomizer",
 		"Lair2Time Lair Beast:a+BeastBehavior+BeastAnimationEvents Red_Claw/ClawRoot:a+ClawAnimationEvents Green_Claw/ClawRoot:a+ClawAnimationEvents Blue_Claw/ClawRoot:a+ClawAnimationEvents Atomizer:+NPCAtomizer AcidPoolRise:p Particle_Inhale:p WalkWay JackHammerObject RedSwitch:o@1 Creature1Explosion:p Creature1Stream:p Creature3Explosion:p Creature3Stream:p RubbleParticles:p",
 		"School Woods WoodsPath:+WoodsBehavior",
-		"SchoolYardTime SideYard Flower:o@0 RedFlowers:o@2",
+		"SchoolYardTime SideYard Flower:o@0 RedFlowers:o@2 NuggetGrate:o@5 NuggetSpriteMask:m",
 		"LunchTime Lounge LoungeFlower:o@0",
 		"RecessTime Lounge LoungeFlower",
 		"RecessTime Dumpster DumpsterFlower:o@0",
