@@ -155,6 +155,11 @@ namespace KG2
             AudioController.instance.PlaySound("Bell");
         }
 
+        void ChangeToRecess()
+        {
+            EnvironmentController.Instance.FadeOutScene(TimeOfDay.RecessTime);
+        }
+
         public void CheckLunchLineStatus()
         {
             if (EnvironmentController.Instance.ContainsFlag(Flag.LunchLadyDistracted) == false)
