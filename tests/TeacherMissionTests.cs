@@ -26,7 +26,8 @@ public class TeacherMissionTests {
 			"axis Horizontal 1 0.32; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Horizontal -1 0.3; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; ", 5)) +
 			"press Interact; wait 3; press Interact; wait 3"),
-		(TimeOfDay.LunchTime, "wait 3; down; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 1.28; axis Vertical -1 0.9; " +
+		(TimeOfDay.LunchTime, "wait 3; press Interact; wait 3; axis Horizontal -1 1.28; axis Vertical -1 0.9; press Interact; wait 3; down; press Interact; wait 3; " +
+			"press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; ", 4)) + "press Interact; wait 5"),
 		(TimeOfDay.RecessTime, "wait 3; press Interact; wait 5; press Interact; wait 3; axis Horizontal -1 0.96; axis Vertical -1 0.9; press Interact; wait 3; " +
