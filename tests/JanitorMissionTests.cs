@@ -15,10 +15,10 @@ public class JanitorMissionTests {
 	// bell; in the morning the janitor's contract (boys' room) signed by Bob (girls' room), the walk down to Stevie,
 	// the hall monitor sent off and Bob radioed, the last action spent downstairs where Stevie's bell rings; at lunch
 	// the janitor's call, his chainsaw from the closet taken to him in the girls' room, Bob's head, the last actions
-	// in Billy's box underground; at recess the study-hall job in the closet, the toy car from the classroom left on
-	// the stairs, two actions with the hall monitor upstairs while Penny comes up them, the head dropped in the hole
-	// at the teacher's bell; at support Stevie's body dragged to the janitor at the dumpster and his bell; the
-	// closing talk, the tool belt and the end-day panel; back to the bedroom.
+	// in Billy's box underground; at recess the janitor's job in the closet (Penny must fall), the toy car from the
+	// classroom left on the stairs, two actions with the hall monitor upstairs while Penny comes up them, the head
+	// dropped in the hole and the teacher's bell answered "To the gym"; at support Stevie's body dragged to the
+	// janitor at the dumpster and his bell; the closing talk, the tool belt and the end-day panel; back to the bedroom.
 	public static readonly (TimeOfDay t, string commands)[] JanitorsMission = {
 		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; press Interact; " +
 			"wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
@@ -66,20 +66,26 @@ public class JanitorMissionTests {
 		(TimeOfDay.BedroomTime, "submit; wait 3; submit; wait 5"),
 	};
 
-	// The route runs to its end only before the later missions' data was merged; today it holds as far as recess
-	// (its recess steps no longer put the toy car on the stairs), so the test types the steps up to recess.
 	[Fact]
-	public void JanitorsMissionRunsFromTheStartOnTypedInputAsFarAsRecess() {
+	public void JanitorsMissionRunsFromTheStartOnTypedInput() {
 		Harness.Begin("MasterScene");
 		string screen = "";
-		foreach (var step in JanitorsMission.Take(JanitorsMission.Length - 3)) {
+		foreach (var step in JanitorsMission) {
+			if (step.t == TimeOfDay.BedroomTime) {
+				// The end-day panel: the mission's flags set, Penny fallen (the janitor alive), the tool belt and its achievement.
+				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Tool Belt\"", screen);
+				foreach (Flag f in new[] { Flag.JanitorToldGaveContract, Flag.JanitorKilledStevie, Flag.JanitorCompletedMorningTime,
+						Flag.JanitorKilledBob, Flag.JanitorGaveChainsaw, Flag.PutCarOnStairs, Flag.JanitorPennyFellDownStairs, Flag.CompletedJanitor })
+					Assert.True(Env.ContainsFlag(f), f.ToString());
+				Assert.False(Env.ContainsFlag(Flag.JanitorDead));
+				Assert.Equal(Item.ToolBelt, Env.unlockedItem);
+				Assert.Contains("Achievement unlocked: JanitorMission", Host.Log);
+			}
 			foreach (string c in step.commands.Split(';'))
 				screen = Harness.Do(c.Trim());
 			Assert.True(step.t == Time, step.commands + "\n" + screen);
 		}
-		foreach (Flag f in new[] { Flag.JanitorToldGaveContract, Flag.JanitorKilledStevie, Flag.JanitorCompletedMorningTime,
-				Flag.JanitorKilledBob, Flag.JanitorGaveChainsaw })
-			Assert.True(Env.ContainsFlag(f), f.ToString());
+		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedToolBelt);
 		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
 	}
 }

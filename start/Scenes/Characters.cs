@@ -84,7 +84,7 @@ public static class Characters {
 		"RecessTime Recess NuggetHole:o@20 NuggetHoleSpriteMask:m SpiderJarRecessSprite SpiderParticles:p FelixRecessTrigger BobMopRecess TeacherStickRecess FelixBlockRecessEscapeTriggerHorizontal FelixBlockRecessEscapeTriggerVertical RecessBloodTrail1 RecessBloodTrail2 CafeteriaTrigger ApplegateBodyTrigger TeacherStabbedBloodStream:p BuggsKnifeForTeacher MontyScrewTrigger:o@30 MontyScrewX OrangeLocker:o@40",
 		"RecessTime Gym DodgeballMiddle:c+Dodgeball DodgeballLeft:c+Dodgeball",
 		"RecessTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess1 NuggetBloodPathCafeteriaRecess2 NuggetBloodHeadBang StevieCafeteriaTrigger",
-		"RecessTime DumbClassroom NuggetBloodPathDumbClass DumbClassroomToyCar:o@40",
+		"RecessTime DumbClassroom NuggetBloodPathDumbClass DumbClassroomToyCar:o@43",
 		"RecessTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch ToyCarTrigger:o@40 ToyCarDownstairs PennyGoo1 PennyGoo2 PennyGoo3 GooTrigger",
 		"RecessTime Underground CreatureTrigger PlayerHeadBloodStream:p PlayerHeadBloodExplosion:p PlayerHeadBloodSplatter:p ArmBladeMask:m LilyHeadBloodSplatter:p",
 		"RecessTime ScienceClassroom DeadDannerScene PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents",
