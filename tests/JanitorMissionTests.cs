@@ -79,7 +79,7 @@ public class JanitorMissionTests {
 					Assert.True(Env.ContainsFlag(f), f.ToString());
 				Assert.False(Env.ContainsFlag(Flag.JanitorDead));
 				Assert.Equal(Item.ToolBelt, Env.unlockedItem);
-				Assert.Contains("Achievement unlocked: JanitorMission", Host.Log);
+				Assert.Contains("JanitorMission", Steamworks.SteamUserStats.Achievements);
 			}
 			foreach (string c in step.commands.Split(';'))
 				screen = Harness.Do(c.Trim());
