@@ -91,7 +91,7 @@ public static class Characters {
 		"RecessTime JanitorCloset BobBloodPuddle BobBloodStains ChainsawShelfProp PoisonWarning:o@35",
 		"RecessTime Dumpster DumpsterOpenLeft DumpsterOpenRight Splat:+SplatNoiseMaker",
 		"SupportTime Gym DodgeballMiddle:c+Dodgeball NuggetDownstairsBloodGym",
-		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o MagnetBase:o PottedPlant:o PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents+DepthPositioner MicroscopeTable:o@56 PiranhaPlantTrigger:ox@30",
+		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o MagnetBase:o PottedPlant:o PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents+DepthPositioner MicroscopeTable:o@56 PiranhaPlantTrigger:ox@30 LaserCannon:+MontyLaserCannon",
 		"SupportTime Dumpster DeadBodyBags:o@10 Gate:o@20 GooTrigger StevieBody:o@30 StevieSplatter DumpsterOpenLeft DumpsterOpenRight",
 		"SupportTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess2",
 		"SupportTime Recess RecessBloodTrail1 RecessBloodTrail2",
