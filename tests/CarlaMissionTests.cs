@@ -12,17 +12,22 @@ public class CarlaMissionTests {
 	// Carla's mission typed as a player would, one step per entry, each ending in the period named. The mission map
 	// opens it only once the A+, the laser cutter and the plushie are unlocked, so the test starts from slot 1 saved
 	// with them through SaveLoadFile: the title, slot 1 and its play button; in the bedroom the tutorial and the mission
-	// map, Carla's mission open; the door; in the schoolyard Carla takes the player into the smart class and five
-	// actions are spent with her until the principal's bell; the morning in the science classroom: the teacher's
-	// greeting, Carla's plan, an action that starts the test, her side yard key, an action after which she asks to be
-	// walked out, the stairs down where she talks and Stevie's trigger where she runs back up (study hall at recess),
-	// back up to her and the last actions until the bell; at lunch Jerome hands over his bomb, then five actions on
-	// the box in the underground until the bell; at recess she sits in study hall. The route ends there (see the report
-	// of issue 25).
+	// map, Carla's mission open; the door; in the schoolyard Felix's five bucks, then Carla takes the player into the
+	// smart class and five actions are spent with her until the principal's bell; the morning in the science classroom:
+	// the teacher's greeting, Carla's plan, an action that starts the test, her side yard key, an action after which she
+	// asks to be walked out, the stairs down where she talks and Stevie's trigger where she runs back up (study hall at
+	// recess), back up to her and the last actions until the bell; at lunch Jerome hands over his bomb, then five
+	// actions on the box in the underground until the bell; at recess she follows the player out of study hall to the
+	// janitor's closet, takes his toilet paper downstairs, meets the player upstairs after an action with the hall
+	// monitor and goes back to her seat, the last actions with the hall monitor; in support the lab fee paid upstairs,
+	// the bomb handed to Carla, which Cindy grabs and plugs in (the lights go out), taken back from Cindy's body, its
+	// fuse pulled by Carla and crushed in the press, then actions with Carla until the bell; after school her ultra
+	// bomb and the end-day panel; back to the bedroom.
 	public static readonly (TimeOfDay t, string commands)[] CarlasMission = {
 		(TimeOfDay.BedroomTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; hover Mission7; wait 0.5"),
 		(TimeOfDay.SchoolYardTime, "click Back; wait 3; press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
-		(TimeOfDay.SchoolYardTime, "axis Horizontal -1 0.86; axis Vertical -1 0.9; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2"),
+		(TimeOfDay.SchoolYardTime, "axis Horizontal 1 0.55; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; " +
+			"axis Horizontal -1 1.41; axis Vertical -1 0.9; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2"),
 		(TimeOfDay.MorningTime, string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 5; ", 5)) + "press Interact; wait 8"),
 		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.83; axis Vertical -1 0.3; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 2; press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 3; " +
@@ -36,6 +41,26 @@ public class CarlaMissionTests {
 			"axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; axis Horizontal 1 2.5; axis Vertical 1 0.5; wait 3; " +
 			"axis Vertical -1 0.2; axis Horizontal 1 0.62; axis Vertical 1 0.9; wait 3; axis Horizontal 1 0.13; axis Vertical -1 0.5; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 5)) + "press Interact; wait 8"),
+		(TimeOfDay.SupportTime, "axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; " +
+			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; axis Horizontal 1 2.6; " +
+			"axis Vertical -1 1.2; press Interact; wait 3; press Interact; wait 4; axis Vertical 1 1.2; axis Horizontal -1 2.5; " +
+			"axis Vertical 1 0.5; wait 3; axis Horizontal 1 3.1; axis Vertical 1 0.5; wait 3; wait 3; press Interact; wait 4; " +
+			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 3.7; axis Vertical 1 0.5; wait 3; axis Vertical -1 1.4; " +
+			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 6; press Interact; wait 4; press Interact; " +
+			"wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4"),
+		(TimeOfDay.EndTime, "axis Vertical 1 0.85; axis Horizontal -1 2.2; wait 3; axis Horizontal -1 3.15; axis Vertical 1 0.6; wait 6; " +
+			"press Interact; wait 6; press Interact; wait 2; axis Horizontal 1 0.7; axis Vertical -1 0.9; press Interact; " +
+			"wait 3; press Interact; wait 8; press Interact; wait 6; press Interact; wait 3; wait 3; press Interact; wait 3; " +
+			"axis Vertical 1 0.4; axis Horizontal 1 1.08; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Horizontal -1 1.08; axis Vertical -1 0.4; press Interact; wait 3; press Interact; wait 3; press Interact; " +
+			"wait 3; axis Vertical 1 0.4; axis Horizontal -1 0.27; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 5; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; " +
+			"wait 3; axis Horizontal 1 0.27; axis Vertical -1 0.4; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; " +
+			"wait 3; press Interact; wait 4; press Interact; wait 8"),
+		(TimeOfDay.EndTime, "wait 10; press Interact; wait 3; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.BedroomTime, "submit; wait 3; submit; wait 3; submit; wait 5"),
 	};
 
 	[Fact]
@@ -44,18 +69,25 @@ public class CarlaMissionTests {
 		SaveLoadFile.SaveKG2(new SaveData(0) { UnlockedAPlus = true, UnlockedLaser = true, UnlockedPlushie = true }, 0);
 		Harness.Begin("TitleScreenKG2", true);
 		string screen = "";
-		foreach (var step in CarlasMission) {
+		for (int i = 0; i < CarlasMission.Length; i++) {
+			var step = CarlasMission[i];
+			if (i > 0 && step.t == TimeOfDay.BedroomTime) {
+				// The end-day panel: the mission's flags set, the ultra bomb named and its achievement.
+				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Bomb\"", screen);
+				foreach (Flag f in new[] { Flag.CarlaCompletedSchoolyard, Flag.CarlaCompletedMorningTime, Flag.TookAssessment, Flag.CarlaHasStudyHall,
+						Flag.CarlaSetToiletPaper, Flag.CarlaCompletedStudyHall, Flag.PaidLabFee, Flag.CindyDead, Flag.CarlaDeactivatedBomb,
+						Flag.CarlaBombPlacedInCrusher, Flag.CarlaCompletedScience })
+					Assert.True(Env.ContainsFlag(f), f.ToString());
+				Assert.Equal(Item.UltraBomb, Env.unlockedItem);
+				Assert.Contains("CarlaMission", Steamworks.SteamUserStats.Achievements);
+			}
 			foreach (string c in step.commands.Split(';'))
 				screen = Harness.Do(c.Trim());
 			Assert.True(step.t == Time, step.commands + "\n" + screen);
-			if (step.t == TimeOfDay.BedroomTime)
+			if (i == 0)
 				Assert.Contains("MissionMapPanel/Description: \"Help Carla with their mission.\"", screen);
 		}
-		Assert.True(Env.ContainsFlag(Flag.CarlaCompletedSchoolyard) && Env.ContainsFlag(Flag.CarlaCompletedMorningTime));
-		Assert.True(Env.ContainsFlag(Flag.TookAssessment) && Env.ContainsFlag(Flag.CarlaHasStudyHall) && Env.HasItem(Item.JeromeBomb));
-		NPCBehavior carla = NPCManager.instance.GetNPC("Carla");
-		Assert.Equal(Room.DumbClassroom, carla.GetCurrentRoom());
-		Assert.Equal(15, carla.dialogue.currentConversation);
+		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedBomb);
 		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
 	}
 }
