@@ -24,7 +24,7 @@ public static class Characters {
 		"HallMonitor SchoolYardTime:Upstairs MorningTime:Upstairs LunchTime:Downstairs RecessTime:Upstairs SupportTime:Upstairs",
 		"LunchLady SchoolYardTime:Cafeteria MorningTime:SideYard LunchTime:Cafeteria RecessTime:Cafeteria SupportTime:Cafeteria",
 		"Carla SchoolYardTime:SchoolYard MorningTime:ScienceClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:ScienceClassroom EndTime:SchoolYard",
-		"Cindy SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:DumbClassroom SupportTime:ScienceClassroom EndTime:SchoolYard",
+		"Cindy SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:DumbClassroom SupportTime:DumbClassroom EndTime:SchoolYard",
 		"Jerome SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:DumbClassroom SupportTime:Gym EndTime:SchoolYard",
 		"Buggs SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:ScienceClassroom EndTime:SchoolYard",
 		"Ozzy SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:ScienceClassroom EndTime:SchoolYard",
