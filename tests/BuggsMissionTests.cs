@@ -17,7 +17,10 @@ public class BuggsMissionTests {
 	// through her check and wants her file, three more actions until Stevie's bell; at lunch Buggs's food fight, the
 	// magnet lab signed up on the way out, the principal and the lunch lady called out of the office, Penny's disk
 	// printed on his computer and her file given to Buggs for his walkie-talkie, one more action with him and the last
-	// in the underground on Billy's box, which rings the bell.
+	// in the underground on Billy's box, which rings the bell; at recess Monty's magnet heard over the walkie, four
+	// actions with Buggs until the bell and the lab fee paid to the teacher; at support from the gym up to the science
+	// room, the magnet lab's start (Penny partnered, Buggs's walkie call), two actions on the lab (Buggs's walkie from
+	// Carla's locker, then Penny kept busy with the magnet).
 	public static readonly (TimeOfDay t, string commands)[] BuggsMission = {
 		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 1.05; axis Vertical 1 0.45; press Interact; wait 2; press Interact; wait 0.5; down; wait 0.3; " +
@@ -45,10 +48,23 @@ public class BuggsMissionTests {
 		(TimeOfDay.RecessTime, "axis Vertical 1 0.97; axis Horizontal -1 0.67; axis Vertical 1 0.5; wait 3; " +
 			"axis Horizontal 1 2.52; axis Vertical 1 0.5; wait 3; axis Horizontal 1 0.63; axis Vertical 1 0.5; wait 3; " +
 			"axis Vertical -1 0.51; axis Horizontal 1 0.12; wait 1; press Interact; wait 4; press Interact; wait 8; press Interact; wait 8"),
+		(TimeOfDay.SupportTime, "axis Vertical -1 1.0; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.6; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"click UI/DialogueOptionsPanel/Option2; wait 5"),
+		(TimeOfDay.SupportTime, "axis Vertical 1 0.85; axis Horizontal -1 2.5; wait 3; axis Horizontal -1 3.12; axis Vertical 1 0.6; " +
+			"wait 3; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 3; press Interact; wait 3; press Interact; " +
+			"wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; axis Horizontal 1 1.56; axis Vertical -1 1.42; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 7; press Interact; wait 3; " +
+			"press Interact; wait 3"),
 	};
 
 	[Fact]
-	public void BuggsMissionRunsFromTheTitleToRecessOnTypedInput() {
+	public void BuggsMissionRunsFromTheTitleToSupportOnTypedInput() {
 		// The slot a player has after the janitor's and the science teacher's missions.
 		Harness.FreshData();
 		Host.Reset();
@@ -60,9 +76,12 @@ public class BuggsMissionTests {
 				screen = Harness.Do(c.Trim());
 			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Time, step.commands + "\n" + screen);
 		}
-		// As far as the mission runs today: recess, with every flag and item of the periods before it.
+		// As far as the typed route runs today: support, Penny kept busy while Buggs is at Carla's locker. Not yet typed:
+		// the gear from Buggs at the locker upstairs (CarlaBuggsTrigger), the magnet, the science teacher's jetpack,
+		// Buggs's parts and the end-day panel's laser cutter.
 		foreach (Flag f in new[] { Flag.BuggsCompletedSchoolYardTime, Flag.BuggsCompletedMorningTime, Flag.BuggsReconPenny,
-				Flag.BuggsFoodFight, Flag.ChangeToMagnets, Flag.BuggsCompletedLunchTime })
+				Flag.BuggsFoodFight, Flag.ChangeToMagnets, Flag.BuggsCompletedLunchTime, Flag.BuggsCompletedRecessTime,
+				Flag.PaidLabFee, Flag.BuggsStopPennyFromKilling })
 			Assert.True(Env.ContainsFlag(f), f.ToString());
 		Assert.True(Env.HasItem(Item.WalkieTalkie));
 		Assert.True(Errors.Length == 0, string.Join("\n", Errors));

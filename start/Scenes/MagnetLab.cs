@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using KG2;
+using UnityEngine;
+
+/// <summary>
+/// Buggs's magnet lab at support: the upstairs trigger by Carla's locker that Buggs's walk there turns on, whose touch
+/// runs Buggs.CarlaBuggsTrigger, and the body and arms of the science teacher's rig that PutOnJetPack swaps and hides.
+/// </summary>
+public static class MagnetLab {
+	[PeriodPart]
+	static void Wire(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
+		if (t != TimeOfDay.SupportTime) return;
+		ObjectInteractable locker = DayKit.Obj(rooms[Room.Upstairs], "CarlaBuggsTrigger", new Vector3(0.07f, 0.35f), new Vector2(0.5f, 0.3f), sprite: false);
+		locker.dontLoadXML = locker.activateOnTouch = true;
+		locker.triggeredEvent.AddListener(() => Object.FindObjectOfType<Buggs>().CarlaBuggsTrigger());
+		locker.GetComponent<BoxCollider2D>().isTrigger = true;
+		locker.GetComponent<BoxCollider2D>().enabled = false;
+		Transform root = rooms[Room.ScienceClassroom].GetComponentInChildren<ScienceTeacher>().transform.Find("ScienceTeacherRoot");
+		foreach (string b in new[] { "Body_Bone/Body", "Arm_Left_Bone/Arm_Left", "Arm_Right_Bone/Arm_Right" }) {
+			Transform parent = root;
+			foreach (string n in b.Split('/'))
+				parent = parent.Find(n) ?? Make.Go(n, parent).transform;
+			parent.gameObject.AddComponent<SpriteRenderer>();
+		}
+	}
+}
