@@ -10,13 +10,15 @@ public class NuggetMissionTests {
 	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	const string Action = "press Interact; wait 3; click Option{0}; wait 3; press Interact; wait {1}; ";
+	const string Take = "press Interact; wait 3; click Option1; wait {0}; ";
 
 	// Nugget's mission typed as a player would into `start -- TitleScreenKG2`, on slot 1 saved with the tool belt and
 	// the pin (SaveData.NuggetUnlocked), one step per entry, each ending in the period named: the slot played, the
 	// mission map's Nugget chosen, the tool belt brought from the chest; Bob opens the grate with it, Nugget is met in
 	// the side yard and the yard's last actions are spent with Felix until the bell; in class Nugget agrees to lunch;
-	// at lunch he takes his burger and eats with the player until the bell, and
-	// recess begins.
+	// at lunch he takes his burger and eats with the player, who then takes the shovel and the nugget box by the wall; at
+	// recess he digs a hole with the shovel, the nuggets go in, the player jumps after them into his cave and eats there
+	// until the bell, and the gym's period begins.
 	public static readonly (TimeOfDay t, string commands)[] NuggetsMission = {
 		(TimeOfDay.BedroomTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
@@ -32,13 +34,19 @@ public class NuggetMissionTests {
 		(TimeOfDay.MorningTime, "press Interact; wait 8; press Interact; wait 2; axis Vertical -1 0.52; axis Horizontal 1 0.5; " +
 			string.Format(Action, 1, 4) + string.Concat(Enumerable.Repeat(string.Format(Action, 2, 4), 3)) + string.Format(Action, 2, 8)),
 		(TimeOfDay.LunchTime, "press Interact; wait 8; press Interact; wait 3; press Interact; wait 4; " +
-			"axis Vertical -1 0.73; axis Horizontal -1 0.6; " + string.Format(Action, 1, 4) +
-			string.Concat(Enumerable.Repeat(string.Format(Action, 2, 4), 3)) + string.Format(Action, 2, 8)),
-		(TimeOfDay.RecessTime, "press Interact; wait 8"),
+			"axis Vertical -1 0.73; axis Horizontal -1 0.6; " + string.Format(Action, 1, 4) + string.Format(Action, 2, 4) +
+			string.Format(Action, 2, 4) + "axis Vertical 1 0.7; axis Horizontal -1 0.7; " + string.Format(Take, 3) +
+			"axis Horizontal 1 0.19; " + string.Format(Take, 8)),
+		(TimeOfDay.RecessTime, "press Interact; wait 8; axis Vertical -1 0.9; axis Horizontal -1 1.15; " + string.Format(Action, 1, 3) +
+			"press Interact; wait 6; axis Horizontal 1 0.4; axis Vertical 1 0.48; " + string.Format(Action, 1, 3) +
+			"press Interact; wait 5; press Interact; wait 3; press Interact; wait 3; click Option1; wait 6; " +
+			"click Option1; wait 3; press Interact; wait 3; axis Horizontal 1 1.69; axis Vertical 1 0.9; " +
+			string.Format(Action, 1, 3) + string.Format(Action, 1, 8)),
+		(TimeOfDay.SupportTime, "press Interact; wait 8"),
 	};
 
 	[Fact]
-	public void NuggetsMissionRunsFromTheTitleOnTypedInputToRecess() {
+	public void NuggetsMissionRunsFromTheTitleOnTypedInputToTheGym() {
 		Harness.FreshData();
 		Host.Reset();
 		SaveLoadFile.SaveKG2(new SaveData(0) { newFile = false, itemTutorial = true, toldAboutDeck = true, Day = 2,
@@ -51,7 +59,7 @@ public class NuggetMissionTests {
 			Assert.True(step.t == Time, step.commands + "\n" + screen);
 		}
 		foreach (Flag f in new[] { Flag.NuggetRescuedFromGrate, Flag.NuggetCompletedSchoolYard, Flag.NuggetCompletedMorningTime,
-				Flag.Burger1Taken, Flag.NuggetCompletedLunchTime })
+				Flag.Burger1Taken, Flag.NuggetCompletedLunchTime, Flag.NuggetDroppedNuggets, Flag.NuggetAddedCaveEvents })
 			Assert.True(Env.ContainsFlag(f), f.ToString());
 		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
 	}

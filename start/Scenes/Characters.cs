@@ -51,7 +51,7 @@ public static class Characters {
 		"Janitor IsAttacking HitWithMop 0.4 0.5", "LunchLady IsAttacking KillWithSpoon 0.4", "ScienceTeacher Shoot ShootCharacter 0.5",
 		"Creature1 Roar Roar 0.3", "Creature1 Lift StabPlayer 0.5", "Creature1 Lift CheckStab 0.5", "Creature1 Lift SprayBlood 1",
 		"Creature1 Lift ThrowPlayer 2", "ClawRoot Drop CheckGrab 1", "ClawRoot GrabFinal FinalGrab 1", "Beast Roar PlayRoar 0.3",
-		"PiranhaPlant Bite TakeBiteOutOfPlayer 0.5", "PiranhaPlant Bite PlayChewSound 0.8",
+		"PiranhaPlant Bite TakeBiteOutOfPlayer 0.5", "PiranhaPlant Bite PlayChewSound 0.8", "Nugget IsDigging DigHole 0.3 1", "Nugget IsDigging CheckStopDig 0.9 1",
 	};
 
 	static void ClipEvents(Animator a, string owner) {
@@ -74,14 +74,14 @@ public static class Characters {
 		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon LabSignUp:o@110",
 		"LunchTime Cafeteria Burger1FoodFight:r Burger2FoodFight:r SlopBuggs SlopCindy SlopNugget SlopOzzy LunchCounterTrigger CafeteriaCounterDoor HallMonitorTrigger",
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter:p StevieHeadBloodStream:p ElevatorDoorRight ElevatorDoorLeft",
-		"LunchTime Cafeteria Burger1 EmptyObject",
+		"LunchTime Cafeteria Burger1 EmptyObject Shovel:o@120 NuggetBox:o@130",
 		"LunchTime Office LoungeTrigger",
 		"LunchTime Office PrincipalComputer:ox@200 PrinterDocument PrinterEnvelope PrincipalPrinter:ox@210",
 		"LunchTime Underground BillyBoxTrigger:o",
 		"LunchTime BathroomGirl GirlStall2Open:o GirlStall3Open:o BobBody BobBody/BobRoot:a",
 		"LunchTime JanitorCloset ChainsawShelf:o ChainsawShelfProp JanitorChainsaw",
 		"LunchTime BathroomBoy BoysStall1:o BoysStall2:o Stall1SpriteMask:m Stall2SpriteMask:m",
-		"RecessTime Recess NuggetHole:o@20 NuggetHoleSpriteMask:m SpiderJarRecessSprite SpiderParticles:p FelixRecessTrigger BobMopRecess TeacherStickRecess FelixBlockRecessEscapeTriggerHorizontal FelixBlockRecessEscapeTriggerVertical RecessBloodTrail1 RecessBloodTrail2 CafeteriaTrigger ApplegateBodyTrigger TeacherStabbedBloodStream:p BuggsKnifeForTeacher MontyScrewTrigger:o@30 MontyScrewX OrangeLocker:o@40",
+		"RecessTime Recess NuggetHole:o@20 NuggetHoleSpriteMask:m SpiderJarRecessSprite SpiderParticles:p FelixRecessTrigger BobMopRecess TeacherStickRecess FelixBlockRecessEscapeTriggerHorizontal FelixBlockRecessEscapeTriggerVertical RecessBloodTrail1 RecessBloodTrail2 CafeteriaTrigger ApplegateBodyTrigger TeacherStabbedBloodStream:p BuggsKnifeForTeacher MontyScrewTrigger:o@30 MontyScrewX OrangeLocker:o@40 ShovelSprite DirtParticles:p NuggetHoleMask:m NuggetParticles:p",
 		"RecessTime Gym DodgeballMiddle:c+Dodgeball DodgeballLeft:c+Dodgeball",
 		"RecessTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess1 NuggetBloodPathCafeteriaRecess2 NuggetBloodHeadBang StevieCafeteriaTrigger",
 		"RecessTime DumbClassroom NuggetBloodPathDumbClass DumbClassroomToyCar:o@40",
@@ -205,8 +205,8 @@ public static class Characters {
 			ObjectInteractable o = g.AddComponent<ObjectInteractable>();
 			o.triggeredEvent = new ObjectInteractable.MyEvent();
 			if (w[1].Contains('@')) o.startIndex = int.Parse(w[1].Split('@')[1]);
-			// The look SwapSprites(0) changes to (a stall's door closing), art a scene file would hold.
-			o.alternateSprites = new[] { Resources.Load<Sprite>("Art/" + g.name + "Alt") };
+			// The looks SwapSprites(0) and (1) change to (a stall's door closing, a hole dug deeper), art a scene file would hold.
+			o.alternateSprites = new[] { Resources.Load<Sprite>("Art/" + g.name + "Alt"), Resources.Load<Sprite>("Art/" + g.name + "Alt") };
 		}
 		foreach (string s in w[1].Split('@')[0].Split('+').Skip(1)) {
 			Type type = typeof(NPCBehavior).Assembly.GetType("KG2." + s) ?? typeof(NPCBehavior).Assembly.GetType(s);

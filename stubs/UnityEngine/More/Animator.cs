@@ -69,6 +69,8 @@ namespace UnityEngine
                 p.left -= dt * p.a.speed; pending[i] = p;
                 if (p.left <= 0f) {
                     pending.RemoveAt(i--);
+                    // A looping clip's event is sent only while its clip still plays (param still holds value).
+                    if (p.a.loops.TryGetValue(p.method, out var k) && !(p.a.values.TryGetValue(k.param, out var w) && Equals(w, k.value))) continue;
                     p.a.gameObject.SendMessage(p.method, SendMessageOptions.DontRequireReceiver);
                     if (p.a && p.a.loops.TryGetValue(p.method, out var l) && p.a.values.TryGetValue(l.param, out var v) && Equals(v, l.value)) pending.Add((p.a, p.method, l.repeat));
                 }
