@@ -18,7 +18,9 @@ public class NuggetMissionTests {
 	// the side yard and the yard's last actions are spent with Felix until the bell; in class Nugget agrees to lunch;
 	// at lunch he takes his burger and eats with the player, who then takes the shovel and the nugget box by the wall; at
 	// recess he digs a hole with the shovel, the nuggets go in, the player jumps after them into his cave and eats there
-	// until the bell, and the gym's period begins.
+	// until the bell, and the gym's period begins. The route stops there: the gym's dodgeball (the teacher's StartDodgeball
+	// and the squares, balls, floors and triggers its code finds, Carla and Buggs in the gym) is neither built nor written
+	// yet, so the end-of-day panel's plushie, the achievement NuggetMission and the saved slot are not reached.
 	public static readonly (TimeOfDay t, string commands)[] NuggetsMission = {
 		(TimeOfDay.BedroomTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
