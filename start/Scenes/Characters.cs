@@ -28,7 +28,7 @@ public static class Characters {
 		"Jerome SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:DumbClassroom SupportTime:Gym EndTime:SchoolYard",
 		"Buggs SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:ScienceClassroom EndTime:SchoolYard",
 		"Ozzy SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:ScienceClassroom EndTime:SchoolYard",
-		"Billy MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:NuggetCave SupportTime:Gym EndTime:SchoolYard LairTime:Lair Lair2Time:Lair",
+		"Billy MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:NuggetCave SupportTime:Gym EndTime:SchoolYard LairTime:Lair Lair2Time:Lair SchoolYardTime:SchoolYard@1.4,-1.25",
 		"Bob SchoolYardTime:SchoolYard@2.366,-0.84 MorningTime:BathroomGirl LunchTime:JanitorCloset RecessTime:Recess SupportTime:Recess EndTime:SchoolYard",
 		"Janitor MorningTime:BathroomBoy LunchTime:Cafeteria RecessTime:JanitorCloset SupportTime:Dumpster EndTime:SchoolYard",
 		"ScienceTeacher MorningTime:ScienceClassroom LunchTime:Lounge RecessTime:ScienceClassroom SupportTime:ScienceClassroom",
@@ -66,7 +66,7 @@ public static class Characters {
 	// a Animator, x its box switched off, plus the gameplay script named after '+'.
 	static readonly string[] Props = {
 		"SchoolYardTime SchoolYard Poster:+Poster Arrow:+InteractableArrowBehavior",
-		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o FidgetSpinner NuggetBloodPathDumbClass Doll SpatCollider OzzyCubby:o@40 InhalerInCubby",
+		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o FidgetSpinner NuggetBloodPathDumbClass Doll SpatCollider OzzyCubby:o@40 InhalerInCubby RemoteDumbClass",
 		"SchoolYardTime SchoolYard SideYardTrigger",
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger StevieHeadBloodStream:p StevieBloodSplatter:p ElevatorDoorRight ElevatorDoorLeft",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
@@ -74,7 +74,7 @@ public static class Characters {
 		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon LabSignUp:o@110",
 		"LunchTime Cafeteria Burger1FoodFight:r Burger2FoodFight:r SlopBuggs SlopCindy SlopNugget SlopOzzy LunchCounterTrigger CafeteriaCounterDoor HallMonitorTrigger",
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter:p StevieHeadBloodStream:p ElevatorDoorRight ElevatorDoorLeft",
-		"LunchTime Cafeteria Burger1 EmptyObject",
+		"LunchTime Cafeteria Burger1 EmptyObject CondimentsMask:m",
 		"LunchTime Office LoungeTrigger",
 		"LunchTime Office PrincipalComputer:ox@200 PrinterDocument PrinterEnvelope PrincipalPrinter:ox@210",
 		"LunchTime Underground BillyBoxTrigger:o",
