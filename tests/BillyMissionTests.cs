@@ -6,9 +6,6 @@ using Xunit;
 
 /// <summary>Billy's mission (issue 27, src/KG2/Billy.cs, src/Resources/XML/Billy) typed from the title screen.</summary>
 public class BillyMissionTests {
-	static EnvironmentController Env => EnvironmentController.Instance;
-	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	// One action spent on the option named: the talk opened, the option clicked, the reply closed.
 	const string Action = "press Interact; wait 3; click Option{0}; wait 3; press Interact; wait 3; ";
@@ -52,14 +49,13 @@ public class BillyMissionTests {
 		Harness.Begin("TitleScreenKG2", true);
 		string screen = "";
 		foreach (var step in BillysMission) {
-			foreach (string c in step.commands.Split(';'))
-				screen = Harness.Do(c.Trim());
-			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Time, step.commands + "\n" + screen);
+			screen = Harness.Type(step.commands);
+			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Harness.Time, step.commands + "\n" + screen);
 		}
 		// As far as the mission runs today: recess, with the flags and items of the periods before it.
 		foreach (Flag f in new[] { Flag.BillyStartedMission, Flag.BillyStartedMorningTime })
-			Assert.True(Env.ContainsFlag(f), f.ToString());
-		Assert.True(Env.HasItem(Item.PennyController) && Env.HasItem(Item.UltraBomb));
-		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+			Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+		Assert.True(Harness.Env.HasItem(Item.PennyController) && Harness.Env.HasItem(Item.UltraBomb));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }

@@ -6,9 +6,6 @@ using Xunit;
 
 /// <summary>Buggs's mission (issue 24), typed from the title screen to the laser cutter.</summary>
 public class BuggsMissionTests {
-	static EnvironmentController Env => EnvironmentController.Instance;
-	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	// Buggs's mission typed as a player would (TitleScreenKG2, slot 1 saved with the tool belt and the A+, which open the
 	// mission on the map), one step per entry, each ending in the period named: the title, the slot, the bedroom's
@@ -63,9 +60,8 @@ public class BuggsMissionTests {
 		Harness.Begin("TitleScreenKG2", true);
 		string screen = "";
 		foreach (var step in BuggsMission) {
-			foreach (string c in step.commands.Split(';'))
-				screen = Harness.Do(c.Trim());
-			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Time, step.commands + "\n" + screen);
+			screen = Harness.Type(step.commands);
+			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Harness.Time, step.commands + "\n" + screen);
 		}
 		// As far as the typed route runs today: the start of support with the lab fee paid. Not yet typed (the data and
 		// the wiring are written): the magnet lab in the science room (Penny kept busy while Buggs is at Carla's locker,
@@ -74,8 +70,8 @@ public class BuggsMissionTests {
 		foreach (Flag f in new[] { Flag.BuggsCompletedSchoolYardTime, Flag.BuggsCompletedMorningTime, Flag.BuggsReconPenny,
 				Flag.BuggsFoodFight, Flag.ChangeToMagnets, Flag.BuggsCompletedLunchTime, Flag.BuggsCompletedRecessTime,
 				Flag.PaidLabFee })
-			Assert.True(Env.ContainsFlag(f), f.ToString());
-		Assert.True(Env.HasItem(Item.WalkieTalkie));
-		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+			Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+		Assert.True(Harness.Env.HasItem(Item.WalkieTalkie));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }

@@ -5,9 +5,6 @@ using Xunit;
 
 /// <summary>Carla's mission typed from the title screen.</summary>
 public class CarlaMissionTests {
-	static EnvironmentController Env => EnvironmentController.Instance;
-	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	// Carla's mission typed as a player would, one step per entry, each ending in the period named. The mission map
 	// opens it only once the A+, the laser cutter and the plushie are unlocked, so the test starts from slot 1 saved
@@ -77,17 +74,16 @@ public class CarlaMissionTests {
 				foreach (Flag f in new[] { Flag.CarlaCompletedSchoolyard, Flag.CarlaCompletedMorningTime, Flag.TookAssessment, Flag.CarlaHasStudyHall,
 						Flag.CarlaSetToiletPaper, Flag.CarlaCompletedStudyHall, Flag.PaidLabFee, Flag.CindyDead, Flag.CarlaDeactivatedBomb,
 						Flag.CarlaBombPlacedInCrusher, Flag.CarlaCompletedScience })
-					Assert.True(Env.ContainsFlag(f), f.ToString());
-				Assert.Equal(Item.UltraBomb, Env.unlockedItem);
+					Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+				Assert.Equal(Item.UltraBomb, Harness.Env.unlockedItem);
 				Assert.Contains("CarlaMission", Steamworks.SteamUserStats.Achievements);
 			}
-			foreach (string c in step.commands.Split(';'))
-				screen = Harness.Do(c.Trim());
-			Assert.True(step.t == Time, step.commands + "\n" + screen);
+			screen = Harness.Type(step.commands);
+			Assert.True(step.t == Harness.Time, step.commands + "\n" + screen);
 			if (i == 0)
 				Assert.Contains("MissionMapPanel/Description: \"Help Carla with their mission.\"", screen);
 		}
 		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedBomb);
-		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }

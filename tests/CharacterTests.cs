@@ -6,11 +6,8 @@ using Xunit;
 
 /// <summary>Every character of the second game in its periods (start/Scenes/Characters.cs); Felix's mission.</summary>
 public class CharacterTests {
-	static EnvironmentController Env => EnvironmentController.Instance;
-	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
 	static NPCBehavior Npc(string name) => NPCManager.instance.GetNPC(name);
 	static string Said => GameObject.Find("DialogueText").GetComponent<TextMeshProUGUI>().text;
-	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	// Lets the node's text finish and continues past it.
 	static void Continue() {
@@ -25,14 +22,14 @@ public class CharacterTests {
 		Harness.Do("wait 5");
 		foreach (TimeOfDay t in new[] { TimeOfDay.SchoolYardTime, TimeOfDay.MorningTime, TimeOfDay.LunchTime, TimeOfDay.RecessTime,
 				TimeOfDay.SupportTime, TimeOfDay.EndTime, TimeOfDay.LairTime, TimeOfDay.Lair2Time, TimeOfDay.EndOfWorldTime }) {
-			Env.ChangeScene(t.ToString());
+			Harness.Env.ChangeScene(t.ToString());
 			Harness.Do("wait 1");
-			Assert.Equal(t, Time);
+			Assert.Equal(t, Harness.Time);
 			NPCBehavior[] npcs = Object.FindObjectsOfType<NPCBehavior>();
 			Assert.True(npcs.Length > 0, t.ToString());
 			foreach (NPCBehavior n in npcs)
 				Assert.True(n.dialogue != null && n.dialogue.Nodes.ContainsKey(n.dialogue.currentConversation), t + ": " + n.name);
-			Assert.True(Errors.Length == 0, t + ": " + string.Join("\n", Errors));
+			Assert.True(Harness.Errors.Length == 0, t + ": " + string.Join("\n", Harness.Errors));
 		}
 	}
 
@@ -74,23 +71,22 @@ public class CharacterTests {
 				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Chemical\"", screen);
 				foreach (Flag f in new[] { Flag.FelixStarted, Flag.FelixCompletedSchoolYard, Flag.FelixStartedMorningTime,
 						Flag.FelixStartedLunch, Flag.FelixDumpedSpiders, Flag.CompletedFelix })
-					Assert.True(Env.ContainsFlag(f), f.ToString());
-				Assert.Equal(Item.Chemical, Env.unlockedItem);
+					Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+				Assert.Equal(Item.Chemical, Harness.Env.unlockedItem);
 			}
-			foreach (string c in step.commands.Split(';'))
-				screen = Harness.Do(c.Trim());
-			Assert.True(step.t == Time, step.commands + "\n" + screen);
+			screen = Harness.Type(step.commands);
+			Assert.True(step.t == Harness.Time, step.commands + "\n" + screen);
 		}
 		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedChemical);
-		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 
 	// A fresh day moved on to period t once the bedroom's caption is gone, with the given flags.
 	static void Period(TimeOfDay t, params Flag[] flags) {
 		Harness.Begin("MasterScene");
 		Harness.Do("wait 5");
-		foreach (Flag f in flags) Env.AddFlag(f);
-		Env.ChangeScene(t.ToString());
+		foreach (Flag f in flags) Harness.Env.AddFlag(f);
+		Harness.Env.ChangeScene(t.ToString());
 		Harness.Do("wait 1");
 	}
 
@@ -98,11 +94,11 @@ public class CharacterTests {
 	public void FelixsNodeFollowsTheDaysFlagsWithTheLaterChecksWinning() {
 		Period(TimeOfDay.LunchTime, Flag.FelixStartedMorningTime, Flag.TedInOnIt);
 		Assert.Equal(60, Npc("Felix").dialogue.currentConversation);
-		Env.AddFlag(Flag.FelixTalkAboutVegan);
-		Env.ChangeScene("RecessTime");
+		Harness.Env.AddFlag(Flag.FelixTalkAboutVegan);
+		Harness.Env.ChangeScene("RecessTime");
 		Harness.Do("wait 1");
 		Assert.Equal(1, Npc("Felix").dialogue.currentConversation);
-		Env.AddFlag(Flag.FelixStartedLunch);
+		Harness.Env.AddFlag(Flag.FelixStartedLunch);
 		Npc("Felix").CheckStatus(TimeOfDay.RecessTime);
 		Assert.Equal(40, Npc("Felix").dialogue.currentConversation);
 	}
@@ -114,12 +110,12 @@ public class CharacterTests {
 		felix.FelixEndKillTedScene();
 		Harness.Do("wait 1.5");
 		Assert.Equal("The bell. Ted is gone, and so are we.", Said);
-		Assert.False(Env.ContainsFlag(Flag.CompletedFelix));
+		Assert.False(Harness.Env.ContainsFlag(Flag.CompletedFelix));
 		Period(TimeOfDay.RecessTime, Flag.FelixDumpedSpiders);
 		((Felix)Npc("Felix")).FelixEndKillTedScene();
 		Harness.Do("wait 1.5");
 		Assert.Equal("There's the bell. Nice work, partner.", Said);
-		Assert.True(Env.ContainsFlag(Flag.CompletedFelix));
+		Assert.True(Harness.Env.ContainsFlag(Flag.CompletedFelix));
 	}
 
 	[Fact]
@@ -128,7 +124,7 @@ public class CharacterTests {
 		Harness.Do("wait 15");
 		Assert.Equal("Felix and I did it. Take this chemical.", Said);
 		Continue();
-		Assert.Equal(Item.Chemical, Env.unlockedItem);
+		Assert.Equal(Item.Chemical, Harness.Env.unlockedItem);
 		Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: ", Harness.Do("wait 5"));
 	}
 }

@@ -6,9 +6,6 @@ using Xunit;
 
 /// <summary>The janitor's mission (src/KG2/Janitor.cs and the characters its steps name), typed from the start.</summary>
 public class JanitorMissionTests {
-	static EnvironmentController Env => EnvironmentController.Instance;
-	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	// The janitor's mission typed as a player would from a first start (start -- MasterScene), one step per entry,
 	// each ending in the period named: the bedroom's tutorial and door; five actions hanging out with Felix until the
@@ -76,16 +73,15 @@ public class JanitorMissionTests {
 				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Tool Belt\"", screen);
 				foreach (Flag f in new[] { Flag.JanitorToldGaveContract, Flag.JanitorKilledStevie, Flag.JanitorCompletedMorningTime,
 						Flag.JanitorKilledBob, Flag.JanitorGaveChainsaw, Flag.PutCarOnStairs, Flag.JanitorPennyFellDownStairs, Flag.CompletedJanitor })
-					Assert.True(Env.ContainsFlag(f), f.ToString());
-				Assert.False(Env.ContainsFlag(Flag.JanitorDead));
-				Assert.Equal(Item.ToolBelt, Env.unlockedItem);
+					Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+				Assert.False(Harness.Env.ContainsFlag(Flag.JanitorDead));
+				Assert.Equal(Item.ToolBelt, Harness.Env.unlockedItem);
 				Assert.Contains("JanitorMission", Steamworks.SteamUserStats.Achievements);
 			}
-			foreach (string c in step.commands.Split(';'))
-				screen = Harness.Do(c.Trim());
-			Assert.True(step.t == Time, step.commands + "\n" + screen);
+			screen = Harness.Type(step.commands);
+			Assert.True(step.t == Harness.Time, step.commands + "\n" + screen);
 		}
 		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedToolBelt);
-		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }

@@ -5,9 +5,6 @@ using Xunit;
 
 /// <summary>Nugget's mission (src/KG2/Nugget.cs, src/Resources/XML/Nugget) typed from the title screen.</summary>
 public class NuggetMissionTests {
-	static EnvironmentController Env => EnvironmentController.Instance;
-	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	const string Action = "press Interact; wait 3; click Option{0}; wait 3; press Interact; wait {1}; ";
 	const string Take = "press Interact; wait 3; click Option1; wait {0}; ";
@@ -56,13 +53,12 @@ public class NuggetMissionTests {
 		Harness.Begin("TitleScreenKG2", true);
 		string screen = "";
 		foreach (var step in NuggetsMission) {
-			foreach (string c in step.commands.Split(';'))
-				screen = Harness.Do(c.Trim());
-			Assert.True(step.t == Time, step.commands + "\n" + screen);
+			screen = Harness.Type(step.commands);
+			Assert.True(step.t == Harness.Time, step.commands + "\n" + screen);
 		}
 		foreach (Flag f in new[] { Flag.NuggetRescuedFromGrate, Flag.NuggetCompletedSchoolYard, Flag.NuggetCompletedMorningTime,
 				Flag.Burger1Taken, Flag.NuggetCompletedLunchTime, Flag.NuggetDroppedNuggets, Flag.NuggetAddedCaveEvents })
-			Assert.True(Env.ContainsFlag(f), f.ToString());
-		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+			Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }

@@ -5,9 +5,6 @@ using Xunit;
 
 /// <summary>The science teacher's mission (ScienceTeacher.cs) typed from the start.</summary>
 public class ScienceTeacherMissionTests {
-	static EnvironmentController Env => EnvironmentController.Instance;
-	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	// The mission typed as a player would from a first start (start -- MasterScene), one step per entry, each
 	// ending in the period named: the bedroom's tutorial and door; in the school yard Felix's five bucks, Cindy
@@ -72,16 +69,15 @@ public class ScienceTeacherMissionTests {
 				// The end-day panel names the reward and the achievement is given.
 				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: A+\"", screen);
 				foreach (Flag f in new[] { Flag.DannerStartedMission, Flag.DannerCollectedAllFlowers, Flag.PaidLabFee, Flag.FedGreenFlower })
-					Assert.True(Env.ContainsFlag(f), f.ToString());
-				Assert.False(Env.ContainsFlag(Flag.FailedFlower));
-				Assert.Equal(Item.APlus, Env.unlockedItem);
+					Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+				Assert.False(Harness.Env.ContainsFlag(Flag.FailedFlower));
+				Assert.Equal(Item.APlus, Harness.Env.unlockedItem);
 				Assert.Contains("Achievement unlocked: DannerMission", Host.Log);
 			}
-			foreach (string c in step.commands.Split(';'))
-				screen = Harness.Do(c.Trim());
-			Assert.True(step.t == Time, step.commands + "\n" + screen);
+			screen = Harness.Type(step.commands);
+			Assert.True(step.t == Harness.Time, step.commands + "\n" + screen);
 		}
 		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedAPlus);
-		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }

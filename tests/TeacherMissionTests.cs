@@ -5,9 +5,6 @@ using Xunit;
 
 /// <summary>The teacher's mission (src/KG2/KG2.Penny.Teacher.cs, XML/Teacher, Monty, LunchLady, ScienceTeacher, Objects/Recess), typed from the title.</summary>
 public class TeacherMissionTests {
-	static EnvironmentController Env => EnvironmentController.Instance;
-	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	// The mission typed as a player would, one step per entry, each ending in the period named. The slot is saved
 	// beforehand through SaveLoadFile with the chemical and the plushie unlocked (SaveData.TeacherUnlocked), as
@@ -63,15 +60,14 @@ public class TeacherMissionTests {
 				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Remote\"", screen);
 				foreach (Flag f in new[] { Flag.TeacherGoTalkToMonty, Flag.TeacherTalkedToMonty, Flag.TeacherGaveMontyChemical, Flag.ChangeToChemistry,
 						Flag.TeacherChasedNuggetOut, Flag.TeacherCutNuggetHair, Flag.PaidLabFee, Flag.TeacherHasAllIngredients })
-					Assert.True(Env.ContainsFlag(f), f.ToString());
-				Assert.Equal(Item.PennyController, Env.unlockedItem);
+					Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+				Assert.Equal(Item.PennyController, Harness.Env.unlockedItem);
 				Assert.Contains("Achievement unlocked: TeacherMission", Host.Log);
 			}
-			foreach (string c in step.commands.Split(';'))
-				screen = Harness.Do(c.Trim());
-			Assert.True(step.t == Time, step.commands + "\n" + screen);
+			screen = Harness.Type(step.commands);
+			Assert.True(step.t == Harness.Time, step.commands + "\n" + screen);
 		}
 		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedRemote);
-		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }

@@ -5,9 +5,6 @@ using Xunit;
 
 /// <summary>Ted's mission typed from the start, to the pin on the end-day panel.</summary>
 public class TedMissionTests {
-	static EnvironmentController Env => EnvironmentController.Instance;
-	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
-	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
 	// Ted's mission typed as a player would from a first start (start -- MasterScene), one step per entry, each
 	// ending in the period named: the bedroom's tutorial and door; five dollars from Felix, Ted's plan, Cindy's gum
@@ -79,15 +76,14 @@ public class TedMissionTests {
 						Flag.TookInhaler, Flag.TedCompletedMorningTime, Flag.TedStartedLunch, Flag.BlockedOzzyFromBathroom, Flag.TedCompletedLunch,
 						Flag.ChangeToChemistry, Flag.UnscrewedMontyWheelchair, Flag.TookSecondInhaler, Flag.TedCompletedRecess, Flag.PaidLabFee,
 						Flag.OzzyDead, Flag.CompletedTed })
-					Assert.True(Env.ContainsFlag(f), f.ToString());
-				Assert.Equal(Item.ApplesoftPin, Env.unlockedItem);
+					Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+				Assert.Equal(Item.ApplesoftPin, Harness.Env.unlockedItem);
 				Assert.Contains("TedMission", Steamworks.SteamUserStats.Achievements);
 			}
-			foreach (string c in step.commands.Split(';'))
-				screen = Harness.Do(c.Trim());
-			Assert.True(step.t == Time, step.commands + "\n" + screen);
+			screen = Harness.Type(step.commands);
+			Assert.True(step.t == Harness.Time, step.commands + "\n" + screen);
 		}
 		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedPin);
-		Assert.True(Errors.Length == 0, string.Join("\n", Errors));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }
