@@ -15,7 +15,11 @@ public class BuggsMissionTests {
 	// magnet lab signed up on the way out, the principal and the lunch lady called out of the office, Penny's disk
 	// printed on his computer and her file given to Buggs for his walkie-talkie, one more action with him and the last
 	// in the underground on Billy's box, which rings the bell; at recess Monty's magnet heard over the walkie, four
-	// actions with Buggs until the bell and the lab fee paid to the teacher, which opens support.
+	// actions with Buggs until the bell and the lab fee paid to the teacher, which opens support; at support the magnet
+	// lab in the science room: the teacher's lab work sends Buggs and Carla to her locker upstairs, Penny asks after
+	// him and is kept busy with her magnet, the locker's trigger gives the gear, the gear put in the magnet pulls
+	// Penny's head off, the teacher leaves on his jetpack and Buggs takes her parts; at the end of the day his laser
+	// cutter on the end-day panel, then the panel's continue, which saves the slot.
 	public static readonly (TimeOfDay t, string commands)[] BuggsMission = {
 		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 1.05; axis Vertical 1 0.45; press Interact; wait 2; press Interact; wait 0.5; down; wait 0.3; " +
@@ -49,10 +53,22 @@ public class BuggsMissionTests {
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"click UI/DialogueOptionsPanel/Option2; wait 5"),
+		(TimeOfDay.EndTime, "axis Vertical 1 0.85; axis Horizontal -1 2.5; wait 3; axis Horizontal -1 3.12; axis Vertical 1 0.6; wait 3; " +
+			"axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 3; press Interact; wait 4; press Interact; wait 4; press Interact; wait 1; " +
+			"press Interact; wait 4; press Interact; wait 4; axis Horizontal 1 1.2; axis Vertical -1 1.39; press Interact; wait 3; " +
+			"press Interact; wait 2; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; " +
+			"press Interact; wait 5; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Vertical 1 0.3; axis Horizontal -1 1.25; axis Vertical 1 1.6; wait 3; axis Horizontal 1 1.28; axis Vertical -1 0.15; " +
+			"wait 3; press Interact; wait 3; axis Horizontal -1 1.28; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.2; " +
+			"axis Vertical -1 1.39; wait 1; press Interact; wait 3; press Interact; wait 2; press Interact; wait 4; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 10; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3"),
+		(TimeOfDay.EndTime, "wait 13; press Interact; wait 3; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.BedroomTime, "submit; wait 3; submit; wait 3; submit; wait 5"),
 	};
 
 	[Fact]
-	public void BuggsMissionRunsFromTheTitleToSupportOnTypedInput() {
+	public void BuggsMissionRunsFromTheTitleToTheLaserCutterOnTypedInput() {
 		// The slot a player has after the janitor's and the science teacher's missions.
 		Harness.FreshData();
 		Host.Reset();
@@ -60,18 +76,21 @@ public class BuggsMissionTests {
 		Harness.Begin("TitleScreenKG2", true);
 		string screen = "";
 		foreach (var step in BuggsMission) {
+			if (step.t == TimeOfDay.BedroomTime) {
+				// The end-day panel: the mission's flags set, the laser cutter named and its achievement.
+				Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Laser Cutter\"", screen);
+				foreach (Flag f in new[] { Flag.BuggsCompletedSchoolYardTime, Flag.BuggsCompletedMorningTime, Flag.BuggsReconPenny,
+						Flag.BuggsFoodFight, Flag.ChangeToMagnets, Flag.BuggsCompletedLunchTime, Flag.BuggsCompletedRecessTime,
+						Flag.PaidLabFee, Flag.BuggsStopPennyFromKilling, Flag.CompletedBuggs })
+					Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
+				Assert.True(Harness.Env.HasItem(Item.LaserCutter));
+				Assert.Equal(Item.LaserCutter, Harness.Env.unlockedItem);
+				Assert.Contains("BuggsMission", Steamworks.SteamUserStats.Achievements);
+			}
 			screen = Harness.Type(step.commands);
 			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Harness.Time, step.commands + "\n" + screen);
 		}
-		// As far as the typed route runs today: the start of support with the lab fee paid. Not yet typed (the data and
-		// the wiring are written): the magnet lab in the science room (Penny kept busy while Buggs is at Carla's locker,
-		// the gear from the locker trigger, the magnet, the science teacher's jetpack, Buggs's parts) and the end-day
-		// panel's laser cutter; the lab route typed before the last merge of main no longer held after it.
-		foreach (Flag f in new[] { Flag.BuggsCompletedSchoolYardTime, Flag.BuggsCompletedMorningTime, Flag.BuggsReconPenny,
-				Flag.BuggsFoodFight, Flag.ChangeToMagnets, Flag.BuggsCompletedLunchTime, Flag.BuggsCompletedRecessTime,
-				Flag.PaidLabFee })
-			Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
-		Assert.True(Harness.Env.HasItem(Item.WalkieTalkie));
+		Assert.True(SaveLoadFile.LoadKG2(0).UnlockedLaser);
 		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }
