@@ -17,10 +17,12 @@ public class BillyMissionTests {
 	// the teacher's toy time, where Billy drops from the ceiling with Penny's remote and goes back up; five lessons, Nugget
 	// coming in after the first, until the bell; at lunch Billy calls the player over to the condiments (both recruited),
 	// Carla comes over and swaps her bomb for the ultra bomb, Billy swaps his jackhammer for the remote and hides while
-	// Carla walks back, and Nugget, given the jackhammer, digs a hole in the cafeteria floor and comes up in the lounge.
-	// It stops there, in lunch with two actions left: Billy's drop into the hole, the lounge with the bomb, the teacher's
-	// end in the girls' bathroom, the reveal underground, recess with the cave and the elevator into the lair (LairTime)
-	// have no data yet.
+	// Carla walks back, and Nugget, given the jackhammer, digs a hole in the cafeteria floor and comes up in the lounge;
+	// the player tells Billy so (an action), Nugget comes back down, Billy steps out to say the hole ends in the lounge
+	// and drops into it himself.
+	// It stops there, in lunch with one action left: the lounge with the device (entering it now holds the player, as
+	// Nugget's lounge start action calls him from the cafeteria), the teacher's end in the girls' bathroom, the reveal,
+	// recess with the cave and the elevator into the lair (LairTime) have no data yet.
 	public static readonly (TimeOfDay t, string commands)[] BillysMission = {
 		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
@@ -39,10 +41,12 @@ public class BillyMissionTests {
 		(TimeOfDay.LunchTime, "press Interact; wait 4; press Interact; wait 3; click Option1; wait 3; press Interact; wait 2; " +
 			"click Option1; wait 3; press Interact; wait 2; press Interact; wait 5; press Interact; wait 5; axis Horizontal -1 2.95; axis Vertical -1 0.75; " +
 			string.Format(Action, 1) + "wait 12"),
+		(TimeOfDay.LunchTime, "axis Vertical 1 0.8; axis Horizontal 1 2.95; press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 10; press Interact; wait 3; press Interact; wait 8; press Interact; wait 3; press Interact; wait 6"),
 	};
 
 	[Fact]
-	public void BillysMissionRunsFromTheTitleOnTypedInputToTheDigAtLunch() {
+	public void BillysMissionRunsFromTheTitleOnTypedInputToBillysDropAtLunch() {
 		// The slot a player has after the missions that give the plushie, the bomb and the remote.
 		Harness.FreshData();
 		Host.Reset();
@@ -54,13 +58,14 @@ public class BillyMissionTests {
 			screen = Harness.Type(step.commands);
 			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Harness.Time, step.commands + "\n" + screen);
 		}
-		// As far as the mission runs today: lunch after Nugget's dig, with the flags and items of the steps before it.
+		// As far as the mission runs today: lunch after Billy's drop into the hole, with the flags and items of the steps before it.
 		foreach (Flag f in new[] { Flag.BillyStartedMission, Flag.BillyRecruitedBuggs, Flag.BillyRecruitedCindy, Flag.BillyStartedMorningTime,
 			Flag.BillyGaveCarlaBomb, Flag.BillyGaveNuggetDiggingEquipment })
 			Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
 		Assert.True(Harness.Env.HasItem(Item.JeromeBomb) && !Harness.Env.HasItem(Item.UltraBomb) && !Harness.Env.HasItem(Item.PennyController) &&
-			!Harness.Env.HasItem(Item.JackHammer) && Harness.Env.currentActions == 2);
-		Assert.Equal(Room.Lounge, Object.FindObjectOfType<Nugget>().GetCurrentRoom());
+			!Harness.Env.HasItem(Item.JackHammer) && Harness.Env.currentActions == 1);
+		Assert.Equal(Room.Cafeteria, Object.FindObjectOfType<Nugget>().GetCurrentRoom());
+		Assert.Equal(Room.Lounge, Object.FindObjectOfType<Billy>().GetCurrentRoom());
 		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }

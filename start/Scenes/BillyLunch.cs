@@ -12,7 +12,7 @@ public static class BillyLunch {
 	static void Wire(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		if (t != TimeOfDay.LunchTime) return;
 		RoomEventManager cafeteria = rooms[Room.Cafeteria], lounge = rooms[Room.Lounge];
-		ObjectInteractable bombTrigger = DayKit.Obj(lounge, "JeromeBombTriggerLounge", new Vector3(0.6f, -0.6f), 0);
+		ObjectInteractable bombTrigger = DayKit.Obj(lounge, "JeromeBombTriggerLounge", new Vector3(-1.2f, 0.5f), 60);
 		bombTrigger.GetComponent<BoxCollider2D>().enabled = false;
 		ObjectInteractable hole = DayKit.Obj(cafeteria, "NuggetHoleCafeteria", new Vector3(-0.661f, -1.0f), 7);
 		hole.SetObjectStatus(false);
@@ -22,7 +22,7 @@ public static class BillyLunch {
 		DayKit.Prop(cafeteria, "JackHammerParticles", new Vector3(-0.661f, -0.95f)).gameObject.AddComponent<ParticleSystem>();
 		foreach (string mask in new[] { "NuggetHoleMaskCafeteria", "NuggetCafeteriaCounterMask" })
 			DayKit.Prop(cafeteria, mask, new Vector3(-0.661f, -1.0f)).gameObject.AddComponent<SpriteMask>().enabled = false;
-		DayKit.Obj(lounge, "NuggetHoleLounge", new Vector3(-0.113f, -0.4f), 0).GetComponent<BoxCollider2D>().enabled = false;
+		DayKit.Obj(lounge, "NuggetHoleLounge", new Vector3(-0.6f, -0.4f), 65).SetObjectStatus(false);
 		DayKit.Prop(lounge, "MicrowaveWindowLit", new Vector3(0.8f, 0.6f)).enabled = false;
 	}
 }
