@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using KG2;
+using UnityEngine;
+
+/// <summary>
+/// Issue 27: the lair and the end of the world, as their scenes would hold them. In the lair (LairTime, which runs on
+/// into the showdown as Lair2Time) the party stands by the walkway, the principal and the three kids in
+/// the container, Nugget above the ceiling, the creatures (Creature2, Creature3 and Monty's cannon join the cast's
+/// Creature1) out of sight until the kids turn; the three claws with their switches (the switch's node says where the
+/// claw hangs: red 0 to 2, green 3 and 4, blue 5 to 7), whose grab clip calls CheckGrab and whose final grab calls
+/// FinalGrab; the beast in the acid pool, the triggers by Billy, Lily and the first creature, and the effects the
+/// scripts find by name. The sanctum holds the card circle (fifty cards, five torches). At the end of the world the
+/// principal stands up front, Nugget in the middle of the yard, and the principal's exploded body waits for the strike.
+/// </summary>
+public static class LairScene {
+	[PeriodPart]
+	static void Wire(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
+		if (t == TimeOfDay.EndOfWorldTime) {
+			Transform yard = rooms[Room.SchoolYard].transform.Find("NPCs");
+			Place(yard, "Principal", 0f, 1f);
+			Place(yard, "Nugget", 0.25f, -0.84f);
+			Body(rooms[Room.SchoolYard], "PrincipalExplosion");
+			return;
+		}
+		if (t != TimeOfDay.LairTime) return;
+		RoomEventManager r = rooms[Room.Lair];
+		Transform npcs = r.transform.Find("NPCs");
+		Place(npcs, "Nugget", -1.658f, 1.6f);
+		Place(npcs, "Lily", 0.5f, -0.28f);
+		Place(npcs, "Billy", 0.3f, -0.9f);
+		Place(npcs, "Penny", -0.822f, 0.166f);
+		Place(npcs, "Principal", -0.6f, 0.9f);
+		Place(npcs, "Madison", -0.2f, 0.6f);
+		Place(npcs, "Alice", 0f, 0.6f);
+		Place(npcs, "Ron", 0.2f, 0.6f);
+		Place(npcs, "Creature1", 0f, 3f);
+		Characters.Npc("Creature2", npcs, new Vector3(0.2f, 3f), "CreatureBehavior");
+		Characters.Npc("Creature3", npcs, new Vector3(0.4f, 3f), "CreatureBehavior");
+		Characters.Npc("Monty", npcs, new Vector3(2.6f, 1.3f));
+
+		Transform props = Make.Go("Props", r.transform).transform;
+		foreach (string p in new[] { "FlashOfLight", "ContainerGlass", "WalkWay", "PennyLaser", "AcidDoorLeft", "AcidDoorRight", "AcidDoorMask" })
+			Make.Add<SpriteRenderer>(p, props);
+		foreach (string p in new[] { "GlassShatterParticles", "AcidExplosion", "AcidPoolRise", "Particle Inhale", "Creature1Explosion", "Creature1Stream",
+			"Creature2Explosion", "Creature2Stream", "Creature3Explosion", "Creature3Stream", "RubbleParticles", "RubbleParticlesNugget",
+			"BeastEyeExplosion", "BeastDrillStream" })
+			Make.Add<ParticleSystem>(p, props);
+		foreach (string p in new[] { "AcidPoolMask", "MouthMask", "EyeMask" })
+			Make.Add<SpriteMask>(p, props).enabled = false;
+		// The acid pit's edge (solid once the pit opens) and the floor that catches Billy's head, down by the pool.
+		foreach (string p in new[] { "AcidPoolCollider", "BillyCatcher" }) {
+			BoxCollider2D c = Make.Add<BoxCollider2D>(p, props);
+			c.transform.localPosition = new Vector3(-2f, -1.2f);
+			c.size = new Vector2(1f, 0.4f);
+			c.enabled = false;
+		}
+		Make.Add<Light>("AcidLight", props).enabled = false;
+		foreach (string p in new[] { "PennyDeadHead", "BillyDeadHead", "JackHammerObject" }) {
+			Make.Add<SpriteRenderer>(p, props).gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+		}
+		Body(r, "PennyExplodedBody");
+		GameObject cannon = Make.Go("LaserCannon", props.transform);
+		cannon.AddComponent<Animator>();
+		cannon.AddComponent<MontyLaserCannon>();
+
+		GameObject beast = Make.Go("Beast", props);
+		beast.transform.localPosition = new Vector3(-2f, -1.52f);
+		beast.AddComponent<SpriteRenderer>();
+		beast.AddComponent<Animator>();
+		beast.AddComponent<BeastAnimationEvents>();
+		beast.AddComponent<BeastBehavior>();
+
+		// The switches and their claws, the three triggers (Billy's and Lily's wait for the creatures to start on them)
+		// and the kids' container.
+		Claw(r, props, "Red", DayKit.Obj(r, "RedSwitch", new Vector3(0.4f, 0.5f), 1), 0f);
+		Claw(r, props, "Green", DayKit.Obj(r, "GreenSwitch", new Vector3(0.8f, 0.5f), 3), -1f);
+		Claw(r, props, "Blue", DayKit.Obj(r, "BlueSwitch", new Vector3(1.2f, 0.5f), 6), 0f);
+		DayKit.Obj(r, "BillyTrigger", new Vector3(-0.8f, 0.5f), 20).GetComponent<BoxCollider2D>().enabled = false;
+		DayKit.Obj(r, "LilyTrigger", new Vector3(-0.4f, 0.5f), 25).GetComponent<BoxCollider2D>().enabled = false;
+		DayKit.Obj(r, "Creature1Trigger", new Vector3(1.6f, -0.8f), 28);
+		DayKit.Obj(r, "KidContainer", new Vector3(0f, 1.3f), 30);
+
+		// The sanctum's circle of the fifty cards and its five torches.
+		Transform sanctum = rooms[Room.Sanctum].transform.Find("Interactables");
+		Transform circle = Make.Go("MonstermonCircle", sanctum).transform;
+		for (int i = 0; i < 50; i++)
+			Make.Add<SpriteRenderer>("Card" + i, circle).transform.localPosition = new Vector3(Mathf.Cos(i * 0.1257f), Mathf.Sin(i * 0.1257f));
+		circle.gameObject.AddComponent<MonstermonCircle>();
+		for (int i = 0; i < 5; i++)
+			Make.Add<Light>("Light", Make.Add<ParticleSystem>("Torch" + i, sanctum).transform).enabled = false;
+	}
+
+	static void Place(Transform npcs, string name, float x, float y) {
+		Transform n = npcs.Find(name);
+		n.localPosition = new Vector3(x, y);
+	}
+
+	// An exploded body: its pieces with rigid bodies, found by name or type when someone blows up.
+	static void Body(RoomEventManager r, string name) {
+		GameObject g = Make.Go(name, r.transform.Find("Interactables"));
+		g.transform.localPosition = new Vector3(0f, 100f);
+		ExplodedBodyBehavior b = g.AddComponent<ExplodedBodyBehavior>();
+		b.explosion = Make.Add<ParticleSystem>("Explosion", g.transform);
+		foreach (string p in new[] { "head", "body", "arm1", "arm2", "leg1", "leg2" }) {
+			SpriteRenderer s = Make.Add<SpriteRenderer>(p, g.transform);
+			s.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+			Make.Set(b, p, s);
+		}
+	}
+
+	// A claw hanging over the lair ("<Colour> Claw/ClawRoot"), whose grab clip calls CheckGrab and final grab FinalGrab a
+	// second in, with what it grabs held under its grip.
+	static void Claw(RoomEventManager r, Transform props, string colour, ObjectInteractable controls, float x) {
+		Transform claw = Make.Go(colour + " Claw", props).transform;
+		claw.localPosition = new Vector3(x, 1.2f);
+		GameObject root = Make.Go("ClawRoot", claw);
+		root.AddComponent<SpriteRenderer>();
+		Animator a = root.AddComponent<Animator>();
+		a.OnParameter("Grab", true, "CheckGrab", 1f);
+		a.OnParameter("GrabFinal", true, "FinalGrab", 1f);
+		ClawAnimationEvents e = root.AddComponent<ClawAnimationEvents>();
+		e.interactable = controls;
+		e.clawParent = Make.Go("Grip", root.transform).transform;
+	}
+}

@@ -1,0 +1,121 @@
+using System.Linq;
+using KG2;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Billy's mission in the lair (issue 27, src/KG2/Billy.cs, Lily.cs, madison.cs, Nugget.cs, ClawAnimationEvents.cs,
+/// BeastBehavior.cs; start/Scenes/Lair.cs) and its two endings, the deck and the end of the world, to the credits.
+/// </summary>
+public class LairTests {
+
+	// The lair typed from the moment LairTime is loaded (the elevator's FadeOutScene, Bob.cs:643): Madison's call, the
+	// principal blowing up Penny and turning the kids into creatures; then one apple each for the green claw onto the
+	// first creature, Penny's remote zapping the one on Lily, the blue claw onto the one on Billy (he opens the pit) and
+	// the red claw onto the principal, who drops into the acid; the beast rises and inhales the creatures.
+	static readonly (TimeOfDay t, string commands) ToTheBeast =
+		(TimeOfDay.LairTime, "wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 9; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; axis Vertical 1 0.27; axis Horizontal 1 0.62; press Interact; wait 3; click Option1; " +
+			"wait 3; press Interact; wait 3; click Option2; wait 6; press Interact; wait 3; axis Horizontal -1 0.94; " +
+			"press Interact; wait 3; click Option1; wait 5; press Interact; wait 3; axis Horizontal 1 1.23; " +
+			"press Interact; wait 3; click Option2; wait 3; press Interact; wait 3; click Option2; wait 6; press Interact; " +
+			"wait 5; press Interact; wait 3; axis Horizontal -1 0.62; press Interact; wait 3; click Option1; wait 3; " +
+			"press Interact; wait 3; click Option1; wait 6; press Interact; wait 3; wait 3; press Interact; wait 4; " +
+			"wait 2; press Interact; wait 9; press Interact; wait 6");
+
+	// The deck: the showdown (the first inhale turns the period into Lair2Time), the green claw shutting the beast's mouth,
+	// the red claw's final grab, three breaths with Billy until Nugget drills through and lands on the beast, the kids
+	// out of the pool, Lily's kiss and her guide: the end-of-day panel shows the deck.
+	public static readonly (TimeOfDay t, string commands)[] LairToDeck = {
+		ToTheBeast,
+		(TimeOfDay.Lair2Time, "press Interact; wait 5; press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.31; " +
+			"press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; click Option2; wait 4; press Interact; " +
+			"wait 3; press Interact; wait 3; axis Horizontal -1 0.31; press Interact; wait 3; click Option1; wait 3; " +
+			"press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; click Option1; wait 4; " +
+			"axis Vertical -1 0.85; press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; click Option1; " +
+			"wait 3; press Interact; wait 3; click Option1; wait 3; wait 3; press Interact; wait 8; press Interact; " +
+			"wait 3; press Interact; wait 6; press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; " +
+			"press Interact; wait 6; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 3; wait 3"),
+	};
+
+	// The end of the world: the mouth shut but no final grab, four breaths with Billy, Nugget falls into the pool and
+	// steps out; he takes the player to the sanctum (EndedTheWorld saved there), summons the cards and snaps; in the red
+	// school yard the principal is struck, the teacher comes over, and the player walks off with Nugget.
+	public static readonly (TimeOfDay t, string commands)[] LairToEndOfWorld = {
+		ToTheBeast,
+		(TimeOfDay.Lair2Time, "press Interact; wait 5; press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.31; " +
+			"press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; click Option2; wait 4; press Interact; " +
+			"wait 3; press Interact; wait 3; axis Horizontal -1 0.36; axis Vertical -1 0.85; press Interact; wait 3; " +
+			"click Option1; wait 3; press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; click Option1; " +
+			"wait 3; press Interact; wait 3; click Option1; wait 3; wait 3; press Interact; wait 8; press Interact; " +
+			"wait 3; press Interact; wait 3; axis Vertical 1 0.3; axis Horizontal -1 1.2; axis Vertical -1 0.3; " +
+			"press Interact; wait 3; click Option1; wait 3; wait 2; press Interact; wait 8; press Interact; wait 4"),
+		(TimeOfDay.EndOfWorldTime, "press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 6; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal 1 0.19; " +
+			"axis Vertical -1 0.7; press Interact; wait 3; click Option1; wait 4"),
+	};
+
+	// The slot a player has after the missions that give the plushie, the bomb and the remote; the title, the slot and
+	// the mission map's Billy typed as Billy's test does.
+	static void BillysDay() {
+		Harness.FreshData();
+		Host.Reset();
+		SaveLoadFile.SaveKG2(new SaveData(0) { newFile = false, itemTutorial = true, toldAboutDeck = true, Day = 4,
+			UnlockedPlushie = true, UnlockedBomb = true, UnlockedRemote = true }, 0);
+		Harness.Begin("TitleScreenKG2", true);
+		Harness.Type(BillyMissionTests.BillysMission[0].commands);
+	}
+
+	public static string Lair((TimeOfDay t, string commands)[] route) {
+		string screen = "";
+		foreach (var step in route) {
+			screen = Harness.Type(step.commands);
+			Assert.True(SceneManager.GetSceneByName(step.t == TimeOfDay.Lair2Time ? "LairTime" : step.t.ToString()).isLoaded && step.t == Harness.Time,
+				step.commands + "\n" + screen);
+		}
+		return screen;
+	}
+
+	[Fact(Skip = "joined onto Billy's typed route by the lead")]
+	public void BillysMissionEndsInTheLairWithTheDeckAndTheCredits() {
+		BillysDay();
+		// Here Billy's typed route runs on from the school yard to the elevator into the lair.
+		Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Deck\"", Lair(LairToDeck));
+		Assert.True(Harness.Env.ContainsFlag(Flag.BeatTheGame) && Harness.Env.unlockedItem == Item.Deck);
+		Harness.Type("submit; wait 3; submit; wait 3; submit; wait 3");
+		Assert.True(SteamUserStats.Achievements.Contains("BillyMission"));
+		Assert.True(SaveLoadFile.LoadKG2(0).BeatTheGame);
+		Assert.Equal("CreditsSceneKG2", SceneManager.GetActiveScene().name);
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
+		// The credits roll back to the title, which shows Lily and the hooded Billy for the beaten slot.
+		Harness.Type("wait 30");
+		SteamTitleScreenBehavior title = Object.FindObjectOfType<SteamTitleScreenBehavior>();
+		Assert.True(title.kg2File[0].lilyFace.enabled && title.kg2File[0].billyFace.enabled);
+		Assert.Equal(10f, title.lily.transform.position.z);
+		Assert.Equal(10f, title.billyHood.transform.position.z);
+		Assert.Equal(0f, title.NuggetHood.transform.position.z);
+	}
+
+	[Fact(Skip = "joined onto Billy's typed route by the lead")]
+	public void BillysMissionEndsWithNuggetsEndOfTheWorldAndTheCredits() {
+		BillysDay();
+		// Here Billy's typed route runs on from the school yard to the elevator into the lair.
+		Lair(LairToEndOfWorld);
+		Assert.True(SaveLoadFile.LoadKG2(0).EndedTheWorld);
+		Harness.Type("press Interact; wait 8");
+		Assert.Equal("CreditsSceneKG2", SceneManager.GetActiveScene().name);
+		Assert.True(SteamUserStats.Achievements.Contains("EndWorld"));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
+		// Back at the title the slot's card shows Nugget; the hooded Nugget needs a slot that also beat the game.
+		Harness.Type("wait 30");
+		SteamTitleScreenBehavior title = Object.FindObjectOfType<SteamTitleScreenBehavior>();
+		Assert.Same(title.kg2File[0].nuggetFace, title.kg2File[0].monstermonSprite.sprite);
+		Assert.False(title.kg2File[0].lilyFace.enabled);
+		Assert.Equal(0f, title.NuggetHood.transform.position.z);
+	}
+}
