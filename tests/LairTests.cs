@@ -1,4 +1,3 @@
-using System.Linq;
 using KG2;
 using Steamworks;
 using UnityEngine;
@@ -7,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Billy's mission in the lair (issue 27, src/KG2/Billy.cs, Lily.cs, madison.cs, Nugget.cs, ClawAnimationEvents.cs,
-/// BeastBehavior.cs; start/Scenes/Lair.cs) and its two endings, the deck and the end of the world, to the credits.
+/// BeastBehavior.cs; start/Scenes/LairScene.cs) and its two endings, the deck and the end of the world, to the credits.
 /// </summary>
 public class LairTests {
 
@@ -28,7 +27,8 @@ public class LairTests {
 
 	// The deck: the showdown (the first inhale turns the period into Lair2Time), the green claw shutting the beast's mouth,
 	// the red claw's final grab, three breaths with Billy until Nugget drills through and lands on the beast, the kids
-	// out of the pool, Lily's kiss and her guide: the end-of-day panel shows the deck.
+	// out of the pool and Lily's way home (EndLair); the last day's end in the school yard (everyone walks out, Madison
+	// goes with Ozzy), Lily's kiss and her guide: the end-of-day panel shows the deck.
 	public static readonly (TimeOfDay t, string commands)[] LairToDeck = {
 		ToTheBeast,
 		(TimeOfDay.Lair2Time, "press Interact; wait 5; press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.31; " +
@@ -38,9 +38,10 @@ public class LairTests {
 			"axis Vertical -1 0.85; press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; click Option1; " +
 			"wait 3; press Interact; wait 3; click Option1; wait 3; wait 3; press Interact; wait 8; press Interact; " +
 			"wait 3; press Interact; wait 6; press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; " +
-			"press Interact; wait 6; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
-			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 3; press Interact; wait 4; " +
-			"press Interact; wait 3; press Interact; wait 3; wait 3"),
+			"press Interact; wait 6; press Interact; wait 3"),
+		(TimeOfDay.EndTime, "press Interact; wait 14; press Interact; wait 6; press Interact; wait 12; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 4; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 5"),
 	};
 
 	// The end of the world: the mouth shut but no final grab, four breaths with Billy, Nugget falls into the pool and
@@ -55,8 +56,8 @@ public class LairTests {
 			"wait 3; press Interact; wait 3; click Option1; wait 3; wait 3; press Interact; wait 8; press Interact; " +
 			"wait 3; press Interact; wait 3; axis Vertical 1 0.3; axis Horizontal -1 1.2; axis Vertical -1 0.3; " +
 			"press Interact; wait 3; click Option1; wait 3; wait 2; press Interact; wait 8; press Interact; wait 4"),
-		(TimeOfDay.EndOfWorldTime, "press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 6; press Interact; wait 4; " +
-			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal 1 0.19; " +
+		(TimeOfDay.EndOfWorldTime, "press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 6; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal 1 0.19; " +
 			"axis Vertical -1 0.7; press Interact; wait 3; click Option1; wait 4"),
 	};
 

@@ -3,7 +3,7 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Issue 27: the lair and the end of the world, as their scenes would hold them. In the lair (LairTime, which runs on
+/// Issue 27: the lair, the last day's end and the end of the world, as their scenes would hold them. In the lair (LairTime, which runs on
 /// into the showdown as Lair2Time) the party stands by the walkway, the principal and the three kids in
 /// the container, Nugget above the ceiling, the creatures (Creature2, Creature3 and Monty's cannon join the cast's
 /// Creature1) out of sight until the kids turn; the three claws with their switches (the switch's node says where the
@@ -15,6 +15,13 @@ using UnityEngine;
 public static class LairScene {
 	[PeriodPart]
 	static void Wire(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
+		// The lair's kids Alice and Ron come back up for the last day's end (WorldEventManager.RunFinalDay, Madison's
+		// StaggerWalks): they wait below the school yard's bottom edge.
+		if (t == TimeOfDay.EndTime) {
+			Transform yard = rooms[Room.SchoolYard].transform.Find("NPCs");
+			Characters.Npc("Alice", yard, new Vector3(-0.248f, -1.9f));
+			Characters.Npc("Ron", yard, new Vector3(-0.427f, -1.9f));
+		}
 		if (t == TimeOfDay.EndOfWorldTime) {
 			Transform yard = rooms[Room.SchoolYard].transform.Find("NPCs");
 			Place(yard, "Principal", 0f, 1f);
