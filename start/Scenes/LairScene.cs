@@ -3,14 +3,15 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Issue 27: the lair, the last day's end and the end of the world, as their scenes would hold them. In the lair (LairTime, which runs on
-/// into the showdown as Lair2Time) the party stands by the walkway, the principal and the three kids in
-/// the container, Nugget above the ceiling, the creatures (Creature2, Creature3 and Monty's cannon join the cast's
-/// Creature1) out of sight until the kids turn; the three claws with their switches (the switch's node says where the
-/// claw hangs: red 0 to 2, green 3 and 4, blue 5 to 7), whose grab clip calls CheckGrab and whose final grab calls
+/// Issue 27: the lair, the last day's end and the end of the world, as their scenes would hold them. In the lair
+/// (LairTime, which runs on into the showdown as Lair2Time) the party stands by the walkway, the principal and the three
+/// kids in the container, Nugget above the ceiling, the creatures (Creature2, Creature3 and Monty's cannon join the
+/// cast's Creature1) out of sight until the kids turn; the three claws with their switches (the switch's node says where
+/// the claw hangs: red 0 to 2, green 3 and 4, blue 5 to 7), whose grab clip calls CheckGrab and whose final grab calls
 /// FinalGrab; the beast in the acid pool, the triggers by Billy, Lily and the first creature, and the effects the
 /// scripts find by name. The sanctum holds the card circle (fifty cards, five torches). At the end of the world the
 /// principal stands up front, Nugget in the middle of the yard, and the principal's exploded body waits for the strike.
+/// Characters move here rather than on the cast's lines, so the rows other missions' routes rely on stay as they were.
 /// </summary>
 public static class LairScene {
 	[PeriodPart]
@@ -62,11 +63,10 @@ public static class LairScene {
 			c.enabled = false;
 		}
 		Make.Add<Light>("AcidLight", props).enabled = false;
-		foreach (string p in new[] { "PennyDeadHead", "BillyDeadHead", "JackHammerObject" }) {
+		foreach (string p in new[] { "PennyDeadHead", "BillyDeadHead", "JackHammerObject" })
 			Make.Add<SpriteRenderer>(p, props).gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-		}
 		Body(r, "PennyExplodedBody");
-		GameObject cannon = Make.Go("LaserCannon", props.transform);
+		GameObject cannon = Make.Go("LaserCannon", props);
 		cannon.AddComponent<Animator>();
 		cannon.AddComponent<MontyLaserCannon>();
 
@@ -79,9 +79,9 @@ public static class LairScene {
 
 		// The switches and their claws, the three triggers (Billy's and Lily's wait for the creatures to start on them)
 		// and the kids' container.
-		Claw(r, props, "Red", DayKit.Obj(r, "RedSwitch", new Vector3(0.4f, 0.5f), 1), 0f);
-		Claw(r, props, "Green", DayKit.Obj(r, "GreenSwitch", new Vector3(0.8f, 0.5f), 3), -1f);
-		Claw(r, props, "Blue", DayKit.Obj(r, "BlueSwitch", new Vector3(1.2f, 0.5f), 6), 0f);
+		Claw(props, "Red", DayKit.Obj(r, "RedSwitch", new Vector3(0.4f, 0.5f), 1), 0f);
+		Claw(props, "Green", DayKit.Obj(r, "GreenSwitch", new Vector3(0.8f, 0.5f), 3), -1f);
+		Claw(props, "Blue", DayKit.Obj(r, "BlueSwitch", new Vector3(1.2f, 0.5f), 6), 0f);
 		DayKit.Obj(r, "BillyTrigger", new Vector3(-0.8f, 0.5f), 20).GetComponent<BoxCollider2D>().enabled = false;
 		DayKit.Obj(r, "LilyTrigger", new Vector3(-0.4f, 0.5f), 25).GetComponent<BoxCollider2D>().enabled = false;
 		DayKit.Obj(r, "Creature1Trigger", new Vector3(1.6f, -0.8f), 28);
@@ -117,7 +117,7 @@ public static class LairScene {
 
 	// A claw hanging over the lair ("<Colour> Claw/ClawRoot"), whose grab clip calls CheckGrab and final grab FinalGrab a
 	// second in, with what it grabs held under its grip.
-	static void Claw(RoomEventManager r, Transform props, string colour, ObjectInteractable controls, float x) {
+	static void Claw(Transform props, string colour, ObjectInteractable controls, float x) {
 		Transform claw = Make.Go(colour + " Claw", props).transform;
 		claw.localPosition = new Vector3(x, 1.2f);
 		GameObject root = Make.Go("ClawRoot", claw);
