@@ -19,11 +19,14 @@ public class BillyMissionTests {
 	// Carla comes over and swaps her bomb for the ultra bomb, Billy swaps his jackhammer for the remote and hides while
 	// Carla walks back, and Nugget, given the jackhammer, digs a hole in the cafeteria floor and comes up in the lounge;
 	// the player tells Billy so (an action), Nugget comes back down, Billy steps out to say the hole ends in the lounge
-	// and drops into it himself; the player walks up to the lounge (where Nugget's lounge start action calls from the
-	// cafeteria: "Never mind"), leaves the device under the couch with the last action, and the bell brings recess.
-	// It stops there, at recess: the teacher's end in the girls' bathroom (Lily's conversation 2, Buggs's knife), the
-	// reveal (RevealBilly, RevealLily, FullReveal: BillyRevealed), the lunch's end underground, recess with the cave, Bob
-	// and the elevator into the lair (LairTime) have no data yet.
+	// and drops into it himself; upstairs in the girls' bathroom the player knocks on Lily's stall, tells her Billy sent
+	// him (her conversation 2 sets the teacher's scene: Buggs caught, his knife on the floor, Lily following), steps out
+	// and back in to the teacher's words, and stabs her with Buggs's knife (BillyKilledApplegate); then up to the lounge
+	// (where Nugget's lounge start action calls from the cafeteria: "Never mind"), the device left under the couch with
+	// the last action, and the bell brings recess. It stops there, at recess: the reveal (RevealBilly, RevealLily,
+	// FullReveal: BillyRevealed) and the lunch's end underground that it needs (the last action spent there after it,
+	// not in the lounge), recess with Billy in the cave, Penny's jump, Bob and the elevator into the lair (LairTime) have
+	// no data yet.
 	public static readonly (TimeOfDay t, string commands)[] BillysMission = {
 		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
@@ -44,13 +47,18 @@ public class BillyMissionTests {
 			string.Format(Action, 1) + "wait 12"),
 		(TimeOfDay.LunchTime, "axis Vertical 1 0.8; axis Horizontal 1 2.95; press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 10; press Interact; wait 3; press Interact; wait 8; press Interact; wait 3; press Interact; wait 6"),
-		(TimeOfDay.RecessTime, "axis Vertical 1 0.5; axis Horizontal -1 3.6; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.23; " +
-			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.85; axis Vertical 1 0.6; wait 4.5; click Option2; wait 2; " +
+		(TimeOfDay.LunchTime, "axis Vertical 1 0.5; axis Horizontal -1 3.6; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.23; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.12; axis Vertical -1 0.5; " +
+			"press Interact; wait 3; click Option1; wait 3; press Interact; wait 2; click Option1; wait 3; press Interact; wait 3; " +
+			"axis Horizontal -1 0.13; axis Vertical 1 0.8; wait 2; axis Vertical 1 0.6; wait 4; press Interact; wait 2; " +
+			"axis Horizontal 1 0.6; axis Vertical -1 0.27; press Interact; wait 3; click Option1; wait 6; press Interact; wait 3"),
+		(TimeOfDay.RecessTime, "axis Vertical 1 1.0; axis Horizontal -1 2.75; axis Vertical 1 0.5; wait 2; axis Horizontal 1 0.62; " +
+			"axis Vertical 1 0.6; wait 4.5; click Option2; wait 2; " +
 			"axis Horizontal 1 0.9; axis Vertical -1 0.12; " + string.Format(Action, 1) + "wait 3; press Interact; wait 8"),
 	};
 
 	[Fact]
-	public void BillysMissionRunsFromTheTitleOnTypedInputToRecessWithTheDeviceLeft() {
+	public void BillysMissionRunsFromTheTitleOnTypedInputToRecessWithTheTeacherDead() {
 		// The slot a player has after the missions that give the plushie, the bomb and the remote.
 		Harness.FreshData();
 		Host.Reset();
@@ -62,14 +70,16 @@ public class BillyMissionTests {
 			screen = Harness.Type(step.commands);
 			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Harness.Time, step.commands + "\n" + screen);
 		}
-		// As far as the mission runs today: recess, with the flags and items of the steps before it and Nugget by his hole.
+		// As far as the mission runs today: recess, with the flags and items of the steps before it, Nugget by his hole and
+		// the teacher dead in the girls' bathroom.
 		foreach (Flag f in new[] { Flag.BillyStartedMission, Flag.BillyRecruitedBuggs, Flag.BillyRecruitedCindy, Flag.BillyStartedMorningTime,
-			Flag.BillyGaveCarlaBomb, Flag.BillyGaveNuggetDiggingEquipment, Flag.BillyLeftDevice })
+			Flag.BillyGaveCarlaBomb, Flag.BillyGaveNuggetDiggingEquipment, Flag.BillyKilledApplegate, Flag.BillyLeftDevice })
 			Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
 		foreach (Item i in new[] { Item.UltraBomb, Item.PennyController, Item.JackHammer, Item.JeromeBomb })
 			Assert.False(Harness.Env.HasItem(i), i.ToString());
 		Nugget nugget = Object.FindObjectOfType<Nugget>();
 		Assert.True(nugget.GetCurrentRoom() == Room.Recess && nugget.dialogue.currentConversation == 40);
+		Assert.True(Object.FindObjectOfType<Teacher>().GetCurrentRoom() == Room.BathroomGirl);
 		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }
