@@ -61,15 +61,14 @@ public class LairTests {
 			"axis Vertical -1 0.7; press Interact; wait 3; click Option1; wait 4"),
 	};
 
-	// The slot a player has after the missions that give the plushie, the bomb and the remote; the title, the slot and
-	// the mission map's Billy typed as Billy's test does.
+	// The slot a player has after the missions that give the plushie, the bomb and the remote, started in the lair
+	// (`start -- LairTime`) until Billy's typed route reaches the elevator.
 	static void BillysDay() {
 		Harness.FreshData();
 		Host.Reset();
 		SaveLoadFile.SaveKG2(new SaveData(0) { newFile = false, itemTutorial = true, toldAboutDeck = true, Day = 4,
 			UnlockedPlushie = true, UnlockedBomb = true, UnlockedRemote = true }, 0);
-		Harness.Begin("TitleScreenKG2", true);
-		Harness.Type(BillyMissionTests.BillysMission[0].commands);
+		Harness.Begin("LairTime", true);
 	}
 
 	public static string Lair((TimeOfDay t, string commands)[] route) {
@@ -82,10 +81,9 @@ public class LairTests {
 		return screen;
 	}
 
-	[Fact(Skip = "joined onto Billy's typed route by the lead")]
+	[Fact]
 	public void BillysMissionEndsInTheLairWithTheDeckAndTheCredits() {
 		BillysDay();
-		// Here Billy's typed route runs on from the school yard to the elevator into the lair.
 		Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Deck\"", Lair(LairToDeck));
 		Assert.True(Harness.Env.ContainsFlag(Flag.BeatTheGame) && Harness.Env.unlockedItem == Item.Deck);
 		Harness.Type("submit; wait 3; submit; wait 3; submit; wait 3");
@@ -102,10 +100,9 @@ public class LairTests {
 		Assert.Equal(0f, title.NuggetHood.transform.position.z);
 	}
 
-	[Fact(Skip = "joined onto Billy's typed route by the lead")]
+	[Fact]
 	public void BillysMissionEndsWithNuggetsEndOfTheWorldAndTheCredits() {
 		BillysDay();
-		// Here Billy's typed route runs on from the school yard to the elevator into the lair.
 		Lair(LairToEndOfWorld);
 		Assert.True(SaveLoadFile.LoadKG2(0).EndedTheWorld);
 		Harness.Type("press Interact; wait 8");
