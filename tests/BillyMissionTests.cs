@@ -22,11 +22,12 @@ public class BillyMissionTests {
 	// and drops into it himself; upstairs in the girls' bathroom the player knocks on Lily's stall, tells her Billy sent
 	// him (her conversation 2 sets the teacher's scene: Buggs caught, his knife on the floor, Lily following), steps out
 	// and back in to the teacher's words, and stabs her with Buggs's knife (BillyKilledApplegate); then up to the lounge
-	// (where Nugget's lounge start action calls from the cafeteria: "Never mind"), the device left under the couch with
-	// the last action, and the bell brings recess. It stops there, at recess: the reveal (RevealBilly, RevealLily,
-	// FullReveal: BillyRevealed) and the lunch's end underground that it needs (the last action spent there after it,
-	// not in the lounge), recess with Billy in the cave, Penny's jump, Bob and the elevator into the lair (LairTime) have
-	// no data yet.
+	// (where Nugget's lounge start action calls from the cafeteria: "Never mind"), the device left under the couch (no
+	// action) and Billy, come up the hole, told so: he leaves for the underground (BillyLeaveCafeteria); down through
+	// the janitor's closet the plushie squeaked at the box (UsePlushie) brings Billy out (RevealBilly), then Lily
+	// (RevealLily), the hoods pulled back (PullBackHoods) and the last action spent there on FullReveal (BillyRevealed),
+	// so the bell rings underground (EndUndergroundBilly) and Billy's node 50 brings recess, Billy and Lily in Nugget's
+	// cave. It stops there, at recess: Penny's jump, Bob and the elevator into the lair (LairTime) have no data yet.
 	public static readonly (TimeOfDay t, string commands)[] BillysMission = {
 		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
@@ -52,13 +53,19 @@ public class BillyMissionTests {
 			"press Interact; wait 3; click Option1; wait 3; press Interact; wait 2; click Option1; wait 3; press Interact; wait 3; " +
 			"axis Horizontal -1 0.13; axis Vertical 1 0.8; wait 2; axis Vertical 1 0.6; wait 4; press Interact; wait 2; " +
 			"axis Horizontal 1 0.6; axis Vertical -1 0.27; press Interact; wait 3; click Option1; wait 6; press Interact; wait 3"),
-		(TimeOfDay.RecessTime, "axis Vertical 1 1.0; axis Horizontal -1 2.75; axis Vertical 1 0.5; wait 2; axis Horizontal 1 0.62; " +
-			"axis Vertical 1 0.6; wait 4.5; click Option2; wait 2; " +
-			"axis Horizontal 1 0.9; axis Vertical -1 0.12; " + string.Format(Action, 1) + "wait 3; press Interact; wait 8"),
+		(TimeOfDay.LunchTime, "axis Vertical 1 1.0; axis Horizontal -1 2.75; axis Vertical 1 0.5; wait 2; axis Horizontal 1 0.62; " +
+			"axis Vertical 1 0.6; wait 4.5; click Option2; wait 2; axis Horizontal 1 0.9; axis Vertical -1 0.12; " + string.Format(Action, 1) +
+			"axis Horizontal 1 1.05; axis Vertical -1 0.48; wait 0.3; " + string.Format(Action, 1) + "wait 1"),
+		(TimeOfDay.LunchTime, "axis Horizontal -1 0.01; axis Vertical 1 0.47; wait 0.3; axis Horizontal -1 1.95; axis Vertical -1 0.02; wait 0.3; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.86; axis Vertical -1 0.04; wait 0.3; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 3.72; axis Vertical -1 0.04; wait 0.3; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical -1 0.04; wait 0.3; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.23; axis Vertical -1 0.74; wait 0.3; axis Vertical 1 0.3; wait 0.3; " +
+			"press Interact; wait 3; click Option4; wait 3; press Interact; wait 5; press Interact; wait 4; click Option1; wait 3; click Option1; wait 3"),
+		(TimeOfDay.RecessTime, "press Interact; wait 4; press Interact; wait 8"),
 	};
 
 	[Fact]
-	public void BillysMissionRunsFromTheTitleOnTypedInputToRecessWithTheTeacherDead() {
+	public void BillysMissionRunsFromTheTitleOnTypedInputToRecessAfterTheReveal() {
 		// The slot a player has after the missions that give the plushie, the bomb and the remote.
 		Harness.FreshData();
 		Host.Reset();
@@ -73,13 +80,14 @@ public class BillyMissionTests {
 		// As far as the mission runs today: recess, with the flags and items of the steps before it, Nugget by his hole and
 		// the teacher dead in the girls' bathroom.
 		foreach (Flag f in new[] { Flag.BillyStartedMission, Flag.BillyRecruitedBuggs, Flag.BillyRecruitedCindy, Flag.BillyStartedMorningTime,
-			Flag.BillyGaveCarlaBomb, Flag.BillyGaveNuggetDiggingEquipment, Flag.BillyKilledApplegate, Flag.BillyLeftDevice })
+			Flag.BillyGaveCarlaBomb, Flag.BillyGaveNuggetDiggingEquipment, Flag.BillyKilledApplegate, Flag.BillyLeftDevice, Flag.BillyRevealed })
 			Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
 		foreach (Item i in new[] { Item.UltraBomb, Item.PennyController, Item.JackHammer, Item.JeromeBomb })
 			Assert.False(Harness.Env.HasItem(i), i.ToString());
 		Nugget nugget = Object.FindObjectOfType<Nugget>();
 		Assert.True(nugget.GetCurrentRoom() == Room.Recess && nugget.dialogue.currentConversation == 40);
 		Assert.True(Object.FindObjectOfType<Teacher>().GetCurrentRoom() == Room.BathroomGirl);
+		Assert.True(Object.FindObjectOfType<Billy>().GetCurrentRoom() == Room.NuggetCave && Object.FindObjectOfType<Lily>().GetCurrentRoom() == Room.NuggetCave);
 		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }

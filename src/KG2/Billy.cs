@@ -334,7 +334,7 @@ namespace KG2 {
 
 		void RevealLily() {
 			GetNPC("Lily").EnableSpriteMasks ();
-			GetNPC ("Lily").SetPosition (1.044f, 0, 0);
+			EnvironmentController.Instance.SetCharacterRoom (GetNPC ("Lily").transform, Room.Underground, new Vector3 (1.044f, 0, 0));
 			player.SetPlayerState (PlayerState.AnimState);
 			GetNPC("Lily").WalkStraightLine (new Vector3 (1.232f, -0.072f), 0.5f, () => {
 				Interact(2);
