@@ -27,7 +27,9 @@ public class BillyMissionTests {
 	// the janitor's closet the plushie squeaked at the box (UsePlushie) brings Billy out (RevealBilly), then Lily
 	// (RevealLily), the hoods pulled back (PullBackHoods) and the last action spent there on FullReveal (BillyRevealed),
 	// so the bell rings underground (EndUndergroundBilly) and Billy's node 50 brings recess, Billy and Lily in Nugget's
-	// cave. It stops there, at recess: Penny's jump, Bob and the elevator into the lair (LairTime) have no data yet.
+	// cave; at recess Penny, told, jumps down Nugget's hole after them (PennyJumpInNuggetHole). It stops there, in
+	// recess: the cave's talk that sends all to the elevator (MoveAllToElevator), Bob and the lair (LairTime) have no
+	// data yet.
 	public static readonly (TimeOfDay t, string commands)[] BillysMission = {
 		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
@@ -62,6 +64,7 @@ public class BillyMissionTests {
 			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.23; axis Vertical -1 0.74; wait 0.3; axis Vertical 1 0.3; wait 0.3; " +
 			"press Interact; wait 3; click Option4; wait 3; press Interact; wait 5; press Interact; wait 4; click Option1; wait 3; click Option1; wait 3"),
 		(TimeOfDay.RecessTime, "press Interact; wait 4; press Interact; wait 8"),
+		(TimeOfDay.RecessTime, "axis Horizontal 1 1.72; axis Vertical -1 0.41; wait 0.3; press Interact; wait 3; press Interact; wait 8"),
 	};
 
 	[Fact]
@@ -88,6 +91,8 @@ public class BillyMissionTests {
 		Assert.True(nugget.GetCurrentRoom() == Room.Recess && nugget.dialogue.currentConversation == 40);
 		Assert.True(Object.FindObjectOfType<Teacher>().GetCurrentRoom() == Room.BathroomGirl);
 		Assert.True(Object.FindObjectOfType<Billy>().GetCurrentRoom() == Room.NuggetCave && Object.FindObjectOfType<Lily>().GetCurrentRoom() == Room.NuggetCave);
+		Penny penny = Object.FindObjectOfType<Penny>();
+		Assert.True(penny.GetCurrentRoom() == Room.NuggetCave && penny.dialogue.currentConversation == 10);
 		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }
