@@ -28,8 +28,8 @@ public class BillyMissionTests {
 	// (RevealLily), the hoods pulled back (PullBackHoods) and the last action spent there on FullReveal (BillyRevealed),
 	// so the bell rings underground (EndUndergroundBilly) and Billy's node 50 brings recess, Billy and Lily in Nugget's
 	// cave; at recess Penny, told, jumps down Nugget's hole after them (PennyJumpInNuggetHole). It stops there, in
-	// recess: the cave's talk that sends all to the elevator (MoveAllToElevator), Bob and the lair (LairTime) have no
-	// data yet.
+	// recess: the player has no way down yet (Nugget's recess node 40 offers no PlayerJumpInHole), and the cave's talk
+	// that sends all to the elevator (MoveAllToElevator), Bob's closet chain and the elevator (LairTime) have no data.
 	public static readonly (TimeOfDay t, string commands)[] BillysMission = {
 		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
