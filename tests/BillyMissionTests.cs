@@ -27,9 +27,14 @@ public class BillyMissionTests {
 	// the janitor's closet the plushie squeaked at the box (UsePlushie) brings Billy out (RevealBilly), then Lily
 	// (RevealLily), the hoods pulled back (PullBackHoods) and the last action spent there on FullReveal (BillyRevealed),
 	// so the bell rings underground (EndUndergroundBilly) and Billy's node 50 brings recess, Billy and Lily in Nugget's
-	// cave; at recess Penny, told, jumps down Nugget's hole after them (PennyJumpInNuggetHole). It stops there, in
-	// recess: the player has no way down yet (Nugget's recess node 40 offers no PlayerJumpInHole), and the cave's talk
-	// that sends all to the elevator (MoveAllToElevator), Bob's closet chain and the elevator (LairTime) have no data.
+	// cave; at recess Penny, told, jumps down Nugget's hole after them (PennyJumpInNuggetHole), the player jumps in after
+	// them from Nugget's talk by the hole (his node 40's last option, PlayerJumpInHole: the nuggets dropped on recess's
+	// start break the fall), the cave's start brings Nugget's node 20, and Penny's node 10 is answered "Not yet". It stops
+	// there, in the cave at recess: her way to the elevator (MoveAllToElevator) needs BillySavedBob, as without it the
+	// creature kills the player on entering the underground (CreatureBehavior.KillPlayer); Bob is saved only in his lunch
+	// closet chain (EnterClosetLunch, RingBellCloset, BobGetAxe, LeaveCloset), which has no data and is off this lunch's
+	// route, and the elevator's doors (ElevatorUndergroundDoorLeft/Right), PennyScanEye and PlayerGetInElevatorLair
+	// (LairTime) have neither data nor props.
 	public static readonly (TimeOfDay t, string commands)[] BillysMission = {
 		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
@@ -65,6 +70,8 @@ public class BillyMissionTests {
 			"press Interact; wait 3; click Option4; wait 3; press Interact; wait 5; press Interact; wait 4; click Option1; wait 3; click Option1; wait 3"),
 		(TimeOfDay.RecessTime, "press Interact; wait 4; press Interact; wait 8"),
 		(TimeOfDay.RecessTime, "axis Horizontal 1 1.72; axis Vertical -1 0.41; wait 0.3; press Interact; wait 3; press Interact; wait 8"),
+		(TimeOfDay.RecessTime, "axis Horizontal -1 2.35; press Interact; wait 5; click Option4; wait 6; press Interact; wait 1; " +
+			"axis Vertical 1 0.85; axis Horizontal 1 1.08; axis Vertical -1 0.03; press Interact; wait 5; click Option2; wait 2"),
 	};
 
 	[Fact]
@@ -80,19 +87,21 @@ public class BillyMissionTests {
 			screen = Harness.Type(step.commands);
 			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Harness.Time, step.commands + "\n" + screen);
 		}
-		// As far as the mission runs today: recess, with the flags and items of the steps before it, Nugget by his hole and
-		// the teacher dead in the girls' bathroom.
+		// As far as the mission runs today: recess in Nugget's cave, with the flags and items of the steps before it, Nugget
+		// down with the player and the teacher dead in the girls' bathroom.
 		foreach (Flag f in new[] { Flag.BillyStartedMission, Flag.BillyRecruitedBuggs, Flag.BillyRecruitedCindy, Flag.BillyStartedMorningTime,
 			Flag.BillyGaveCarlaBomb, Flag.BillyGaveNuggetDiggingEquipment, Flag.BillyKilledApplegate, Flag.BillyLeftDevice, Flag.BillyRevealed })
 			Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
 		foreach (Item i in new[] { Item.UltraBomb, Item.PennyController, Item.JackHammer, Item.JeromeBomb })
 			Assert.False(Harness.Env.HasItem(i), i.ToString());
 		Nugget nugget = Object.FindObjectOfType<Nugget>();
-		Assert.True(nugget.GetCurrentRoom() == Room.Recess && nugget.dialogue.currentConversation == 40);
+		Assert.True(nugget.dialogue.currentConversation == 20);
 		Assert.True(Object.FindObjectOfType<Teacher>().GetCurrentRoom() == Room.BathroomGirl);
 		Assert.True(Object.FindObjectOfType<Billy>().GetCurrentRoom() == Room.NuggetCave && Object.FindObjectOfType<Lily>().GetCurrentRoom() == Room.NuggetCave);
 		Penny penny = Object.FindObjectOfType<Penny>();
 		Assert.True(penny.GetCurrentRoom() == Room.NuggetCave && penny.dialogue.currentConversation == 10);
+		Assert.True(EnvironmentController.currentRoom == Room.NuggetCave && nugget.GetCurrentRoom() == Room.NuggetCave);
+		Assert.True(Harness.Env.ContainsFlag(Flag.NuggetDroppedNuggets) && Harness.Env.ContainsFlag(Flag.NuggetAddedCaveEvents));
 		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 }
