@@ -93,6 +93,13 @@ public static class DayKit {
 		return Obj(r, name, p, new Vector2(0.2f, 0.2f), startIndex);
 	}
 
+	/// <summary>A cast character moved into another room's NPCs at a spot of its own, so the row the cast lines up in
+	/// each room stays as it was.</summary>
+	public static void Move(Component npc, RoomEventManager to, Vector3 p) {
+		npc.transform.SetParent(to.transform.Find("NPCs"), false);
+		npc.transform.localPosition = p;
+	}
+
 	/// <summary>Scenery a script finds by name (its SpriteRenderer, collider or animator).</summary>
 	public static SpriteRenderer Prop(RoomEventManager r, string name, Vector3 p) {
 		SpriteRenderer s = Make.Add<SpriteRenderer>(name, r.transform.Find("Interactables"));

@@ -21,11 +21,8 @@ public static class DodgeballCourt {
 			DayKit.Obj(rooms[Room.NuggetCave], "Leg", new Vector3(-1.2f, -1.4f), 10);
 		if (t != TimeOfDay.SupportTime || !EnvironmentController.Instance.ContainsFlag(Flag.NuggetDroppedNuggets)) return;
 		Transform gym = rooms[Room.Gym].transform.Find("Interactables");
-		foreach (var (type, x) in new[] { (typeof(Carla), 0.4f), (typeof(Buggs), 0.8f) }) {
-			Transform kid = rooms[Room.ScienceClassroom].gameObject.GetComponentInChildren(type, true).transform;
-			kid.SetParent(rooms[Room.Gym].transform.Find("NPCs"), false);
-			kid.localPosition = new Vector3(x, -1.2f);
-		}
+		foreach (var (type, x) in new[] { (typeof(Carla), 0.4f), (typeof(Buggs), 0.8f) })
+			DayKit.Move(rooms[Room.ScienceClassroom].gameObject.GetComponentInChildren(type, true), rooms[Room.Gym], new Vector3(x, -1.2f));
 		Transform squares = Make.Go("DodgeballSquares", gym).transform;
 		foreach (var (name, x, y) in new[] { ("DodgeballSquareTopBack", Back, Top), ("DodgeballSquareTopFront", Front, Top - 0.09f),
 				("DodgeballSquareMidBack", Back, Mid), ("DodgeballSquareMidFront", Front, Mid), ("DodgeballSquareLowBack", Back, Low),

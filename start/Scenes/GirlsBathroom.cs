@@ -32,9 +32,7 @@ public static class GirlsBathroom {
 		RoomEventManager bathroom = rooms[Room.BathroomGirl];
 		bathroom.transform.Find("Interactables/GirlStall2Open").GetComponent<ObjectInteractable>().startIndex = 270;
 		if (env != null && env.ContainsFlag(Flag.BillyRecruitedCindy) && !env.ContainsFlag(Flag.TeacherSearchingForPills)) {
-			Transform teacher = rooms[Room.Cafeteria].GetComponentInChildren<Teacher>(true).transform;
-			teacher.SetParent(bathroom.transform.Find("NPCs"), false);
-			teacher.localPosition = new Vector3(0.831f, -0.552f);
+			DayKit.Move(rooms[Room.Cafeteria].GetComponentInChildren<Teacher>(true), bathroom, new Vector3(0.831f, -0.552f));
 		}
 		DayKit.Obj(bathroom, "BuggsKnife", new Vector3(-1.6f, 0.3f), 275).SetObjectStatus(false);
 		ObjectInteractable kill = DayKit.Obj(bathroom, "TeacherKillTrigger", new Vector3(0.6f, -0.3f), new Vector2(0.3f, 0.3f), sprite: false);

@@ -11,9 +11,7 @@ public static class MagnetLab {
 	[PeriodPart]
 	static void Wire(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		if (t != TimeOfDay.SupportTime) return;
-		Transform penny = rooms[Room.DumbClassroom].GetComponentInChildren<Penny>(true).transform;
-		penny.SetParent(rooms[Room.ScienceClassroom].transform.Find("NPCs"), false);
-		penny.localPosition = new Vector3(0.4f, -1.2f);
+		DayKit.Move(rooms[Room.DumbClassroom].GetComponentInChildren<Penny>(true), rooms[Room.ScienceClassroom], new Vector3(0.4f, -1.2f));
 		ObjectInteractable locker = DayKit.Obj(rooms[Room.Upstairs], "CarlaBuggsTrigger", new Vector3(0.07f, 0.35f), new Vector2(0.5f, 0.3f), sprite: false);
 		locker.dontLoadXML = locker.activateOnTouch = true;
 		locker.triggeredEvent.AddListener(() => Object.FindObjectOfType<Buggs>().CarlaBuggsTrigger());

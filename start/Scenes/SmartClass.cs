@@ -16,9 +16,7 @@ public static class SmartClass {
 		if (t == TimeOfDay.SupportTime) {
 			// Carla's bomb scene (Carla.CindyWalkToOutletBomb) needs Cindy in the science classroom at support: she moves
 			// there from the cast's place, to a spot of her own, so the row the cast lines up in that room stays as it was.
-			Transform cindy = rooms[Room.DumbClassroom].GetComponentInChildren<Cindy>(true).transform;
-			cindy.SetParent(rooms[Room.ScienceClassroom].transform.Find("NPCs"), false);
-			cindy.localPosition = new Vector3(1.2f, -1.2f);
+			DayKit.Move(rooms[Room.DumbClassroom].GetComponentInChildren<Cindy>(true), rooms[Room.ScienceClassroom], new Vector3(1.2f, -1.2f));
 		}
 		if (t != TimeOfDay.MorningTime) return;
 		ScienceTeacher teacher = rooms[Room.ScienceClassroom].GetComponentInChildren<ScienceTeacher>();
