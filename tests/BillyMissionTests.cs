@@ -1,5 +1,6 @@
 using System.Linq;
 using KG2;
+using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -25,16 +26,15 @@ public class BillyMissionTests {
 	// (where Nugget's lounge start action calls from the cafeteria: "Never mind"), the device left under the couch (no
 	// action) and Billy, come up the hole, told so: he leaves for the underground (BillyLeaveCafeteria); down through
 	// the janitor's closet the plushie squeaked at the box (UsePlushie) brings Billy out (RevealBilly), then Lily
-	// (RevealLily), the hoods pulled back (PullBackHoods) and the last action spent there on FullReveal (BillyRevealed),
-	// so the bell rings underground (EndUndergroundBilly) and Billy's node 50 brings recess, Billy and Lily in Nugget's
-	// cave; at recess Penny, told, jumps down Nugget's hole after them (PennyJumpInNuggetHole), the player jumps in after
-	// them from Nugget's talk by the hole (his node 40's last option, PlayerJumpInHole: the nuggets dropped on recess's
-	// start break the fall), the cave's start brings Nugget's node 20, and Penny's node 10 is answered "Not yet". It stops
-	// there, in the cave at recess: her way to the elevator (MoveAllToElevator) needs BillySavedBob, as without it the
-	// creature kills the player on entering the underground (CreatureBehavior.KillPlayer); Bob is saved only in his lunch
-	// closet chain (EnterClosetLunch, RingBellCloset, BobGetAxe, LeaveCloset), which has no data and is off this lunch's
-	// route, and the elevator's doors (ElevatorUndergroundDoorLeft/Right), PennyScanEye and PlayerGetInElevatorLair
-	// (LairTime) have neither data nor props.
+	// (RevealLily), the hoods pulled back (PullBackHoods) and FullReveal (BillyRevealed); back up in the closet the last
+	// action is spent waiting by Bob's weapons shelf, so Bob comes in (EnterClosetLunch, WalkToPlayerCloset), is told of
+	// the monster, takes his axe (BobGetAxe) and goes down to fight it (LeaveCloset, BillySavedBob), and down there sends
+	// the player off to recess; at recess Penny, told, jumps down Nugget's hole after Billy and Lily
+	// (PennyJumpInNuggetHole), the player jumps in after them from Nugget's talk by the hole (his node 40's last option,
+	// PlayerJumpInHole: the nuggets dropped on recess's start break the fall), the cave's start brings Nugget's node 20,
+	// and Penny, told Bob fought the creature off, takes everyone to the underground elevator (MoveAllToElevator), where
+	// Bob is snapped out of the gas (SnapBobOutOfIt), Penny's eye opens it (PennyScanEye) and the party rides down
+	// (PlayerGetInElevatorLair) into the lair.
 	public static readonly (TimeOfDay t, string commands)[] BillysMission = {
 		(TimeOfDay.SchoolYardTime, "wait 1.5; submit; wait 0.5; submit; wait 0.3; submit; wait 1.2; wait 5; " +
 			"axis Horizontal 1 0.95; axis Vertical 1 0.4; press Interact; wait 2; press Interact; wait 0.5; " +
@@ -68,40 +68,50 @@ public class BillyMissionTests {
 			"axis Horizontal 1 3.72; axis Vertical -1 0.04; wait 0.3; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical -1 0.04; wait 0.3; " +
 			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.23; axis Vertical -1 0.74; wait 0.3; axis Vertical 1 0.3; wait 0.3; " +
 			"press Interact; wait 3; click Option4; wait 3; press Interact; wait 5; press Interact; wait 4; click Option1; wait 3; click Option1; wait 3"),
-		(TimeOfDay.RecessTime, "press Interact; wait 4; press Interact; wait 8"),
+		(TimeOfDay.RecessTime, "press Interact; wait 2; axis Horizontal -1 2.84; axis Vertical 1 1.2; wait 2; axis Horizontal 1 1.19; " +
+			"axis Vertical -1 0.5; wait 0.3; press Interact; wait 3; click Option2; wait 4; press Interact; wait 5; click Option2; wait 3; " +
+			"click Option1; wait 5; click Option1; wait 5; axis Horizontal -1 1.2; axis Vertical 1 1.0; wait 2; axis Horizontal 1 1.34; " +
+			"axis Vertical -1 0.86; wait 0.3; press Interact; wait 3; press Interact; wait 8"),
 		(TimeOfDay.RecessTime, "axis Horizontal 1 1.72; axis Vertical -1 0.41; wait 0.3; press Interact; wait 3; press Interact; wait 8"),
-		(TimeOfDay.RecessTime, "axis Horizontal -1 2.35; press Interact; wait 5; click Option4; wait 6; press Interact; wait 1; " +
-			"axis Vertical 1 0.85; axis Horizontal 1 1.08; axis Vertical -1 0.03; press Interact; wait 5; click Option2; wait 2"),
+		(TimeOfDay.LairTime, "axis Horizontal -1 2.35; press Interact; wait 5; click Option4; wait 6; press Interact; wait 1; " +
+			"axis Vertical 1 0.85; axis Horizontal 1 1.08; axis Vertical -1 0.03; press Interact; wait 5; click Option1; wait 5; " +
+			"click Option1; wait 3; click Option1; wait 7; click Option1; wait 7; press Interact; wait 10"),
 	};
 
+	// Billy's mission typed from the title to its reward: his day to the lair, then the lair's way to the deck
+	// (LairTests.LairToDeck), the end-of-day panel's deck, the achievement, the saved slot and the credits.
 	[Fact]
-	public void BillysMissionRunsFromTheTitleOnTypedInputToRecessAfterTheReveal() {
+	public void BillysMissionRunsFromTheTitleOnTypedInputToTheDeckAndTheCredits() {
 		// The slot a player has after the missions that give the plushie, the bomb and the remote.
 		Harness.FreshData();
 		Host.Reset();
 		SaveLoadFile.SaveKG2(new SaveData(0) { newFile = false, itemTutorial = true, toldAboutDeck = true, Day = 4,
 			UnlockedPlushie = true, UnlockedBomb = true, UnlockedRemote = true }, 0);
 		Harness.Begin("TitleScreenKG2", true);
-		string screen = "";
 		foreach (var step in BillysMission) {
-			screen = Harness.Type(step.commands);
+			string screen = Harness.Type(step.commands);
 			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Harness.Time, step.commands + "\n" + screen);
 		}
-		// As far as the mission runs today: recess in Nugget's cave, with the flags and items of the steps before it, Nugget
-		// down with the player and the teacher dead in the girls' bathroom.
+		// The steps of the day behind the lair: their flags, the items they used up, the teacher dead in the girls' bathroom.
 		foreach (Flag f in new[] { Flag.BillyStartedMission, Flag.BillyRecruitedBuggs, Flag.BillyRecruitedCindy, Flag.BillyStartedMorningTime,
-			Flag.BillyGaveCarlaBomb, Flag.BillyGaveNuggetDiggingEquipment, Flag.BillyKilledApplegate, Flag.BillyLeftDevice, Flag.BillyRevealed })
+			Flag.BillyGaveCarlaBomb, Flag.BillyGaveNuggetDiggingEquipment, Flag.BillyKilledApplegate, Flag.BillyLeftDevice, Flag.BillyRevealed,
+			Flag.BillySavedBob, Flag.NuggetDroppedNuggets })
 			Assert.True(Harness.Env.ContainsFlag(f), f.ToString());
-		foreach (Item i in new[] { Item.UltraBomb, Item.PennyController, Item.JackHammer, Item.JeromeBomb })
+		foreach (Item i in new[] { Item.UltraBomb, Item.JackHammer, Item.JeromeBomb })
 			Assert.False(Harness.Env.HasItem(i), i.ToString());
-		Nugget nugget = Object.FindObjectOfType<Nugget>();
-		Assert.True(nugget.dialogue.currentConversation == 20);
-		Assert.True(Object.FindObjectOfType<Teacher>().GetCurrentRoom() == Room.BathroomGirl);
-		Assert.True(Object.FindObjectOfType<Billy>().GetCurrentRoom() == Room.NuggetCave && Object.FindObjectOfType<Lily>().GetCurrentRoom() == Room.NuggetCave);
-		Penny penny = Object.FindObjectOfType<Penny>();
-		Assert.True(penny.GetCurrentRoom() == Room.NuggetCave && penny.dialogue.currentConversation == 10);
-		Assert.True(EnvironmentController.currentRoom == Room.NuggetCave && nugget.GetCurrentRoom() == Room.NuggetCave);
-		Assert.True(Harness.Env.ContainsFlag(Flag.NuggetDroppedNuggets) && Harness.Env.ContainsFlag(Flag.NuggetAddedCaveEvents));
+		Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Deck\"", LairTests.Lair(LairTests.LairToDeck));
+		Assert.True(Harness.Env.ContainsFlag(Flag.BeatTheGame) && Harness.Env.unlockedItem == Item.Deck);
+		Harness.Type("submit; wait 3; submit; wait 3; submit; wait 3");
+		Assert.True(SteamUserStats.Achievements.Contains("BillyMission"));
+		Assert.True(SaveLoadFile.LoadKG2(0).BeatTheGame);
+		Assert.Equal("CreditsSceneKG2", SceneManager.GetActiveScene().name);
 		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
+		// The credits roll back to the title, which shows Lily and the hooded Billy for the beaten slot.
+		Harness.Type("wait 30");
+		SteamTitleScreenBehavior title = Object.FindObjectOfType<SteamTitleScreenBehavior>();
+		Assert.True(title.kg2File[0].lilyFace.enabled && title.kg2File[0].billyFace.enabled);
+		Assert.Equal(10f, title.lily.transform.position.z);
+		Assert.Equal(10f, title.billyHood.transform.position.z);
+		Assert.Equal(0f, title.NuggetHood.transform.position.z);
 	}
 }

@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class LairTests {
 
-	// The lair typed from the moment LairTime is loaded (the elevator's FadeOutScene, Bob.cs:643): Madison's call, the
+	// The lair typed from the moment LairTime is loaded (the elevator's FadeOutScene, Bob.cs:643, or `start -- LairTime`): Madison's call, the
 	// principal blowing up Penny and turning the kids into creatures; then one apple each for the green claw onto the
 	// first creature, Penny's remote zapping the one on Lily, the blue claw onto the one on Billy (he opens the pit) and
 	// the red claw onto the principal, who drops into the acid; the beast rises and inhales the creatures.
@@ -62,7 +62,7 @@ public class LairTests {
 	};
 
 	// The slot a player has after the missions that give the plushie, the bomb and the remote, started in the lair
-	// (`start -- LairTime`) until Billy's typed route reaches the elevator.
+	// (`start -- LairTime`): the day's way there and the deck are typed from the title in BillyMissionTests.
 	static void BillysDay() {
 		Harness.FreshData();
 		Host.Reset();
@@ -79,25 +79,6 @@ public class LairTests {
 				step.commands + "\n" + screen);
 		}
 		return screen;
-	}
-
-	[Fact]
-	public void BillysMissionEndsInTheLairWithTheDeckAndTheCredits() {
-		BillysDay();
-		Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: Deck\"", Lair(LairToDeck));
-		Assert.True(Harness.Env.ContainsFlag(Flag.BeatTheGame) && Harness.Env.unlockedItem == Item.Deck);
-		Harness.Type("submit; wait 3; submit; wait 3; submit; wait 3");
-		Assert.True(SteamUserStats.Achievements.Contains("BillyMission"));
-		Assert.True(SaveLoadFile.LoadKG2(0).BeatTheGame);
-		Assert.Equal("CreditsSceneKG2", SceneManager.GetActiveScene().name);
-		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
-		// The credits roll back to the title, which shows Lily and the hooded Billy for the beaten slot.
-		Harness.Type("wait 30");
-		SteamTitleScreenBehavior title = Object.FindObjectOfType<SteamTitleScreenBehavior>();
-		Assert.True(title.kg2File[0].lilyFace.enabled && title.kg2File[0].billyFace.enabled);
-		Assert.Equal(10f, title.lily.transform.position.z);
-		Assert.Equal(10f, title.billyHood.transform.position.z);
-		Assert.Equal(0f, title.NuggetHood.transform.position.z);
 	}
 
 	[Fact]
