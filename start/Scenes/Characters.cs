@@ -29,7 +29,7 @@ public static class Characters {
 		"Buggs SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:ScienceClassroom EndTime:SchoolYard",
 		"Ozzy SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:ScienceClassroom EndTime:SchoolYard",
 		"Billy MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:NuggetCave SupportTime:Gym EndTime:SchoolYard LairTime:Lair Lair2Time:Lair SchoolYardTime:SchoolYard@1.4,-1.25",
-		"Bob SchoolYardTime:SchoolYard@2.366,-0.84 MorningTime:BathroomGirl LunchTime:JanitorCloset RecessTime:Recess SupportTime:Recess EndTime:SchoolYard",
+		"Bob SchoolYardTime:SchoolYard@2.366,-0.84 MorningTime:BathroomGirl RecessTime:Recess SupportTime:Recess EndTime:SchoolYard",
 		"Janitor MorningTime:BathroomBoy LunchTime:Cafeteria RecessTime:JanitorCloset SupportTime:Dumpster EndTime:SchoolYard",
 		"ScienceTeacher MorningTime:ScienceClassroom LunchTime:Lounge RecessTime:ScienceClassroom SupportTime:ScienceClassroom",
 		"Lily LunchTime:Underground RecessTime:Underground EndTime:SchoolYard LairTime:Lair Lair2Time:Lair EndOfWorldTime:SchoolYard",

@@ -3,7 +3,7 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Bob's fight for Billy's mission. At lunch the closet holds his weapons shelf with the axe and its blood, which
+/// Bob's fight for Billy's mission. At lunch the closet holds the spot he walks in at, his weapons shelf with the axe and its blood, which
 /// Bob.BobGetAxe takes into his hand, and the underground the creature that LeaveCloset sends him to fight (named
 /// "Creature" there, as Bob's code finds it). At recess, once he went down (BillySavedBob), Bob stands in the
 /// underground by the elevator whose doors OpenElevator and PlayerGetInElevatorLair move, and the way in from Nugget's
@@ -16,6 +16,8 @@ public static class UndergroundFight {
 		RoomEventManager underground = rooms[Room.Underground];
 		if (t == TimeOfDay.LunchTime) {
 			RoomEventManager closet = rooms[Room.JanitorCloset];
+			// Bob comes in from the boys' bathroom's side (EnterClosetLunch).
+			Make.Go("FromBathroomBoy", closet.transform.Find("PlayerPos")).transform.localPosition = new Vector3(-2.4f, -1.2f);
 			DayKit.Obj(closet, "WeaponsShelf", new Vector3(-0.057f, 0f), 51);
 			DayKit.Prop(closet, "BobAxe", new Vector3(-0.057f, 0.1f));
 			DayKit.Prop(closet, "BobAxeInHand", new Vector3(-0.057f, -0.2f)).enabled = false;
