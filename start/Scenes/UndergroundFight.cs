@@ -17,7 +17,7 @@ public static class UndergroundFight {
 		if (t == TimeOfDay.LunchTime) {
 			RoomEventManager closet = rooms[Room.JanitorCloset];
 			// Bob comes in from the boys' bathroom's side (EnterClosetLunch).
-			Make.Go("FromBathroomBoy", closet.transform.Find("PlayerPos")).transform.localPosition = new Vector3(-2.4f, -1.2f);
+			DayKit.Entry(closet, Room.BathroomBoy, new Vector3(-2.4f, -1.2f));
 			DayKit.Obj(closet, "WeaponsShelf", new Vector3(-0.057f, 0f), 51);
 			DayKit.Prop(closet, "BobAxe", new Vector3(-0.057f, 0.1f));
 			DayKit.Prop(closet, "BobAxeInHand", new Vector3(-0.057f, -0.2f)).enabled = false;
@@ -27,7 +27,7 @@ public static class UndergroundFight {
 			return;
 		}
 		// Penny's MoveAllToElevator brings everyone in from Nugget's cave.
-		Make.Go("FromNuggetCave", underground.transform.Find("PlayerPos")).transform.localPosition = new Vector3(-1.6f, -0.3f);
+		DayKit.Entry(underground, Room.NuggetCave, new Vector3(-1.6f, -0.3f));
 		DayKit.Prop(underground, "ElevatorUndergroundDoorLeft", new Vector3(-1.09f, 0.2f));
 		DayKit.Prop(underground, "ElevatorUndergroundDoorRight", new Vector3(-0.85f, 0.2f));
 		EnvironmentController env = EnvironmentController.Instance;
