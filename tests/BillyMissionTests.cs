@@ -82,16 +82,8 @@ public class BillyMissionTests {
 	// (LairTests.LairToDeck), the end-of-day panel's deck, the achievement, the saved slot and the credits.
 	[Fact]
 	public void BillysMissionRunsFromTheTitleOnTypedInputToTheDeckAndTheCredits() {
-		// The slot a player has after the missions that give the plushie, the bomb and the remote.
-		Harness.FreshData();
-		Host.Reset();
-		SaveLoadFile.SaveKG2(new SaveData(0) { newFile = false, itemTutorial = true, toldAboutDeck = true, Day = 4,
-			UnlockedPlushie = true, UnlockedBomb = true, UnlockedRemote = true }, 0);
-		Harness.Begin("TitleScreenKG2", true);
-		foreach (var step in BillysMission) {
-			string screen = Harness.Type(step.commands);
-			Assert.True(SceneManager.GetSceneByName(step.t.ToString()).isLoaded && step.t == Harness.Time, step.commands + "\n" + screen);
-		}
+		LairTests.BillysDay("TitleScreenKG2");
+		LairTests.Lair(BillysMission);
 		// The steps of the day behind the lair: their flags, the items they used up, the teacher dead in the girls' bathroom.
 		foreach (Flag f in new[] { Flag.BillyStartedMission, Flag.BillyRecruitedBuggs, Flag.BillyRecruitedCindy, Flag.BillyStartedMorningTime,
 			Flag.BillyGaveCarlaBomb, Flag.BillyGaveNuggetDiggingEquipment, Flag.BillyKilledApplegate, Flag.BillyLeftDevice, Flag.BillyRevealed,

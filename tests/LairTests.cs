@@ -61,16 +61,17 @@ public class LairTests {
 			"axis Vertical -1 0.7; press Interact; wait 3; click Option1; wait 4"),
 	};
 
-	// The slot a player has after the missions that give the plushie, the bomb and the remote, started in the lair
-	// (`start -- LairTime`): the day's way there and the deck are typed from the title in BillyMissionTests.
-	static void BillysDay() {
+	// The slot a player has after the missions that give the plushie, the bomb and the remote, started in the scene named:
+	// the lair (`start -- LairTime`) here, the title in BillyMissionTests, which types the day's way there and the deck.
+	internal static void BillysDay(string scene) {
 		Harness.FreshData();
 		Host.Reset();
 		SaveLoadFile.SaveKG2(new SaveData(0) { newFile = false, itemTutorial = true, toldAboutDeck = true, Day = 4,
 			UnlockedPlushie = true, UnlockedBomb = true, UnlockedRemote = true }, 0);
-		Harness.Begin("LairTime", true);
+		Harness.Begin(scene, true);
 	}
 
+	// Types a route step by step, each ending in the period named (Lair2Time plays in LairTime's scene).
 	public static string Lair((TimeOfDay t, string commands)[] route) {
 		string screen = "";
 		foreach (var step in route) {
@@ -83,7 +84,7 @@ public class LairTests {
 
 	[Fact]
 	public void BillysMissionEndsWithNuggetsEndOfTheWorldAndTheCredits() {
-		BillysDay();
+		BillysDay("LairTime");
 		Lair(LairToEndOfWorld);
 		Assert.True(SaveLoadFile.LoadKG2(0).EndedTheWorld);
 		Harness.Type("press Interact; wait 8");
