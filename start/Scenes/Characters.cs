@@ -70,7 +70,7 @@ public static class Characters {
 		"SchoolYardTime SchoolYard SideYardTrigger",
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger StevieHeadBloodStream:p StevieBloodSplatter:p ElevatorDoorRight ElevatorDoorLeft",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
-		"MorningTime BathroomGirl BobLadderTrigger:o AirVentHigh:o Ladder LadderPole1:s LadderPole2:s LadderWallBlocker:s",
+		"MorningTime BathroomGirl BobLadderTrigger:ox AirVentHigh:o Ladder LadderPole1:sx LadderPole2:sx LadderWallBlocker:s",
 		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon LabSignUp:o@110",
 		"LunchTime Cafeteria Burger1FoodFight:r Burger2FoodFight:r SlopBuggs SlopCindy SlopNugget SlopOzzy LunchCounterTrigger CafeteriaCounterDoor HallMonitorTrigger",
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter:p StevieHeadBloodStream:p ElevatorDoorRight ElevatorDoorLeft",
