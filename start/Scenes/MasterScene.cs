@@ -60,10 +60,10 @@ public class OptionShown : MonoBehaviour {
 /// </summary>
 public static class MasterScene {
 	public static readonly string[] Sounds = ("AcidDoorOpen AppleBite Bang BasicHit BeastMoan BeastRoar BeastSuck BeastTheme Beep Bees Bell " +
-		"BloodGush Bubbling CardAppear CatPop CatScream CeilingBreak ChaChing Chainsaw ClawMove Confirm CreatureEating CreatureRoar " +
+		"BloodGush Bubbling CardAppear CatPop CatScream CeilingBreak ChairFallApart ChaChing Chainsaw ClawMove Confirm CreatureEating CreatureRoar " +
 		"DeathTone Debris DialoguePop DialoguePopQuiet DialoguePopQuiet3 DodgeballHit DrawCard DumpsterBang DumpsterClose DumpsterOpen " +
-		"Electrocution Elevator Explosion Failed Firecracker GetItem GlassShatter GoreSplat GoreSplat1 GoreSplat2 HeadBang JackHammer " +
-		"JetPack Kiss Knock MetalClank Microwave MicrowaveEnd MonstermonBattleStart MontyLaser PASystem PennyHeadRipOff PhoneDial " +
+		"Electrocution Elevator Explosion Failed Fire Firecracker GetItem GlassShatter GoreSplat GoreSplat1 GoreSplat2 HeadBang JackHammer " +
+		"JetPack Kiss Knock MetalClank Microwave MicrowaveEnd MonstermonBattleStart MontyLaser MontyLaserOpen PASystem PennyHeadRipOff PhoneDial " +
 		"PlantEating PowerDown PowerUp Printer RayGun RobotArm Rumble ShovelDig Snap Snip Splash SprayBottle Squeak Swing Thud Ticking " +
 		"ToiletFlush Torch UseItem WalkieTalkie Whoosh Yay").Split(' ');
 
