@@ -1,3 +1,4 @@
+using System.Linq;
 using KG2;
 using Steamworks;
 using UnityEngine;
@@ -61,6 +62,23 @@ public class LairTests {
 			"axis Vertical -1 0.7; press Interact; wait 3; click Option1; wait 4"),
 	};
 
+	// The showdown restarted after a death: two grabs of the green claw over the floor miss, the beast's inhale takes the
+	// kids (death 31), and the death panel's Restart loads Lair2Time alone, the lair as the first inhale left it; there the
+	// green claw shuts the mouth, the red claw's final grab, Nugget through the roof and Lily's way home win it as before.
+	public static readonly (TimeOfDay t, string commands)[] ShowdownRestarted = {
+		ToTheBeast,
+		(TimeOfDay.Lair2Time, "press Interact; wait 5; press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.31; " +
+			"press Interact; wait 3; click Option2; wait 3; press Interact; wait 3; click Option2; wait 3; press Interact; wait 6"),
+		(TimeOfDay.EndTime, "click RestartCurrent; wait 6; press Interact; wait 3; axis Vertical 1 0.27; axis Horizontal 1 0.62; " +
+			"press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; click Option2; wait 4; press Interact; " +
+			"wait 3; press Interact; wait 3; axis Horizontal -1 0.31; press Interact; wait 3; click Option1; wait 3; " +
+			"press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; click Option1; wait 4; " +
+			"axis Vertical -1 0.85; press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; click Option1; " +
+			"wait 3; press Interact; wait 3; click Option1; wait 3; wait 3; press Interact; wait 8; press Interact; " +
+			"wait 3; press Interact; wait 6; press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; " +
+			"press Interact; wait 6; press Interact; wait 3; press Interact; wait 3"),
+	};
+
 	// The slot a player has after the missions that give the plushie, the bomb and the remote, started in the scene named:
 	// the lair (`start -- LairTime`) here, the title in BillyMissionTests, which types the day's way there and the deck.
 	internal static void BillysDay(string scene) {
@@ -71,15 +89,24 @@ public class LairTests {
 		Harness.Begin(scene, true);
 	}
 
-	// Types a route step by step, each ending in the period named (Lair2Time plays in LairTime's scene).
+	// Types a route step by step, each ending in the period named (Lair2Time plays in LairTime's scene, or in its own once restarted).
 	public static string Lair((TimeOfDay t, string commands)[] route) {
 		string screen = "";
 		foreach (var step in route) {
 			screen = Harness.Type(step.commands);
-			Assert.True(SceneManager.GetSceneByName(step.t == TimeOfDay.Lair2Time ? "LairTime" : step.t.ToString()).isLoaded && step.t == Harness.Time,
+			Assert.True((SceneManager.GetSceneByName(step.t.ToString()).isLoaded || step.t == TimeOfDay.Lair2Time && SceneManager.GetSceneByName("LairTime").isLoaded) && step.t == Harness.Time,
 				step.commands + "\n" + screen);
 		}
 		return screen;
+	}
+
+	[Fact]
+	public void TheShowdownRestartedAfterADeathIsWon() {
+		BillysDay("LairTime");
+		Assert.Contains("Death number 31.", Lair(ShowdownRestarted.Take(2).ToArray()));
+		Lair(ShowdownRestarted.Skip(2).ToArray());
+		Assert.True(Harness.Env.ContainsFlag(Flag.BeatTheGame));
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
 	}
 
 	[Fact]

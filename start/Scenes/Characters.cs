@@ -100,7 +100,7 @@ public static class Characters {
 		"EndTime SchoolYard BobAxeInHand",
 		"EndOfWorldTime SchoolYard TeacherExplodedBody:+ExplodedBodyBehavior LightningBolt:a",
 		"LairTime Lair Atomizer:+NPCAtomizer",
-		"Lair2Time Lair Beast:a+BeastBehavior+BeastAnimationEvents Red_Claw/ClawRoot:a+ClawAnimationEvents Green_Claw/ClawRoot:a+ClawAnimationEvents Blue_Claw/ClawRoot:a+ClawAnimationEvents Atomizer:+NPCAtomizer AcidPoolRise:p Particle_Inhale:p WalkWay JackHammerObject RedSwitch:o@1 Creature1Explosion:p Creature1Stream:p Creature3Explosion:p Creature3Stream:p RubbleParticles:p",
+		"Lair2Time Lair Atomizer:+NPCAtomizer",
 		"School Woods WoodsPath:+WoodsBehavior",
 		"SchoolYardTime SideYard Flower:o@0 RedFlowers:o@2 NuggetGrate:o@5 NuggetSpriteMask:m",
 		"LunchTime Lounge LoungeFlower:o@40",

@@ -30,7 +30,7 @@ public static class LairScene {
 			Body(rooms[Room.SchoolYard], "PrincipalExplosion");
 			return;
 		}
-		if (t != TimeOfDay.LairTime) return;
+		if (t != TimeOfDay.LairTime && t != TimeOfDay.Lair2Time) return;
 		RoomEventManager r = rooms[Room.Lair];
 		Transform npcs = r.transform.Find("NPCs");
 		Place(npcs, "Nugget", -1.658f, 1.6f);
@@ -95,6 +95,48 @@ public static class LairScene {
 		circle.gameObject.AddComponent<MonstermonCircle>();
 		for (int i = 0; i < 5; i++)
 			Make.Add<Light>("Light", Make.Add<ParticleSystem>("Torch" + i, sanctum).transform).enabled = false;
+		if (t == TimeOfDay.Lair2Time) Showdown(r, npcs, props);
+	}
+
+	// The showdown restarted (Lair2Time loaded on its own): the lair as LairTime's steps leave it at the first inhale, where
+	// Lily's CreatureInhale1 takes the snapshot. Penny blown up (BlowUpPennyCoroutine), the kids turned and out of the
+	// broken container (WaitShowCreatures), the claws where their kills left them (green over the floor, blue over Billy's
+	// corner), the pit open (OpenAcidPit), the principal in the acid (DropInAcid), the beast risen with the walkway and the
+	// red claw moved aside (BeastRise), and the creatures inhaled, Lily and Billy pulled half a step (Inhale1).
+	static void Showdown(RoomEventManager r, Transform npcs, Transform props) {
+		Transform things = r.transform.Find("Interactables");
+		things.Find("PennyExplodedBody").localPosition = npcs.Find("Penny").localPosition;
+		foreach (string n in new[] { "Penny", "Madison", "Alice", "Ron" })
+			Place(npcs, n, 0f, 100f);
+		Place(npcs, "Principal", -1.686f, -1.571f);
+		npcs.Find("Principal").localEulerAngles = new Vector3(0f, 0f, -3.5f);
+		// SetUpLair's colliders: the principal's and Monty's off for the rest of the lair.
+		foreach (string n in new[] { "Principal", "Monty" }) {
+			npcs.Find(n).GetComponent<BoxCollider2D>().enabled = false;
+			npcs.Find(n).GetComponent<NPCBehavior>().SetOverrideCollider(true);
+		}
+		Place(npcs, "Lily", 0f, -0.28f);
+		Place(npcs, "Billy", 0.314f, -0.75f);
+		foreach (string n in new[] { "Creature1", "Creature2", "Creature3" })
+			Place(npcs, n, -4f, -0.54f);
+		props.Find("ContainerGlass").GetComponent<SpriteRenderer>().enabled = false;
+		props.Find("AcidPoolCollider").GetComponent<BoxCollider2D>().enabled = true;
+		props.Find("AcidDoorLeft").localPosition = new Vector3(-0.8f, 0f);
+		props.Find("AcidDoorRight").localPosition = new Vector3(0.8f, 0f);
+		props.Find("AcidDoorMask").position = new Vector3(100f, 100f, 0f);
+		props.Find("AcidLight").GetComponent<Light>().intensity = 1f;
+		props.Find("AcidPoolMask").GetComponent<SpriteMask>().enabled = true;
+		props.Find("Beast").localPosition = new Vector3(-2f, -0.25f);
+		props.Find("WalkWay").localPosition = new Vector3(-3.2f, 0f);
+		props.Find("Red Claw").localPosition = new Vector3(1.75f, 1.2f);
+		props.Find("Green Claw").localPosition = new Vector3(0f, 1.2f);
+		props.Find("Blue Claw").localPosition = new Vector3(1.75f, 1.2f);
+		things.Find("RedSwitch").GetComponent<ObjectInteractable>().startIndex = 2;
+		things.Find("GreenSwitch").GetComponent<ObjectInteractable>().startIndex = 4;
+		things.Find("BlueSwitch").GetComponent<ObjectInteractable>().startIndex = 7;
+		things.Find("BillyTrigger").GetComponent<ObjectInteractable>().startIndex = 22;
+		things.Find("LilyTrigger").GetComponent<ObjectInteractable>().startIndex = 26;
+		things.Find("Creature1Trigger").GetComponent<BoxCollider2D>().enabled = false;
 	}
 
 	static void Place(Transform npcs, string name, float x, float y) {
