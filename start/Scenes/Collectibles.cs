@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using KG2;
 using UnityEngine;
 
@@ -10,6 +11,22 @@ using UnityEngine;
 /// has run.
 /// </summary>
 public static class Collectibles {
+	// Issue 36: the cards and items that objects give: period (School: each of the school's), room, name, position and
+	// its start node in XML/Objects/<Room> (@n). The soda machine upstairs; in class the toy chest's spinner (Characters)
+	// and the booger under a desk; at lunch the lunch cart's card and the tomato in the lounge; at recess the card down
+	// the drain (the leg from Nugget's cave fishes it out), the card in the tall tree, the toilet's card, the teacher's
+	// chair, the lounge's book and Nugget's plush pile in his cave; at support the science room's slides, fish tank, fern
+	// and microscope.
+	static readonly string[] Cards = {
+		"School Upstairs UpstairsVendingMachine 2.2,0.8@5212", "MorningTime DumbClassroom Booger -0.6,-0.4@5205",
+		"LunchTime Cafeteria CartMonstermonCard 2.4,-0.6@5210", "LunchTime Lounge TomatoMonstermonCard 1.6,0.6@5222",
+		"RecessTime Recess DrainMonstermonCard 2.4,-0.6@5215", "RecessTime Recess TreeMonstermonCard 2.4,0.6@5218",
+		"RecessTime BathroomBoy ToiletMonstermonCard 2.2,0.6@5220", "RecessTime DumbClassroom TeacherChair -0.6,0.6@5208",
+		"RecessTime Lounge BookMonstermonCard 1.6,0.6@5224", "RecessTime NuggetCave PlushPile 2.2,0.6@5226",
+		"SupportTime ScienceClassroom SlideBox 2.4,0.6@5230", "SupportTime ScienceClassroom FishTank 2.4,-0.2@5232",
+		"SupportTime ScienceClassroom Fern 1.6,-0.8@5234", "SupportTime ScienceClassroom Microscope 2.4,-0.8@5236",
+	};
+
 	[PeriodPart]
 	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		if (rooms.ContainsKey(Room.DumbClassroom)) {
@@ -26,5 +43,11 @@ public static class Collectibles {
 			o.triggeredEvent = new ObjectInteractable.MyEvent();
 			o.startIndex = 445;
 		}
+		foreach (string[] w in Cards.Select(l => l.Split(' ')).Where(w => w[0] == t.ToString() || w[0] == "School" && rooms.ContainsKey(Room.Upstairs))) {
+			string[] at = w[3].Split('@'), xy = at[0].Split(',');
+			DayKit.Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(F(xy[0]), F(xy[1])), int.Parse(at[1]));
+		}
 	}
+
+	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 }
