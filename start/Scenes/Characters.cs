@@ -78,7 +78,7 @@ public static class Characters {
 		"LunchTime Office LoungeTrigger",
 		"LunchTime Office PrincipalComputer:ox@200 PrinterDocument PrinterEnvelope PrincipalPrinter:ox@210",
 		"LunchTime Underground BillyBoxTrigger:o",
-		"LunchTime BathroomGirl GirlStall2Open:o GirlStall3Open:o BobBody BobBody/BobRoot:a",
+		"LunchTime BathroomGirl GirlStall2Open:o GirlStall3Open:o BobBody:o@5340 BobBody/BobRoot:a",
 		"LunchTime JanitorCloset ChainsawShelf:o ChainsawShelfProp JanitorChainsaw",
 		"LunchTime BathroomBoy BoysStall1:o BoysStall2:o Stall1SpriteMask:m Stall2SpriteMask:m",
 		"RecessTime Recess NuggetHole:o@20 NuggetHoleSpriteMask:m SpiderJarRecessSprite SpiderParticles:p FelixRecessTrigger BobMopRecess TeacherStickRecess FelixBlockRecessEscapeTriggerHorizontal FelixBlockRecessEscapeTriggerVertical RecessBloodTrail1 RecessBloodTrail2 CafeteriaTrigger ApplegateBodyTrigger TeacherStabbedBloodStream:p BuggsKnifeForTeacher MontyScrewTrigger:o@30 MontyScrewX OrangeLocker:o@40 ShovelSprite DirtParticles:p NuggetHoleMask:m NuggetParticles:p",
@@ -102,11 +102,13 @@ public static class Characters {
 		"LairTime Lair Atomizer:+NPCAtomizer",
 		"Lair2Time Lair Beast:a+BeastBehavior+BeastAnimationEvents Red_Claw/ClawRoot:a+ClawAnimationEvents Green_Claw/ClawRoot:a+ClawAnimationEvents Blue_Claw/ClawRoot:a+ClawAnimationEvents Atomizer:+NPCAtomizer AcidPoolRise:p Particle_Inhale:p WalkWay JackHammerObject RedSwitch:o@1 Creature1Explosion:p Creature1Stream:p Creature3Explosion:p Creature3Stream:p RubbleParticles:p",
 		"School Woods WoodsPath:+WoodsBehavior",
-		"SchoolYardTime SideYard Flower:o@0 RedFlowers:o@2 NuggetGrate:o@5 NuggetSpriteMask:m",
+		"SchoolYardTime SideYard Flower:o@0 RedFlowers:o@2 NuggetGrate:o@5 NuggetSpriteMask:m GreenFlower:o@5310",
 		"LunchTime Lounge LoungeFlower:o@40",
-		"RecessTime Lounge LoungeFlower",
+		"RecessTime Lounge LoungeFlower DannerJacket:o@5350 Microwave:o@5360",
 		"RecessTime Dumpster DumpsterFlower:o@0",
-		"SupportTime Lounge LoungeFlower",
+		"SupportTime Lounge LoungeFlower DannerJacket:o@5350 Microwave:o@5360",
+		"RecessTime NuggetCave NuggetBurialNuggets:ox@5301",
+		"RecessTime Office CostumeBox:o@5370",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
