@@ -22,7 +22,7 @@ public class BillyMissionTests {
 	// the player tells Billy so (an action), Nugget comes back down, Billy steps out to say the hole ends in the lounge
 	// and drops into it himself; upstairs in the girls' bathroom the player knocks on Lily's stall, tells her Billy sent
 	// him (her conversation 2 sets the teacher's scene: Buggs caught, his knife on the floor, Lily following), steps out
-	// and back in to the teacher's words, and stabs her with Buggs's knife (BillyKilledApplegate); then up to the lounge
+	// and back in to the teacher's words, and stabs her with Buggs's knife (BillyKilledApplegate); she falls (TeacherDie) and Buggs, come over, is told bye; then up to the lounge
 	// (where Nugget's lounge start action calls from the cafeteria: "Never mind"), the device left under the couch (no
 	// action) and Billy, come up the hole, told so: he leaves for the underground (BillyLeaveCafeteria); down through
 	// the janitor's closet the plushie squeaked at the box (UsePlushie) brings Billy out (RevealBilly), then Lily
@@ -59,7 +59,7 @@ public class BillyMissionTests {
 			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.12; axis Vertical -1 0.5; " +
 			"press Interact; wait 3; click Option1; wait 3; press Interact; wait 2; click Option1; wait 3; press Interact; wait 3; " +
 			"axis Horizontal -1 0.13; axis Vertical 1 0.8; wait 2; axis Vertical 1 0.6; wait 4; press Interact; wait 2; " +
-			"axis Horizontal 1 0.6; axis Vertical -1 0.27; press Interact; wait 3; click Option1; wait 6; press Interact; wait 3"),
+			"axis Horizontal 1 0.6; axis Vertical -1 0.27; press Interact; wait 3; click Option1; wait 6; press Interact; wait 3; wait 3; click Option3; wait 2"),
 		(TimeOfDay.LunchTime, "axis Vertical 1 1.0; axis Horizontal -1 2.75; axis Vertical 1 0.5; wait 2; axis Horizontal 1 0.62; " +
 			"axis Vertical 1 0.6; wait 4.5; click Option2; wait 2; axis Horizontal 1 0.9; axis Vertical -1 0.12; " + string.Format(Action, 1) +
 			"axis Horizontal 1 1.05; axis Vertical -1 0.48; wait 0.3; " + string.Format(Action, 1) + "wait 1"),
