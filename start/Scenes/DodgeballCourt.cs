@@ -19,7 +19,7 @@ public static class DodgeballCourt {
 	static void Wire(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		if (t == TimeOfDay.RecessTime)
 			DayKit.Obj(rooms[Room.NuggetCave], "Leg", new Vector3(-1.2f, -1.4f), 10);
-		if (t != TimeOfDay.SupportTime || !EnvironmentController.Instance.ContainsFlag(Flag.NuggetDroppedNuggets)) return;
+		if (t != TimeOfDay.SupportTime || EnvironmentController.Instance == null || !EnvironmentController.Instance.ContainsFlag(Flag.NuggetDroppedNuggets)) return;
 		Transform gym = rooms[Room.Gym].transform.Find("Interactables");
 		foreach (var (type, x) in new[] { (typeof(Carla), 0.4f), (typeof(Buggs), 0.8f) })
 			DayKit.Move(rooms[Room.ScienceClassroom].gameObject.GetComponentInChildren(type, true), rooms[Room.Gym], new Vector3(x, -1.2f));
