@@ -78,6 +78,7 @@ public static class Characters {
 		"LunchTime Cafeteria Burger2 Burger3 CarlaLunchLadyDistraction:ox@5610",
 		"RecessTime Cafeteria Burger1 Burger2 Burger3 LunchCounterTrigger CafeteriaCounterDoor",
 		"SupportTime Cafeteria Burger1 Burger2 Burger3 LunchCounterTrigger CafeteriaCounterDoor",
+		"SupportTime ScienceClassroom ChemistrySetBurned ChemistrySetFire:p ChemistrySetBurst:p",
 		"LunchTime Office LoungeTrigger",
 		"LunchTime Office PrincipalComputer:ox@200 PrinterDocument PrinterEnvelope PrincipalPrinter:ox@210",
 		"LunchTime Underground BillyBoxTrigger:o",
