@@ -52,6 +52,7 @@ public static class Characters {
 		"Creature1 Roar Roar 0.3", "Creature1 Lift StabPlayer 0.5", "Creature1 Lift CheckStab 0.5", "Creature1 Lift SprayBlood 1",
 		"Creature1 Lift ThrowPlayer 2", "ClawRoot Drop CheckGrab 1", "ClawRoot GrabFinal FinalGrab 1", "Beast Roar PlayRoar 0.3",
 		"PiranhaPlant Bite TakeBiteOutOfPlayer 0.5", "PiranhaPlant Bite PlayChewSound 0.8", "Nugget IsDigging DigHole 0.3 1", "Nugget IsDigging CheckStopDig 0.9 1",
+		"LaserCannon Fire_Cannon FireLaser 0.5",
 	};
 
 	static void ClipEvents(Animator a, string owner) {
@@ -71,7 +72,7 @@ public static class Characters {
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger StevieHeadBloodStream:p StevieBloodSplatter:p ElevatorDoorRight ElevatorDoorLeft",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
 		"MorningTime BathroomGirl BobLadderTrigger:o AirVentHigh:o Ladder LadderPole1:s LadderPole2:s LadderWallBlocker:s",
-		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:+MontyLaserCannon LabSignUp:o@110",
+		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:a+MontyLaserCannon LabSignUp:o@110",
 		"LunchTime Cafeteria Burger1FoodFight:r Burger2FoodFight:r SlopBuggs SlopCindy SlopNugget SlopOzzy LunchCounterTrigger CafeteriaCounterDoor HallMonitorTrigger",
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter:p StevieHeadBloodStream:p ElevatorDoorRight ElevatorDoorLeft",
 		"LunchTime Cafeteria Burger1 EmptyObject Shovel:o@120 NuggetBox:o@130 CondimentsMask:m",
@@ -79,6 +80,7 @@ public static class Characters {
 		"RecessTime Cafeteria Burger1 Burger2 Burger3 LunchCounterTrigger CafeteriaCounterDoor",
 		"SupportTime Cafeteria Burger1 Burger2 Burger3 LunchCounterTrigger CafeteriaCounterDoor",
 		"SupportTime ScienceClassroom ChemistrySetBurned ChemistrySetFire:p ChemistrySetBurst:p",
+		"RecessTime Cafeteria LaserCannon:a+MontyLaserCannon StevieArm:r+DepthPositioner StevieArmItemBloodStream:p StevieArmBloodStream:p StevieBloodSplatter:p",
 		"LunchTime Office LoungeTrigger",
 		"LunchTime Office PrincipalComputer:ox@200 PrinterDocument PrinterEnvelope PrincipalPrinter:ox@210",
 		"LunchTime Underground BillyBoxTrigger:o",
@@ -95,7 +97,7 @@ public static class Characters {
 		"RecessTime JanitorCloset BobBloodPuddle BobBloodStains ChainsawShelfProp PoisonWarning:o@35",
 		"RecessTime Dumpster DumpsterOpenLeft DumpsterOpenRight Splat:+SplatNoiseMaker",
 		"SupportTime Gym DodgeballMiddle:c+Dodgeball NuggetDownstairsBloodGym",
-		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o@60 MagnetBase:o PottedPlant:o PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents+DepthPositioner MicroscopeTable:o@56 PiranhaPlantTrigger:ox@30 JeromeBomb CindyBody:ox HydraulicArm JeromeBombCrusher JeromeBombCrushed Computer1:ox Computer2:ox LaserCannon:+MontyLaserCannon JetPackParticles:p CeilingParticles:p PennyHead PennyHeadBloodStream:p PennyBodyBloodStream:p",
+		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o@60 MagnetBase:o PottedPlant:o PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents+DepthPositioner MicroscopeTable:o@56 PiranhaPlantTrigger:ox@30 JeromeBomb CindyBody:ox HydraulicArm JeromeBombCrusher JeromeBombCrushed Computer1:ox Computer2:ox LaserCannon:a+MontyLaserCannon JetPackParticles:p CeilingParticles:p PennyHead PennyHeadBloodStream:p PennyBodyBloodStream:p",
 		"SupportTime Dumpster DeadBodyBags:o@10 Gate:o@20 GooTrigger StevieBody:o@30 StevieSplatter DumpsterOpenLeft DumpsterOpenRight",
 		"SupportTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess2",
 		"SupportTime Recess RecessBloodTrail1 RecessBloodTrail2",
@@ -186,6 +188,8 @@ public static class Characters {
 		if (n is Janitor janitor) janitor.mBloodySprites = Enumerable.Range(0, 4).Select(i => Resources.Load<Sprite>("Art/JanitorBloody" + i)).ToArray();
 		ClipEvents(a, name);
 		// The lunch lady's food-fight look: the art for her first four renderers.
+		// Stevie's shadow, scaled when Monty's laser takes his arm.
+		if (n is Stevie) Path(g.transform, "Shadow");
 		if (n is LunchLady lady) lady.foodFight = Enumerable.Repeat(Resources.Load<Sprite>("Art/LunchLadyFoodFight"), 4).ToArray();
 		n.dialogueColor = Color.white;
 		return n;
