@@ -80,6 +80,8 @@ public static class Characters {
 		"RecessTime Cafeteria Burger1 Burger2 Burger3 LunchCounterTrigger CafeteriaCounterDoor",
 		"SupportTime Cafeteria Burger1 Burger2 Burger3 LunchCounterTrigger CafeteriaCounterDoor",
 		"SupportTime ScienceClassroom ChemistrySetBurned ChemistrySetFire:p ChemistrySetBurst:p",
+		"SchoolYardTime SideYard NullFlower",
+		"SupportTime Recess NuggetHole:ox@20",
 		"RecessTime Cafeteria LaserCannon:a+MontyLaserCannon StevieArm:r+DepthPositioner StevieArmItemBloodStream:p StevieArmBloodStream:p StevieBloodSplatter:p",
 		"LunchTime Office LoungeTrigger",
 		"LunchTime Office PrincipalComputer:ox@200 PrinterDocument PrinterEnvelope PrincipalPrinter:ox@210",
