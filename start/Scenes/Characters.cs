@@ -107,6 +107,7 @@ public static class Characters {
 		"RecessTime Lounge LoungeFlower",
 		"RecessTime Dumpster DumpsterFlower:o@0",
 		"SupportTime Lounge LoungeFlower",
+		"LunchTime ScienceClassroom JeromeBomb",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
