@@ -108,6 +108,8 @@ public static class Characters {
 		"RecessTime Dumpster DumpsterFlower:o@0",
 		"SupportTime Lounge LoungeFlower",
 		"LunchTime ScienceClassroom JeromeBomb",
+		"MorningTime DumbClassroom SprayBottleDumbClassroom SprayParticles:p PlayerHeadBloodStream:p PlayerHeadBloodSplatter:p",
+		"SupportTime ScienceClassroom ScienceFork",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
