@@ -110,6 +110,7 @@ public static class Characters {
 		"LunchTime ScienceClassroom JeromeBomb",
 		"MorningTime DumbClassroom SprayBottleDumbClassroom SprayParticles:p PlayerHeadBloodStream:p PlayerHeadBloodSplatter:p",
 		"SupportTime ScienceClassroom ScienceFork",
+		"SchoolYardTime SchoolYard BlueSwingSprite:+Animation RedSwingSprite:+Animation YellowSwingSprite:+Animation SwingMonstermonCard:opx@5790",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
@@ -212,7 +213,7 @@ public static class Characters {
 			o.alternateSprites = new[] { Resources.Load<Sprite>("Art/" + g.name + "Alt"), Resources.Load<Sprite>("Art/" + g.name + "Alt") };
 		}
 		foreach (string s in w[1].Split('@')[0].Split('+').Skip(1)) {
-			Type type = typeof(NPCBehavior).Assembly.GetType("KG2." + s) ?? typeof(NPCBehavior).Assembly.GetType(s);
+			Type type = typeof(NPCBehavior).Assembly.GetType("KG2." + s) ?? typeof(NPCBehavior).Assembly.GetType(s) ?? typeof(Animation).Assembly.GetType("UnityEngine." + s);
 			if (type == typeof(Dodgeball)) g.AddComponent<Rigidbody2D>().gravityScale = 0f;
 			Component c = g.AddComponent(type);
 			if (c is Poster poster) poster.posters = new[] { Resources.Load<Sprite>("Art/Poster") };
