@@ -101,7 +101,6 @@ public static class Characters {
 		"SupportTime Gym DodgeballMiddle:c+Dodgeball NuggetDownstairsBloodGym",
 		"SupportTime Gym DodgeballBottom:c+Dodgeball",
 		"SupportTime DumbClassroom JeromeBloodStream:p JeromeStick",
-		"MorningTime DumbClassroom SprayBottleDumbClassroom",
 		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o@60 MagnetBase:o PottedPlant:o PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents+DepthPositioner MicroscopeTable:o@56 PiranhaPlantTrigger:ox@30 JeromeBomb CindyBody:ox HydraulicArm JeromeBombCrusher JeromeBombCrushed Computer1:ox Computer2:ox LaserCannon:a+MontyLaserCannon JetPackParticles:p CeilingParticles:p PennyHead PennyHeadBloodStream:p PennyBodyBloodStream:p",
 		"SupportTime Dumpster DeadBodyBags:o@10 Gate:o@20 GooTrigger StevieBody:o@30 StevieSplatter DumpsterOpenLeft DumpsterOpenRight",
 		"SupportTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess2",
@@ -120,6 +119,10 @@ public static class Characters {
 		"SupportTime Lounge LoungeFlower DannerJacket:o@5350 Microwave:o@5360",
 		"RecessTime NuggetCave NuggetBurialNuggets:ox@5301",
 		"RecessTime Office CostumeBox:o@5370",
+		"LunchTime ScienceClassroom JeromeBomb",
+		"MorningTime DumbClassroom SprayBottleDumbClassroom SprayParticles:p PlayerHeadBloodStream:p PlayerHeadBloodSplatter:p",
+		"SupportTime ScienceClassroom ScienceFork",
+		"SchoolYardTime SchoolYard BlueSwingSprite:+Animation RedSwingSprite:+Animation YellowSwingSprite:+Animation SwingMonstermonCard:opx@5790",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
@@ -224,7 +227,7 @@ public static class Characters {
 			o.alternateSprites = new[] { Resources.Load<Sprite>("Art/" + g.name + "Alt"), Resources.Load<Sprite>("Art/" + g.name + "Alt") };
 		}
 		foreach (string s in w[1].Split('@')[0].Split('+').Skip(1)) {
-			Type type = typeof(NPCBehavior).Assembly.GetType("KG2." + s) ?? typeof(NPCBehavior).Assembly.GetType(s);
+			Type type = typeof(NPCBehavior).Assembly.GetType("KG2." + s) ?? typeof(NPCBehavior).Assembly.GetType(s) ?? typeof(Animation).Assembly.GetType("UnityEngine." + s);
 			if (type == typeof(Dodgeball)) g.AddComponent<Rigidbody2D>().gravityScale = 0f;
 			Component c = g.AddComponent(type);
 			if (c is Poster poster) poster.posters = new[] { Resources.Load<Sprite>("Art/Poster") };
