@@ -349,12 +349,15 @@ public static class KG2Panels {
 		Shows(g, () => r.anchoredPosition.x < 100f ? "New outfit unlocked: " + o.bodySprite.sprite.name : "");
 	}
 
-	/// <summary>The end of the day: once the school yard has faded in at EndTime, the gathering and closing talk run.
+	/// <summary>The end of the day: once the school yard has faded in at EndTime, the principal waves (or, once the game is
+	/// beaten, is gone: Principal.StartWaving) and the gathering and closing talk run.
 	/// The player wears the hair and outfit art the wardrobe chooses from.</summary>
 	[PeriodPart]
 	static void Menus(TimeOfDay t, System.Collections.Generic.Dictionary<Room, RoomEventManager> rooms) {
-		if (t == TimeOfDay.EndTime)
+		if (t == TimeOfDay.EndTime) {
+			rooms[Room.SchoolYard].startFunction.AddListener(rooms[Room.SchoolYard].GetComponentInChildren<Principal>(true).StartWaving);
 			rooms[Room.SchoolYard].startFunction.AddListener(rooms[Room.SchoolYard].GetComponentInParent<WorldEventManager>().CallEndDay);
+		}
 		foreach (PlayerController p in rooms[Periods.Start[t]].GetComponentsInChildren<PlayerController>(true)) {
 			p.hairStyles = Arts("Hair", 30);
 			p.outfits = Arts("Outfit", 30);
