@@ -41,10 +41,13 @@ public static class DayKit {
 			b.size = new Vector2(v.z, v.w);
 		}
 		Make.Add<Light>("Light", Make.Go("Lights", m.transform).transform).enabled = false;
-		// With only a start node and a destination, paths are straight lines to the point.
+		// With only a start node and a destination, paths are straight lines to the point. The destination's trigger is what
+		// the start node's line of sight finds (PathNode.SetSeeDest), so the finder ends on it.
 		PathFinder p = Make.Add<PathFinder>("PathFinder", m.transform);
 		Make.Add<PathNode>("StartNode", p.transform);
-		Make.Go("Destination", p.transform);
+		BoxCollider2D dest = Make.Add<BoxCollider2D>("Destination", p.transform);
+		dest.isTrigger = true;
+		dest.size = new Vector2(0.2f, 0.2f);
 		m.pathFinder = p;
 		return m;
 	}
