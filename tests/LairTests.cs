@@ -46,8 +46,11 @@ public class LairTests {
 	};
 
 	// The end of the world: the mouth shut but no final grab, four breaths with Billy, Nugget falls into the pool and
-	// steps out; he takes the player to the sanctum (EndedTheWorld saved there), summons the cards and snaps; in the red
-	// school yard the principal is struck, the teacher comes over, and the player walks off with Nugget.
+	// steps out; he takes the player to the sanctum (EndedTheWorld saved there), summons the cards and snaps. In the red
+	// school yard Nugget dissolves Cindy, the lunch lady (called out by the principal), Ted, Monty, Bob, Jerome, the science
+	// teacher and Penny; the monitors upstairs show Stevie the hall monitor vanish, underground Lily goes, at the dumpster
+	// Agnes; back in the yard the player talks to the principal, who is struck, Nugget snaps, the teacher comes over and
+	// is struck, then the janitor, Buggs, Carla, Felix, Ozzy and Stevie; the player walks off with Nugget.
 	public static readonly (TimeOfDay t, string commands)[] LairToEndOfWorld = {
 		ToTheBeast,
 		(TimeOfDay.Lair2Time, "press Interact; wait 5; press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.31; " +
@@ -57,9 +60,21 @@ public class LairTests {
 			"wait 3; press Interact; wait 3; click Option1; wait 3; wait 3; press Interact; wait 8; press Interact; " +
 			"wait 3; press Interact; wait 3; axis Vertical 1 0.3; axis Horizontal -1 1.2; axis Vertical -1 0.3; " +
 			"press Interact; wait 3; click Option1; wait 3; wait 2; press Interact; wait 8; press Interact; wait 4"),
-		(TimeOfDay.EndOfWorldTime, "press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 6; " +
-			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal 1 0.19; " +
-			"axis Vertical -1 0.7; press Interact; wait 3; click Option1; wait 4"),
+		(TimeOfDay.EndOfWorldTime, "press Interact; wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; " +
+			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 0.9; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 4; press Interact; wait 4; press Interact; wait 4; press Interact; wait 4; " +
+			"press Interact; wait 4; press Interact; wait 4; press Interact; wait 4; press Interact; wait 4; " +
+			"press Interact; wait 4; press Interact; wait 4; press Interact; wait 4; press Interact; wait 4; " +
+			"axis Horizontal 1 0.19; axis Vertical -1 1.6; press Interact; wait 3; click Option1; wait 4"),
 	};
 
 	// The showdown restarted after a death: two grabs of the green claw over the floor miss, the beast's inhale takes the
@@ -112,7 +127,11 @@ public class LairTests {
 	[Fact]
 	public void BillysMissionEndsWithNuggetsEndOfTheWorldAndTheCredits() {
 		BillysDay("LairTime");
-		Lair(LairToEndOfWorld);
+		string screen = Lair(LairToEndOfWorld);
+		foreach (string n in new[] { "Cindy", "LunchLady", "Ted", "Monty", "Bob", "Jerome", "ScienceTeacher", "Penny", "HallMonitor", "Lily", "Agnes" })
+			Assert.True(NPCManager.instance.GetNPC(n).transform.Find(n + "Root/headBone/head").GetComponent<SpriteRenderer>().color.a == 0f, n + " dissolved\n" + screen);
+		foreach (string n in new[] { "Principal", "Teacher", "Janitor", "Buggs", "Carla", "Felix", "Ozzy", "Stevie" })
+			Assert.True(NPCManager.instance.GetNPC(n).transform.Find("ScorchMark").GetComponent<SpriteRenderer>().sortingOrder == -5, n + " struck\n" + screen);
 		Assert.True(SaveLoadFile.LoadKG2(0).EndedTheWorld);
 		Harness.Type("press Interact; wait 8");
 		Assert.Equal("CreditsSceneKG2", SceneManager.GetActiveScene().name);

@@ -98,7 +98,7 @@ public static class Characters {
 		"SupportTime DumbClassroom NuggetBloodPathDumbClass DollTrigger",
 		"SupportTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch",
 		"EndTime SchoolYard BobAxeInHand",
-		"EndOfWorldTime SchoolYard TeacherExplodedBody:+ExplodedBodyBehavior LightningBolt:a",
+		"EndOfWorldTime SchoolYard LightningBolt:a Atomizer:+NPCAtomizer",
 		"LairTime Lair Atomizer:+NPCAtomizer",
 		"Lair2Time Lair Atomizer:+NPCAtomizer",
 		"School Woods WoodsPath:+WoodsBehavior",

@@ -28,6 +28,7 @@ public static class LairScene {
 			Place(yard, "Principal", 0f, 1f);
 			Place(yard, "Nugget", 0.25f, -0.84f);
 			Body(rooms[Room.SchoolYard], "PrincipalExplosion");
+			EndOfWorld(rooms, yard);
 			return;
 		}
 		if (t != TimeOfDay.LairTime && t != TimeOfDay.Lair2Time) return;
@@ -137,6 +138,48 @@ public static class LairScene {
 		things.Find("BillyTrigger").GetComponent<ObjectInteractable>().startIndex = 22;
 		things.Find("LilyTrigger").GetComponent<ObjectInteractable>().startIndex = 26;
 		things.Find("Creature1Trigger").GetComponent<BoxCollider2D>().enabled = false;
+	}
+
+	// The red school yard's chain (Principal.CindyDissolve to StrikePrincipal, the teacher's and the janitor's strikes):
+	// the ones the principal's nodes dissolve stand in a row at the back of the yard, those the lightning strikes (each
+	// with its "<Name>Explosion" body) down the sides; the lunch lady waits downstairs until CallLunchLadyEnd brings her
+	// out, Stevie and the hall monitor stand upstairs by the monitors (ShowMonitors), Billy and Lily underground
+	// (Stevie's CutToUnderground) and Agnes at the dumpster (Billy's FadeToDumpster). FinalColliders (StrikeOzzy switches
+	// them on) close the yard's two doors; the teacher's model is the SkinnedMeshRenderer GetStruckByLightning hides.
+	static void EndOfWorld(Dictionary<Room, RoomEventManager> rooms, Transform yard) {
+		string[] dissolved = { "Cindy", "Ted", "Monty", "Bob", "Jerome", "ScienceTeacher", "Penny" };
+		for (int i = 0; i < dissolved.Length; i++)
+			Art(Characters.Npc(dissolved[i], yard, new Vector3((i < 4 ? -2.2f : -1.3f) + 0.5f * i, 0.7f)));
+		string[] struck = { "Buggs", "Carla", "Felix", "Ozzy" };
+		for (int i = 0; i < struck.Length; i++) {
+			Characters.Npc(struck[i], yard, new Vector3(i < 2 ? -2.2f : 2.2f, i % 2 == 0 ? 0.1f : -0.5f));
+			Body(rooms[Room.SchoolYard], struck[i] + "Explosion");
+		}
+		Characters.Npc("Janitor", yard, new Vector3(1.6f, 0.3f));
+		Body(rooms[Room.SchoolYard], "JanitorExplodedBody");
+		Body(rooms[Room.SchoolYard], "TeacherExplodedBody");
+		Make.Add<SkinnedMeshRenderer>("TeacherMesh", yard.Find("Teacher"));
+		Art(Characters.Npc("LunchLady", rooms[Room.Downstairs].transform.Find("NPCs"), new Vector3(0.4f, -0.6f)));
+		Characters.Npc("Stevie", rooms[Room.Upstairs].transform.Find("NPCs"), new Vector3(-0.4f, 0.2f));
+		Art(Characters.Npc("HallMonitor", rooms[Room.Upstairs].transform.Find("NPCs"), new Vector3(0.4f, 0.2f)));
+		Body(rooms[Room.SchoolYard], "StevieExplosion");
+		Characters.Npc("Billy", rooms[Room.Underground].transform.Find("NPCs"), new Vector3(0.3f, -0.3f));
+		DayKit.Move(yard.Find("Lily"), rooms[Room.Underground], new Vector3(-0.3f, -0.3f));
+		Art(rooms[Room.Underground].transform.Find("NPCs/Lily").GetComponent<NPCBehavior>());
+		Art(Characters.Npc("Agnes", rooms[Room.Dumpster].transform.Find("NPCs"), new Vector3(0.3f, -0.3f)));
+		Transform walls = Make.Go("FinalColliders", rooms[Room.SchoolYard].transform.Find("Interactables")).transform;
+		foreach (float x in new[] { -1.6f, 1.6f }) {
+			BoxCollider2D c = Make.Add<BoxCollider2D>("Door", walls);
+			c.transform.localPosition = new Vector3(x, 1.1f);
+			c.size = new Vector2(0.6f, 0.3f);
+			c.enabled = false;
+		}
+	}
+
+	// The art of a character the atomizer samples pixel by pixel (NPCAtomizer.AtomizeSprite reads each sprite's texture).
+	static void Art(NPCBehavior n) {
+		foreach (SpriteRenderer s in n.GetComponentsInChildren<SpriteRenderer>(true))
+			if (s.sprite == null) s.sprite = Resources.Load<Sprite>("Art/" + n.name);
 	}
 
 	static void Place(Transform npcs, string name, float x, float y) {
