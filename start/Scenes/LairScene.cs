@@ -9,8 +9,9 @@ using UnityEngine;
 /// cast's Creature1) out of sight until the kids turn; the three claws with their switches (the switch's node says where
 /// the claw hangs: red 0 to 2, green 3 and 4, blue 5 to 7), whose grab clip calls CheckGrab and whose final grab calls
 /// FinalGrab; the beast in the acid pool, the triggers by Billy, Lily and the first creature, and the effects the
-/// scripts find by name. The sanctum holds the card circle (fifty cards, five torches). At the end of the world the
-/// principal stands up front, Nugget in the middle of the yard, and the principal's exploded body waits for the strike.
+/// scripts find by name. The sanctum holds the card circle (fifty cards, five torches). Lair2Time loaded alone (the
+/// showdown restarted) is the same lair as the first inhale leaves it. At the end of the world the principal stands up
+/// front, Nugget in the middle of the yard, with the rest of the school the end of the world dissolves or strikes.
 /// Characters move here rather than on the cast's lines, so the rows other missions' routes rely on stay as they were.
 /// </summary>
 public static class LairScene {
