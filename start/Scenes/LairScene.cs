@@ -169,7 +169,7 @@ public static class LairScene {
 		Art(rooms[Room.Underground].transform.Find("NPCs/Lily").GetComponent<NPCBehavior>());
 		Art(Characters.Npc("Agnes", rooms[Room.Dumpster].transform.Find("NPCs"), new Vector3(0.3f, -0.3f)));
 		Transform walls = Make.Go("FinalColliders", rooms[Room.SchoolYard].transform.Find("Interactables")).transform;
-		foreach (float x in new[] { -1.6f, 1.6f }) {
+		foreach (float x in new[] { -2.4f, -1.6f }) {
 			BoxCollider2D c = Make.Add<BoxCollider2D>("Door", walls);
 			c.transform.localPosition = new Vector3(x, 1.1f);
 			c.size = new Vector2(0.6f, 0.3f);
