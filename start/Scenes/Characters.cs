@@ -104,7 +104,7 @@ public static class Characters {
 		"SupportTime ScienceClassroom ChemistrySet:o HydraulicPress:o@60 MagnetBase:o PottedPlant:o PiranhaPlant:a+PiranhaPlantBehavior+PiranhaPlantAnimationEvents+DepthPositioner MicroscopeTable:o@56 PiranhaPlantTrigger:ox@30 JeromeBomb CindyBody:ox HydraulicArm JeromeBombCrusher JeromeBombCrushed Computer1:ox Computer2:ox LaserCannon:a+MontyLaserCannon JetPackParticles:p CeilingParticles:p PennyHead PennyHeadBloodStream:p PennyBodyBloodStream:p",
 		"SupportTime Dumpster DeadBodyBags:o@10 Gate:o@20 GooTrigger StevieBody:o@30 StevieSplatter DumpsterOpenLeft DumpsterOpenRight",
 		"SupportTime Cafeteria NuggetBloodPathCafeteriaLunch NuggetBloodPathCafeteriaRecess2",
-		"SupportTime Recess RecessBloodTrail1 RecessBloodTrail2 NuggetHole:o@20 NuggetHoleSpriteMask:m BobMopRecess TeacherStickRecess",
+		"SupportTime Recess RecessBloodTrail1 RecessBloodTrail2 NuggetHoleSpriteMask:m BobMopRecess TeacherStickRecess",
 		"SupportTime DumbClassroom NuggetBloodPathDumbClass DollTrigger",
 		"SupportTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch",
 		"EndTime SchoolYard BobAxeInHand",
