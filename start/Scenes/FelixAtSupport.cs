@@ -5,8 +5,9 @@ using UnityEngine;
 /// <summary>
 /// Felix's plot against Ted at support (a PeriodPart, run after Characters.Place): out back in the recess yard, where
 /// Felix.FelixLeaveGym sends him, the touch triggers his code switches on. FelixRecessTrigger, in front of the
-/// doors, keeps the player in the yard until Felix has his mop or stick (his node 29, PlayerWalkBackRecess); once Ted
-/// is pushed (KnockTedIntoHole) the two escape triggers send the player back to the sandbox (nodes 5827, 5828).
+/// doors, keeps the player in the yard until Felix has his mop or stick (node @29 of XML/Felix/FelixRecess,
+/// PlayerWalkBackRecess); once Ted is pushed (KnockTedIntoHole) the two escape triggers send the player back to the
+/// sandbox (nodes @5827, @5828).
 /// </summary>
 public static class FelixAtSupport {
 	[PeriodPart]
