@@ -8,7 +8,8 @@ using UnityEngine;
 /// hall monitor's two triggers downstairs (DisableTrigger, DisableTriggerNoUpstairs); in the morning Stevie's upstairs
 /// trigger (DisableTriggerApplegate) and the smart class's second computer, which Jerome's walk back turns on
 /// (SendJeromeBack); at support the grey locker upstairs that the hall monitor walks to (WalkToLocker);
-/// at recess the boys' room stall that the science teacher shuts himself in (WalkToStall).
+/// at recess the boys' room stall that the science teacher shuts himself in (WalkToStall) and a study hall desk in the
+/// classroom, where an action spent starts his walk out of study hall (LeaveStudyHall) and the last one brings him back.
 /// </summary>
 public static class HallwayStaff {
 	[PeriodPart]
@@ -29,6 +30,7 @@ public static class HallwayStaff {
 			ObjectInteractable stall = DayKit.Obj(rooms[Room.BathroomBoy], "BoysStall2", new Vector3(-1.15f, 0.1f), new Vector2(0.3f, 0.2f));
 			stall.GetComponent<BoxCollider2D>().isTrigger = true;
 			stall.alternateSprites = new[] { Resources.Load<Sprite>("Art/BoysStall2Alt") };
+			DayKit.Obj(rooms[Room.DumbClassroom], "StudyHallDesk", new Vector3(2.7f, -1.35f), 5500);
 		}
 	}
 
