@@ -12,11 +12,11 @@ using UnityEngine;
 /// </summary>
 public static class Collectibles {
 	// Issue 36: the cards and items that objects give: period (School: each of the school's), room, name, position and
-	// its start node in XML/Objects/<Room> (@n). The soda machine upstairs; in class the toy chest's spinner (Characters)
-	// and the booger under a desk; at lunch the lunch cart's card and the tomato in the lounge; at recess the card down
-	// the drain (the leg from Nugget's cave fishes it out), the card in the tall tree, the toilet's card, the teacher's
-	// chair, the lounge's book and Nugget's plush pile in his cave; at support the science room's slides, fish tank, fern
-	// and microscope.
+	// its start node in XML/Objects/<Room> (@n). The soda machine upstairs (the cubbies above hold the bag Monty buys);
+	// in class the toy chest's spinner (Characters) and the booger under a desk; at lunch the lunch cart's card and the
+	// tomato in the lounge; at recess the card down the drain (the leg from Nugget's cave fishes it out), the card in
+	// the tall tree, the toilet's card, the teacher's chair, the lounge's book and Nugget's plush pile in his cave; at
+	// support the science room's slides, fish tank, fern and microscope.
 	static readonly string[] Cards = {
 		"School Upstairs UpstairsVendingMachine 2.2,0.8@5212", "MorningTime DumbClassroom Booger -0.6,-0.4@5205",
 		"LunchTime Cafeteria CartMonstermonCard 2.4,-0.6@5210", "LunchTime Lounge TomatoMonstermonCard 1.6,0.6@5222",
@@ -33,6 +33,7 @@ public static class Collectibles {
 			ObjectInteractable cubbies = DayKit.Obj(rooms[Room.DumbClassroom], "Cubbies", new Vector3(2.2f, 0.8f), 440);
 			cubbies.triggeredEvent.AddListener(cubbies.CheckCubbies);
 			DayKit.Prop(rooms[Room.DumbClassroom], "CubbyMonstermon", new Vector3(2.2f, 0.85f));
+			DayKit.Prop(rooms[Room.DumbClassroom], "LighterInCubby", new Vector3(2.1f, 0.85f));
 		}
 		if (rooms.ContainsKey(Room.Upstairs))
 			DayKit.Prop(rooms[Room.Upstairs], "HallMonitorCat", new Vector3(1.2f, 0.9f)).enabled = false;
