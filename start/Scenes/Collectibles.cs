@@ -19,11 +19,11 @@ public static class Collectibles {
 	// support the science room's slides, fish tank, fern and microscope.
 	static readonly string[] Cards = {
 		"School Upstairs UpstairsVendingMachine 2.2,0.8@5212", "MorningTime DumbClassroom Booger -0.6,-0.4@5205",
-		"LunchTime Cafeteria CartMonstermonCard 2.4,-0.6@5210", "LunchTime Lounge TomatoMonstermonCard 1.6,0.6@5222",
-		"RecessTime Recess DrainMonstermonCard 2.4,-0.6@5215", "RecessTime Recess TreeMonstermonCard 2.4,0.6@5218",
-		"RecessTime BathroomBoy ToiletMonstermonCard 2.2,0.6@5220", "RecessTime DumbClassroom TeacherChair -0.6,0.6@5208",
-		"RecessTime Lounge BookMonstermonCard 1.6,0.6@5224", "RecessTime NuggetCave PlushPile 2.2,0.6@5226",
-		"SupportTime ScienceClassroom SlideBox 2.4,0.6@5230", "SupportTime ScienceClassroom FishTank 2.4,-0.2@5232",
+		"LunchTime Cafeteria CartMonstermonCard 2.4,-0.6@5210", "LunchTime Lounge TomatoMonstermonCard 1.6,0.3@5222",
+		"RecessTime Recess DrainMonstermonCard 2.4,-0.6@5215", "RecessTime Recess TreeMonstermonCard 2.4,0.3@5218",
+		"RecessTime BathroomBoy ToiletMonstermonCard 2.2,0.3@5220", "RecessTime DumbClassroom TeacherChair -0.6,0.3@5208",
+		"RecessTime Lounge BookMonstermonCard 1.6,0.3@5224", "RecessTime NuggetCave PlushPile 2.2,0.3@5226",
+		"SupportTime ScienceClassroom SlideBox 2.4,0.3@5230", "SupportTime ScienceClassroom FishTank 2.4,-0.2@5232",
 		"SupportTime ScienceClassroom Fern 1.6,-0.8@5234", "SupportTime ScienceClassroom Microscope 2.4,-0.8@5236",
 	};
 
