@@ -5,11 +5,11 @@ using UnityEngine;
 /// <summary>
 /// Billy's lunch in the girls' bathroom and the recess after it. At lunch, with Cindy recruited, the teacher's code
 /// puts her by the open stall 3 (Teacher.CheckStatus), so she moves there from the cast's place; Lily's stall 2 starts
-/// on its own node (the knock, ObjectInteractable.KnockOnLilyStall); Lily's bathroom scene (Lily.SetTeacherBathroomScene)
-/// and the stab (ObjectInteractable.PlayerWalkToStabPoint, StabTeacher) find Buggs's knife, the kill trigger, the
+/// on its own node (@270 of XML/Objects/BathroomGirl: the knock, ObjectInteractable.KnockOnLilyStall); Lily's bathroom scene (Lily.SetTeacherBathroomScene)
+/// and the stab (the knife's node @275: ObjectInteractable.PlayerWalkToStabPoint, StabTeacher) find Buggs's knife, the kill trigger, the
 /// knife that ends in the teacher and its blood. At recess after the teacher's death Carla pulls the dumpster's gate
 /// open and turns its office trigger off (Carla.CheckStatus), and the teacher lies dead in the bathroom with the
-/// trigger on her body (Teacher.CheckStatus).
+/// trigger on her body (Teacher.CheckStatus; its node @280, where her outfit is taken).
 /// </summary>
 public static class GirlsBathroom {
 	[PeriodPart]
