@@ -31,7 +31,7 @@ public static class Characters {
 		"Billy MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:NuggetCave SupportTime:Gym EndTime:SchoolYard LairTime:Lair Lair2Time:Lair SchoolYardTime:SchoolYard@1.4,-1.25",
 		"Bob SchoolYardTime:SchoolYard@2.366,-0.84 MorningTime:BathroomGirl RecessTime:Recess SupportTime:Recess EndTime:SchoolYard",
 		"Janitor MorningTime:BathroomBoy LunchTime:Cafeteria RecessTime:JanitorCloset SupportTime:Dumpster EndTime:SchoolYard",
-		"ScienceTeacher MorningTime:ScienceClassroom LunchTime:Lounge RecessTime:ScienceClassroom SupportTime:ScienceClassroom",
+		"ScienceTeacher MorningTime:ScienceClassroom LunchTime:Lounge RecessTime:DumbClassroom SupportTime:ScienceClassroom",
 		"Lily LunchTime:Underground RecessTime:Underground EndTime:SchoolYard LairTime:Lair Lair2Time:Lair EndOfWorldTime:SchoolYard",
 		"Madison EndTime:SchoolYard LairTime:Lair Lair2Time:Lair EndOfWorldTime:SchoolYard",
 		"Alice LairTime:Lair Lair2Time:Lair",
