@@ -12,9 +12,10 @@ public class CarlaMissionTests {
 	// map, Carla's mission open; the door; in the schoolyard Felix's five bucks, then Carla takes the player into the
 	// smart class and five actions are spent with her until the principal's bell; the morning in the science classroom:
 	// the teacher's greeting, Carla's plan, an action that starts the test, her side yard key, an action after which she
-	// asks to be walked out, the stairs down where she talks and Stevie's trigger where she runs back up (study hall at
-	// recess), back up to her and the last actions until the bell; at lunch Jerome hands over his bomb, then five
-	// actions on the box in the underground until the bell; at recess she follows the player out of study hall to the
+	// asks to be walked out, the teacher letting them out, the hall monitor upstairs, the stairs down where she talks
+	// and Stevie's trigger where she runs back up (study hall at recess), back up to her and the last actions until the bell; at lunch Jerome hands over his bomb, then five
+	// actions on the box in the underground until the bell; at recess the science teacher finds the player not on his
+	// study hall list (just passing through), she follows the player out of study hall to the
 	// janitor's closet, takes his toilet paper downstairs, meets the player upstairs after an action with the hall
 	// monitor and goes back to her seat, the last actions with the hall monitor; in support the lab fee paid upstairs,
 	// the bomb handed to Carla, which Cindy grabs and plugs in (the lights go out), taken back from Cindy's body, its
@@ -30,7 +31,8 @@ public class CarlaMissionTests {
 			"press Interact; wait 2; press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Vertical 1 0.84; axis Horizontal 1 2.61; press Interact; wait 3; down; press Interact; wait 3; press Interact; wait 2; " +
 			"press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; " +
-			"axis Vertical 1 0.5; axis Horizontal -1 2.7; axis Vertical 1 0.5; wait 3; axis Vertical -1 0.2; axis Horizontal -1 0.62; axis Vertical 1 0.9; wait 3; " +
+			"axis Vertical 1 0.5; axis Horizontal -1 2.7; axis Vertical 1 0.5; wait 3; press Interact; wait 3; " +
+			"axis Vertical -1 0.2; wait 3; press Interact; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.9; wait 3; " +
 			"press Interact; wait 2; axis Vertical -1 0.4; wait 3; press Interact; wait 5; press Interact; wait 3; " +
 			"axis Vertical 1 0.9; wait 3; axis Vertical -1 0.2; axis Horizontal 1 0.62; axis Vertical 1 0.9; wait 3; wait 3; press Interact; wait 5; " +
 			"axis Horizontal 1 0.67; axis Vertical -1 1.42; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 5; ", 2)) + "press Interact; wait 8"),
@@ -39,8 +41,8 @@ public class CarlaMissionTests {
 			"axis Vertical -1 0.2; axis Horizontal 1 0.62; axis Vertical 1 0.9; wait 3; axis Horizontal 1 0.13; axis Vertical -1 0.5; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 5)) + "press Interact; wait 8"),
 		(TimeOfDay.SupportTime, "axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; " +
-			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; axis Horizontal 1 2.6; " +
-			"axis Vertical -1 1.2; press Interact; wait 3; press Interact; wait 4; axis Vertical 1 1.2; axis Horizontal -1 2.5; " +
+			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Horizontal 1 2.6; axis Vertical -1 1.2; press Interact; wait 3; press Interact; wait 4; axis Vertical 1 1.2; axis Horizontal -1 2.5; " +
 			"axis Vertical 1 0.5; wait 3; axis Horizontal 1 3.1; axis Vertical 1 0.5; wait 3; wait 3; press Interact; wait 4; " +
 			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 3.7; axis Vertical 1 0.5; wait 3; axis Vertical -1 1.4; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 6; press Interact; wait 4; press Interact; " +

@@ -7,8 +7,10 @@ using UnityEngine;
 /// The morning's smart class and Carla's way out of it. The morning scene's start event seats a player who joined
 /// the smart class in the science classroom (ScienceTeacher.CheckStartInSmartClass); the engine starts a loaded
 /// scene's objects once the loader has set the scene up, here Start runs while the period is still loading, so the
-/// call waits for the load to end. The two triggers Carla's walk out turns on: the hall monitor's upstairs and
-/// Stevie's downstairs, whose touch starts her talk with Stevie (Carla.StartStevieConversation).
+/// call waits for the load to end. The science room's door out runs the teacher's check (CheckLeaveSmartClassroom).
+/// The two triggers Carla's walk out turns on: the hall monitor's upstairs, whose touch has him stop them
+/// (HallMonitor.DisableCarlaMonitorTrigger) and Stevie's downstairs, whose touch starts her talk with Stevie
+/// (Carla.StartStevieConversation).
 /// </summary>
 public static class SmartClass {
 	[PeriodPart]
@@ -21,10 +23,18 @@ public static class SmartClass {
 		if (t != TimeOfDay.MorningTime) return;
 		ScienceTeacher teacher = rooms[Room.ScienceClassroom].GetComponentInChildren<ScienceTeacher>();
 		rooms[Room.ScienceClassroom].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => teacher.StartCoroutine(AfterLoad(teacher)));
+		// The science room's door out asks the teacher first (CheckLeaveSmartClassroom): in the smart class he has his
+		// say before he lets the player go (ChangeToUpstairs); on other mornings it leads upstairs as a door does.
+		ObjectInteractable door = rooms[Room.ScienceClassroom].transform.Find("Interactables/DoorToUpstairs").GetComponent<ObjectInteractable>();
+		door.triggeredEvent.RemoveAllListeners();
+		door.triggeredEvent.AddListener(teacher.CheckLeaveSmartClassroom);
 		ObjectInteractable monitor = DayKit.Obj(rooms[Room.Upstairs], "CarlaHallMonitorTrigger", new Vector3(-1.6f, 0.3f), new Vector2(0.3f, 0.2f), sprite: false);
 		ObjectInteractable stevie = DayKit.Obj(rooms[Room.Downstairs], "StevieCarlaTrigger", new Vector3(-1.6f, 0.3f), new Vector2(0.3f, 0.2f), sprite: false);
 		monitor.dontLoadXML = stevie.dontLoadXML = stevie.activateOnTouch = true;
 		stevie.triggeredEvent.AddListener(rooms[Room.ScienceClassroom].GetComponentInChildren<Carla>().StartStevieConversation);
+		// The hall monitor's trigger, touched, has him stop the two (HallMonitor@16) with a line that switches it off.
+		monitor.activateOnTouch = true;
+		monitor.triggeredEvent.AddListener(() => Object.FindObjectOfType<HallMonitor>().Interact(16));
 		monitor.GetComponent<BoxCollider2D>().enabled = stevie.GetComponent<BoxCollider2D>().enabled = false;
 	}
 
