@@ -123,6 +123,7 @@ public static class Characters {
 		"MorningTime DumbClassroom SprayBottleDumbClassroom SprayParticles:p PlayerHeadBloodStream:p PlayerHeadBloodSplatter:p",
 		"SupportTime ScienceClassroom ScienceFork",
 		"SchoolYardTime SchoolYard BlueSwingSprite:+Animation RedSwingSprite:+Animation YellowSwingSprite:+Animation SwingMonstermonCard:opx@5790",
+		"SchoolYardTime SideYard PennyLaser GrateParticles:p",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
