@@ -125,6 +125,7 @@ public static class Characters {
 		"SchoolYardTime SchoolYard BlueSwingSprite:+Animation RedSwingSprite:+Animation YellowSwingSprite:+Animation SwingMonstermonCard:opx@5790",
 		"SchoolYardTime SideYard PennyLaser GrateParticles:p",
 		"RecessTime Recess Gate:o@6150",
+		"SupportTime ScienceClassroom Doll",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
