@@ -202,7 +202,8 @@ public static class LairScene {
 	}
 
 	// A claw hanging over the lair ("<Colour> Claw/ClawRoot"), whose grab clip calls CheckGrab and final grab FinalGrab a
-	// second in, with what it grabs held under its grip.
+	// second in, with what it grabs held under its grip. A grab of the principal opens his node for the first creature
+	// still alive (@0, @2, @4: Creature1/2/3KillPlayer), or @6 once all three are dead.
 	static void Claw(Transform props, string colour, ObjectInteractable controls, float x) {
 		Transform claw = Make.Go(colour + " Claw", props).transform;
 		claw.localPosition = new Vector3(x, 1.2f);
