@@ -32,10 +32,14 @@ namespace KG2
             {
                 npcs.Add(n.gameObject.name, n);
             }
-            // All NPCs are registered first, so an NPC's initialisation can look up any other.
+            // All NPCs are registered and initialised first, so an NPC's CheckStatus can set
+            // the node of any other (Felix sets Ted's at lunch).
             foreach(NPCBehavior n in arr)
             {
                 n.InitializeNPC();
+            }
+            foreach(NPCBehavior n in arr)
+            {
                 n.CheckStatus(time);
             }
         }
