@@ -525,8 +525,9 @@ namespace KG2
 
         void AddGoGetMoreBurgersEvent()
         {
-            // Conversation node 30 runs at the next cafeteria action.
-            EnvironmentController.Instance.GetRoomEventManager(Room.Cafeteria).AddCurrentRoomAction(() => Interact(30), 1);
+            // Conversation node 30 runs at the next cafeteria action, first in its slot (the slot
+            // is often empty, and an insert at 1 into an empty list throws).
+            EnvironmentController.Instance.GetRoomEventManager(Room.Cafeteria).AddCurrentRoomAction(() => Interact(30), 0);
         }
 
         public void GetHitByFood()

@@ -201,6 +201,8 @@ public static class Characters {
 		// Stevie's shadow, scaled when Monty's laser takes his arm.
 		if (n is Stevie) Path(g.transform, "Shadow");
 		if (n is LunchLady lady) lady.foodFight = Enumerable.Repeat(Resources.Load<Sprite>("Art/LunchLadyFoodFight"), 4).ToArray();
+		// Her look behind the counter (ChangeToDecolor), for her trips to the kitchen.
+		if (n is LunchLady kitchen) kitchen.decoloredSprites = Enumerable.Repeat(Resources.Load<Sprite>("Art/LunchLadyDecolored"), 4).ToArray();
 		n.dialogueColor = Color.white;
 		return n;
 	}
