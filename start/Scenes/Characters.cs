@@ -201,6 +201,13 @@ public static class Characters {
 		// Stevie's shadow, scaled when Monty's laser takes his arm.
 		if (n is Stevie) Path(g.transform, "Shadow");
 		if (n is LunchLady lady) lady.foodFight = Enumerable.Repeat(Resources.Load<Sprite>("Art/LunchLadyFoodFight"), 4).ToArray();
+		// Billy's and Nugget's head art, which GetShot copies a hole into when the lunch lady's call has Penny shoot them.
+		if (n is Billy || n is Nugget) {
+			root.transform.Find("headBone/head").GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Art/" + name + "Head");
+			// And the blood of the shot: the prefabs GetShot instantiates and plays.
+			foreach (string p in new[] { "Prefabs/BloodExplosion", "Prefabs/BloodStream" })
+				if (!Resources.Load<GameObject>(p).GetComponent<ParticleSystem>()) Resources.Load<GameObject>(p).AddComponent<ParticleSystem>();
+		}
 		// Her look behind the counter (ChangeToDecolor), for her trips to the kitchen.
 		if (n is LunchLady kitchen) kitchen.decoloredSprites = Enumerable.Repeat(Resources.Load<Sprite>("Art/LunchLadyDecolored"), 4).ToArray();
 		n.dialogueColor = Color.white;
