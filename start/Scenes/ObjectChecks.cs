@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.Linq;
+using KG2;
+using UnityEngine;
+
+/// <summary>
+/// Issue 42: the school's doors, vents and fixtures whose ObjectInteractable checks run from their nodes in
+/// XML/Objects/&lt;Room&gt; (a PeriodPart, run after Characters.Place), each at the right edge of its room, clear of the
+/// rooms' door and entry rows: period (School: each of the school's), room, name, height and start node (@n).
+/// Downstairs, the side door (ChangeToSideyard), the boys' room door (CheckEnterBoysRoomWithCarla at recess, when Carla
+/// follows from study hall; CheckEnterBoysRoomWithJerome the rest of the day), the cafeteria door
+/// (CheckEnterCafeteriaWithJerome), the office door (CheckOfficeDoor) and the closet door (CheckJanitorCloset); upstairs,
+/// the lounge door (CheckChangeToLounge), the science door (CheckUnlockedScience) and the main office door
+/// (CheckUnlockedOffice); in the office its back door (CheckDumpsterDoorStatus) and its way out (CheckLockedInOffice);
+/// the closet's way out (CheckEnterDownstairsWithLily); the edge of the woods in the side yard (CheckChangeToWoods,
+/// CheckNuggetFollow); the girls' bathroom's low vent (CheckGirlVentStatus) and high vent (EnterGirlVentHigh), whose
+/// other end, ScienceAirVentHigh, it swaps; the science room's vent (CheckGirlVentStatusScienceClassroom), the leg
+/// (CheckLegInteract), at support the light switch (CheckLightsOut) and at lunch Jerome's device (GetDevice); Agnes's
+/// dumpster at recess and support (BangOnDumpster); the recess trampoline (CheckTrampoline); the tunnel down from
+/// Nugget's cave (CheckUndergroundEntrance); the ladder underground at lunch (EndUnderground); the first stall's toilet
+/// in the boys' room at lunch (ClogStall); the lounge's blue flower at recess and support (GetBlueFlowerLounge). Nodes
+/// of objects placed elsewhere: the bedroom's item chest (Periods.Bedroom, @4) asks for the guides (CheckTellAboutGuide).
+/// </summary>
+public static class ObjectChecks {
+	static readonly string[] Checks = {
+		"School Downstairs SideDoor -1.0@6600", "School Downstairs CafeteriaDoor -0.7@6606", "School Downstairs OfficeDoor -0.4@6608",
+		"School Downstairs ClosetDoor -0.1@6612", "RecessTime Downstairs BoysRoomDoor -1.3@6602",
+		"SchoolYardTime Downstairs BoysRoomDoor -1.3@6604", "MorningTime Downstairs BoysRoomDoor -1.3@6604",
+		"LunchTime Downstairs BoysRoomDoor -1.3@6604", "SupportTime Downstairs BoysRoomDoor -1.3@6604",
+		"School Upstairs LoungeDoor -1.0@6614", "School Upstairs ScienceDoor -0.7@6616", "School Upstairs MainOfficeDoor -0.4@6618",
+		"School Office BackDoor -1.0@6620", "School Office OfficeExit -0.7@6622", "School JanitorCloset ClosetExit -1.0@6624",
+		"School SideYard WoodsEdge -1.0@6626", "School BathroomGirl GirlVent -1.0@6630", "School BathroomGirl HighVent -0.7@6632",
+		"School ScienceClassroom ScienceVent -1.0@6634", "School ScienceClassroom ScienceAirVentHigh -0.7@6636",
+		"School ScienceClassroom ScienceLeg -0.4@6638", "SupportTime ScienceClassroom LightSwitch -0.1@6640",
+		"LunchTime ScienceClassroom JeromeDevice -0.1@6642", "RecessTime Dumpster DumpsterLid -1.0@6644",
+		"SupportTime Dumpster DumpsterLid -1.0@6644", "RecessTime Recess Trampoline -1.0@6646", "School NuggetCave CaveTunnel -1.0@6648",
+		"LunchTime Underground UndergroundLadder -1.0@6650", "LunchTime BathroomBoy StallToilet -1.0@6652",
+		"RecessTime Lounge BlueFlowerLounge -1.0@6656", "SupportTime Lounge BlueFlowerLounge -1.0@6656",
+	};
+
+	// Where the checks fade to a room the halls don't join: the room, the room the player comes from (the code looks for
+	// PlayerPos/From<Room>). At recess UndergroundFight gives the way in from Nugget's cave its own spot.
+	static readonly (Room to, Room from)[] Ways = {
+		(Room.SideYard, Room.Downstairs), (Room.Dumpster, Room.Office), (Room.Upstairs, Room.Office), (Room.Office, Room.Upstairs),
+		(Room.Underground, Room.NuggetCave), (Room.ScienceClassroom, Room.BathroomGirl), (Room.BathroomGirl, Room.ScienceClassroom),
+	};
+
+	[PeriodPart]
+	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
+		bool school = t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime;
+		foreach (string[] w in Checks.Select(l => l.Split(' ')).Where(w => w[0] == t.ToString() || w[0] == "School" && school)) {
+			string[] at = w[3].Split('@');
+			DayKit.Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(2.85f, float.Parse(at[0], System.Globalization.CultureInfo.InvariantCulture)), int.Parse(at[1]))
+				.GetComponent<BoxCollider2D>().isTrigger = true;
+		}
+		if (!school) return;
+		foreach (var w in Ways)
+			if (!(t == TimeOfDay.RecessTime && w.to == Room.Underground))
+				DayKit.Entry(rooms[w.to], w.from, new Vector3(1.2f, 0.65f));
+	}
+}
