@@ -67,7 +67,7 @@ public static class Characters {
 	// a Animator, x its box switched off, plus the gameplay script named after '+'.
 	static readonly string[] Props = {
 		"SchoolYardTime SchoolYard Poster:+Poster Arrow:+InteractableArrowBehavior",
-		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o@5202 FidgetSpinner NuggetBloodPathDumbClass Doll SpatCollider OzzyCubby:o@6660 InhalerInCubby RemoteDumbClass",
+		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o@5202 FidgetSpinner NuggetBloodPathDumbClass Doll SpatCollider OzzyCubby:o@40 InhalerInCubby RemoteDumbClass",
 		"SchoolYardTime SchoolYard SideYardTrigger",
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger StevieHeadBloodStream:p StevieBloodSplatter:p ElevatorDoorRight ElevatorDoorLeft",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",

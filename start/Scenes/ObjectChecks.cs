@@ -6,7 +6,8 @@ using UnityEngine;
 /// <summary>
 /// Issue 42: the school's doors, vents and fixtures whose ObjectInteractable checks run from their nodes in
 /// XML/Objects/&lt;Room&gt; (a PeriodPart, run after Characters.Place), each at the right edge of its room, clear of the
-/// rooms' door and entry rows: period (School: each of the school's), room, name, height and start node (@n).
+/// rooms' door and entry rows: period (School: each of the school's), room, name, height, start node (@n) and the check it runs
+/// when used (=Method).
 /// Downstairs, the side door (ChangeToSideyard), the boys' room door (CheckEnterBoysRoomWithCarla at recess, when Carla
 /// follows from study hall; CheckEnterBoysRoomWithJerome the rest of the day), the cafeteria door
 /// (CheckEnterCafeteriaWithJerome), the office door (CheckOfficeDoor) and the closet door (CheckJanitorCloset); upstairs,
@@ -18,25 +19,27 @@ using UnityEngine;
 /// (CheckLegInteract), at support the light switch (CheckLightsOut) and at lunch Jerome's device (GetDevice); Agnes's
 /// dumpster at recess and support (BangOnDumpster); the recess trampoline (CheckTrampoline); the tunnel down from
 /// Nugget's cave (CheckUndergroundEntrance); the ladder underground at lunch (EndUnderground); the first stall's toilet
-/// in the boys' room at lunch (ClogStall); the lounge's blue flower at recess and support (GetBlueFlowerLounge). Nodes
-/// of objects placed elsewhere: the bedroom's item chest (Periods.Bedroom, @4) asks for the guides (CheckTellAboutGuide).
+/// in the boys' room at lunch (ClogStall); the lounge's blue flower at recess and support (GetBlueFlowerLounge). Ozzy's
+/// cubby in class in the morning (Characters) runs CheckOzzyCubby when used. Nodes of objects placed elsewhere: the bedroom's item chest (Periods.Bedroom, @4) asks for the guides (CheckTellAboutGuide).
 /// </summary>
 public static class ObjectChecks {
 	static readonly string[] Checks = {
-		"School Downstairs SideDoor -1.0@6600", "School Downstairs CafeteriaDoor -0.7@6606", "School Downstairs OfficeDoor -0.4@6608",
-		"School Downstairs ClosetDoor -0.1@6612", "RecessTime Downstairs BoysRoomDoor -1.3@6602",
+		"School Downstairs SideDoor -1.0@6600", "School Downstairs CafeteriaDoor -0.7@6606", "School Downstairs OfficeDoor -0.4@6608=CheckOfficeDoor",
+		"School Downstairs ClosetDoor -0.1@6612=CheckJanitorCloset", "RecessTime Downstairs BoysRoomDoor -1.3@6602",
 		"SchoolYardTime Downstairs BoysRoomDoor -1.3@6604", "MorningTime Downstairs BoysRoomDoor -1.3@6604",
 		"LunchTime Downstairs BoysRoomDoor -1.3@6604", "SupportTime Downstairs BoysRoomDoor -1.3@6604",
-		"School Upstairs LoungeDoor -1.0@6614", "School Upstairs ScienceDoor -0.7@6616", "School Upstairs MainOfficeDoor -0.4@6618",
-		"School Office BackDoor -1.0@6620", "School Office OfficeExit -0.7@6622", "School JanitorCloset ClosetExit -1.0@6624",
-		"School SideYard WoodsEdge -1.0@6626", "School BathroomGirl GirlVent -1.0@6630", "School BathroomGirl HighVent -0.7@6632",
-		"School ScienceClassroom ScienceVent -1.0@6634", "School ScienceClassroom ScienceAirVentHigh -0.7@6636",
-		"School ScienceClassroom ScienceLeg -0.4@6638", "SupportTime ScienceClassroom LightSwitch -0.1@6640",
+		"School Upstairs LoungeDoor -1.0@6614", "School Upstairs ScienceDoor -0.7@6616", "School Upstairs MainOfficeDoor -0.4@6618=CheckUnlockedOffice",
+		"School Office BackDoor -1.0@6620=CheckDumpsterDoorStatus", "School Office OfficeExit -0.7@6622=CheckLockedInOffice",
+		"School JanitorCloset ClosetExit -1.0@6624", "School SideYard WoodsEdge -1.0@6626=CheckChangeToWoods",
+		"School BathroomGirl GirlVent -1.0@6630=CheckGirlVentStatus", "School BathroomGirl HighVent -0.7@6632",
+		"School ScienceClassroom ScienceVent -1.0@6634=CheckGirlVentStatusScienceClassroom", "School ScienceClassroom ScienceAirVentHigh -0.7@6636",
+		"School ScienceClassroom ScienceLeg -0.4@51=CheckLegInteract", "SupportTime ScienceClassroom LightSwitch -0.1@6640=CheckLightsOut",
 		"LunchTime ScienceClassroom JeromeDevice -0.1@6642", "RecessTime Dumpster DumpsterLid -1.0@6644",
-		"SupportTime Dumpster DumpsterLid -1.0@6644", "RecessTime Recess Trampoline -1.0@6646", "School NuggetCave CaveTunnel -1.0@6648",
-		"LunchTime Underground UndergroundLadder -1.0@6650", "LunchTime BathroomBoy StallToilet -1.0@6652",
-		"RecessTime Lounge BlueFlowerLounge -1.0@6656", "SupportTime Lounge BlueFlowerLounge -1.0@6656",
+		"SupportTime Dumpster DumpsterLid -1.0@6644", "RecessTime Recess Trampoline -1.0@6646=CheckTrampoline",
+		"School NuggetCave CaveTunnel -1.0@666=CheckUndergroundEntrance", "LunchTime Underground UndergroundLadder -1.0@6650",
+		"LunchTime BathroomBoy StallToilet -1.0@6652", "RecessTime Lounge BlueFlowerLounge -1.0@6656", "SupportTime Lounge BlueFlowerLounge -1.0@6656",
 	};
+
 
 	// Where the checks fade to a room the halls don't join: the room, the room the player comes from (the code looks for
 	// PlayerPos/From<Room>). At recess UndergroundFight gives the way in from Nugget's cave its own spot.
@@ -45,14 +48,22 @@ public static class ObjectChecks {
 		(Room.Underground, Room.NuggetCave), (Room.ScienceClassroom, Room.BathroomGirl), (Room.BathroomGirl, Room.ScienceClassroom),
 	};
 
+	// A check that shows its object's node (a locked door, a vent, the leg) runs when the object is used, as a scene wires it;
+	// run from an option, the dialogue it opens would be closing already. The node it shows names it again ("Try it again").
+	static void Wire(ObjectInteractable o, string check) {
+		o.triggeredEvent.AddListener((UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), o, check));
+	}
+
 	[PeriodPart]
 	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		bool school = t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime;
 		foreach (string[] w in Checks.Select(l => l.Split(' ')).Where(w => w[0] == t.ToString() || w[0] == "School" && school)) {
-			string[] at = w[3].Split('@');
-			DayKit.Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(2.85f, float.Parse(at[0], System.Globalization.CultureInfo.InvariantCulture)), int.Parse(at[1]))
-				.GetComponent<BoxCollider2D>().isTrigger = true;
+			string[] at = w[3].Split('@', '=');
+			ObjectInteractable o = DayKit.Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(2.85f, float.Parse(at[0], System.Globalization.CultureInfo.InvariantCulture)), int.Parse(at[1]));
+			o.GetComponent<BoxCollider2D>().isTrigger = true;
+			if (at.Length > 2) Wire(o, at[2]);
 		}
+		if (t == TimeOfDay.MorningTime) Wire(rooms[Room.DumbClassroom].transform.Find("Interactables/OzzyCubby").GetComponent<ObjectInteractable>(), "CheckOzzyCubby");
 		if (!school) return;
 		foreach (var w in Ways)
 			if (!(t == TimeOfDay.RecessTime && w.to == Room.Underground))
