@@ -19,8 +19,8 @@ using UnityEngine;
 /// (CheckLegInteract), at support the light switch (CheckLightsOut) and at lunch Jerome's device (GetDevice); Agnes's
 /// dumpster at recess and support (BangOnDumpster); the recess trampoline (CheckTrampoline); the tunnel down from
 /// Nugget's cave (CheckUndergroundEntrance); the ladder underground at lunch (EndUnderground); the first stall's toilet
-/// in the boys' room at lunch (ClogStall); the lounge's blue flower at recess and support (GetBlueFlowerLounge). Ozzy's
-/// cubby in class in the morning (Characters) runs CheckOzzyCubby when used. Nodes of objects placed elsewhere: the bedroom's item chest (Periods.Bedroom, @4) asks for the guides (CheckTellAboutGuide).
+/// in the boys' room at lunch (ClogStall); the lounge's blue flower at recess and support (GetBlueFlowerLounge). Nodes of
+/// objects placed elsewhere: Ozzy's cubby in class in the morning (Characters, @40) looks again through CheckOzzyCubby; the bedroom's item chest (Periods.Bedroom, @4) asks for the guides (CheckTellAboutGuide).
 /// </summary>
 public static class ObjectChecks {
 	static readonly string[] Checks = {
@@ -63,7 +63,6 @@ public static class ObjectChecks {
 			o.GetComponent<BoxCollider2D>().isTrigger = true;
 			if (at.Length > 2) Wire(o, at[2]);
 		}
-		if (t == TimeOfDay.MorningTime) Wire(rooms[Room.DumbClassroom].transform.Find("Interactables/OzzyCubby").GetComponent<ObjectInteractable>(), "CheckOzzyCubby");
 		if (!school) return;
 		foreach (var w in Ways)
 			if (!(t == TimeOfDay.RecessTime && w.to == Room.Underground))
