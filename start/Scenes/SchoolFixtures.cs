@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.Linq;
+using KG2;
+using UnityEngine;
+
+/// <summary>
+/// Issue 42 (the second half of ObjectInteractable's data-only methods): the school's objects whose nodes run them, in
+/// the rooms and periods where their code acts (a PeriodPart, run after Characters, Collectibles and HallwayStaff).
+/// Objects: period (School: each of the school's), room, name, position and start node in XML/Objects/&lt;Room&gt; (@n).
+/// At lunch the cafeteria's way out (StopLeavingLunch, with the lunch lady's SendToDownstairs and the principal's pass's
+/// SendToOffice) and the condiments (InteractWithCondiments); in class the firecracker cubby (LeaveFirecracker, and
+/// PopFirecracker in the morning, with the teacher there), the money in a cubby (TakeCubbyMoney) and the teacher's pass
+/// stamp (MarkPassBook); upstairs the soda machine's coin return (GetVendingCoupon); in the office the red book
+/// (GetRedBook) and the bolted door up to the hall (UnlockMainOffice); in the lounge the mug (TakeMug); in the recess yard a
+/// dodgeball before recess (TakeDodgeball); in Nugget's cave the coins in the dirt (GetNuggetCaveMoney); in the morning's smart class
+/// the test computers (TakeAssessment, which sets both to node 7). The boys' stalls at lunch (Characters) start at their
+/// own nodes (UseStall1, UseStall2, with the third look SwapSprites(2) shows once the stall is left); the cubbies
+/// (Collectibles) start at @440 and the lounge's hole (BillyLunch) at @65.
+/// </summary>
+public static class SchoolFixtures {
+	static readonly string[] Objects = {
+		"LunchTime Cafeteria CafeteriaExit -2.8,0.6@6712", "LunchTime Cafeteria Condiments 1.0,0.9@6710",
+		"SchoolYardTime DumbClassroom FirecrackerCubby -2.1,0.9@6700", "LunchTime DumbClassroom FirecrackerCubby -2.1,0.9@6700",
+		"RecessTime DumbClassroom FirecrackerCubby -2.1,0.9@6700", "SupportTime DumbClassroom FirecrackerCubby -2.1,0.9@6700",
+		"RecessTime DumbClassroom MoneyInCubby -1.8,0.9@6705", "School DumbClassroom PassStamp 1.4,0.9@6708",
+		"SchoolYardTime Upstairs VendingCoinReturn 2.6,0.5@6780",
+		"LunchTime Office RedBook -1.49,0.3@6720", "School Office OfficeUpstairsDoor 2.6,0.9@6722",
+		"RecessTime Lounge Mug 2.2,-0.6@6725", "MorningTime Recess Dodgeball 2.4,-0.9@6750",
+		"RecessTime NuggetCave CaveCoins 2.4,-0.6@6790", "MorningTime ScienceClassroom Computer1 2.2,0.9@6730",
+	};
+
+	[PeriodPart]
+	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
+		bool school = t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime;
+		foreach (string[] w in Objects.Select(l => l.Split(' ')).Where(w => w[0] == t.ToString() || w[0] == "School" && school)) {
+			string[] at = w[3].Split('@'), xy = at[0].Split(',');
+			DayKit.Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(F(xy[0]), F(xy[1])), int.Parse(at[1]));
+		}
+		if (!school) return;
+		// The firecracker shows only once it is hidden (LeaveFirecracker; the teacher's morning start shows it again);
+		// in the morning, with the teacher in class, the cubby starts at nodes that light it (@6706, @6701), otherwise at ones
+		// where it waits (@6703).
+		ObjectInteractable cubby = rooms[Room.DumbClassroom].transform.Find("Interactables/FirecrackerCubby").GetComponent<ObjectInteractable>();
+		cubby.startIndex = t == TimeOfDay.MorningTime ? 6706 : 6700;
+		cubby.alternateFlag = Flag.FirecrackerInCubby.ToString();
+		cubby.alternateStartIndex = t == TimeOfDay.MorningTime ? 6701 : 6703;
+		cubby.GetComponent<SpriteRenderer>().enabled = false;
+		cubby.transform.localPosition = new Vector3(-2.1f, 0.9f);
+		if (t == TimeOfDay.LunchTime)
+			foreach (string s in new[] { "BoysStall1", "BoysStall2" }) {
+				ObjectInteractable stall = rooms[Room.BathroomBoy].transform.Find("Interactables/" + s).GetComponent<ObjectInteractable>();
+				stall.startIndex = s == "BoysStall1" ? 6760 : 6765;
+				stall.alternateSprites = new[] { 0, 1, 2 }.Select(i => Resources.Load<Sprite>("Art/" + s + "Alt" + i)).ToArray();
+			}
+		if (t == TimeOfDay.MorningTime)
+			rooms[Room.ScienceClassroom].transform.Find("Interactables/Computer2").GetComponent<ObjectInteractable>().startIndex = 6730;
+	}
+
+	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+}
