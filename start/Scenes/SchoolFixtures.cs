@@ -27,6 +27,15 @@ public static class SchoolFixtures {
 		"LunchTime Office RedBook -1.49,0.3@6720", "School Office OfficeUpstairsDoor 2.6,0.9@6722",
 		"RecessTime Lounge Mug 2.2,-0.6@6725", "MorningTime Recess Dodgeball 2.4,-0.9@6750",
 		"RecessTime NuggetCave CaveCoins 2.4,-0.6@6790", "MorningTime ScienceClassroom Computer1 2.2,0.9@6730",
+		"MorningTime Downstairs Elevator -0.97,-0.45@6770", "LunchTime Downstairs Elevator -0.97,-0.45@6770",
+		"RecessTime Downstairs Elevator -0.97,-0.45@6770", "SupportTime Downstairs Elevator -0.97,-0.45@6770",
+		"RecessTime Underground UndergroundElevator -0.97,0.75@6771", "SupportTime Underground UndergroundElevator -0.97,0.75@6771",
+		"School SchoolYard NuggetBars -2.8,-0.6@6745", "LunchTime Underground UndergroundBars 2.6,0.75@6747",
+		"RecessTime Underground UndergroundBars 2.6,0.75@6747", "SupportTime Underground UndergroundBars 2.6,0.75@6747",
+		"EndTime SchoolYard WayHome -2.8,-0.3@6795", "School Downstairs ClosetDoorLock 2.7,0.3@6772",
+		"School Upstairs ScienceDoorLock -2.7,0.3@6783", "RecessTime Recess BeeTree 1.574,0.55@6740",
+		"RecessTime Recess RockWall 0.62,-0.45@6742", "LunchTime Cafeteria SpiderWeb 2.7,0.6@6715",
+		"RecessTime DumbClassroom PennyCubby -1.5,0.9@6718", "LunchTime BathroomGirl LilyVent 2.6,-0.9@6735",
 	};
 
 	[PeriodPart]
@@ -37,6 +46,45 @@ public static class SchoolFixtures {
 			DayKit.Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(F(xy[0]), F(xy[1])), int.Parse(at[1]));
 		}
 		if (!school) return;
+		// The elevator's doors in the hall and under the school (PlayerGetInElevator, PlayerGetInUndergroundElevator) where
+		// Characters and UndergroundFight do not already place them.
+		if (t == TimeOfDay.RecessTime || t == TimeOfDay.SupportTime)
+			foreach (string s in new[] { "ElevatorDoorLeft", "ElevatorDoorRight" })
+				DayKit.Prop(rooms[Room.Downstairs], s, new Vector3(s.EndsWith("Left") ? -1.09f : -0.85f, 0.2f));
+		if (t == TimeOfDay.SupportTime)
+			foreach (string s in new[] { "ElevatorUndergroundDoorLeft", "ElevatorUndergroundDoorRight" })
+				DayKit.Prop(rooms[Room.Underground], s, new Vector3(s.EndsWith("Left") ? -1.09f : -0.85f, 0.2f));
+		// Penny's goo downstairs at recess and by the dumpster at support: the trigger her fall (Penny.EnableGooObjects) and
+		// the janitor's support (Janitor.CheckStatus) switch on, where a glob is scooped up (GetGlob; @6775 of
+		// XML/Objects/Downstairs, @6777 of XML/Objects/Dumpster).
+		Room gooRoom = t == TimeOfDay.RecessTime ? Room.Downstairs : Room.Dumpster;
+		Transform goo = t == TimeOfDay.RecessTime || t == TimeOfDay.SupportTime ? rooms[gooRoom].transform.Find("Interactables/GooTrigger") : null;
+		if (goo) {
+			ObjectInteractable o = goo.gameObject.AddComponent<ObjectInteractable>();
+			o.triggeredEvent = new ObjectInteractable.MyEvent();
+			o.startIndex = gooRoom == Room.Downstairs ? 6775 : 6777;
+			goo.GetComponent<BoxCollider2D>().enabled = false;
+		}
+		// The bee tree's hive (ShakeTree drops its holder, CallBees sends the bees) and the rock wall's edge (GetOnWall).
+		if (t == TimeOfDay.RecessTime) {
+			Transform holder = Make.Go("BeehiveHolder", rooms[Room.Recess].transform.Find("Interactables")).transform;
+			holder.localPosition = new Vector3(1.574f, 0.75f);
+			SpriteRenderer hive = DayKit.Prop(rooms[Room.Recess], "Beehive", Vector3.zero);
+			hive.transform.SetParent(holder, false);
+			hive.gameObject.AddComponent<Animation>();
+			hive.gameObject.AddComponent<BoxCollider2D>().enabled = false;
+			hive.gameObject.AddComponent<DepthPositioner>();
+			DayKit.Prop(rooms[Room.Recess], "BeesObject", new Vector3(1.574f, 0.8f));
+			DayKit.Prop(rooms[Room.Recess], "BeesRoot", new Vector3(1.574f, 0.8f)).gameObject.AddComponent<Animator>();
+			DayKit.Prop(rooms[Room.Recess], "FallWallLeft", new Vector3(0.62f, -0.015f)).gameObject.AddComponent<EdgeCollider2D>().enabled = false;
+			// Stevie's arm is parked out of sight until Monty's laser throws it from him (Stevie.GetShotByMonty); then it
+			// is picked up (GetStevieArm, @6785 of XML/Objects/Cafeteria).
+			Transform arm = rooms[Room.Cafeteria].transform.Find("Interactables/StevieArm");
+			ObjectInteractable a = arm.gameObject.AddComponent<ObjectInteractable>();
+			a.triggeredEvent = new ObjectInteractable.MyEvent();
+			a.startIndex = 6785;
+			arm.localPosition = new Vector3(0f, 10f);
+		}
 		// The firecracker shows only once it is hidden (LeaveFirecracker; the teacher's morning start shows it again);
 		// in the morning, with the teacher in class, the cubby starts at nodes that light it (@6706, @6701), otherwise at ones
 		// where it waits (@6703).
