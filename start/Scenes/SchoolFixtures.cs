@@ -14,7 +14,7 @@ using UnityEngine;
 /// (GetRedBook) and the bolted door up to the hall (UnlockMainOffice); in the lounge the mug (TakeMug); in the recess yard a
 /// dodgeball before recess (TakeDodgeball); in Nugget's cave the coins in the dirt (GetNuggetCaveMoney); in the morning's smart class
 /// the test computers (TakeAssessment, which sets both to node 7). The boys' stalls at lunch (Characters) start at their
-/// own nodes (UseStall1, UseStall2, with the third look SwapSprites(2) shows once the stall is left); the cubbies
+/// own nodes (@6760 UseStall1, @6765 UseStall2, with the third look SwapSprites(2) shows once the stall is left); the cubbies
 /// (Collectibles) start at @440 and the lounge's hole (BillyLunch) at @65.
 /// </summary>
 public static class SchoolFixtures {
@@ -34,7 +34,7 @@ public static class SchoolFixtures {
 		"RecessTime Underground UndergroundBars 2.6,0.75@6747", "SupportTime Underground UndergroundBars 2.6,0.75@6747",
 		"EndTime SchoolYard WayHome -2.8,-0.3@6795", "School Downstairs ClosetDoorLock 2.7,0.3@6772",
 		"School Upstairs ScienceDoorLock -2.7,0.3@6783", "RecessTime Recess BeeTree 1.574,0.55@6740",
-		"RecessTime Recess RockWall 0.62,-0.45@6742", "LunchTime Cafeteria SpiderWeb 2.7,0.6@6715",
+		"RecessTime Recess RockWall 2.75,-1.05@6742", "LunchTime Cafeteria SpiderWeb 2.7,0.6@6715",
 		"RecessTime DumbClassroom PennyCubby -1.5,0.9@6718", "LunchTime BathroomGirl LilyVent 2.6,-0.9@6735",
 	};
 
