@@ -16,7 +16,7 @@ public class BuggsMissionTests {
 	// printed on his computer and her file given to Buggs for his walkie-talkie, one more action with him and the last
 	// in the underground on Billy's box, which rings the bell; at recess Monty's magnet heard over the walkie, four
 	// actions with Buggs until the bell and the lab fee paid to the teacher, which opens support; at support the magnet
-	// lab in the science room: the teacher's lab work sends Buggs and Carla to her locker upstairs, Penny asks after
+	// lab in the science room, where the paid fee starts the player (Teacher.CheckPaidLab): the teacher's lab work sends Buggs and Carla to her locker upstairs, Penny asks after
 	// him and is kept busy with her magnet, the locker's trigger gives the gear, the gear put in the magnet pulls
 	// Penny's head off, the teacher leaves on his jetpack and Buggs takes her parts; at the end of the day his laser
 	// cutter on the end-day panel, then the panel's continue, which saves the slot.
@@ -53,9 +53,8 @@ public class BuggsMissionTests {
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"click UI/DialogueOptionsPanel/Option2; wait 5"),
-		(TimeOfDay.EndTime, "axis Vertical 1 0.85; axis Horizontal -1 2.5; wait 3; axis Horizontal -1 3.12; axis Vertical 1 0.6; wait 3; " +
-			"axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 3; press Interact; wait 4; press Interact; wait 4; press Interact; wait 1; " +
-			"press Interact; wait 4; press Interact; wait 4; axis Horizontal 1 1.2; axis Vertical -1 1.39; press Interact; wait 3; " +
+		(TimeOfDay.EndTime, "press Interact; wait 4; press Interact; wait 4; press Interact; wait 1; " +
+			"press Interact; wait 4; press Interact; wait 4; axis Horizontal 1 1.075; axis Vertical -1 0.383; press Interact; wait 3; " +
 			"press Interact; wait 2; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; " +
 			"press Interact; wait 5; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Vertical 1 0.3; axis Horizontal -1 1.25; axis Vertical 1 1.6; wait 3; axis Horizontal 1 1.28; axis Vertical -1 0.15; " +

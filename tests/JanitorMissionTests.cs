@@ -54,7 +54,7 @@ public class JanitorMissionTests {
 			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; " +
 			"axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 6; press Interact; " +
 			"wait 8"),
-		(TimeOfDay.EndTime, "axis Vertical 1 0.5; axis Horizontal -1 1.86; axis Vertical 1 0.5; wait 2; axis Horizontal -1 1.86; " +
+		(TimeOfDay.EndTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.5; axis Horizontal -1 1.86; axis Vertical 1 0.5; wait 2; axis Horizontal -1 1.86; " +
 			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; " +
 			"axis Vertical 1 0.6; wait 3; press Interact; wait 5; press Interact; wait 2; axis Horizontal 1 0.81; " +
 			"axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 2; axis Vertical -1 0.25; axis Horizontal 1 1.48; " +

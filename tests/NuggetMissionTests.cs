@@ -45,7 +45,7 @@ public class NuggetMissionTests {
 			"axis Horizontal 1 0.75; axis Vertical 1 0.9; " +
 			string.Format(Action, 1, 3) + string.Format(Action, 1, 8)),
 		(TimeOfDay.SupportTime, "press Interact; wait 8"),
-		(TimeOfDay.SupportTime, "axis Vertical -1 0.75; axis Horizontal -1 0.94; axis Vertical -1 0.3; press Interact; wait 3; " +
+		(TimeOfDay.SupportTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical -1 0.75; axis Horizontal -1 0.94; axis Vertical -1 0.3; press Interact; wait 3; " +
 			"click Option3; wait 3; press Interact; wait 5; click Option1; wait 3; press Interact; wait 4; press Interact; wait 4; " +
 			"press Interact; wait 3; click Option2; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 2; press Interact; wait 4; click Option1; wait 4; click Option1; wait 4; " +

@@ -49,7 +49,7 @@ public class ScienceTeacherMissionTests {
 			"press Interact; wait 3; down; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
 			"axis Horizontal -1 0.25; axis Vertical 1 0.9; wait 3; axis Horizontal -1 0.63; axis Vertical -1 1.45; " +
 			"press Interact; wait 3; press Interact; wait 5; press Interact; wait 8"),
-		(TimeOfDay.SupportTime, "axis Vertical 1 0.85; axis Horizontal -1 2.2; wait 3; axis Horizontal -1 3.15; axis Vertical 1 0.6; wait 3; " +
+		(TimeOfDay.SupportTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.85; axis Horizontal -1 2.2; wait 3; axis Horizontal -1 3.15; axis Vertical 1 0.6; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 10; press Interact; wait 3; press Interact; wait 5"),
 		(TimeOfDay.SupportTime, "axis Vertical -1 0.5; axis Horizontal 1 1.41; press Interact; wait 3; press Interact; wait 4; press Interact; " +

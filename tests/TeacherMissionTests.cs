@@ -38,7 +38,7 @@ public class TeacherMissionTests {
 			"axis Horizontal -1 1.6; press Interact; wait 4; press Interact; wait 3"),
 		(TimeOfDay.SupportTime, "axis Horizontal 1 0.69; axis Vertical -1 0.52; axis Horizontal -1 0.4; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; ", 15)) + "press Interact; wait 6; press Interact; wait 8"),
-		(TimeOfDay.SupportTime, "axis Vertical 1 0.9; axis Horizontal -1 1.875; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
+		(TimeOfDay.SupportTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.9; axis Horizontal -1 1.875; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 6; wait 3; press Interact; wait 2; axis Horizontal 1 0.94; axis Vertical -1 1.45"),
 		(TimeOfDay.EndTime, "axis Vertical 1 0.23; axis Horizontal -1 0.8; axis Vertical -1 0.26; axis Horizontal -1 0.3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 0.26; axis Horizontal 1 1.05; axis Vertical -1 0.26; axis Horizontal 1 0.3; " +

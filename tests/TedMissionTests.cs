@@ -53,7 +53,7 @@ public class TedMissionTests {
 			"axis Vertical -1 0.7; press Interact; wait 3; press Interact; wait 3"),
 		(TimeOfDay.SupportTime, "press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
 			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 8"),
-		(TimeOfDay.SupportTime, "axis Vertical 1 0.9; axis Horizontal -1 1.875; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
+		(TimeOfDay.SupportTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.9; axis Horizontal -1 1.875; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 6; wait 3; press Interact; wait 2; " +
 			"axis Horizontal 1 0.94; axis Vertical -1 1.45; press Interact; wait 3; press Interact; wait 6; " +
 			"press Interact; wait 10; press Interact; wait 3"),

@@ -7,7 +7,9 @@ using UnityEngine;
 /// The morning's smart class and Carla's way out of it. The morning scene's start event seats a player who joined
 /// the smart class in the science classroom (ScienceTeacher.CheckStartInSmartClass); the engine starts a loaded
 /// scene's objects once the loader has set the scene up, here Start runs while the period is still loading, so the
-/// call waits for the load to end. The two triggers Carla's walk out turns on: the hall monitor's upstairs and
+/// call waits a frame and for the load to end. The support period's start event does the same with the gym teacher's
+/// Teacher.CheckPaidLab: a player who paid the lab fee starts in the science room, others hear the gym teacher first
+/// and change into gym clothes. The two triggers Carla's walk out turns on: the hall monitor's upstairs and
 /// Stevie's downstairs, whose touch starts her talk with Stevie (Carla.StartStevieConversation).
 /// </summary>
 public static class SmartClass {
@@ -18,9 +20,13 @@ public static class SmartClass {
 			// there from the cast's place, to a spot of her own, so the row the cast lines up in that room stays as it was.
 			DayKit.Move(rooms[Room.DumbClassroom].GetComponentInChildren<Cindy>(true), rooms[Room.ScienceClassroom], new Vector3(1.2f, -1.2f));
 		}
+		if (t == TimeOfDay.SupportTime) {
+			Teacher gym = rooms[Room.Gym].GetComponentInChildren<Teacher>();
+			rooms[Room.Gym].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => gym.StartCoroutine(AfterLoad(gym.CheckPaidLab)));
+		}
 		if (t != TimeOfDay.MorningTime) return;
 		ScienceTeacher teacher = rooms[Room.ScienceClassroom].GetComponentInChildren<ScienceTeacher>();
-		rooms[Room.ScienceClassroom].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => teacher.StartCoroutine(AfterLoad(teacher)));
+		rooms[Room.ScienceClassroom].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => teacher.StartCoroutine(AfterLoad(teacher.CheckStartInSmartClass)));
 		ObjectInteractable monitor = DayKit.Obj(rooms[Room.Upstairs], "CarlaHallMonitorTrigger", new Vector3(-1.6f, 0.3f), new Vector2(0.3f, 0.2f), sprite: false);
 		ObjectInteractable stevie = DayKit.Obj(rooms[Room.Downstairs], "StevieCarlaTrigger", new Vector3(-1.6f, 0.3f), new Vector2(0.3f, 0.2f), sprite: false);
 		monitor.dontLoadXML = stevie.dontLoadXML = stevie.activateOnTouch = true;
@@ -28,9 +34,10 @@ public static class SmartClass {
 		monitor.GetComponent<BoxCollider2D>().enabled = stevie.GetComponent<BoxCollider2D>().enabled = false;
 	}
 
-	static IEnumerator AfterLoad(ScienceTeacher teacher) {
+	static IEnumerator AfterLoad(System.Action start) {
+		yield return null;
 		while (EnvironmentController.Instance.changing)
 			yield return null;
-		teacher.CheckStartInSmartClass();
+		start();
 	}
 }
