@@ -46,7 +46,7 @@ public class CarlaMissionTests {
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 6; press Interact; wait 4; press Interact; " +
 			"wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4"),
-		(TimeOfDay.EndTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.85; axis Horizontal -1 2.2; wait 3; axis Horizontal -1 3.15; axis Vertical 1 0.6; wait 6; " +
+		(TimeOfDay.EndTime, "wait 4; click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.85; axis Horizontal -1 2.2; wait 3; axis Horizontal -1 3.15; axis Vertical 1 0.6; wait 6; " +
 			"press Interact; wait 6; press Interact; wait 2; axis Horizontal 1 0.7; axis Vertical -1 0.9; press Interact; " +
 			"wait 3; press Interact; wait 8; press Interact; wait 6; press Interact; wait 3; wait 3; press Interact; wait 3; " +
 			"axis Vertical 1 0.4; axis Horizontal 1 1.08; press Interact; wait 3; press Interact; wait 3; " +
