@@ -7,7 +7,9 @@ using UnityEngine;
 /// The morning's smart class and Carla's way out of it. The morning scene's start event seats a player who joined
 /// the smart class in the science classroom (ScienceTeacher.CheckStartInSmartClass); the engine starts a loaded
 /// scene's objects once the loader has set the scene up, here Start runs while the period is still loading, so the
-/// call waits for the load to end. The science room's door out runs the teacher's check (CheckLeaveSmartClassroom).
+/// call waits a frame and for the load to end. The support period's start event does the same with the gym teacher's
+/// Teacher.CheckPaidLab: a player who paid the lab fee starts in the science room, others hear the gym teacher first
+/// and change into gym clothes. The science room's door out runs the teacher's check (CheckLeaveSmartClassroom).
 /// The two triggers Carla's walk out turns on: the hall monitor's upstairs, whose touch has him stop them
 /// (HallMonitor.DisableCarlaMonitorTrigger) and Stevie's downstairs, whose touch starts her talk with Stevie
 /// (Carla.StartStevieConversation).
@@ -20,9 +22,13 @@ public static class SmartClass {
 			// there from the cast's place, to a spot of her own, so the row the cast lines up in that room stays as it was.
 			DayKit.Move(rooms[Room.DumbClassroom].GetComponentInChildren<Cindy>(true), rooms[Room.ScienceClassroom], new Vector3(1.2f, -1.2f));
 		}
+		if (t == TimeOfDay.SupportTime) {
+			Teacher gym = rooms[Room.Gym].GetComponentInChildren<Teacher>();
+			rooms[Room.Gym].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => gym.StartCoroutine(AfterLoad(gym.CheckPaidLab)));
+		}
 		if (t != TimeOfDay.MorningTime) return;
 		ScienceTeacher teacher = rooms[Room.ScienceClassroom].GetComponentInChildren<ScienceTeacher>();
-		rooms[Room.ScienceClassroom].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => teacher.StartCoroutine(AfterLoad(teacher)));
+		rooms[Room.ScienceClassroom].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => teacher.StartCoroutine(AfterLoad(teacher.CheckStartInSmartClass)));
 		// The science room's door out asks the teacher first (CheckLeaveSmartClassroom): in the smart class he has his
 		// say before he lets the player go (ChangeToUpstairs); on other mornings it leads upstairs as a door does.
 		ObjectInteractable door = rooms[Room.ScienceClassroom].transform.Find("Interactables/DoorToUpstairs").GetComponent<ObjectInteractable>();
@@ -38,9 +44,10 @@ public static class SmartClass {
 		monitor.GetComponent<BoxCollider2D>().enabled = stevie.GetComponent<BoxCollider2D>().enabled = false;
 	}
 
-	static IEnumerator AfterLoad(ScienceTeacher teacher) {
+	static IEnumerator AfterLoad(System.Action start) {
+		yield return null;
 		while (EnvironmentController.Instance.changing)
 			yield return null;
-		teacher.CheckStartInSmartClass();
+		start();
 	}
 }
