@@ -44,7 +44,7 @@ public static class SmartClass {
 		monitor.GetComponent<BoxCollider2D>().enabled = stevie.GetComponent<BoxCollider2D>().enabled = false;
 	}
 
-	static IEnumerator AfterLoad(System.Action start) {
+	internal static IEnumerator AfterLoad(System.Action start) {
 		yield return null;
 		while (EnvironmentController.Instance.changing)
 			yield return null;

@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using KG2;
 using UnityEngine;
@@ -15,12 +14,6 @@ public static class StudyHall {
 		if (t != TimeOfDay.RecessTime) return;
 		DayKit.Prop(rooms[Room.DumbClassroom], "tableBig", new Vector3(0.6f, -0.9f));
 		ScienceTeacher teacher = rooms[Room.DumbClassroom].GetComponentInChildren<ScienceTeacher>();
-		rooms[Room.DumbClassroom].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => teacher.StartCoroutine(AfterLoad(teacher)));
-	}
-
-	static IEnumerator AfterLoad(ScienceTeacher teacher) {
-		while (EnvironmentController.Instance.changing)
-			yield return null;
-		teacher.CheckStudyHall();
+		rooms[Room.DumbClassroom].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => teacher.StartCoroutine(SmartClass.AfterLoad(teacher.CheckStudyHall)));
 	}
 }
