@@ -121,6 +121,7 @@ public static class Characters {
 		"RecessTime Office CostumeBox:o@5370",
 		"LunchTime ScienceClassroom JeromeBomb",
 		"MorningTime DumbClassroom SprayBottleDumbClassroom SprayParticles:p PlayerHeadBloodStream:p PlayerHeadBloodSplatter:p",
+		"RecessTime DumbClassroom SprayBottleDumbClassroom SprayParticles:p",
 		"SupportTime ScienceClassroom ScienceFork",
 		"SchoolYardTime SchoolYard BlueSwingSprite:+Animation RedSwingSprite:+Animation YellowSwingSprite:+Animation SwingMonstermonCard:opx@5790",
 		"SchoolYardTime SideYard PennyLaser GrateParticles:p",
