@@ -10,6 +10,8 @@ using UnityEngine.SceneManagement;
 public static class StartApp {
 	/// <summary>Which game the splash screen leads to (start option --kg1).</summary>
 	public static bool Kg1;
+	/// <summary>The demo build (start option --demo): MasterScene's EnvironmentController lists the DEMO flag.</summary>
+	public static bool Demo;
 
 	public static void Begin(string scene) {
 		Host.Reset();

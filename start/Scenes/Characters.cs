@@ -122,6 +122,8 @@ public static class Characters {
 		"LunchTime ScienceClassroom JeromeBomb",
 		"MorningTime DumbClassroom SprayBottleDumbClassroom SprayParticles:p PlayerHeadBloodStream:p PlayerHeadBloodSplatter:p",
 		"RecessTime DumbClassroom SprayBottleDumbClassroom SprayParticles:p",
+		"LunchTime BathroomGirl PlayerHeadBloodStream:p PlayerHeadBloodSplatter:p",
+		"SupportTime Dumpster PlayerHeadBloodStream:p PlayerHeadBloodSplatter:p",
 		"SupportTime ScienceClassroom ScienceFork",
 		"SchoolYardTime SchoolYard BlueSwingSprite:+Animation RedSwingSprite:+Animation YellowSwingSprite:+Animation SwingMonstermonCard:opx@5790",
 		"SchoolYardTime SideYard PennyLaser GrateParticles:p",

@@ -109,7 +109,8 @@ public static class MasterScene {
 		Make.Add<InputManager>("InputManager");
 
 		EnvironmentController env = Make.Add<EnvironmentController>("EnvironmentController");
-		env.Flags = new string[0];
+		// The inspector's flag list, which Awake adds: a demo build lists DEMO there.
+		env.Flags = StartApp.Demo ? new[] { "DEMO" } : new string[0];
 		env.Items = System.Enum.GetNames(typeof(Item)).Select(n => Art("Items/", n)).ToArray();
 		env.inventory = new List<Item>();
 		env.currentActions = 5;
