@@ -11,8 +11,8 @@ public class NuggetMissionTests {
 
 	// Nugget's mission typed as a player would into `start -- TitleScreenKG2`, on slot 1 saved with the tool belt and
 	// the pin (SaveData.NuggetUnlocked), one step per entry, each ending in the period named: the slot played, the
-	// mission map's Nugget chosen, the tool belt brought from the chest; Bob opens the grate with it, Nugget is met in
-	// the side yard and the yard's last actions are spent with Felix until the bell; in class Nugget agrees to lunch;
+	// mission map's Nugget chosen, the tool belt brought from the chest; Bob opens the grate with it, Nugget is met by
+	// the grate in the school yard and the yard's last actions are spent with Felix until the bell; in class Nugget agrees to lunch;
 	// at lunch he takes his burger and eats with the player, who then takes the shovel and the nugget box by the wall; at
 	// recess he digs a hole with the shovel, the nuggets go in, the player jumps after them into his cave, takes the leg
 	// lying there and eats with him until the bell. In the gym the teacher is asked for dodgeball: the leg blocks the
@@ -28,9 +28,8 @@ public class NuggetMissionTests {
 		(TimeOfDay.SchoolYardTime, "axis Vertical -1 0.3; axis Horizontal -1 0.66; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
 		(TimeOfDay.SchoolYardTime, "axis Vertical -1 0.66; axis Horizontal 1 2; press Interact; wait 3; click Option2; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 6; press Interact; wait 3; " +
-			"axis Vertical 1 1.37; axis Horizontal -1 2.77; axis Vertical 1 0.3; press Interact; wait 3; " +
-			"axis Vertical -1 0.6; axis Horizontal 1 3.5; " + string.Format(Action, 1, 2) + string.Format(Action, 2, 2) +
-			"axis Horizontal -1 3.2; axis Vertical 1 0.9; wait 3; axis Vertical -1 0.5; axis Horizontal 1 2; " +
+			"axis Vertical 1 0.5; axis Horizontal -1 0.1; " + string.Format(Action, 1, 2) + string.Format(Action, 2, 2) +
+			"axis Horizontal -1 0.5; axis Vertical 1 0.15; axis Horizontal -1 0.5; " +
 			string.Format(Action, 5, 4) + string.Format(Action, 5, 8)),
 		(TimeOfDay.MorningTime, "press Interact; wait 8; press Interact; wait 2; axis Vertical -1 0.52; axis Horizontal 1 0.5; " +
 			string.Format(Action, 1, 4) + string.Concat(Enumerable.Repeat(string.Format(Action, 2, 4), 3)) + string.Format(Action, 2, 8)),

@@ -68,7 +68,6 @@ public static class Characters {
 	static readonly string[] Props = {
 		"SchoolYardTime SchoolYard Poster:+Poster Arrow:+InteractableArrowBehavior",
 		"MorningTime DumbClassroom BillyDumbClassTrigger TeacherKickOutTrigger FirecrackerCubby:o ToyChest:o@5202 FidgetSpinner NuggetBloodPathDumbClass Doll SpatCollider OzzyCubby:o@40 InhalerInCubby RemoteDumbClass",
-		"SchoolYardTime SchoolYard SideYardTrigger",
 		"MorningTime Downstairs NuggetBloodSideToDumb StevieTrigger StevieHeadBloodStream:p StevieBloodSplatter:p ElevatorDoorRight ElevatorDoorLeft",
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
 		"MorningTime BathroomGirl BobLadderTrigger:ox AirVentHigh:o Ladder LadderPole1:sx LadderPole2:sx LadderWallBlocker:s",

@@ -24,9 +24,10 @@ public static class Periods {
 		Room.Gym, Room.Recess, Room.Dumpster, Room.Underground, Room.NuggetCave, Room.Closet, Room.Woods };
 	static readonly Room[] Lair = { Room.Lair, Room.Sanctum, Room.Pedestal };
 
-	// Doors: room, its door slot on the top wall, the room it leads to, that room's slot.
+	// Doors: room, its door slot on the top wall, the room it leads to, that room's slot (the school yard's way to the side
+	// yard is SideYardPassage's).
 	static readonly (Room a, int sa, Room b, int sb)[] Halls = {
-		(Room.SchoolYard, 0, Room.Downstairs, 0), (Room.SchoolYard, 1, Room.SideYard, 0), (Room.Downstairs, 1, Room.Upstairs, 0),
+		(Room.SchoolYard, 0, Room.Downstairs, 0), (Room.Downstairs, 1, Room.Upstairs, 0),
 		(Room.Downstairs, 2, Room.DumbClassroom, 0), (Room.Downstairs, 3, Room.Cafeteria, 0), (Room.Downstairs, 4, Room.BathroomBoy, 0),
 		(Room.Downstairs, 5, Room.Office, 0), (Room.Downstairs, 6, Room.Gym, 0), (Room.Downstairs, 7, Room.JanitorCloset, 0),
 		(Room.Upstairs, 1, Room.ScienceClassroom, 0), (Room.Upstairs, 2, Room.BathroomGirl, 0), (Room.Upstairs, 3, Room.Lounge, 0),
