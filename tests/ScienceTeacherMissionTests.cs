@@ -8,7 +8,8 @@ public class ScienceTeacherMissionTests {
 
 	// The mission typed as a player would from a first start (start -- MasterScene), one step per entry, each
 	// ending in the period named: the bedroom's tutorial and door; in the school yard Felix's five bucks, Cindy
-	// asked for a flower, the blue and red flowers picked in the side yard and the last action spent with Felix
+	// asked for a flower, the blue and red flowers picked in the side yard (out through downstairs' side door, Bob
+	// guarding the yard's way, and back by the yard's way) and the last action spent with Felix
 	// until the principal's bell; in class Cindy's purple flower, the teacher met in the science room (the
 	// mission and the flower book, then thrown out) and four actions with Felix until Stevie's bell; at lunch
 	// the yellow flower taken from the lounge's vase (thrown out again), three actions with Cindy while the
@@ -20,12 +21,13 @@ public class ScienceTeacherMissionTests {
 			"press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
 		(TimeOfDay.SchoolYardTime, "axis Horizontal 1 0.55; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 2; axis Horizontal -1 1.15; axis Vertical -1 0.9; press Interact; wait 3; " +
-			"press Interact; wait 3; press Interact; wait 2; axis Horizontal -1 0.65; axis Vertical 1 1.9; wait 3"),
-		(TimeOfDay.SchoolYardTime, "axis Horizontal 1 0.24; axis Vertical -1 0.5; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 3; press Interact; wait 2; axis Vertical 1 0.5; axis Horizontal -1 1.27; axis Vertical 1 1.9; wait 3; " +
+			"axis Vertical -1 1.29; axis Horizontal 1 4; press Interact; wait 3; click Option1; wait 3"),
+		(TimeOfDay.SchoolYardTime, "axis Horizontal -1 2.58; axis Vertical -1 0.5; press Interact; wait 3; press Interact; wait 4; " +
 			"axis Horizontal 1 0.2; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
-			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; axis Horizontal -1 0.4; " +
-			"axis Vertical 1 1; wait 3"),
-		(TimeOfDay.MorningTime, "axis Horizontal 1 1.9; axis Vertical -1 0.5; press Interact; wait 3; down; down; down; press Interact; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; axis Vertical -1 0.7; " +
+			"axis Horizontal -1 1; wait 3"),
+		(TimeOfDay.MorningTime, "axis Vertical 1 0.7; axis Horizontal -1 1.33; axis Vertical -1 0.5; press Interact; wait 3; down; down; down; press Interact; " +
 			"wait 3; press Interact; wait 5; press Interact; wait 8"),
 		(TimeOfDay.MorningTime, "press Interact; wait 2; axis Horizontal -1 0.63; axis Vertical -1 0.94; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 2; axis Horizontal -1 1.26; axis Vertical 1 1.9; wait 3; " +
