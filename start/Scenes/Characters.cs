@@ -126,6 +126,7 @@ public static class Characters {
 		"SchoolYardTime SideYard PennyLaser GrateParticles:p",
 		"RecessTime Recess Gate:o@6150",
 		"SupportTime ScienceClassroom Doll",
+		"SupportTime Gym Basketball:cxr+DepthPositioner BasketballTarget:sx BasketballFloor:sx BasketballFloorMiddle:sx",
 	};
 
 	/// <summary>Adds the period's characters and objects to the rooms day's period builder made.</summary>
