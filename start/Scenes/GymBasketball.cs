@@ -26,7 +26,7 @@ public static class GymBasketball {
 		// Thrown from where they pull, it comes down past the teacher's head at the bleachers (1.2, -0.065).
 		ball.GetComponent<Rigidbody2D>().gravityScale = 0.75f;
 		foreach (var (name, x, y, w, h) in new[] { ("BasketballTarget", 1.2f, 0.15f, 0.06f, 0.3f),
-				("BasketballFloor", 1f, -0.35f, 1f, 0.04f), ("BasketballFloorMiddle", -2f, -0.62f, 1.4f, 0.04f) }) {
+				("BasketballFloor", 1.1f, -0.35f, 0.6f, 0.04f), ("BasketballFloorMiddle", -1.9f, -0.62f, 1f, 0.04f) }) {
 			Transform p = props.Find(name);
 			p.localPosition = new Vector3(x, y);
 			p.GetComponent<BoxCollider2D>().size = new Vector2(w, h);
