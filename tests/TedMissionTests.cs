@@ -56,8 +56,8 @@ public class TedMissionTests {
 		(TimeOfDay.SupportTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.9; axis Horizontal -1 1.875; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 6; wait 3; press Interact; wait 2; " +
 			"axis Horizontal 1 0.94; axis Vertical -1 1.45; press Interact; wait 3; press Interact; wait 6; " +
-			"press Interact; wait 10; press Interact; wait 3"),
-		(TimeOfDay.EndTime, "axis Vertical 1 0.3; axis Horizontal -1 0.06; axis Vertical -1 0.25; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 10; press Interact; wait 3; press Interact; wait 3"),
+		(TimeOfDay.EndTime, "axis Horizontal -1 0.117; axis Vertical 1 0.4; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 6; press Interact; wait 8; wait 12"),
 		(TimeOfDay.EndTime, "press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 8"),
