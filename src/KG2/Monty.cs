@@ -326,7 +326,7 @@ namespace KG2
 				// The threat plays on cafeteria entry. The recess action is the way back, and it
 				// undoes this start action.
 				EnvironmentController.Instance.GetRoomEventManager(Room.Cafeteria).AddStartAction(new UnityAction(MontyThreaten),true);
-				EnvironmentController.Instance.GetRoomEventManager(Room.Recess).AddNextRoomAction(face,new UnityAction(ReturnFromCafeteria));
+				EnvironmentController.Instance.GetRoomEventManager(Room.Recess).AddNextRoomAction(face,new UnityAction(ReturnFromCafeteria),new UnityAction(ReturnFromCafeteriaInactive));
 			});
 		}
 
