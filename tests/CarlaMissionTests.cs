@@ -13,7 +13,7 @@ public class CarlaMissionTests {
 	// smart class and five actions are spent with her until the principal's bell; the morning in the science classroom:
 	// the teacher's greeting, Carla's plan, an action that starts the test, her side yard key, an action after which she
 	// asks to be walked out, the teacher letting them out, the hall monitor upstairs, the stairs down where she talks
-	// and Stevie's trigger where she runs back up (study hall at recess), back up to her and the last actions until the bell; at lunch Jerome hands over his bomb, then five
+	// and Stevie's trigger where she runs back up (study hall at recess), back up to her and the last actions until the bell; at lunch Jerome hands over his bomb, robotics is signed up on the sheet (so the press is in the lab at support), then five
 	// actions on the box in the underground until the bell; at recess the science teacher finds the player not on his
 	// study hall list (just passing through), she follows the player out of study hall to the
 	// janitor's closet, takes his toilet paper downstairs, meets the player upstairs after an action with the hall
@@ -37,6 +37,7 @@ public class CarlaMissionTests {
 			"axis Vertical 1 0.9; wait 3; axis Vertical -1 0.2; axis Horizontal 1 0.62; axis Vertical 1 0.9; wait 3; wait 3; press Interact; wait 5; " +
 			"axis Horizontal 1 0.67; axis Vertical -1 1.42; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 5; ", 2)) + "press Interact; wait 8"),
 		(TimeOfDay.RecessTime, "press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Horizontal -1 0.38; press Interact; wait 3; click UI/DialogueOptionsPanel/Option3; wait 3; axis Horizontal 1 0.4; " +
 			"axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; axis Horizontal 1 2.5; axis Vertical 1 0.5; wait 3; " +
 			"axis Vertical -1 0.2; axis Horizontal 1 0.62; axis Vertical 1 0.9; wait 3; axis Horizontal 1 0.13; axis Vertical -1 0.5; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 5)) + "press Interact; wait 8"),
@@ -53,9 +54,9 @@ public class CarlaMissionTests {
 			"wait 3; press Interact; wait 8; press Interact; wait 6; press Interact; wait 3; wait 3; press Interact; wait 3; " +
 			"axis Vertical 1 0.4; axis Horizontal 1 1.08; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Horizontal -1 1.08; axis Vertical -1 0.4; press Interact; wait 3; press Interact; wait 3; press Interact; " +
-			"wait 3; axis Vertical 1 0.4; axis Horizontal -1 0.27; press Interact; wait 3; press Interact; wait 3; " +
+			"wait 3; axis Vertical -1 0.094; axis Horizontal -1 0.22; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 5; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; " +
-			"wait 3; axis Horizontal 1 0.27; axis Vertical -1 0.4; press Interact; wait 3; press Interact; wait 4; " +
+			"wait 3; axis Horizontal 1 0.24; axis Vertical 1 0.03; press Interact; wait 3; press Interact; wait 4; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; " +
 			"wait 3; press Interact; wait 4; press Interact; wait 8"),
 		(TimeOfDay.EndTime, "wait 10; press Interact; wait 3; press Interact; wait 3; press Interact; wait 8"),

@@ -6,8 +6,8 @@ using UnityEngine;
 /// Nugget's dodgeball at support (Teacher.StartDodgeball and Nugget's gym steps). Once his nuggets are down his cave
 /// (Flag.NuggetDroppedNuggets) the gym holds the court the code finds by name: the squares of both sides under
 /// "DodgeballSquares", the three balls (kinematic until thrown, then falling onto the floor of their row), the floors
-/// a rolling ball keeps to, the hit zones the balls touch, and the leg the player blocks with. Carla and Buggs move
-/// there from the science classroom, to spots of their own, so the rows the cast lines up stay as they were. The leg
+/// a rolling ball keeps to, the hit zones the balls touch, and the leg the player blocks with. Carla and Buggs stand
+/// in the gym at support, where the cast places them. The leg
 /// itself the player takes in Nugget's cave at recess (ObjectInteractable.TakeLeg, node 10 of Objects/NuggetCave).
 /// </summary>
 public static class DodgeballCourt {
@@ -22,8 +22,6 @@ public static class DodgeballCourt {
 		EnvironmentController env = EnvironmentController.Instance;
 		if (t != TimeOfDay.SupportTime || env == null || !env.ContainsFlag(Flag.NuggetDroppedNuggets)) return;
 		Transform gym = rooms[Room.Gym].transform.Find("Interactables");
-		foreach (var (type, x) in new[] { (typeof(Carla), 0.4f), (typeof(Buggs), 0.8f) })
-			DayKit.Move(rooms[Room.ScienceClassroom].gameObject.GetComponentInChildren(type, true), rooms[Room.Gym], new Vector3(x, -1.2f));
 		Transform squares = Make.Go("DodgeballSquares", gym).transform;
 		foreach (var (name, x, y) in new[] { ("DodgeballSquareTopBack", Back, Top), ("DodgeballSquareTopFront", Front, Top - 0.09f),
 				("DodgeballSquareMidBack", Back, Mid), ("DodgeballSquareMidFront", Front, Mid), ("DodgeballSquareLowBack", Back, Low),

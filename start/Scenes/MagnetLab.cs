@@ -5,13 +5,17 @@ using UnityEngine;
 /// <summary>
 /// Buggs's magnet lab at support: the upstairs trigger by Carla's locker that Buggs's walk there turns on, whose touch
 /// runs Buggs.CarlaBuggsTrigger, and the body and arms of the science teacher's rig that PutOnJetPack swaps and hides.
-/// Penny moves there from the cast's place to a spot of her own, so the row the cast lines up in the lab stays as it was.
+/// The lab's props stand as the lab holds them before a lab is picked; ScienceTeacher.CheckStatus brings the chosen one in.
 /// </summary>
 public static class MagnetLab {
 	[PeriodPart]
 	static void Wire(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		if (t != TimeOfDay.SupportTime) return;
-		DayKit.Move(rooms[Room.DumbClassroom].GetComponentInChildren<Penny>(true), rooms[Room.ScienceClassroom], new Vector3(0.4f, -1.2f));
+		// The lab's props before the science teacher's CheckStatus picks a lab: the potted plant stays where the props line
+		// puts it, the magnet base, chemistry set and press are parked out of view at y = 100 until the chosen one is brought in.
+		Transform lab = rooms[Room.ScienceClassroom].transform.Find("Interactables");
+		foreach (string n in new[] { "MagnetBase", "ChemistrySet", "HydraulicPress" })
+			lab.Find(n).localPosition = new Vector3(0f, 100f);
 		ObjectInteractable locker = DayKit.Obj(rooms[Room.Upstairs], "CarlaBuggsTrigger", new Vector3(0.07f, 0.35f), new Vector2(0.5f, 0.3f), sprite: false);
 		locker.dontLoadXML = locker.activateOnTouch = true;
 		locker.triggeredEvent.AddListener(() => Object.FindObjectOfType<Buggs>().CarlaBuggsTrigger());

@@ -18,11 +18,6 @@ public static class SmartClass {
 	[PeriodPart]
 	static void Wire(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		if (t == TimeOfDay.SupportTime) {
-			// Carla's bomb scene (Carla.CindyWalkToOutletBomb) needs Cindy in the science classroom at support: she moves
-			// there from the cast's place, to a spot of her own, so the row the cast lines up in that room stays as it was.
-			DayKit.Move(rooms[Room.DumbClassroom].GetComponentInChildren<Cindy>(true), rooms[Room.ScienceClassroom], new Vector3(1.2f, -1.2f));
-		}
-		if (t == TimeOfDay.SupportTime) {
 			Teacher gym = rooms[Room.Gym].GetComponentInChildren<Teacher>();
 			rooms[Room.Gym].GetComponentInParent<WorldEventManager>().startWorldEvent.AddListener(() => gym.StartCoroutine(AfterLoad(gym.CheckPaidLab)));
 		}
