@@ -6,16 +6,13 @@ using UnityEngine;
 /// The basketball in the gym at support (a PeriodPart, run after Characters.Place builds the props and DodgeballCourt
 /// its court): the ball Carla and Jerome pull at by the bleachers (Teacher.WalkToBleachers), the wall by the teacher's
 /// head it is thrown at (Carla.ThrowBallAtTeacher, node 0 of XML/Carla/CarlaGym), and the floors it lands on there and
-/// under the hoop side where Carla's and Jerome's throws come down (GoGetBall). Carla, whom the science classroom holds
-/// only after her study hall (Carla.CheckStatus), stands in the gym at a spot of her own.
+/// under the hoop side where Carla's and Jerome's throws come down (GoGetBall).
 /// </summary>
 public static class GymBasketball {
 	[PeriodPart]
 	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		if (t != TimeOfDay.SupportTime) return;
 		RoomEventManager gym = rooms[Room.Gym];
-		if (!gym.GetComponentInChildren<Carla>(true))
-			DayKit.Move(Object.FindObjectOfType<Carla>(), gym, new Vector3(0.4f, -1.2f));
 		Transform props = gym.transform.Find("Interactables");
 		Transform ball = props.Find("Basketball");
 		ball.localPosition = new Vector3(-1.4f, -0.45f);
