@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using KG2;
 using UnityEngine;
 
@@ -44,11 +43,6 @@ public static class Collectibles {
 			o.triggeredEvent = new ObjectInteractable.MyEvent();
 			o.startIndex = 445;
 		}
-		foreach (string[] w in Cards.Select(l => l.Split(' ')).Where(w => w[0] == t.ToString() || w[0] == "School" && rooms.ContainsKey(Room.Upstairs))) {
-			string[] at = w[3].Split('@'), xy = at[0].Split(',');
-			DayKit.Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(F(xy[0]), F(xy[1])), int.Parse(at[1]));
-		}
+		DayKit.Objs(t, rooms, Cards);
 	}
-
-	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 }

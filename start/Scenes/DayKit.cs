@@ -96,6 +96,23 @@ public static class DayKit {
 		return Obj(r, name, p, new Vector2(0.2f, 0.2f), startIndex);
 	}
 
+	/// <summary>The objects of "Period Room Name x,y@node" lines (School: each of the school's periods) that stand in t,
+	/// built with Obj, each with the text after a trailing '=' (null without).</summary>
+	public static List<(ObjectInteractable o, string check)> Objs(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms, string[] lines) {
+		var objs = new List<(ObjectInteractable, string)>();
+		bool school = t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime;
+		foreach (string line in lines) {
+			string[] w = line.Split(' ');
+			if (w[0] != t.ToString() && !(w[0] == "School" && school)) continue;
+			string[] at = w[3].Split('@', '='), xy = at[0].Split(',');
+			ObjectInteractable o = Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(Float(xy[0]), Float(xy[1])), int.Parse(at[1]));
+			objs.Add((o, at.Length > 2 ? at[2] : null));
+		}
+		return objs;
+	}
+
+	static float Float(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
+
 	/// <summary>A cast character moved into another room's NPCs at a spot of its own, so the row the cast lines up in
 	/// each room stays as it was.</summary>
 	public static void Move(Component npc, RoomEventManager to, Vector3 p) {

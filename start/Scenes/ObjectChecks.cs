@@ -1,12 +1,11 @@
 using System.Collections.Generic;
-using System.Linq;
 using KG2;
 using UnityEngine;
 
 /// <summary>
 /// Issue 42: the school's doors, vents and fixtures whose ObjectInteractable checks run from their nodes in
-/// XML/Objects/&lt;Room&gt; (a PeriodPart, run after Characters.Place), each at the right edge of its room, clear of the
-/// rooms' door and entry rows: period (School: each of the school's), room, name, height, start node (@n) and the check it runs
+/// XML/Objects/&lt;Room&gt; (a PeriodPart, run after Characters.Place), each at the right edge of its room (x 2.85), clear of the
+/// rooms' door and entry rows: period (School: each of the school's), room, name, position, start node (@n) and the check it runs
 /// when used (=Method).
 /// Downstairs, the side door (ChangeToSideyard), the boys' room door (CheckEnterBoysRoomWithCarla at recess, when Carla
 /// follows from study hall; CheckEnterBoysRoomWithJerome the rest of the day), the cafeteria door
@@ -24,20 +23,20 @@ using UnityEngine;
 /// </summary>
 public static class ObjectChecks {
 	static readonly string[] Checks = {
-		"School Downstairs SideDoor -1.0@6600", "School Downstairs CafeteriaDoor -0.7@6606", "School Downstairs OfficeDoor -0.4@6608=CheckOfficeDoor",
-		"School Downstairs ClosetDoor -0.1@6612=CheckJanitorCloset", "RecessTime Downstairs BoysRoomDoor -1.3@6602",
-		"SchoolYardTime Downstairs BoysRoomDoor -1.3@6604", "MorningTime Downstairs BoysRoomDoor -1.3@6604",
-		"LunchTime Downstairs BoysRoomDoor -1.3@6604", "SupportTime Downstairs BoysRoomDoor -1.3@6604",
-		"School Upstairs LoungeDoor -1.0@6614", "School Upstairs ScienceDoor -0.7@6616", "School Upstairs MainOfficeDoor -0.4@6618=CheckUnlockedOffice",
-		"School Office BackDoor -1.0@6620=CheckDumpsterDoorStatus", "School Office OfficeExit -0.7@6622=CheckLockedInOffice",
-		"School JanitorCloset ClosetExit -1.0@6624", "School SideYard WoodsEdge -1.0@6626=CheckChangeToWoods",
-		"School BathroomGirl GirlVent -1.0@6630=CheckGirlVentStatus", "School BathroomGirl HighVent -0.7@6632",
-		"School ScienceClassroom ScienceVent -1.0@6634=CheckGirlVentStatusScienceClassroom", "School ScienceClassroom ScienceAirVentHigh -0.7@6636",
-		"School ScienceClassroom ScienceLeg -0.4@51=CheckLegInteract", "SupportTime ScienceClassroom LightSwitch -0.1@6640=CheckLightsOut",
-		"LunchTime ScienceClassroom JeromeDevice -0.1@6642", "RecessTime Dumpster DumpsterLid -1.0@6644",
-		"SupportTime Dumpster DumpsterLid -1.0@6644", "RecessTime Recess Trampoline -1.0@6646=CheckTrampoline",
-		"School NuggetCave CaveTunnel -1.0@666=CheckUndergroundEntrance", "LunchTime Underground UndergroundLadder -1.0@6650",
-		"LunchTime BathroomBoy StallToilet -1.0@6652", "RecessTime Lounge BlueFlowerLounge -1.0@6656", "SupportTime Lounge BlueFlowerLounge -1.0@6656",
+		"School Downstairs SideDoor 2.85,-1.0@6600", "School Downstairs CafeteriaDoor 2.85,-0.7@6606", "School Downstairs OfficeDoor 2.85,-0.4@6608=CheckOfficeDoor",
+		"School Downstairs ClosetDoor 2.85,-0.1@6612=CheckJanitorCloset", "RecessTime Downstairs BoysRoomDoor 2.85,-1.3@6602",
+		"SchoolYardTime Downstairs BoysRoomDoor 2.85,-1.3@6604", "MorningTime Downstairs BoysRoomDoor 2.85,-1.3@6604",
+		"LunchTime Downstairs BoysRoomDoor 2.85,-1.3@6604", "SupportTime Downstairs BoysRoomDoor 2.85,-1.3@6604",
+		"School Upstairs LoungeDoor 2.85,-1.0@6614", "School Upstairs ScienceDoor 2.85,-0.7@6616", "School Upstairs MainOfficeDoor 2.85,-0.4@6618=CheckUnlockedOffice",
+		"School Office BackDoor 2.85,-1.0@6620=CheckDumpsterDoorStatus", "School Office OfficeExit 2.85,-0.7@6622=CheckLockedInOffice",
+		"School JanitorCloset ClosetExit 2.85,-1.0@6624", "School SideYard WoodsEdge 2.85,-1.0@6626=CheckChangeToWoods",
+		"School BathroomGirl GirlVent 2.85,-1.0@6630=CheckGirlVentStatus", "School BathroomGirl HighVent 2.85,-0.7@6632",
+		"School ScienceClassroom ScienceVent 2.85,-1.0@6634=CheckGirlVentStatusScienceClassroom", "School ScienceClassroom ScienceAirVentHigh 2.85,-0.7@6636",
+		"School ScienceClassroom ScienceLeg 2.85,-0.4@51=CheckLegInteract", "SupportTime ScienceClassroom LightSwitch 2.85,-0.1@6640=CheckLightsOut",
+		"LunchTime ScienceClassroom JeromeDevice 2.85,-0.1@6642", "RecessTime Dumpster DumpsterLid 2.85,-1.0@6644",
+		"SupportTime Dumpster DumpsterLid 2.85,-1.0@6644", "RecessTime Recess Trampoline 2.85,-1.0@6646=CheckTrampoline",
+		"School NuggetCave CaveTunnel 2.85,-1.0@666=CheckUndergroundEntrance", "LunchTime Underground UndergroundLadder 2.85,-1.0@6650",
+		"LunchTime BathroomBoy StallToilet 2.85,-1.0@6652", "RecessTime Lounge BlueFlowerLounge 2.85,-1.0@6656", "SupportTime Lounge BlueFlowerLounge 2.85,-1.0@6656",
 	};
 
 
@@ -57,11 +56,9 @@ public static class ObjectChecks {
 	[PeriodPart]
 	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		bool school = t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime;
-		foreach (string[] w in Checks.Select(l => l.Split(' ')).Where(w => w[0] == t.ToString() || w[0] == "School" && school)) {
-			string[] at = w[3].Split('@', '=');
-			ObjectInteractable o = DayKit.Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(2.85f, float.Parse(at[0], System.Globalization.CultureInfo.InvariantCulture)), int.Parse(at[1]));
+		foreach (var (o, check) in DayKit.Objs(t, rooms, Checks)) {
 			o.GetComponent<BoxCollider2D>().isTrigger = true;
-			if (at.Length > 2) Wire(o, at[2]);
+			if (check != null) Wire(o, check);
 		}
 		if (!school) return;
 		foreach (var w in Ways)

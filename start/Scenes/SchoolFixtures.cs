@@ -41,10 +41,7 @@ public static class SchoolFixtures {
 	[PeriodPart]
 	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		bool school = t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime;
-		foreach (string[] w in Objects.Select(l => l.Split(' ')).Where(w => w[0] == t.ToString() || w[0] == "School" && school)) {
-			string[] at = w[3].Split('@'), xy = at[0].Split(',');
-			DayKit.Obj(rooms[(Room)System.Enum.Parse(typeof(Room), w[1])], w[2], new Vector3(F(xy[0]), F(xy[1])), int.Parse(at[1]));
-		}
+		DayKit.Objs(t, rooms, Objects);
 		if (!school) return;
 		// The elevator's doors in the hall and under the school (PlayerGetInElevator, PlayerGetInUndergroundElevator) where
 		// Characters and UndergroundFight do not already place them.
@@ -103,6 +100,4 @@ public static class SchoolFixtures {
 		if (t == TimeOfDay.MorningTime)
 			rooms[Room.ScienceClassroom].transform.Find("Interactables/Computer2").GetComponent<ObjectInteractable>().startIndex = 6730;
 	}
-
-	static float F(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 }
