@@ -12,8 +12,7 @@ public static class GymBasketball {
 	[PeriodPart]
 	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		if (t != TimeOfDay.SupportTime) return;
-		RoomEventManager gym = rooms[Room.Gym];
-		Transform props = gym.transform.Find("Interactables");
+		Transform props = rooms[Room.Gym].transform.Find("Interactables");
 		Transform ball = props.Find("Basketball");
 		ball.localPosition = new Vector3(-1.4f, -0.45f);
 		ball.GetComponent<DepthPositioner>().overrideDepth = true;

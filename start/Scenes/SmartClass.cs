@@ -31,10 +31,9 @@ public static class SmartClass {
 		door.triggeredEvent.AddListener(teacher.CheckLeaveSmartClassroom);
 		ObjectInteractable monitor = DayKit.Obj(rooms[Room.Upstairs], "CarlaHallMonitorTrigger", new Vector3(-1.6f, 0.3f), new Vector2(0.3f, 0.2f), sprite: false);
 		ObjectInteractable stevie = DayKit.Obj(rooms[Room.Downstairs], "StevieCarlaTrigger", new Vector3(-1.6f, 0.3f), new Vector2(0.3f, 0.2f), sprite: false);
-		monitor.dontLoadXML = stevie.dontLoadXML = stevie.activateOnTouch = true;
+		monitor.dontLoadXML = stevie.dontLoadXML = monitor.activateOnTouch = stevie.activateOnTouch = true;
 		stevie.triggeredEvent.AddListener(rooms[Room.ScienceClassroom].GetComponentInChildren<Carla>().StartStevieConversation);
 		// The hall monitor's trigger, touched, has him stop the two (HallMonitor@16) with a line that switches it off.
-		monitor.activateOnTouch = true;
 		monitor.triggeredEvent.AddListener(() => Object.FindObjectOfType<HallMonitor>().Interact(16));
 		monitor.GetComponent<BoxCollider2D>().enabled = stevie.GetComponent<BoxCollider2D>().enabled = false;
 	}
