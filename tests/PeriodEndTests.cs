@@ -14,7 +14,7 @@ public class PeriodEndTests {
 	static string[] Errors => Host.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")).ToArray();
 	static TimeOfDay Time => Object.FindObjectOfType<WorldEventManager>().time;
 
-	static void Day(TimeOfDay t) {
+	static void Day(TimeOfDay t, params Flag[] flags) {
 		Harness.FreshData();
 		Host.Reset();
 		SaveLoadFile.SaveKG2(new SaveData(1) { newFile = false, toldAboutDeck = true, Day = 2 }, 1);
@@ -22,6 +22,7 @@ public class PeriodEndTests {
 		PlayerPrefs.Save();
 		Harness.Begin("MasterScene", true);
 		Harness.Do("wait 5");
+		foreach (Flag f in flags) Env.AddFlag(f);
 		Env.ChangeScene(t.ToString());
 		Harness.Do("wait 2");
 	}
@@ -51,6 +52,26 @@ public class PeriodEndTests {
 		Harness.Do("press Interact");
 		Harness.Do("wait 3");
 		Assert.Equal(TimeOfDay.MorningTime, Time);
+		Assert.Empty(Errors);
+	}
+
+	[Fact]
+	public void LunchsLastActionUpstairsBringsTheJanitorUpFromTheGirlsRoom() {
+		Day(TimeOfDay.LunchTime, Flag.JanitorCompletedMorningTime);
+		Harness.Do("wait 2");
+		TalkPast();
+		Env.FadeOutRoom(Room.Upstairs);
+		Harness.Do("wait 2");
+		Env.currentActions = 1;
+		Env.DecreaseActions();
+		Harness.Do("wait 3");
+		Assert.Equal(Room.Upstairs, NPCManager.instance.GetNPC("Janitor").GetCurrentRoom());
+		Assert.Equal("Time's up. Where's my chainsaw?", Said);
+		for (int i = 0; i < 6 && Player.GetPlayerState() != PlayerState.DeadState; i++) {
+			Harness.Do("press Interact");
+			Harness.Do("wait 2");
+		}
+		Assert.Equal(PlayerState.DeadState, Player.GetPlayerState());
 		Assert.Empty(Errors);
 	}
 }

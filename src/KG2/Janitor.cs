@@ -434,7 +434,7 @@ namespace KG2 {
 			}
 		}
 		/// <summary>
-		/// Queues a kill hook in six rooms; the 0 passed as the last argument is used the same way
+		/// Queues a kill hook in seven rooms; the 0 passed as the last argument is used the same way
 		/// for every room here.
 		/// </summary>
 		public void CallAtLunch() {
@@ -447,6 +447,7 @@ namespace KG2 {
 			EnvironmentController.Instance.GetRoomEventManager(Room.JanitorCloset).AddRoomAction(4, face, KillPlayerLunchCloset, 0);
 			EnvironmentController.Instance.GetRoomEventManager(Room.Lounge).AddRoomAction(4, face, KillPlayerLunchLounge, 0);
 			EnvironmentController.Instance.GetRoomEventManager(Room.BathroomGirl).AddRoomAction(4, face, KillPlayerLunchBathroomGirl, 0);
+			EnvironmentController.Instance.GetRoomEventManager(Room.Upstairs).AddRoomAction(4, face, KillPlayerLunchUpstairs, 0);
 		}
 		private void KillPlayerLunchBathroomGirl() {
 			player.SetPlayerState(PlayerState.AnimState);
