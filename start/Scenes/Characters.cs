@@ -125,7 +125,7 @@ public static class Characters {
 		"SupportTime Dumpster PlayerHeadBloodStream:p PlayerHeadBloodSplatter:p",
 		"SupportTime ScienceClassroom ScienceFork",
 		"SchoolYardTime SchoolYard BlueSwingSprite:+Animation RedSwingSprite:+Animation YellowSwingSprite:+Animation SwingMonstermonCard:opx@5790",
-		"SchoolYardTime SideYard PennyLaser GrateParticles:p",
+		"SchoolYardTime SchoolYard PennyLaser GrateParticles:p",
 		"RecessTime Recess Gate:o@6150",
 		"SupportTime ScienceClassroom Doll",
 		"SupportTime Gym Basketball:cxr+DepthPositioner BasketballTarget:sx BasketballFloor:sx BasketballFloorMiddle:sx",

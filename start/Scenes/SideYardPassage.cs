@@ -29,5 +29,6 @@ public static class SideYardPassage {
 			g.localPosition = new Vector3(1.92f, 0f);
 		}
 		DayKit.Move(side.transform.Find("NPCs/Nugget"), yard, new Vector3(1.92f, -0.06f));
+		DayKit.Move(side.transform.Find("NPCs/Penny"), yard, new Vector3(0.8f, -1.2f));
 	}
 }
