@@ -8,7 +8,8 @@ using UnityEngine;
 /// yard's right edge, past Bob's post, where Monty rolls through (Monty.RollAway); the side yard's is at its left edge,
 /// where Nugget walks back (Nugget.NuggetReturnToSY). Before school, while Bob guards it, the trigger's box is off: the
 /// code switches it on (Monty.MoveBob, Bob.WalkToNugget, Bob.MoveBob) and off again (Bob.FreeNugget). The grate, with
-/// Nugget under it, stands in the school yard where Bob kneels to it (Bob.WalkToNugget) and Penny's laser hits it.
+/// Nugget under it, stands in the school yard where Bob kneels to it (Bob.WalkToNugget) and Penny's laser hits it;
+/// Penny waits there too, as her bell comes in from the school yard (Penny.EndSideYard).
 /// </summary>
 public static class SideYardPassage {
 	[PeriodPart]
