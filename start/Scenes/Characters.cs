@@ -23,7 +23,7 @@ public static class Characters {
 		"Stevie SchoolYardTime:Upstairs MorningTime:Downstairs LunchTime:Downstairs RecessTime:Cafeteria SupportTime:Cafeteria",
 		"HallMonitor SchoolYardTime:Upstairs MorningTime:Upstairs LunchTime:Downstairs RecessTime:Upstairs SupportTime:Upstairs",
 		"LunchLady SchoolYardTime:Cafeteria MorningTime:SideYard LunchTime:Cafeteria RecessTime:Cafeteria SupportTime:Cafeteria",
-		"Carla SchoolYardTime:SchoolYard MorningTime:ScienceClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:Gym@0.4,-1.2 EndTime:SchoolYard",
+		"Carla SchoolYardTime:SchoolYard MorningTime:ScienceClassroom LunchTime:Cafeteria RecessTime:Recess@-1.89,0.21 SupportTime:Gym@0.4,-1.2 EndTime:SchoolYard",
 		"Cindy SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:DumbClassroom SupportTime:ScienceClassroom@1.2,-1.2 EndTime:SchoolYard",
 		"Jerome SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:DumbClassroom SupportTime:Gym@-0.8,-1.2 EndTime:SchoolYard",
 		"Buggs SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:Gym@0.8,-1.2 EndTime:SchoolYard",

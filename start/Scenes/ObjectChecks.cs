@@ -34,7 +34,7 @@ public static class ObjectChecks {
 		"School ScienceClassroom ScienceVent 2.85,-1.0@6634=CheckGirlVentStatusScienceClassroom", "School ScienceClassroom ScienceAirVentHigh 2.85,-0.7@6636",
 		"School ScienceClassroom ScienceLeg 2.85,-0.4@51=CheckLegInteract", "SupportTime ScienceClassroom LightSwitch 2.85,-0.1@6640=CheckLightsOut",
 		"LunchTime ScienceClassroom JeromeDevice 2.85,-0.1@6642", "RecessTime Dumpster DumpsterLid 2.85,-1.0@6644",
-		"SupportTime Dumpster DumpsterLid 2.85,-1.0@6644", "RecessTime Recess Trampoline 2.85,-1.0@6646=CheckTrampoline",
+		"SupportTime Dumpster DumpsterLid 2.85,-1.0@6644", "RecessTime Recess Trampoline -1.89,0.21@6646=CheckTrampoline",
 		"School NuggetCave CaveTunnel 2.85,-1.0@666=CheckUndergroundEntrance", "LunchTime Underground UndergroundLadder 2.85,-1.0@6650",
 		"LunchTime BathroomBoy StallToilet 2.85,-1.0@6652", "RecessTime Lounge BlueFlowerLounge 2.85,-1.0@6656", "SupportTime Lounge BlueFlowerLounge 2.85,-1.0@6656",
 	};
