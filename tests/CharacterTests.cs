@@ -124,6 +124,7 @@ public class CharacterTests {
 		Harness.Do("wait 15");
 		Assert.Equal("Felix and I did it. Take this chemical.", Said);
 		Continue();
+		Continue();
 		Assert.Equal(Item.Chemical, Harness.Env.unlockedItem);
 		Assert.Contains("EndDayPanel/UnlockedItem/Text: \"Unlocked: ", Harness.Do("wait 5"));
 	}

@@ -11,7 +11,7 @@ public class TedMissionTests {
 	// and the gum in Carla's hair; hanging out with Ted until the principal's bell; in class Ted's plan, Cindy's spat
 	// with Ted, Ozzy's inhaler from his cubby while the teacher is busy and Ted's report, until Stevie's bell; at lunch
 	// Ted's wait for Ozzy, the bathroom door jammed, chemistry on the lab sheet and the last action on Billy's box; at
-	// recess Ozzy's search, Ted following to Carla for her screwdriver, Ted keeping Monty busy while his wheelchair is
+	// recess Ozzy's search, Ted following to Carla on the trampoline for her screwdriver, Ted keeping Monty busy while his wheelchair is
 	// unscrewed, Carla's locker and the spare inhaler, Ted until the teacher's bell; the gym, the lab fee upstairs, the
 	// chemistry lab where Ozzy's asthma finds no inhaler, the lab until the bell; the closing talk with Ted's pin and
 	// the end-day panel; its pages to the bedroom.
@@ -44,11 +44,11 @@ public class TedMissionTests {
 			"axis Horizontal 1 0.23; press Interact; wait 3; press Interact; wait 5; press Interact; wait 8; " +
 			"press Interact; wait 3"),
 		(TimeOfDay.RecessTime, "axis Horizontal -1 1.56; axis Vertical -1 0.9; press Interact; wait 6; press Interact; wait 2; " +
-			"axis Vertical 1 0.4; axis Horizontal 1 1.88; axis Vertical -1 0.4; press Interact; wait 3; " +
-			"press Interact; wait 3; axis Vertical 1 0.15; press Interact; wait 4; press Interact; wait 5; " +
-			"axis Vertical 1 0.77; axis Horizontal 1 0.97; press Interact; wait 3; press Interact; wait 4; " +
-			"press Interact; wait 2; axis Horizontal -1 1.0; axis Vertical -1 0.93; press Interact; wait 4; " +
-			"press Interact; wait 3; axis Vertical 1 0.9; axis Horizontal 1 1.37; press Interact; wait 3; " +
+			"axis Vertical 1 0.3; axis Horizontal 1 0.35; axis Vertical 1 0.78; axis Horizontal -1 0.25; press Interact; wait 3; " +
+			"press Interact; wait 3; axis Horizontal 1 0.05; press Interact; wait 4; press Interact; wait 5; " +
+			"axis Vertical -1 0.6; axis Horizontal 1 2.6; axis Vertical 1 0.4; axis Horizontal 1 0.05; press Interact; wait 3; press Interact; wait 4; " +
+			"press Interact; wait 2; axis Vertical 1 0.4; axis Horizontal -1 2.68; axis Vertical -1 0.2; axis Horizontal -1 0.05; press Interact; wait 4; " +
+			"press Interact; wait 3; axis Horizontal 1 0.3; axis Vertical -1 0.6; axis Horizontal 1 2.7; axis Vertical 1 0.4; axis Horizontal 1 0.1; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 1.53; " +
 			"axis Vertical -1 0.7; press Interact; wait 3; press Interact; wait 3"),
 		(TimeOfDay.SupportTime, "press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
