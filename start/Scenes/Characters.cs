@@ -72,7 +72,7 @@ public static class Characters {
 		"MorningTime ScienceClassroom DannerKickOutTrigger",
 		"MorningTime BathroomGirl BobLadderTrigger:ox AirVentHigh:o Ladder LadderPole1:sx LadderPole2:sx LadderWallBlocker:s",
 		"LunchTime Cafeteria SpiderJar:o@100 OnionMonstermonCard NuggetBloodPathCafeteriaLunch VeganMealSprite CafeteriaPuddle LaserCannon:a+MontyLaserCannon LabSignUp:o@110",
-		"LunchTime Cafeteria Burger1FoodFight:r Burger2FoodFight:r SlopBuggs SlopCindy SlopNugget SlopOzzy LunchCounterTrigger CafeteriaCounterDoor HallMonitorTrigger",
+		"LunchTime Cafeteria Burger1FoodFight:r Burger2FoodFight:r SlopBuggs SlopCindy SlopNugget SlopOzzy LunchCounterTrigger CafeteriaCounterDoor HallMonitorTrigger FoodFightColliders CafeteriaBaseColliders",
 		"LunchTime Downstairs NuggetBloodSideToDumb NuggetDownstairsBloodLunch StevieBloodPuddle StevieBloodSplatter:p StevieHeadBloodStream:p ElevatorDoorRight ElevatorDoorLeft",
 		"LunchTime Cafeteria Burger1 EmptyObject Shovel:o@120 NuggetBox:o@130 CondimentsMask:m",
 		"LunchTime Cafeteria Burger2 Burger3 CarlaLunchLadyDistraction:ox@5610",
