@@ -36,6 +36,7 @@ public static class SchoolFixtures {
 		"School Upstairs ScienceDoorLock -2.7,0.3@6783", "RecessTime Recess BeeTree 1.574,0.55@6740",
 		"RecessTime Recess RockWall 2.75,-1.05@6742", "LunchTime Cafeteria SpiderWeb 2.7,0.6@6715",
 		"RecessTime DumbClassroom PennyCubby -1.5,0.9@6718", "LunchTime BathroomGirl LilyVent 2.6,-0.9@6735",
+		"RecessTime Recess WallTop 0.62,0.1@7820", "RecessTime NuggetCave ShelfButton -1.0,0.9@7830",
 	};
 
 	[PeriodPart]
@@ -74,6 +75,8 @@ public static class SchoolFixtures {
 			DayKit.Prop(rooms[Room.Recess], "BeesObject", new Vector3(1.574f, 0.8f));
 			DayKit.Prop(rooms[Room.Recess], "BeesRoot", new Vector3(1.574f, 0.8f)).gameObject.AddComponent<Animator>();
 			DayKit.Prop(rooms[Room.Recess], "FallWallLeft", new Vector3(0.62f, -0.015f)).gameObject.AddComponent<EdgeCollider2D>().enabled = false;
+			// Nugget's card shelf in his cave, which the button under it raises at fifty cards (PressMonstermonButton).
+			MonstermonPanelBuilder.Shelf(rooms[Room.NuggetCave].transform.Find("Interactables")).transform.localPosition = new Vector3(-1f, 1.6f);
 			// Stevie's arm is parked out of sight until Monty's laser throws it from him (Stevie.GetShotByMonty); then it
 			// is picked up (GetStevieArm, @6785 of XML/Objects/Cafeteria).
 			Transform arm = rooms[Room.Cafeteria].transform.Find("Interactables/StevieArm");
