@@ -30,7 +30,7 @@ public static class SchoolFixtures {
 		"MorningTime Downstairs Elevator -0.97,-0.45@6770", "LunchTime Downstairs Elevator -0.97,-0.45@6770",
 		"RecessTime Downstairs Elevator -0.97,-0.45@6770", "SupportTime Downstairs Elevator -0.97,-0.45@6770",
 		"RecessTime Underground UndergroundElevator -0.97,0.75@6771", "SupportTime Underground UndergroundElevator -0.97,0.75@6771",
-		"School SchoolYard NuggetBars -2.8,-0.6@6745", "LunchTime Underground UndergroundBars 2.6,0.75@6747",
+		"School SchoolYard NuggetBars -2.8,-0.6@6745=RunBarsInteract", "LunchTime Underground UndergroundBars 2.6,0.75@6747",
 		"RecessTime Underground UndergroundBars 2.6,0.75@6747", "SupportTime Underground UndergroundBars 2.6,0.75@6747",
 		"EndTime SchoolYard WayHome -2.8,-0.3@6795", "School Downstairs ClosetDoorLock 2.7,0.3@6772",
 		"School Upstairs ScienceDoorLock -2.7,0.3@6783", "RecessTime Recess BeeTree 1.574,0.55@6740",
@@ -42,7 +42,9 @@ public static class SchoolFixtures {
 	[PeriodPart]
 	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		bool school = t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime;
-		DayKit.Objs(t, rooms, Objects);
+		// The drain's bars look down to Nugget when used (RunBarsInteract), as ObjectChecks wires its checks.
+		foreach (var (o, check) in DayKit.Objs(t, rooms, Objects))
+			if (check != null) o.triggeredEvent.AddListener((UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), o, check));
 		if (!school) return;
 		// The elevator's doors in the hall and under the school (PlayerGetInElevator, PlayerGetInUndergroundElevator) where
 		// Characters and UndergroundFight do not already place them.
