@@ -36,7 +36,7 @@ public static class SchoolFixtures {
 		"School Upstairs ScienceDoorLock -2.7,0.3@6783", "RecessTime Recess BeeTree 1.574,0.55@6740",
 		"RecessTime Recess RockWall 2.75,-1.05@6742", "LunchTime Cafeteria SpiderWeb 2.7,0.6@6715",
 		"RecessTime DumbClassroom PennyCubby -1.5,0.9@6718", "LunchTime BathroomGirl LilyVent 2.6,-0.9@6735",
-		"RecessTime Recess WallTop 0.62,0.1@7820", "RecessTime NuggetCave ShelfButton -1.0,0.9@7830",
+		"RecessTime Recess WallTop 2.9,0.05@7820", "RecessTime NuggetCave ShelfButton -1.0,0.9@7830",
 	};
 
 	[PeriodPart]
