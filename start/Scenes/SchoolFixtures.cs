@@ -30,18 +30,21 @@ public static class SchoolFixtures {
 		"MorningTime Downstairs Elevator -0.97,-0.45@6770", "LunchTime Downstairs Elevator -0.97,-0.45@6770",
 		"RecessTime Downstairs Elevator -0.97,-0.45@6770", "SupportTime Downstairs Elevator -0.97,-0.45@6770",
 		"RecessTime Underground UndergroundElevator -0.97,0.75@6771", "SupportTime Underground UndergroundElevator -0.97,0.75@6771",
-		"School SchoolYard NuggetBars -2.8,-0.6@6745", "LunchTime Underground UndergroundBars 2.6,0.75@6747",
+		"School SchoolYard NuggetBars -2.8,-0.6@6745=RunBarsInteract", "LunchTime Underground UndergroundBars 2.6,0.75@6747",
 		"RecessTime Underground UndergroundBars 2.6,0.75@6747", "SupportTime Underground UndergroundBars 2.6,0.75@6747",
 		"EndTime SchoolYard WayHome -2.8,-0.3@6795", "School Downstairs ClosetDoorLock 2.7,0.3@6772",
 		"School Upstairs ScienceDoorLock -2.7,0.3@6783", "RecessTime Recess BeeTree 1.574,0.55@6740",
 		"RecessTime Recess RockWall 2.75,-1.05@6742", "LunchTime Cafeteria SpiderWeb 2.7,0.6@6715",
 		"RecessTime DumbClassroom PennyCubby -1.5,0.9@6718", "LunchTime BathroomGirl LilyVent 2.6,-0.9@6735",
+		"RecessTime Recess WallTop 2.9,0.05@7820", "RecessTime NuggetCave ShelfButton -1.0,0.9@7830",
 	};
 
 	[PeriodPart]
 	static void Place(TimeOfDay t, Dictionary<Room, RoomEventManager> rooms) {
 		bool school = t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime;
-		DayKit.Objs(t, rooms, Objects);
+		// The drain's bars look down to Nugget when used (RunBarsInteract), as ObjectChecks wires its checks.
+		foreach (var (o, check) in DayKit.Objs(t, rooms, Objects))
+			if (check != null) o.triggeredEvent.AddListener((UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), o, check));
 		if (!school) return;
 		// The elevator's doors in the hall and under the school (PlayerGetInElevator, PlayerGetInUndergroundElevator) where
 		// Characters and UndergroundFight do not already place them.
@@ -74,6 +77,8 @@ public static class SchoolFixtures {
 			DayKit.Prop(rooms[Room.Recess], "BeesObject", new Vector3(1.574f, 0.8f));
 			DayKit.Prop(rooms[Room.Recess], "BeesRoot", new Vector3(1.574f, 0.8f)).gameObject.AddComponent<Animator>();
 			DayKit.Prop(rooms[Room.Recess], "FallWallLeft", new Vector3(0.62f, -0.015f)).gameObject.AddComponent<EdgeCollider2D>().enabled = false;
+			// Nugget's card shelf in his cave, which the button under it raises at fifty cards (PressMonstermonButton).
+			MonstermonPanelBuilder.Shelf(rooms[Room.NuggetCave].transform.Find("Interactables")).transform.localPosition = new Vector3(-1f, 1.6f);
 			// Stevie's arm is parked out of sight until Monty's laser throws it from him (Stevie.GetShotByMonty); then it
 			// is picked up (GetStevieArm, @6785 of XML/Objects/Cafeteria).
 			Transform arm = rooms[Room.Cafeteria].transform.Find("Interactables/StevieArm");
