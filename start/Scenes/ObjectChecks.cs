@@ -23,13 +23,13 @@ using UnityEngine;
 /// </summary>
 public static class ObjectChecks {
 	static readonly string[] Checks = {
-		"School Downstairs SideDoor 2.85,-1.0@6600", "School Downstairs CafeteriaDoor 2.85,-0.7@6606", "School Downstairs OfficeDoor 2.85,-0.4@6608=CheckOfficeDoor",
-		"School Downstairs ClosetDoor 2.85,-0.1@6612=CheckJanitorCloset", "RecessTime Downstairs BoysRoomDoor 2.85,-1.3@6602",
-		"SchoolYardTime Downstairs BoysRoomDoor 2.85,-1.3@6604", "MorningTime Downstairs BoysRoomDoor 2.85,-1.3@6604",
-		"LunchTime Downstairs BoysRoomDoor 2.85,-1.3@6604", "SupportTime Downstairs BoysRoomDoor 2.85,-1.3@6604",
-		"School Upstairs LoungeDoor 2.85,-1.0@6614", "School Upstairs ScienceDoor 2.85,-0.7@6616", "School Upstairs MainOfficeDoor 2.85,-0.4@6618=CheckUnlockedOffice",
-		"School Office BackDoor 2.85,-1.0@6620=CheckDumpsterDoorStatus", "School Office OfficeExit 2.85,-0.7@6622=CheckLockedInOffice",
-		"School JanitorCloset ClosetExit 2.85,-1.0@6624", "School SideYard WoodsEdge 2.85,-1.0@6626=CheckChangeToWoods",
+		"School Downstairs SideDoor 2.85,-1.0@6600", "School Downstairs CafeteriaDoor 0,1.1@6606", "School Downstairs OfficeDoor 1.6,1.1@6608=CheckOfficeDoor",
+		"School Downstairs ClosetDoor 3.2,1.1@6612=CheckJanitorCloset", "RecessTime Downstairs BoysRoomDoor 0.8,1.1@6602",
+		"SchoolYardTime Downstairs BoysRoomDoor 0.8,1.1@6604", "MorningTime Downstairs BoysRoomDoor 0.8,1.1@6604",
+		"LunchTime Downstairs BoysRoomDoor 0.8,1.1@6604", "SupportTime Downstairs BoysRoomDoor 0.8,1.1@6604",
+		"School Upstairs LoungeDoor 0,1.1@6614", "School Upstairs ScienceDoor -1.6,1.1@6616", "School Upstairs MainOfficeDoor 2.85,-0.4@6618=CheckUnlockedOffice",
+		"School Office BackDoor 2.85,-1.0@6620=CheckDumpsterDoorStatus", "School Office OfficeExit -2.4,1.1@6622=CheckLockedInOffice",
+		"School JanitorCloset ClosetExit -2.4,1.1@6624", "School SideYard WoodsEdge -1.6,1.1@6626=CheckChangeToWoods",
 		"School BathroomGirl GirlVent 2.85,-1.0@6630=CheckGirlVentStatus", "School BathroomGirl HighVent 2.85,-0.7@6632",
 		"School ScienceClassroom ScienceVent 2.85,-1.0@6634=CheckGirlVentStatusScienceClassroom", "School ScienceClassroom ScienceAirVentHigh 2.85,-0.7@6636",
 		"School ScienceClassroom ScienceLeg 2.85,-0.4@51=CheckLegInteract", "SupportTime ScienceClassroom LightSwitch 2.85,-0.1@6640=CheckLightsOut",
@@ -59,6 +59,13 @@ public static class ObjectChecks {
 		foreach (var (o, check) in DayKit.Objs(t, rooms, Checks)) {
 			o.GetComponent<BoxCollider2D>().isTrigger = true;
 			if (check != null) Wire(o, check);
+			// A check on a hall's door slot is that way's one door: it takes the plain door's place and is used on touch as it was.
+			foreach (Transform d in o.transform.parent)
+				if (d.name.StartsWith("DoorTo") && (d.localPosition - o.transform.localPosition).sqrMagnitude < 0.01f) {
+					Object.Destroy(d.gameObject);
+					o.activateOnTouch = true;
+					o.GetComponent<BoxCollider2D>().size = new Vector2(0.3f, 0.2f);
+				}
 		}
 		if (!school) return;
 		foreach (var w in Ways)
