@@ -23,9 +23,9 @@ public class BillyMissionTests {
 	// and drops into it himself; upstairs in the girls' bathroom the player knocks on Lily's stall, tells her Billy sent
 	// him (her conversation 2 sets the teacher's scene: Buggs caught, his knife on the floor, Lily following), steps out
 	// and back in to the teacher's words, and stabs her with Buggs's knife (BillyKilledApplegate); she falls (TeacherDie) and Buggs, come over, is told bye; then up to the lounge
-	// (where Nugget's lounge start action calls from the cafeteria: "Never mind"), the device left under the couch (no
-	// action) and Billy, come up the hole, told so: he leaves for the underground (BillyLeaveCafeteria); down through
-	// the janitor's closet the plushie squeaked at the box (UsePlushie) brings Billy out (RevealBilly), then Lily
+	// (its door's "Go in"; Nugget's lounge start action calls from the cafeteria: "Never mind"), the device left under the couch (no
+	// action) and Billy, come up the hole, told so: he leaves for the underground (BillyLeaveCafeteria); the closet locked without the janitor's key, down
+	// by the cafeteria, the recess yard and the tunnel from Nugget's cave, where the plushie squeaked at the box (UsePlushie) brings Billy out (RevealBilly), then Lily
 	// (RevealLily), the hoods pulled back (PullBackHoods) and FullReveal (BillyRevealed); back up in the closet the last
 	// action is spent waiting by Bob's weapons shelf, so Bob comes in (EnterClosetLunch, WalkToPlayerCloset), is told of
 	// the monster, takes his axe (BobGetAxe) and goes down to fight it (LeaveCloset, BillySavedBob), and down there sends
@@ -61,12 +61,13 @@ public class BillyMissionTests {
 			"axis Horizontal -1 0.13; axis Vertical 1 0.8; wait 2; axis Vertical 1 0.6; wait 4; press Interact; wait 2; " +
 			"axis Horizontal 1 0.6; axis Vertical -1 0.27; press Interact; wait 3; click Option1; wait 6; press Interact; wait 3; wait 3; click Option3; wait 2"),
 		(TimeOfDay.LunchTime, "axis Vertical 1 1.0; axis Horizontal -1 2.75; axis Vertical 1 0.5; wait 2; axis Horizontal 1 0.62; " +
-			"axis Vertical 1 0.6; wait 4.5; click Option2; wait 2; axis Horizontal 1 0.9; axis Vertical -1 0.12; " + string.Format(Action, 1) +
+			"axis Vertical 1 0.6; wait 3; click Option1; wait 4.5; click Option2; wait 2; axis Horizontal 1 0.9; axis Vertical -1 0.12; " + string.Format(Action, 1) +
 			"axis Horizontal 1 1.05; axis Vertical -1 0.48; wait 0.3; " + string.Format(Action, 1) + "wait 1"),
 		(TimeOfDay.LunchTime, "axis Horizontal -1 0.01; axis Vertical 1 0.47; wait 0.3; axis Horizontal -1 1.95; axis Vertical -1 0.02; wait 0.3; " +
 			"axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.86; axis Vertical -1 0.04; wait 0.3; axis Vertical 1 0.6; wait 2; " +
-			"axis Horizontal 1 3.72; axis Vertical -1 0.04; wait 0.3; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical -1 0.04; wait 0.3; " +
-			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.23; axis Vertical -1 0.74; wait 0.3; axis Vertical 1 0.3; wait 0.3; " +
+			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; click Option1; wait 3; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 3; " +
+			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; axis Horizontal 1 3.9; axis Vertical -1 1.3; press Interact; wait 3; " +
+			"axis Horizontal -1 2.57; axis Vertical -1 0.74; wait 0.3; axis Vertical 1 0.3; wait 0.3; " +
 			"press Interact; wait 3; click Option4; wait 3; press Interact; wait 5; press Interact; wait 4; click Option1; wait 3; click Option1; wait 3"),
 		(TimeOfDay.RecessTime, "press Interact; wait 2; axis Horizontal -1 2.84; axis Vertical 1 1.2; wait 2; axis Horizontal 1 1.19; " +
 			"axis Vertical -1 0.5; wait 0.3; press Interact; wait 3; click Option2; wait 4; press Interact; wait 5; click Option2; wait 3; " +
