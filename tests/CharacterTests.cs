@@ -37,7 +37,8 @@ public class CharacterTests {
 	// each ending in the period named: the bedroom's tutorial and door; Felix's orders taken to Ozzy; five
 	// actions spent hanging out with Felix until the principal's bell; in class Ozzy joins and four more actions
 	// with Felix until Stevie's bell; at lunch Felix's deal, the spider jar and the last action spent in the
-	// underground on Billy's box, which rings the bell; at recess the spiders dumped; the closing talk and the
+	// underground on Billy's box (by the recess yard and the tunnel from Nugget's cave, the janitor's closet locked), which
+	// rings the bell; at recess the spiders dumped; the closing talk and the
 	// end-day panel; back to the bedroom.
 	public static readonly (TimeOfDay t, string commands)[] FelixsMission = {
 		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; " +
@@ -52,8 +53,8 @@ public class CharacterTests {
 		(TimeOfDay.LunchTime, "axis Horizontal -1 1.755; axis Vertical -1 0.9; press Interact; wait 6; press Interact; wait 3; " +
 			"press Interact; wait 4; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 2)) +
 			"axis Vertical 1 0.9; axis Horizontal 1 0.08; press Interact; wait 3; press Interact; wait 3"),
-		(TimeOfDay.RecessTime, "axis Horizontal -1 0.17; axis Vertical 1 0.9; wait 3; axis Horizontal 1 2.44; axis Vertical 1 0.35; wait 3; " +
-			"axis Horizontal 1 0.61; axis Vertical 1 0.35; wait 3; axis Vertical -1 0.5; axis Horizontal 1 0.23; press Interact; wait 3; " +
+		(TimeOfDay.RecessTime, "axis Horizontal 1 0.45; axis Vertical 1 0.9; wait 3; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; " +
+			"axis Horizontal 1 3.9; axis Vertical -1 1.3; press Interact; wait 3; axis Horizontal -1 2.57; axis Vertical -1 0.5; press Interact; wait 3; " +
 			"press Interact; wait 5; press Interact; wait 8"),
 		(TimeOfDay.EndTime, "axis Horizontal -1 1.755; axis Vertical -1 0.9; press Interact; wait 3; press Interact; wait 7; " +
 			"press Interact; wait 3; press Interact; wait 8; press Interact; wait 20; press Interact; wait 3; press Interact; wait 3; " +

@@ -10,9 +10,9 @@ public class TedMissionTests {
 	// ending in the period named: the bedroom's tutorial and door; five dollars from Felix, Ted's plan, Cindy's gum
 	// and the gum in Carla's hair; hanging out with Ted until the principal's bell; in class Ted's plan, Cindy's spat
 	// with Ted, Ozzy's inhaler from his cubby while the teacher is busy and Ted's report, until Stevie's bell; at lunch
-	// Ted's wait for Ozzy, the bathroom door jammed, chemistry on the lab sheet and the last action on Billy's box; at
-	// recess Ozzy's search, Ted following to Carla for her screwdriver, Ted keeping Monty busy while his wheelchair is
-	// unscrewed, Carla's locker and the spare inhaler, Ted until the teacher's bell; the gym, the lab fee upstairs, the
+	// Ted's wait for Ozzy, the bathroom door jammed, chemistry on the lab sheet and the last action on Billy's box (by
+	// the recess yard and the tunnel from Nugget's cave, the janitor's closet locked); at recess Ozzy's search, Ted following to
+	// Carla for her screwdriver, Ted keeping Monty busy while his wheelchair is unscrewed, Carla's locker and the spare inhaler, Ted until the teacher's bell; the gym, the lab fee upstairs, the
 	// chemistry lab where Ozzy's asthma finds no inhaler, the lab until the bell; the closing talk with Ted's pin and
 	// the end-day panel; its pages to the bedroom.
 	public static readonly (TimeOfDay t, string commands)[] TedsMission = {
@@ -39,9 +39,9 @@ public class TedMissionTests {
 			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 8; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 2; axis Vertical 1 0.82; axis Horizontal -1 0.28; " +
 			"press Interact; wait 3; press Interact; wait 2; axis Horizontal -1 1.25"),
-		(TimeOfDay.RecessTime, "axis Horizontal -1 0.17; axis Vertical 1 0.9; wait 3; axis Horizontal 1 2.44; axis Vertical 1 0.35; " +
-			"wait 3; axis Horizontal 1 0.61; axis Vertical 1 0.35; wait 3; axis Vertical -1 0.5; " +
-			"axis Horizontal 1 0.23; press Interact; wait 3; press Interact; wait 5; press Interact; wait 8; " +
+		(TimeOfDay.RecessTime, "axis Horizontal 1 0.45; axis Vertical 1 0.9; wait 3; axis Horizontal 1 1.24; axis Vertical 1 0.6; " +
+			"wait 3; axis Horizontal 1 3.9; axis Vertical -1 1.3; press Interact; wait 3; " +
+			"axis Horizontal -1 2.57; axis Vertical -1 0.5; press Interact; wait 3; press Interact; wait 5; press Interact; wait 8; " +
 			"press Interact; wait 3"),
 		(TimeOfDay.RecessTime, "axis Horizontal -1 1.56; axis Vertical -1 0.9; press Interact; wait 6; press Interact; wait 2; " +
 			"axis Vertical 1 0.4; axis Horizontal 1 1.88; axis Vertical -1 0.4; press Interact; wait 3; " +
