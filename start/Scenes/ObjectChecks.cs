@@ -49,7 +49,7 @@ public static class ObjectChecks {
 
 	// A check that shows its object's node (a locked door, a vent, the leg) runs when the object is used, as a scene wires it;
 	// run from an option, the dialogue it opens would be closing already. The node it shows names it again ("Try it again").
-	static void Wire(ObjectInteractable o, string check) {
+	internal static void Wire(ObjectInteractable o, string check) {
 		o.triggeredEvent.AddListener((UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), o, check));
 	}
 

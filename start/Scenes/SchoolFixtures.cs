@@ -44,7 +44,7 @@ public static class SchoolFixtures {
 		bool school = t >= TimeOfDay.SchoolYardTime && t <= TimeOfDay.SupportTime;
 		// The drain's bars look down to Nugget when used (RunBarsInteract), as ObjectChecks wires its checks.
 		foreach (var (o, check) in DayKit.Objs(t, rooms, Objects))
-			if (check != null) o.triggeredEvent.AddListener((UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), o, check));
+			if (check != null) ObjectChecks.Wire(o, check);
 		if (!school) return;
 		// The elevator's doors in the hall and under the school (PlayerGetInElevator, PlayerGetInUndergroundElevator) where
 		// Characters and UndergroundFight do not already place them.
