@@ -41,7 +41,8 @@ public class PeriodEndTests {
 	public void LastActionUpstairsBeforeClassRingsTheBellAndMorningLoads() {
 		Day(TimeOfDay.SchoolYardTime);
 		Env.FadeOutRoom(Room.Upstairs);
-		Harness.Do("wait 2");
+		Harness.Do("wait 4");
+		Harness.Do("click UI/DialogueOptionsPanel/Option2");
 		TalkPast();
 		Assert.Equal(Room.Upstairs, EnvironmentController.currentRoom);
 		Env.currentActions = 1;
