@@ -13,8 +13,8 @@ public class TeacherMissionTests {
 	// the rest of the actions spent by the teacher; in class a hair from the teacher and the lesson until the bell;
 	// at lunch Monty's pill, Nugget sent out with the teacher's scissors, the actions spent with Monty until the
 	// lunch lady's bell; at recess the scissors handed over for Nugget's haircut and Billy's hair taken from the hole,
-	// the actions spent by the teacher until his bell; the gym, the lab fee upstairs, the three hairs to Monty in the
-	// chemistry lab, the lab until the bell; the teacher's pill at the gate, Penny's remote and the end-day panel.
+	// the actions spent by the teacher until his bell, the lab fee paid to him there; support starting in the chemistry
+	// lab, the three hairs to Monty, the lab until the bell; the teacher's pill at the gate, Penny's remote and the end-day panel.
 
 	public static readonly (TimeOfDay t, string commands)[] TeachersMission = {
 		(TimeOfDay.SchoolYardTime, "wait 4; submit; wait 0.6; submit; wait 6; axis Horizontal 1 0.47; axis Vertical 1 0.45; press Interact; wait 2; " +
@@ -37,9 +37,8 @@ public class TeacherMissionTests {
 		(TimeOfDay.RecessTime, "wait 3; press Interact; wait 3; press Interact; wait 5; press Interact; wait 8; press Interact; wait 4; " +
 			"axis Horizontal -1 1.6; press Interact; wait 4; press Interact; wait 3"),
 		(TimeOfDay.SupportTime, "axis Horizontal 1 0.69; axis Vertical -1 0.52; axis Horizontal -1 0.4; " +
-			string.Concat(Enumerable.Repeat("press Interact; wait 3; ", 15)) + "press Interact; wait 6; press Interact; wait 8"),
-		(TimeOfDay.SupportTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.9; axis Horizontal -1 1.875; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
-			"wait 3; press Interact; wait 3; press Interact; wait 6; wait 3; press Interact; wait 2; axis Horizontal 1 0.94; axis Vertical -1 1.45"),
+			string.Concat(Enumerable.Repeat("press Interact; wait 3; ", 15)) + "press Interact; wait 6; click UI/DialogueOptionsPanel/Option2; wait 8"),
+		(TimeOfDay.SupportTime, "wait 3; press Interact; wait 3; axis Horizontal 1 0.78; axis Vertical -1 0.7"),
 		(TimeOfDay.EndTime, "axis Vertical 1 0.23; axis Horizontal -1 0.8; axis Vertical -1 0.26; axis Horizontal -1 0.3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 0.26; axis Horizontal 1 1.05; axis Vertical -1 0.26; axis Horizontal 1 0.3; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; ", 10)) + "wait 3; press Interact; wait 8"),
