@@ -12,8 +12,8 @@ public class TedMissionTests {
 	// with Ted, Ozzy's inhaler from his cubby while the teacher is busy and Ted's report, until Stevie's bell; at lunch
 	// Ted's wait for Ozzy, the bathroom door jammed, chemistry on the lab sheet and the last action on Billy's box (by
 	// the recess yard and the tunnel from Nugget's cave, the janitor's closet locked); at recess Ozzy's search, Ted following to
-	// Carla on the trampoline for her screwdriver, Ted keeping Monty busy while his wheelchair is unscrewed, Carla's locker and the spare inhaler, Ted until the teacher's bell; the gym, the lab fee upstairs, the
-	// chemistry lab where Ozzy's asthma finds no inhaler, the lab until the bell; the closing talk with Ted's pin and
+	// Carla on the trampoline for her screwdriver, Ted keeping Monty busy while his wheelchair is unscrewed, Carla's locker and the spare inhaler, Ted until the teacher's bell and the lab fee paid to him, which
+	// starts support in the chemistry lab (Teacher.CheckPaidLab), where Ozzy's asthma finds no inhaler, the lab until the bell; the closing talk with Ted's pin and
 	// the end-day panel; its pages to the bedroom.
 	public static readonly (TimeOfDay t, string commands)[] TedsMission = {
 		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; " +
@@ -52,11 +52,11 @@ public class TedMissionTests {
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 1.53; " +
 			"axis Vertical -1 0.7; press Interact; wait 3; press Interact; wait 3"),
 		(TimeOfDay.SupportTime, "press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; " +
-			"press Interact; wait 3; press Interact; wait 6; press Interact; wait 8"),
-		(TimeOfDay.SupportTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.9; axis Horizontal -1 1.875; wait 3; axis Horizontal -1 3.125; axis Vertical 1 0.4; " +
-			"wait 3; press Interact; wait 3; press Interact; wait 6; wait 3; press Interact; wait 2; " +
-			"axis Horizontal 1 0.94; axis Vertical -1 1.45; press Interact; wait 3; press Interact; wait 6; " +
-			"press Interact; wait 3; press Interact; wait 10; press Interact; wait 3; press Interact; wait 3"),
+			"press Interact; wait 3; press Interact; wait 6; click UI/DialogueOptionsPanel/Option2; wait 8"),
+		(TimeOfDay.SupportTime, "wait 3; press Interact; wait 2; axis Vertical -1 0.48; axis Horizontal 1 0.8; press Interact; wait 3; " +
+			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; axis Vertical 1 0.25; axis Horizontal -1 0.05; " +
+			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 3; ", 3)) + "press Interact; wait 3; press Interact; wait 3"),
 		(TimeOfDay.EndTime, "axis Horizontal -1 0.117; axis Vertical 1 0.4; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 6; press Interact; wait 8; wait 12"),
