@@ -15,10 +15,11 @@ public class BuggsMissionTests {
 	// magnet lab signed up on the way out, the office door pushed open in the fight, the principal and the lunch lady
 	// called out of the office, Penny's disk printed on his computer, out by the bolted door up to the hall and her
 	// file given to Buggs for his walkie-talkie, one more action with him and the last
-	// in the underground on Billy's box, which rings the bell; at recess Monty's magnet heard over the walkie, four
+	// prying off the girls' room vent upstairs, which rings the bell; at recess Monty's magnet heard over the walkie, four
 	// actions with Buggs until the bell and the lab fee paid to the teacher, which opens support; at support the magnet
 	// lab in the science room, where the paid fee starts the player (Teacher.CheckPaidLab): the teacher's lab work sends Buggs and Carla to her locker upstairs, Penny asks after
-	// him and is kept busy with her magnet, the locker's trigger gives the gear, the gear put in the magnet pulls
+	// him and is kept busy with her magnet, the locker's trigger gives the gear, back into the lab by the girls' room
+	// vent (the science door stays locked), the gear put in the magnet pulls
 	// Penny's head off, the teacher leaves on his jetpack and Buggs takes her parts; at the end of the day his laser
 	// cutter on the end-day panel, then the panel's continue, which saves the slot.
 	public static readonly (TimeOfDay t, string commands)[] BuggsMission = {
@@ -46,9 +47,9 @@ public class BuggsMissionTests {
 			"axis Horizontal -1 2.85; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.26; axis Vertical 1 0.5; wait 3; press Interact; wait 4; " +
 			"axis Horizontal 1 0.65; axis Vertical -1 0.94; press Interact; wait 4; press Interact; wait 6; press Interact; wait 3; " +
 			"wait 5; press Interact; wait 4; press Interact; wait 4; press Interact; wait 3"),
-		(TimeOfDay.RecessTime, "axis Vertical 1 1.47; wait 3; axis Horizontal 1 1.26; axis Vertical 1 0.5; wait 3; " +
-			"axis Vertical -1 1.3; axis Horizontal 1 3.9; press Interact; wait 3; " +
-			"axis Vertical -1 0.51; axis Horizontal -1 2.45; wait 1; press Interact; wait 4; press Interact; wait 8; press Interact; wait 8"),
+		(TimeOfDay.RecessTime, "axis Vertical 1 0.97; axis Horizontal -1 0.67; axis Vertical 1 0.5; wait 3; " +
+			"axis Horizontal -1 1.26; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.26; axis Vertical 1 0.5; wait 3; " +
+			"axis Vertical -1 1.3; axis Horizontal 1 3.98; press Interact; wait 3; press Interact; wait 8; press Interact; wait 8"),
 		(TimeOfDay.SupportTime, "axis Vertical -1 1.0; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.6; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
@@ -60,7 +61,8 @@ public class BuggsMissionTests {
 			"press Interact; wait 2; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; " +
 			"press Interact; wait 5; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Vertical 1 0.3; axis Horizontal -1 1.25; axis Vertical 1 1.6; wait 3; axis Horizontal 1 1.28; axis Vertical -1 0.15; " +
-			"wait 3; press Interact; wait 3; axis Horizontal -1 1.28; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.2; " +
+			"wait 3; press Interact; wait 3; axis Horizontal -1 0.69; axis Vertical 1 0.5; wait 3; " +
+			"axis Vertical -1 1.3; axis Horizontal 1 3.98; press Interact; wait 4; axis Horizontal -1 1.66; axis Horizontal 1 0.02; " +
 			"axis Vertical -1 1.39; wait 1; press Interact; wait 3; press Interact; wait 2; press Interact; wait 4; press Interact; wait 4; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 10; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3"),
