@@ -34,12 +34,13 @@ public class CarlaMissionTests {
 			"axis Vertical 1 0.5; axis Horizontal -1 2.7; axis Vertical 1 0.5; wait 3; press Interact; wait 3; " +
 			"axis Vertical -1 0.2; wait 3; press Interact; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.9; wait 3; " +
 			"press Interact; wait 2; axis Vertical -1 0.4; wait 3; press Interact; wait 5; press Interact; wait 3; " +
-			"axis Vertical 1 0.9; wait 3; axis Vertical -1 0.2; axis Horizontal 1 0.62; axis Vertical 1 0.9; wait 3; wait 3; press Interact; wait 5; " +
-			"axis Horizontal 1 0.67; axis Vertical -1 1.42; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 5; ", 2)) + "press Interact; wait 8"),
+			"axis Vertical 1 0.9; wait 3; axis Vertical -1 0.2; axis Horizontal 1 1.26; axis Vertical 1 0.6; wait 3; axis Vertical -1 1.4; " +
+			"axis Horizontal 1 4; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; wait 3; press Interact; wait 5; " +
+			"axis Vertical -1 1.42; axis Horizontal -1 1.97; press Interact; wait 3; press Interact; wait 5; press Interact; wait 8"),
 		(TimeOfDay.RecessTime, "press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Horizontal -1 0.38; press Interact; wait 3; click UI/DialogueOptionsPanel/Option3; wait 3; axis Horizontal 1 0.4; " +
-			"axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; axis Horizontal 1 2.5; axis Vertical 1 0.5; wait 3; " +
-			"axis Vertical -1 0.2; axis Horizontal 1 0.62; axis Vertical 1 0.9; wait 3; axis Horizontal 1 0.13; axis Vertical -1 0.5; " +
+			"axis Vertical 1 0.45; axis Horizontal -1 1.26; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; " +
+			"axis Horizontal 1 3.9; axis Vertical -1 1.3; press Interact; wait 3; axis Horizontal -1 2.57; axis Vertical -1 0.5; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 5)) + "press Interact; wait 8"),
 		(TimeOfDay.SupportTime, "axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; " +
 			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; press Interact; wait 3; press Interact; wait 3; " +
