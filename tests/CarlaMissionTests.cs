@@ -13,8 +13,10 @@ public class CarlaMissionTests {
 	// smart class and five actions are spent with her until the principal's bell; the morning in the science classroom:
 	// the teacher's greeting, Carla's plan, an action that starts the test, her side yard key, an action after which she
 	// asks to be walked out, the teacher letting them out, the hall monitor upstairs, the stairs down where she talks
-	// and Stevie's trigger where she runs back up (study hall at recess), back up to her and the last actions until the bell; at lunch Jerome hands over his bomb, robotics is signed up on the sheet (so the press is in the lab at support), then five
-	// actions on the box in the underground until the bell; at recess the science teacher finds the player not on his
+	// and Stevie's trigger where she runs back up (study hall at recess), back to her by the girls' bathroom's low vent (its
+	// cover pried off with an action; the science door stays locked) and the last action until the bell; at lunch Jerome
+	// hands over his bomb, robotics is signed up on the sheet (so the press is in the lab at support), then five actions
+	// on the box in the underground (by the recess yard and the tunnel from Nugget's cave, the closet locked) until the bell; at recess the science teacher finds the player not on his
 	// study hall list (just passing through), she follows the player out of study hall to the
 	// janitor's closet, takes his toilet paper downstairs, meets the player upstairs after an action with the hall
 	// monitor and goes back to her seat, the last actions with the hall monitor; in support the lab fee paid upstairs,
@@ -46,7 +48,7 @@ public class CarlaMissionTests {
 			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Horizontal 1 2.6; axis Vertical -1 1.2; press Interact; wait 3; press Interact; wait 4; axis Vertical 1 1.2; axis Horizontal -1 2.5; " +
 			"axis Vertical 1 0.5; wait 3; axis Horizontal 1 3.1; axis Vertical 1 0.5; wait 3; wait 3; press Interact; wait 4; " +
-			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 3.7; axis Vertical 1 0.5; wait 3; axis Vertical -1 1.4; " +
+			"axis Vertical 1 0.5; wait 3; press Interact; wait 3; axis Horizontal -1 3.7; axis Vertical 1 0.5; wait 3; axis Vertical -1 1.4; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 6; press Interact; wait 4; press Interact; " +
 			"wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4"),
