@@ -19,8 +19,8 @@ public class CarlaMissionTests {
 	// on the box in the underground (by the recess yard and the tunnel from Nugget's cave, the closet locked) until the bell; at recess the science teacher finds the player not on his
 	// study hall list (just passing through), she follows the player out of study hall to the
 	// janitor's closet, takes his toilet paper downstairs, meets the player upstairs after an action with the hall
-	// monitor and goes back to her seat, the last actions with the hall monitor; in support the lab fee paid upstairs,
-	// the bomb handed to Carla, which Cindy grabs and plugs in (the lights go out), taken back from Cindy's body, its
+	// monitor and goes back to her seat, actions with the hall monitor and the last with Felix in the recess yard, where the
+	// teacher's bell takes the lab fee; support in the science room: the bomb handed to Carla, which Cindy grabs and plugs in (the lights go out), taken back from Cindy's body, its
 	// fuse pulled by Carla and crushed in the press, then actions with Carla until the bell; after school her ultra
 	// bomb and the end-day panel; back to the bedroom.
 	public static readonly (TimeOfDay t, string commands)[] CarlasMission = {
@@ -51,9 +51,10 @@ public class CarlaMissionTests {
 			"axis Vertical 1 0.5; wait 3; press Interact; wait 3; axis Horizontal -1 3.7; axis Vertical 1 0.5; wait 3; axis Vertical -1 1.4; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 6; press Interact; wait 4; press Interact; " +
 			"wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
-			"press Interact; wait 4; press Interact; wait 3; press Interact; wait 4"),
-		(TimeOfDay.EndTime, "wait 4; click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.85; axis Horizontal -1 2.2; wait 3; axis Horizontal -1 3.15; axis Vertical 1 0.6; wait 6; " +
-			"press Interact; wait 6; press Interact; wait 2; axis Horizontal 1 0.7; axis Vertical -1 0.9; press Interact; " +
+			"press Interact; wait 4; axis Vertical 1 1.9; wait 3; axis Vertical -1 0.2; axis Horizontal 1 1.26; axis Vertical 1 0.5; wait 3; " +
+			"press Interact; wait 3; axis Vertical -1 0.2; axis Horizontal 1 0.63; axis Vertical 1 0.5; wait 3; axis Vertical -1 1.5; " +
+			"press Interact; wait 3; press Interact; wait 5; click UI/DialogueOptionsPanel/Option2; wait 8"),
+		(TimeOfDay.EndTime, "press Interact; wait 3; axis Horizontal 1 0.5; press Interact; " +
 			"wait 3; press Interact; wait 8; press Interact; wait 6; press Interact; wait 3; wait 3; press Interact; wait 3; " +
 			"axis Vertical 1 0.4; axis Horizontal 1 1.08; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Horizontal -1 1.08; axis Vertical -1 0.4; press Interact; wait 3; press Interact; wait 3; press Interact; " +
