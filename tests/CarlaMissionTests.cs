@@ -58,7 +58,7 @@ public class CarlaMissionTests {
 			"wait 3; press Interact; wait 8; press Interact; wait 6; press Interact; wait 3; wait 3; press Interact; wait 3; " +
 			"axis Vertical 1 0.4; axis Horizontal 1 1.08; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Horizontal -1 1.08; axis Vertical -1 0.4; press Interact; wait 3; press Interact; wait 3; press Interact; " +
-			"wait 3; axis Vertical -1 0.094; axis Horizontal -1 0.22; press Interact; wait 3; press Interact; wait 3; " +
+			"wait 3; axis Horizontal -1 0.2; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 5; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; " +
 			"wait 3; axis Horizontal 1 0.24; axis Vertical 1 0.03; press Interact; wait 3; press Interact; wait 4; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; " +
