@@ -10,14 +10,17 @@ public class CarlaMissionTests {
 	// opens it only once the A+, the laser cutter and the plushie are unlocked, so the test starts from slot 1 saved
 	// with them through SaveLoadFile: the title, slot 1 and its play button; in the bedroom the tutorial and the mission
 	// map, Carla's mission open; the door; in the schoolyard Felix's five bucks, then Carla takes the player into the
-	// smart class and five actions are spent with her until the principal's bell; the morning in the science classroom:
+	// smart class; upstairs Stevie told "Make me", the soda machine's coin return's coupon made a pass book at the
+	// machine and the hall monitor's "I'll go back out" (no action spent), then five actions are spent with Carla
+	// until the principal's bell; the morning in the science classroom:
 	// the teacher's greeting, Carla's plan, an action that starts the test, her side yard key, an action after which she
 	// asks to be walked out, the teacher letting them out, the hall monitor upstairs, the stairs down where she talks
 	// and Stevie's trigger where she runs back up (study hall at recess), back to her by the girls' bathroom's low vent (its
 	// cover pried off with an action; the science door stays locked) and the last action until the bell; at lunch Jerome
 	// hands over his bomb, robotics is signed up on the sheet (so the press is in the lab at support), then five actions
-	// on the box in the underground (by the recess yard and the tunnel from Nugget's cave, the closet locked) until the bell; at recess the science teacher finds the player not on his
-	// study hall list (just passing through), she follows the player out of study hall to the
+	// on the box in the underground (by the recess yard and the tunnel from Nugget's cave, the closet locked) until the bell; at recess the teacher at the recess yard's door, asked
+	// "Can I go to the bathroom?", takes the pass book for a bathroom pass and lets the player out to the cafeteria, the
+	// science teacher finds the player not on his study hall list (just passing through), she follows the player out of study hall to the
 	// janitor's closet, takes his toilet paper downstairs, meets the player upstairs after an action with the hall
 	// monitor and goes back to her seat, actions with the hall monitor and the last with Felix in the recess yard, where the
 	// teacher's bell takes the lab fee; support in the science room: the bomb handed to Carla, which Cindy grabs and plugs in (the lights go out), taken back from Cindy's body, its
@@ -28,7 +31,14 @@ public class CarlaMissionTests {
 		(TimeOfDay.SchoolYardTime, "click Back; wait 3; press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
 		(TimeOfDay.SchoolYardTime, "axis Horizontal 1 0.55; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; " +
 			"axis Horizontal -1 1.41; axis Vertical -1 0.9; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2"),
-		(TimeOfDay.MorningTime, string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 5; ", 5)) + "press Interact; wait 8"),
+		(TimeOfDay.MorningTime, "axis Horizontal -1 0.97; axis Vertical 1 1.8; wait 3; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 3; " +
+			"wait 2; click UI/DialogueOptionsPanel/Option2; wait 3; press Interact; wait 5; wait 2; press Interact; wait 3; " +
+			"axis Vertical -1 0.2; axis Horizontal 1 4; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Horizontal -1 0.5; axis Vertical 1 0.32; axis Horizontal 1 0.3; press Interact; wait 3; click UI/DialogueOptionsPanel/Option4; wait 3; " +
+			"click UI/DialogueOptionsPanel/Option2; wait 3; press Interact; wait 3; " +
+			"axis Vertical -1 1.2; axis Horizontal -1 1.5; press Interact; wait 3; click UI/DialogueOptionsPanel/Option4; wait 3; wait 1; " +
+			"axis Horizontal 1 0.99; axis Vertical -1 1.45; " +
+			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 5; ", 5)) + "press Interact; wait 8"),
 		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.83; axis Vertical -1 0.3; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 2; press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Vertical 1 0.84; axis Horizontal 1 2.61; press Interact; wait 3; down; press Interact; wait 3; press Interact; wait 2; " +
@@ -44,7 +54,8 @@ public class CarlaMissionTests {
 			"axis Vertical 1 0.45; axis Horizontal -1 1.26; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; " +
 			"axis Horizontal 1 3.9; axis Vertical -1 1.3; press Interact; wait 3; axis Horizontal -1 2.57; axis Vertical -1 0.5; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 5)) + "press Interact; wait 8"),
-		(TimeOfDay.SupportTime, "axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; " +
+		(TimeOfDay.SupportTime, "axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; click UI/DialogueOptionsPanel/Option2; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 0.62; " +
 			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Horizontal 1 2.6; axis Vertical -1 1.2; press Interact; wait 3; press Interact; wait 4; axis Vertical 1 1.2; axis Horizontal -1 2.5; " +
 			"axis Vertical 1 0.5; wait 3; axis Horizontal 1 3.1; axis Vertical 1 0.5; wait 3; wait 3; press Interact; wait 4; " +
