@@ -22,19 +22,19 @@ public class JanitorMissionTests {
 		(TimeOfDay.MorningTime, "axis Horizontal 1 0.55; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; ", 5)) + "press Interact; wait 8"),
 		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.85; axis Vertical 1 0.9; wait 2; axis Horizontal 1 1.24; " +
-			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.4; axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; " +
+			"axis Vertical 1 0.6; wait 2; press Interact; wait 2; axis Horizontal 1 0.4; axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; " +
 			"axis Horizontal -1 1.86; axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; " +
 			"axis Horizontal 1 0.4; axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 3; press Interact; " +
 			"wait 3; press Interact; wait 10; press Interact; wait 3; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; " +
-			"axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.86; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.86; axis Vertical 1 0.6; wait 2; press Interact; wait 2; " +
 			"axis Horizontal 1 0.4; axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 3; press Interact; " +
 			"wait 3; press Interact; wait 8; press Interact; wait 6; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; press Interact; " +
 			"wait 8"),
 		(TimeOfDay.RecessTime, "wait 2; press Interact; wait 1; axis Horizontal -1 1.86; axis Vertical 1 0.9; wait 2; axis Horizontal 1 2.48; " +
 			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; " +
-			"wait 2; axis Horizontal -1 0.23; axis Vertical 1 1.0; wait 2; axis Horizontal -1 3.72; axis Vertical 1 0.6; wait 2; " +
+			"wait 2; axis Horizontal -1 0.23; axis Vertical 1 1.0; wait 2; press Interact; wait 2; axis Horizontal -1 3.72; axis Vertical 1 0.6; wait 2; " +
 			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; press Interact; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 12; press Interact; wait 3; axis Vertical 1 1.0; " +
 			"axis Horizontal -1 2.22; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; " +
