@@ -32,7 +32,7 @@ public static class SchoolFixtures {
 		"RecessTime Underground UndergroundElevator -0.97,0.75@6771", "SupportTime Underground UndergroundElevator -0.97,0.75@6771",
 		"School SchoolYard NuggetBars -2.8,-0.6@6745=RunBarsInteract", "LunchTime Underground UndergroundBars 2.6,0.75@6747",
 		"RecessTime Underground UndergroundBars 2.6,0.75@6747", "SupportTime Underground UndergroundBars 2.6,0.75@6747",
-		"EndTime SchoolYard WayHome -2.8,-0.3@6795", "School Downstairs ClosetDoorLock 2.7,0.3@6772",
+		"EndTime SchoolYard WayHome -2.8,-0.3@6795", "School Downstairs ClosetTrigger 2.7,0.3@6772",
 		"School Upstairs ScienceDoorLock -2.7,0.3@6783", "RecessTime Recess BeeTree 1.574,0.55@6740",
 		"RecessTime Recess RockWall 2.75,-1.05@6742", "LunchTime Cafeteria SpiderWeb 2.7,0.6@6715",
 		"RecessTime DumbClassroom PennyCubby -1.5,0.9@6718", "LunchTime BathroomGirl LilyVent 2.6,-0.9@6735",
