@@ -20,8 +20,16 @@ public class JanitorMissionTests {
 		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; press Interact; " +
 			"wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
 		(TimeOfDay.MorningTime, "axis Horizontal 1 0.55; " +
-			string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; ", 5)) + "press Interact; wait 8"),
-		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.85; axis Vertical 1 0.9; wait 2; axis Horizontal 1 1.24; " +
+			string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; ", 2)) +
+			"axis Horizontal -1 2.4; axis Vertical -1 1.0; press Interact; wait 3; press Interact; wait 3; press Interact; wait 4; " +
+			"axis Vertical 1 0.42; axis Horizontal 1 2.4; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 2.4; " +
+			"axis Vertical -1 0.42; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; press Interact; wait 5; " +
+			"press Interact; wait 6; press Interact; wait 3; axis Vertical 1 1.14; axis Horizontal 1 2.55; axis Vertical -1 0.5; " +
+			"press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; press Interact; wait 8"),
+		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.89; axis Vertical -1 0.94; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 0.5; axis Horizontal 1 1.26; axis Vertical -1 0.5; " +
+			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 1.4; axis Horizontal -1 1.26; axis Vertical 1 0.6; wait 3; axis Horizontal 1 1.24; " +
 			"axis Vertical 1 0.6; wait 2; press Interact; wait 2; axis Horizontal 1 0.4; axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; " +
 			"axis Horizontal -1 1.86; axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; " +
