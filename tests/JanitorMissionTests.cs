@@ -40,8 +40,11 @@ public class JanitorMissionTests {
 			"wait 3; press Interact; wait 8; press Interact; wait 6; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; press Interact; " +
 			"wait 8"),
-		(TimeOfDay.RecessTime, "wait 2; press Interact; wait 1; axis Horizontal -1 1.86; axis Vertical 1 0.9; wait 2; axis Horizontal 1 2.48; " +
-			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; " +
+		(TimeOfDay.RecessTime, "wait 2; press Interact; wait 1; axis Horizontal -1 1.86; axis Vertical 1 0.9; wait 2; axis Horizontal -1 1.24; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; " +
+			"press Interact; wait 3; click UI/DialogueOptionsPanel/Option4; wait 3; press Interact; wait 3; axis Vertical 1 1.0; " +
+			"axis Horizontal -1 2.22; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 3.3; axis Vertical -1 0.3; press Interact; wait 3; press Interact; wait 3; axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; " +
 			"wait 2; axis Horizontal -1 0.23; axis Vertical 1 1.0; wait 2; press Interact; wait 2; axis Horizontal -1 3.72; axis Vertical 1 0.6; wait 2; " +
 			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; press Interact; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 12; press Interact; wait 3; axis Vertical 1 1.0; " +
