@@ -19,13 +19,17 @@ public class JanitorMissionTests {
 	public static readonly (TimeOfDay t, string commands)[] JanitorsMission = {
 		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; press Interact; " +
 			"wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
-		(TimeOfDay.MorningTime, "axis Horizontal 1 0.55; " +
-			string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; ", 2)) +
-			"axis Horizontal -1 2.4; axis Vertical -1 1.0; press Interact; wait 3; press Interact; wait 3; press Interact; wait 4; " +
+		(TimeOfDay.MorningTime, "axis Horizontal -1 1.86; axis Vertical 1 0.9; wait 3; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 3; " +
+			"wait 2; click UI/DialogueOptionsPanel/Option2; wait 3; press Interact; wait 5; wait 2; press Interact; wait 3; " +
+			"axis Vertical -1 0.2; axis Horizontal 1 4; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Horizontal -1 0.5; axis Vertical 1 0.32; axis Horizontal 1 0.3; press Interact; wait 3; click UI/DialogueOptionsPanel/Option4; wait 3; " +
+			"click UI/DialogueOptionsPanel/Option2; wait 3; press Interact; wait 3; " +
+			"axis Vertical -1 1.2; axis Horizontal -1 1.5; press Interact; wait 3; click UI/DialogueOptionsPanel/Option4; wait 3; wait 1; " +
+			"axis Vertical -1 1.6; press Interact; wait 3; press Interact; wait 3; press Interact; wait 4; " +
 			"axis Vertical 1 0.42; axis Horizontal 1 2.4; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 2.4; " +
 			"axis Vertical -1 0.42; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; press Interact; wait 5; " +
 			"press Interact; wait 6; press Interact; wait 3; axis Vertical 1 1.14; axis Horizontal 1 2.55; axis Vertical -1 0.5; " +
-			"press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; press Interact; wait 8"),
+			string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; ", 3)) + "press Interact; wait 8"),
 		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.89; axis Vertical -1 0.94; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 0.5; axis Horizontal 1 1.26; axis Vertical -1 0.5; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
