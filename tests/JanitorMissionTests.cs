@@ -57,16 +57,17 @@ public class JanitorMissionTests {
 			"axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 4; press Interact; " +
 			"wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 8"),
-		(TimeOfDay.SupportTime, "axis Vertical 1 0.5; axis Horizontal -1 1.86; axis Vertical 1 0.5; wait 2; axis Horizontal -1 0.62; " +
-			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 2.48; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.4; " +
+		(TimeOfDay.SupportTime, "axis Vertical 1 0.5; axis Horizontal -1 1.86; axis Vertical 1 0.5; wait 2; click UI/DialogueOptionsPanel/Option2; " +
+			"wait 3; press Interact; wait 3; press Interact; wait 2; axis Horizontal -1 0.62; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 2.08; axis Vertical -1 0.3; press Interact; wait 2; axis Horizontal 1 0.4; " +
 			"axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 5; press Interact; wait 5; press Interact; " +
-			"wait 4; press Interact; wait 2; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; axis Horizontal -1 3.1; " +
+			"wait 4; press Interact; wait 2; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; press Interact; wait 2; axis Horizontal -1 3.1; " +
 			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.43; axis Vertical -1 0.5; press Interact; wait 3; press Interact; " +
 			"wait 2; axis Horizontal -1 0.43; axis Vertical 1 1.0; wait 2; axis Horizontal -1 0.62; axis Vertical -1 0.5; " +
 			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 1.0; wait 2; axis Horizontal 1 0.4; " +
 			"axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 3; press Interact; wait 4; press Interact; " +
 			"wait 3; press Interact; wait 8; press Interact; wait 2; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; " +
-			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; press Interact; wait 3; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; " +
 			"axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 6; press Interact; " +
 			"wait 8"),
 		(TimeOfDay.EndTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.5; axis Horizontal -1 1.86; axis Vertical 1 0.5; wait 2; axis Horizontal -1 1.86; " +
