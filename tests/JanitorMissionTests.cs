@@ -29,6 +29,7 @@ public class JanitorMissionTests {
 			"axis Vertical 1 0.42; axis Horizontal 1 2.4; press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 2.4; " +
 			"axis Vertical -1 0.42; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; press Interact; wait 5; " +
 			"press Interact; wait 6; press Interact; wait 3; axis Vertical 1 1.14; axis Horizontal 1 2.55; axis Vertical -1 0.5; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; " +
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; ", 3)) + "press Interact; wait 8"),
 		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.89; axis Vertical -1 0.94; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 0.5; axis Horizontal 1 1.26; axis Vertical -1 0.5; " +
@@ -68,10 +69,10 @@ public class JanitorMissionTests {
 			"axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 3; press Interact; wait 4; press Interact; " +
 			"wait 3; press Interact; wait 8; press Interact; wait 2; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; " +
 			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; press Interact; wait 3; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; " +
-			"axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 6; press Interact; " +
+			"axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 6; down; press Interact; " +
 			"wait 8"),
-		(TimeOfDay.EndTime, "click UI/DialogueOptionsPanel/Option2; wait 1; axis Vertical 1 0.5; axis Horizontal -1 1.86; axis Vertical 1 0.5; wait 2; axis Horizontal -1 1.86; " +
-			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; " +
+		(TimeOfDay.EndTime, "wait 3; press Interact; wait 3; press Interact; wait 8; axis Vertical 1 1.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.6; wait 3; " +
+			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; press Interact; wait 3; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; " +
 			"axis Vertical 1 0.6; wait 3; press Interact; wait 5; press Interact; wait 2; axis Horizontal 1 0.81; " +
 			"axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 2; axis Vertical -1 0.25; axis Horizontal 1 1.48; " +
 			"press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 4; press Interact; " +
