@@ -8,14 +8,19 @@ using Xunit;
 public class JanitorMissionTests {
 
 	// The janitor's mission typed as a player would from a first start (start -- MasterScene), one step per entry,
-	// each ending in the period named: the bedroom's tutorial and door; five actions hanging out with Felix until the
-	// bell; in the morning the janitor's contract (boys' room) signed by Bob (girls' room), the walk down to Stevie,
+	// each ending in the period named: the bedroom's tutorial and door; before school upstairs Stevie told "Make me",
+	// the soda machine's coupon turned into a pass book and the hall monitor's "I'll go back out" to the yard, Ted's
+	// plan, Cindy's gum and the gum in Carla's hair, Felix's five bucks and three actions hanging out with him until
+	// the bell; in class Ted's plan and Cindy's spat with Ted, out while the teacher is busy with it, the janitor's
+	// contract (boys' room) signed by Bob (girls' room; telling the janitor costs no action), the walk down to Stevie,
 	// the hall monitor sent off and Bob radioed, the last action spent downstairs where Stevie's bell rings; at lunch
-	// the janitor's call, his chainsaw from the closet taken to him in the girls' room, Bob's head, the last actions
-	// in Billy's box underground; at recess the janitor's job in the closet (Penny must fall), the toy car from the
-	// classroom left on the stairs, two actions with the hall monitor upstairs while Penny comes up them, the head
-	// dropped in the hole and the teacher's bell answered "To the gym"; at support Stevie's body dragged to the
-	// janitor at the dumpster and his bell; the closing talk, the tool belt and the end-day panel; back to the bedroom.
+	// the janitor's call, his key lent in the girls' room (the closet locked), the closet unlocked and his chainsaw
+	// taken to him there, Bob's head, the last actions in Billy's box underground; at recess the teacher's bathroom
+	// pass out of the yard, the janitor's job in the closet (Penny must fall), the toy car from the classroom left on
+	// the stairs, two actions with the hall monitor upstairs while Penny comes up them, the head dropped in the hole
+	// and the lab fee paid at the teacher's bell; at support, started in the science room, down past the gym, Stevie's
+	// body dragged to the janitor at the dumpster and his bell; the closing talk, the tool belt and the end-day panel;
+	// back to the bedroom.
 	public static readonly (TimeOfDay t, string commands)[] JanitorsMission = {
 		(TimeOfDay.SchoolYardTime, "wait 5; press Interact; wait 3; press Interact; wait 3; press Interact; wait 1; click Back; wait 3; press Interact; " +
 			"wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
