@@ -54,7 +54,8 @@ public class JanitorMissionTests {
 			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; " +
 			"press Interact; wait 3; click UI/DialogueOptionsPanel/Option4; wait 3; press Interact; wait 3; axis Vertical 1 1.0; " +
 			"axis Horizontal -1 2.22; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; " +
-			"axis Horizontal 1 3.3; axis Vertical -1 0.3; press Interact; wait 3; press Interact; wait 3; axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; " +
+			"axis Horizontal 1 3.3; axis Vertical -1 0.3; press Interact; wait 3; press Interact; wait 3; axis Horizontal 1 0.23; " +
+			"axis Vertical -1 0.45; press Interact; wait 3; press Interact; " +
 			"wait 2; axis Horizontal -1 0.23; axis Vertical 1 1.0; wait 2; press Interact; wait 2; axis Horizontal -1 3.72; axis Vertical 1 0.6; wait 2; " +
 			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; press Interact; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 12; press Interact; wait 3; axis Vertical 1 1.0; " +
@@ -76,8 +77,9 @@ public class JanitorMissionTests {
 			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; press Interact; wait 3; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; " +
 			"axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 6; down; press Interact; " +
 			"wait 8"),
-		(TimeOfDay.EndTime, "wait 3; press Interact; wait 3; press Interact; wait 8; axis Vertical 1 1.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.6; wait 3; " +
-			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; press Interact; wait 3; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; " +
+		(TimeOfDay.EndTime, "wait 3; press Interact; wait 3; press Interact; wait 8; axis Vertical 1 1.5; wait 3; axis Horizontal -1 0.62; " +
+			"axis Vertical 1 0.6; wait 3; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 3; press Interact; wait 3; axis Horizontal 1 0.62; " +
+			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; " +
 			"axis Vertical 1 0.6; wait 3; press Interact; wait 5; press Interact; wait 2; axis Horizontal 1 0.81; " +
 			"axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 2; axis Vertical -1 0.25; axis Horizontal 1 1.48; " +
 			"press Interact; wait 3; press Interact; wait 5; press Interact; wait 3; press Interact; wait 4; press Interact; " +
