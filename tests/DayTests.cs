@@ -163,8 +163,7 @@ public class DayTests {
 		Harness.Do("wait 0.5");
 		TalkToFelix();
 		Choose(4);
-		Assert.DoesNotContain(Item.OzzyOrders, Env.inventory);
-		Assert.DoesNotContain("OzzyOrders", Harness.Do("wait 1"));
+		Assert.Contains("OzzyOrders", Harness.Do("wait 1"));
 		Assert.Empty(Errors);
 	}
 
@@ -267,5 +266,36 @@ public class DayTests {
 		Assert.DoesNotContain(Item.HallPass, s.inventory);
 		Env.CreateSave();
 		Assert.DoesNotContain(Flag.FelixStarted, Env.saves[TimeOfDay.SchoolYardTime].flags);
+	}
+
+	// The option's item is its gate; its function uses up one copy (Ozzy's GiveBattery), not the option as well.
+	[Fact]
+	public void AnOptionsItemIsUsedUpOnceByItsFunction() {
+		Day(TimeOfDay.LunchTime);
+		Env.GetItem(Item.Battery);
+		Env.GetItem(Item.Battery);
+		Player.transform.localPosition = NPCManager.instance.GetNPC("Ozzy").transform.localPosition - new Vector3(0.1f, 0f);
+		Harness.Do("press Interact");
+		Harness.Do("wait 3");
+		Choose(2);
+		Harness.Type("wait 3; press Interact; wait 1");
+		Assert.Equal(1, Env.inventory.Count(i => i == Item.Battery));
+	}
+
+	// A talk the code stores before it cuts in (CheckStopPlayerLeavingScience) comes back once the cut-in is answered.
+	[Fact]
+	public void AStoredTalkComesBackAfterTheTalkThatInterruptedIt() {
+		Day(TimeOfDay.LunchTime);
+		Env.AddFlag(Flag.PaidLabFee);
+		Env.AddFlag(Flag.ChangeToChemistry);
+		Env.ChangeScene("SupportTime");
+		Harness.Type("wait 5; press Interact; wait 1");
+		Player.transform.localPosition = NPCManager.instance.GetNPC("ScienceTeacher").transform.localPosition - new Vector3(0.1f, 0f);
+		Harness.Type("press Interact; wait 3");
+		Choose(3);
+		Harness.Do("wait 3");
+		Assert.Equal("Nobody leaves my lab during class.", Said);
+		Harness.Type("press Interact; wait 1; press Interact; wait 3");
+		Assert.Equal("Mind the fumes, everyone.", Said);
 	}
 }

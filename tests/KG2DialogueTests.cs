@@ -81,7 +81,7 @@ public class KG2DialogueTests {
 		Assert.Equal("Ball", Option(6).optionText.text);
 
 		Choose(6);
-		Assert.DoesNotContain(Item.Basketball, Env.inventory);
+		Assert.Contains(Item.Basketball, Env.inventory);
 	}
 
 	[Fact]

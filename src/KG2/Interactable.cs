@@ -60,10 +60,10 @@ namespace KG2
 
         /// <summary>
         /// The player chose option i of the current node. A money-locked option the player can't
-        /// pay for shakes and changes nothing; otherwise the money is taken, the item used and the
-        /// action spent (by the follower's ActionInterrupt while one follows), then DoBaseFunction
-        /// moves the conversation on and the option's function call (or the node's, when the option
-        /// has none) runs on this object by name.
+        /// pay for shakes and changes nothing; otherwise the money is taken and the action spent
+        /// (by the follower's ActionInterrupt while one follows), then DoBaseFunction moves the
+        /// conversation on and the option's function call (or the node's, when the option has none)
+        /// runs on this object by name; the option's item is only its gate, its function uses it up.
         /// </summary>
         public void SelectOption(int i)
         {
@@ -82,8 +82,6 @@ namespace KG2
                 env.GetMoney(-o.MoneyLock);
             }
             lastSelectedOption = o;
-            if (o.ItemToUse != Item.None)
-                env.UseItem(o.ItemToUse);
             // A follower answers the spent action in its own way (its base spends it as below).
             if (o.UsesAction && env.GetFollowerName() != "null")
                 NPCManager.instance.GetNPC(env.GetFollowerName()).ActionInterrupt();
