@@ -56,7 +56,7 @@ public class CarlaMissionTests {
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 5)) + "press Interact; wait 8"),
 		(TimeOfDay.SupportTime, "axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; click UI/DialogueOptionsPanel/Option2; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 0.62; " +
-			"axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Vertical 1 0.5; wait 3; click UI/DialogueOptionsPanel/Option2; wait 3; press Interact; wait 2; axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Horizontal 1 2.6; axis Vertical -1 1.2; press Interact; wait 3; press Interact; wait 4; axis Vertical 1 1.2; axis Horizontal -1 2.5; " +
 			"axis Vertical 1 0.5; wait 3; axis Horizontal 1 3.1; axis Vertical 1 0.5; wait 3; wait 3; press Interact; wait 4; " +
 			"axis Vertical 1 0.5; wait 3; press Interact; wait 3; axis Horizontal -1 3.7; axis Vertical 1 0.5; wait 3; axis Vertical -1 1.4; " +
