@@ -19,7 +19,8 @@ public class CarlaMissionTests {
 	// cover pried off with an action; the science door stays locked) and the last action until the bell; at lunch Jerome
 	// hands over his bomb, robotics is signed up on the sheet (so the press is in the lab at support), then five actions
 	// on the box in the underground (by the recess yard and the tunnel from Nugget's cave, the closet locked) until the bell; at recess the teacher at the recess yard's door, asked
-	// "Can I go to the bathroom?", takes the pass book for a bathroom pass and lets the player out to the cafeteria, the
+	// "Can I go to the bathroom?", takes the pass book for a bathroom pass and lets the player out to the cafeteria, Stevie
+	// shown it there, the
 	// science teacher finds the player not on his study hall list (just passing through), she follows the player out of study hall to the
 	// janitor's closet, takes his toilet paper downstairs, meets the player upstairs after an action with the hall
 	// monitor and goes back to her seat, actions with the hall monitor and the last with Felix in the recess yard, where the
@@ -56,7 +57,8 @@ public class CarlaMissionTests {
 			string.Concat(Enumerable.Repeat("press Interact; wait 3; press Interact; wait 4; ", 5)) + "press Interact; wait 8"),
 		(TimeOfDay.SupportTime, "axis Vertical 1 0.45; axis Horizontal -1 1.88; axis Vertical 1 0.5; wait 3; click UI/DialogueOptionsPanel/Option2; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; axis Horizontal -1 0.62; " +
-			"axis Vertical 1 0.5; wait 3; click UI/DialogueOptionsPanel/Option2; wait 3; press Interact; wait 2; axis Vertical 1 0.5; wait 3; axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Vertical 1 0.5; wait 3; click UI/DialogueOptionsPanel/Option2; wait 3; press Interact; wait 2; axis Vertical 1 0.5; wait 3; " +
+			"axis Horizontal -1 0.62; axis Vertical 1 0.5; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"axis Horizontal 1 2.6; axis Vertical -1 1.2; press Interact; wait 3; press Interact; wait 4; axis Vertical 1 1.2; axis Horizontal -1 2.5; " +
 			"axis Vertical 1 0.5; wait 3; axis Horizontal 1 3.1; axis Vertical 1 0.5; wait 3; wait 3; press Interact; wait 4; " +
 			"axis Vertical 1 0.5; wait 3; press Interact; wait 3; axis Horizontal -1 3.7; axis Vertical 1 0.5; wait 3; axis Vertical -1 1.4; " +

@@ -91,6 +91,39 @@ public class CharacterTests {
 		Harness.Do("wait 1");
 	}
 
+	// Walked into, a guard's trigger (start/Scenes/HallwayStaff.cs) opens his talk: in the morning Stevie's before the door out
+	// to the yard walks the player back and, shown a hall pass, lets him out; at lunch the hall monitor's on the stairs takes
+	// the bathroom pass, whose block stops the way up again until he is given the bag.
+	[Fact]
+	public void GuardsTriggersStopThePlayerUntilShownWhatTheyAsk() {
+		Period(TimeOfDay.MorningTime);
+		Harness.Env.ChangeRoom(Room.Downstairs);
+		Transform player = Object.FindObjectOfType<PlayerController>().transform;
+		Vector3 door = Harness.Env.GetRoomEventManager(Room.Downstairs).transform.position + new Vector3(-2.4f, 0.65f);
+		player.position = door;
+		Harness.Type("wait 1; axis Vertical 1 0.3; wait 3");
+		Assert.Equal("Hallway patrol. No running, and nobody goes outside.", Said);
+		Harness.Type("click UI/DialogueOptionsPanel/Option4; wait 3; press Interact; wait 2");
+		Assert.Equal(door.x + 3.05f, player.position.x, 2);
+		Harness.Env.GetItem(Item.HallPass);
+		player.position = door;
+		Harness.Type("wait 1; axis Vertical 1 0.3; wait 3; click UI/DialogueOptionsPanel/Option1; wait 3; press Interact; wait 2; " +
+			"axis Vertical 1 0.5; wait 3");
+		Assert.Equal(Room.SchoolYard, EnvironmentController.currentRoom);
+		Period(TimeOfDay.LunchTime);
+		Harness.Env.GetItem(Item.PassBookBathroom);
+		Harness.Env.GetItem(Item.BagOfWeed);
+		Harness.Env.ChangeRoom(Room.Downstairs);
+		Object.FindObjectOfType<PlayerController>().transform.position = door + new Vector3(0.8f, 0f);
+		Harness.Type("wait 1; axis Vertical 1 0.1; wait 3; click UI/DialogueOptionsPanel/Option1; wait 3; press Interact; wait 2; " +
+			"axis Vertical 1 0.3; wait 3");
+		Assert.Equal("Lunch is in the cafeteria. Nobody wanders the halls.", Said);
+		Harness.Type("click UI/DialogueOptionsPanel/Option6; wait 3; click UI/DialogueOptionsPanel/Option1; wait 3; press Interact; wait 2; " +
+			"axis Vertical 1 0.5; wait 3");
+		Assert.Equal(Room.Upstairs, EnvironmentController.currentRoom);
+		Assert.True(Harness.Errors.Length == 0, string.Join("\n", Harness.Errors));
+	}
+
 	[Fact]
 	public void FelixsNodeFollowsTheDaysFlagsWithTheLaterChecksWinning() {
 		Period(TimeOfDay.LunchTime, Flag.FelixStartedMorningTime, Flag.TedInOnIt);

@@ -14,9 +14,11 @@ public class JanitorMissionTests {
 	// the bell; in class Ted's plan and Cindy's spat with Ted, out while the teacher is busy with it, the janitor's
 	// contract (boys' room) signed by Bob (girls' room; telling the janitor costs no action), the walk down to Stevie,
 	// the hall monitor sent off and Bob radioed, the last action spent downstairs where Stevie's bell rings; at lunch
-	// the janitor's call, his key lent in the girls' room (the closet locked), the closet unlocked and his chainsaw
+	// the janitor's call, the hall monitor on the stairs told bye, his key lent in the girls' room (the closet locked),
+	// the closet unlocked and his chainsaw
 	// taken to him there, Bob's head, the last actions in Billy's box underground; at recess the teacher's bathroom
-	// pass out of the yard, the janitor's job in the closet (Penny must fall), the toy car from the classroom left on
+	// pass out of the yard, shown to Stevie in the cafeteria, the janitor's job in the closet (Penny must fall), the toy
+	// car from the classroom left on
 	// the stairs, two actions with the hall monitor upstairs while Penny comes up them, the head dropped in the hole
 	// and the lab fee paid at the teacher's bell; at support, started in the science room, down past the gym, Stevie's
 	// body dragged to the janitor at the dumpster and his bell; the closing talk, the tool belt and the end-day panel;
@@ -51,12 +53,14 @@ public class JanitorMissionTests {
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; press Interact; " +
 			"wait 8"),
 		(TimeOfDay.RecessTime, "wait 2; press Interact; wait 1; axis Horizontal -1 1.86; axis Vertical 1 0.9; wait 2; axis Horizontal -1 1.24; " +
-			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; " +
+			"axis Vertical 1 0.6; wait 3; click UI/DialogueOptionsPanel/Option4; wait 1; axis Vertical 1 0.3; wait 2; " +
+			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; " +
 			"press Interact; wait 3; click UI/DialogueOptionsPanel/Option4; wait 3; press Interact; wait 3; axis Vertical 1 1.0; " +
 			"axis Horizontal -1 2.22; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; " +
 			"axis Horizontal 1 3.3; axis Vertical -1 0.3; press Interact; wait 3; press Interact; wait 3; axis Horizontal 1 0.23; " +
 			"axis Vertical -1 0.45; press Interact; wait 3; press Interact; " +
-			"wait 2; axis Horizontal -1 0.23; axis Vertical 1 1.0; wait 2; press Interact; wait 2; axis Horizontal -1 3.72; axis Vertical 1 0.6; wait 2; " +
+			"wait 2; axis Horizontal -1 0.23; axis Vertical 1 1.0; wait 2; press Interact; wait 2; axis Horizontal -1 3.72; axis Vertical 1 0.6; wait 3; " +
+			"click UI/DialogueOptionsPanel/Option4; wait 1; axis Vertical 1 0.3; wait 2; " +
 			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; press Interact; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 12; press Interact; wait 3; axis Vertical 1 1.0; " +
 			"axis Horizontal -1 2.22; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; " +
@@ -66,7 +70,8 @@ public class JanitorMissionTests {
 			"press Interact; wait 4; press Interact; wait 8"),
 		(TimeOfDay.SupportTime, "axis Vertical 1 0.5; axis Horizontal -1 1.86; axis Vertical 1 0.5; wait 2; click UI/DialogueOptionsPanel/Option2; " +
 			"wait 3; press Interact; wait 3; press Interact; wait 2; axis Horizontal -1 0.62; " +
-			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 2.08; axis Vertical -1 0.3; press Interact; wait 2; axis Horizontal 1 0.4; " +
+			"axis Vertical 1 0.6; wait 3; click UI/DialogueOptionsPanel/Option2; wait 3; press Interact; wait 2; axis Vertical 1 0.5; wait 2; " +
+			"axis Horizontal 1 2.08; axis Vertical -1 0.3; press Interact; wait 2; axis Horizontal 1 0.4; " +
 			"axis Vertical -1 1.43; axis Horizontal -1 0.33; press Interact; wait 5; press Interact; wait 5; press Interact; " +
 			"wait 4; press Interact; wait 2; axis Horizontal -1 0.07; axis Vertical 1 2.0; wait 2; press Interact; wait 2; axis Horizontal -1 3.1; " +
 			"axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.43; axis Vertical -1 0.5; press Interact; wait 3; press Interact; " +
