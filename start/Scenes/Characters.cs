@@ -28,7 +28,7 @@ public static class Characters {
 		"Jerome SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:DumbClassroom SupportTime:Gym@-0.8,-1.2 EndTime:SchoolYard",
 		"Buggs SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:Gym@0.8,-1.2 EndTime:SchoolYard",
 		"Ozzy SchoolYardTime:SchoolYard MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:Recess SupportTime:ScienceClassroom EndTime:SchoolYard",
-		"Billy MorningTime:DumbClassroom LunchTime:Cafeteria RecessTime:NuggetCave SupportTime:Gym@-0.4,-1.2 EndTime:SchoolYard LairTime:Lair Lair2Time:Lair SchoolYardTime:SchoolYard@1.4,-1.25",
+		"Billy MorningTime:DumbClassroom LunchTime:Underground@-100,0 RecessTime:NuggetCave SupportTime:Gym@-0.4,-1.2 EndTime:SchoolYard LairTime:Lair Lair2Time:Lair SchoolYardTime:SchoolYard@1.4,-1.25",
 		"Bob SchoolYardTime:SchoolYard@2.366,-0.84 MorningTime:BathroomGirl RecessTime:Recess SupportTime:Recess EndTime:SchoolYard",
 		"Janitor MorningTime:BathroomBoy LunchTime:Cafeteria RecessTime:JanitorCloset SupportTime:Dumpster EndTime:SchoolYard",
 		"ScienceTeacher MorningTime:ScienceClassroom LunchTime:Lounge RecessTime:DumbClassroom SupportTime:ScienceClassroom",

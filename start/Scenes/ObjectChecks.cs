@@ -18,7 +18,8 @@ using UnityEngine;
 /// (CheckLegInteract), at support the light switch (CheckLightsOut) and at lunch Jerome's device (GetDevice); Agnes's
 /// dumpster at recess and support (BangOnDumpster); the recess trampoline (CheckTrampoline); the tunnel down from
 /// Nugget's cave (CheckUndergroundEntrance); the ladder underground at lunch (EndUnderground); the first stall's toilet
-/// in the boys' room at lunch (ClogStall); the lounge's blue flower at recess and support (GetBlueFlowerLounge). Nodes of
+/// in the boys' room at lunch (ClogStall); at lunch the cafeteria's way out to the hall (StopLeavingLunch from its node,
+/// with the lunch lady's SendToDownstairs and the principal's pass's SendToOffice); the lounge's blue flower at recess and support (GetBlueFlowerLounge). Nodes of
 /// objects placed elsewhere: Ozzy's cubby in class in the morning (Characters, @40) looks again through CheckOzzyCubby; the bedroom's item chest (Periods.Bedroom, @4) asks for the guides (CheckTellAboutGuide).
 /// </summary>
 public static class ObjectChecks {
@@ -36,7 +37,7 @@ public static class ObjectChecks {
 		"LunchTime ScienceClassroom JeromeDevice 2.85,-0.1@6642", "RecessTime Dumpster DumpsterLid 2.85,-1.0@6644",
 		"SupportTime Dumpster DumpsterLid 2.85,-1.0@6644", "RecessTime Recess Trampoline -1.89,0.21@6646=CheckTrampoline",
 		"School NuggetCave CaveTunnel 2.85,-1.0@666=CheckUndergroundEntrance", "LunchTime Underground UndergroundLadder 2.85,-1.0@6650",
-		"LunchTime BathroomBoy StallToilet 2.85,-1.0@6652", "RecessTime Lounge BlueFlowerLounge 2.85,-1.0@6656", "SupportTime Lounge BlueFlowerLounge 2.85,-1.0@6656",
+		"LunchTime BathroomBoy StallToilet 2.85,-1.0@6652", "LunchTime Cafeteria CafeteriaExit -2.4,1.1@6712", "RecessTime Lounge BlueFlowerLounge 2.85,-1.0@6656", "SupportTime Lounge BlueFlowerLounge 2.85,-1.0@6656",
 	};
 
 

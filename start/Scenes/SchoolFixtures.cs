@@ -7,8 +7,7 @@ using UnityEngine;
 /// Issue 42 (the second half of ObjectInteractable's data-only methods): the school's objects whose nodes run them, in
 /// the rooms and periods where their code acts (a PeriodPart, run after Characters, Collectibles and HallwayStaff).
 /// Objects: period (School: each of the school's), room, name, position and start node in XML/Objects/&lt;Room&gt; (@n).
-/// At lunch the cafeteria's way out (StopLeavingLunch, with the lunch lady's SendToDownstairs and the principal's pass's
-/// SendToOffice) and the condiments (InteractWithCondiments); in class the firecracker cubby (LeaveFirecracker, and
+/// At lunch the condiments (InteractWithCondiments); in class the firecracker cubby (LeaveFirecracker, and
 /// PopFirecracker in the morning, with the teacher there), the money in a cubby (TakeCubbyMoney) and the teacher's pass
 /// stamp (MarkPassBook); upstairs the soda machine's coin return (GetVendingCoupon); in the office the red book
 /// (GetRedBook) and the bolted door up to the hall (UnlockMainOffice); in the lounge the mug (TakeMug); in the recess yard a
@@ -19,7 +18,7 @@ using UnityEngine;
 /// </summary>
 public static class SchoolFixtures {
 	static readonly string[] Objects = {
-		"LunchTime Cafeteria CafeteriaExit -2.8,0.6@6712", "LunchTime Cafeteria Condiments 1.0,0.9@6710",
+		"LunchTime Cafeteria Condiments 1.0,0.9@6710",
 		"SchoolYardTime DumbClassroom FirecrackerCubby -2.1,0.9@6700", "LunchTime DumbClassroom FirecrackerCubby -2.1,0.9@6700",
 		"RecessTime DumbClassroom FirecrackerCubby -2.1,0.9@6700", "SupportTime DumbClassroom FirecrackerCubby -2.1,0.9@6700",
 		"RecessTime DumbClassroom MoneyInCubby -1.8,0.9@6705", "School DumbClassroom PassStamp 1.4,0.9@6708",
