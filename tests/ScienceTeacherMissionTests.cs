@@ -13,8 +13,9 @@ public class ScienceTeacherMissionTests {
 	// the last action spent with Felix until the principal's bell; in class Cindy's purple flower, Ted's plan and
 	// Cindy's spat with Ted, out of class while the teacher is busy with it, the girls' bathroom's low vent pried off
 	// into the science room and the teacher met there (the mission and the flower book, then thrown out), and two
-	// actions with Felix (the spat ends on the first, Ted asks for the inhaler) until Stevie's bell; at lunch, the hall
-	// monitor on the stairs told bye, the yellow flower taken from the lounge's vase (in by its door's "Go in", thrown out
+	// actions with Felix (the spat ends on the first, Ted asks for the inhaler) until Stevie's bell; at lunch, Cindy's
+	// bag taken, out by the cafeteria's exit while Carla distracts the lunch lady, the bag given to the hall monitor on
+	// the stairs, the yellow flower taken from the lounge's vase (in by its door's "Go in", thrown out
 	// again), three actions with
 	// Cindy while the teacher walks off, the last on Billy's box underground (by the recess yard and the tunnel from
 	// Nugget's cave, the janitor's closet locked); at recess the green flower dug from the dumpster and the last
@@ -49,8 +50,11 @@ public class ScienceTeacherMissionTests {
 			"press Interact; wait 4"),
 		(TimeOfDay.LunchTime, "press Interact; wait 3; press Interact; wait 5; press Interact; wait 4; press Interact; wait 3; " +
 			"press Interact; wait 5; press Interact; wait 8"),
-		(TimeOfDay.LunchTime, "axis Horizontal -1 1.9; axis Vertical 1 0.9; wait 3; axis Horizontal -1 1.26; axis Vertical 1 0.6; wait 4; " +
-			"click Option4; wait 1; axis Vertical 1 0.3; wait 2; " +
+		(TimeOfDay.LunchTime, "axis Horizontal 1 0.32; axis Vertical -1 0.92; press Interact; wait 3; click Option3; wait 3; press Interact; wait 2; " +
+			"axis Horizontal -1 0.32; press Interact; wait 3; click Option3; wait 3; press Interact; wait 4; press Interact; wait 2; " +
+			"axis Vertical 1 1.23; axis Horizontal -1 1.88; axis Vertical 1 0.55; wait 3; click Option1; wait 3; " +
+			"axis Horizontal -1 1.26; axis Vertical 1 0.6; wait 4; click Option6; wait 3; click Option1; wait 4; press Interact; wait 2; " +
+			"axis Vertical 1 0.3; wait 2; " +
 			"axis Horizontal 1 1.89; axis Vertical 1 0.6; wait 3; press Interact; wait 5; press Interact; wait 2; axis Horizontal 1 0.24; " +
 			"axis Vertical -1 0.5; press Interact; wait 3; press Interact; wait 4; press Interact; wait 4"),
 		(TimeOfDay.LunchTime, "axis Horizontal 1 0.32; axis Vertical -1 0.92; press Interact; wait 3; press Interact; wait 4; " +
