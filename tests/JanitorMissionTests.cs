@@ -14,9 +14,10 @@ public class JanitorMissionTests {
 	// the bell; in class Ted's plan and Cindy's spat with Ted, out while the teacher is busy with it, the janitor's
 	// contract (boys' room) signed by Bob (girls' room; telling the janitor costs no action), the walk down to Stevie,
 	// the hall monitor sent off and Bob radioed, the last action spent downstairs where Stevie's bell rings; at lunch
-	// the janitor's call, the hall monitor on the stairs told bye, his key lent in the girls' room (the closet locked),
-	// the closet unlocked and his chainsaw
-	// taken to him there, Bob's head, the last actions in Billy's box underground; at recess the teacher's bathroom
+	// the janitor's call, Cindy's bag, out by the yard and Nugget's cave down the tunnel and up into the closet for his
+	// chainsaw, the bag given to the hall monitor on the stairs, his key lent in the girls' room (the closet locked) and
+	// the chainsaw given him there, Bob's head, the closet unlocked on the way down to the last actions in Billy's box
+	// underground; at recess the teacher's bathroom
 	// pass out of the yard, shown to Stevie in the cafeteria, the janitor's job in the closet (Penny must fall), the toy
 	// car from the classroom left on
 	// the stairs, two actions with the hall monitor upstairs while Penny comes up them, the head dropped in the hole
@@ -52,19 +53,19 @@ public class JanitorMissionTests {
 			"wait 3; press Interact; wait 8; press Interact; wait 6; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; press Interact; " +
 			"wait 8"),
-		(TimeOfDay.RecessTime, "wait 2; press Interact; wait 1; axis Horizontal -1 1.86; axis Vertical 1 0.9; wait 2; axis Horizontal -1 1.24; " +
-			"axis Vertical 1 0.6; wait 3; click UI/DialogueOptionsPanel/Option4; wait 1; axis Vertical 1 0.3; wait 2; " +
+		(TimeOfDay.RecessTime, "wait 2; press Interact; wait 1; axis Horizontal 1 0.32; axis Vertical -1 0.94; press Interact; wait 3; " +
+			"click UI/DialogueOptionsPanel/Option3; wait 3; press Interact; wait 2; axis Vertical 1 1.0; axis Horizontal -1 1.6; " +
+			"axis Vertical 1 0.9; wait 2; axis Horizontal 1 1.26; axis Vertical 1 0.6; wait 2; axis Horizontal 1 4.1; axis Vertical -1 1.35; " +
+			"press Interact; wait 3; axis Horizontal -1 2.8; axis Vertical 1 0.6; wait 2; axis Horizontal -1 0.38; axis Vertical -1 0.45; " +
+			"press Interact; wait 3; press Interact; wait 2; axis Horizontal -1 0.23; axis Vertical 1 1.0; wait 2; press Interact; wait 3; " +
+			"axis Horizontal -1 3.7; axis Vertical 1 0.3; wait 3; click UI/DialogueOptionsPanel/Option6; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 2; axis Vertical 1 0.3; wait 2; " +
 			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; " +
-			"press Interact; wait 3; click UI/DialogueOptionsPanel/Option4; wait 3; press Interact; wait 3; axis Vertical 1 1.0; " +
+			"press Interact; wait 3; click UI/DialogueOptionsPanel/Option4; wait 3; press Interact; wait 3; " +
+			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 12; press Interact; wait 3; axis Vertical 1 1.0; " +
 			"axis Horizontal -1 2.22; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; " +
-			"axis Horizontal 1 3.3; axis Vertical -1 0.3; press Interact; wait 3; press Interact; wait 3; axis Horizontal 1 0.23; " +
-			"axis Vertical -1 0.45; press Interact; wait 3; press Interact; " +
-			"wait 2; axis Horizontal -1 0.23; axis Vertical 1 1.0; wait 2; press Interact; wait 2; axis Horizontal -1 3.72; axis Vertical 1 0.6; wait 3; " +
-			"click UI/DialogueOptionsPanel/Option4; wait 1; axis Vertical 1 0.3; wait 2; " +
-			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Vertical -1 1.16; axis Horizontal 1 2.2; press Interact; " +
-			"wait 3; press Interact; wait 3; press Interact; wait 12; press Interact; wait 3; axis Vertical 1 1.0; " +
-			"axis Horizontal -1 2.22; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.24; axis Vertical 1 0.6; wait 2; " +
-			"axis Horizontal 1 3.72; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal 1 3.3; axis Vertical -1 0.3; press Interact; wait 3; press Interact; wait 3; " +
+			"axis Horizontal 1 0.62; axis Vertical 1 0.6; wait 2; " +
 			"axis Horizontal 1 0.23; axis Vertical -1 0.45; press Interact; wait 3; press Interact; wait 4; press Interact; " +
 			"wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 8"),
