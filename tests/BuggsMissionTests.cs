@@ -12,10 +12,11 @@ public class BuggsMissionTests {
 	// mission map on Buggs and the door; in the school yard Felix's five dollars, then Buggs's plan and four actions
 	// with him until the principal's bell; in class Buggs calls Penny over, hides his knife and lighter with the player
 	// through her check and wants her file, three more actions until Stevie's bell; at lunch Buggs's food fight, the
-	// magnet lab signed up on the way out, the office door pushed open in the fight, the principal and the lunch lady
-	// called out of the office, Penny's disk printed on his computer, out by the bolted door up to the hall and her
-	// file given to Buggs for his walkie-talkie, one more action with him and the last
-	// prying off the girls' room vent upstairs, which rings the bell; at recess Monty's magnet heard over the walkie, four
+	// magnet lab signed up on the way out by the cafeteria doors (the lunch lady gone to the office), the office door
+	// pushed open in the fight, the principal and the lunch lady called out of the office, Penny's disk printed on his
+	// computer, out by the bolted door up to the hall, the girls' room vent upstairs pried off, back in by the hall's
+	// cafeteria door (the lunch lady, back, keeps the doors out shut) and her file given to Buggs for his walkie-talkie,
+	// the last action with him, which rings the bell; at recess Monty's magnet heard over the walkie, four
 	// actions with Buggs until the bell and the lab fee paid to the teacher, which opens support; at support the magnet
 	// lab in the science room, where the paid fee starts the player (Teacher.CheckPaidLab): the teacher's lab work sends Buggs and Carla to her locker upstairs, Penny asks after
 	// him and is kept busy with her magnet, the locker's trigger gives the gear, back into the lab by the girls' room
@@ -38,18 +39,18 @@ public class BuggsMissionTests {
 		(TimeOfDay.LunchTime, "press Interact; wait 8; press Interact; wait 6; press Interact; wait 4; press Interact; wait 4; " +
 			"press Interact; wait 4; press Interact; wait 4; press Interact; wait 6; press Interact; wait 8; " +
 			"axis Vertical 1 0.88; axis Horizontal -1 1.9; press Interact; wait 4; down; press Interact; wait 3; " +
-			"axis Vertical 1 0.5; axis Horizontal -1 1.6; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.3; axis Vertical 1 0.5; " +
+			"axis Vertical 1 0.5; axis Horizontal -1 1.6; axis Vertical 1 0.5; wait 3; press Interact; wait 3; axis Horizontal 1 1.3; axis Vertical 1 0.5; " +
 			"wait 7; press Interact; wait 4; press Interact; wait 4; press Interact; wait 4; press Interact; wait 8; press Interact; wait 6; " +
 			"axis Horizontal 1 1.38; axis Vertical -1 0.76; press Interact; wait 5; press Interact; wait 6; press Interact; wait 3; " +
 			"axis Vertical 1 0.28; axis Horizontal -1 1.1; press Interact; wait 4; press Interact; wait 4; " +
 			"axis Horizontal 1 0.43; press Interact; wait 4; press Interact; wait 3; " +
 			"axis Horizontal 1 3.0; axis Vertical 1 0.6; axis Horizontal 1 0.05; press Interact; wait 3; press Interact; wait 4; " +
-			"axis Horizontal -1 2.85; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.26; axis Vertical 1 0.5; wait 3; press Interact; wait 4; " +
+			"axis Horizontal -1 1.57; axis Vertical 1 0.5; wait 3; axis Vertical -1 1.3; axis Horizontal 1 3.98; press Interact; wait 3; press Interact; wait 8; " +
+			"axis Horizontal -1 3.98; axis Vertical 1 1.6; wait 3; axis Horizontal -1 1.26; axis Vertical 1 0.5; wait 3; " +
+			"axis Horizontal 1 1.26; axis Vertical 1 0.5; wait 3; press Interact; wait 4; " +
 			"axis Horizontal 1 0.65; axis Vertical -1 0.94; press Interact; wait 4; press Interact; wait 6; press Interact; wait 3; " +
-			"wait 5; press Interact; wait 4; press Interact; wait 4; press Interact; wait 3"),
-		(TimeOfDay.RecessTime, "axis Vertical 1 0.97; axis Horizontal -1 0.67; axis Vertical 1 0.5; wait 3; " +
-			"axis Horizontal -1 1.26; axis Vertical 1 0.5; wait 3; axis Horizontal 1 1.26; axis Vertical 1 0.5; wait 3; " +
-			"axis Vertical -1 1.3; axis Horizontal 1 3.98; press Interact; wait 3; press Interact; wait 8; press Interact; wait 8"),
+			"wait 5"),
+		(TimeOfDay.RecessTime, "press Interact; wait 4; press Interact; wait 4; press Interact; wait 8; press Interact; wait 8"),
 		(TimeOfDay.SupportTime, "axis Vertical -1 1.0; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 2; axis Horizontal 1 0.6; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +
