@@ -20,11 +20,12 @@ public class BillyMissionTests {
 	// Carla comes over and swaps her bomb for the ultra bomb, Billy swaps his jackhammer for the remote and hides while
 	// Carla walks back, and Nugget, given the jackhammer, digs a hole in the cafeteria floor and comes up in the lounge;
 	// the player tells Billy so (an action), Nugget comes back down, Billy steps out to say the hole ends in the lounge
-	// and drops into it himself; past the hall monitor on the stairs (bye), in the girls' bathroom the player knocks on
-	// Lily's stall, tells her Billy sent
+	// and drops into it himself; with the last action left the cafeteria's way out refuses, so the player climbs in after
+	// him to the lounge (Nugget's lounge start action calls from the cafeteria: "Never mind"), and in the girls' bathroom
+	// knocks on Lily's stall, tells her Billy sent
 	// him (her conversation 2 sets the teacher's scene: Buggs caught, his knife on the floor, Lily following), steps out
-	// and back in to the teacher's words, and stabs her with Buggs's knife (BillyKilledApplegate); she falls (TeacherDie) and Buggs, come over, is told bye; then up to the lounge
-	// (its door's "Go in"; Nugget's lounge start action calls from the cafeteria: "Never mind"), the device left under the couch (no
+	// and back in to the teacher's words, and stabs her with Buggs's knife (BillyKilledApplegate); she falls (TeacherDie) and Buggs, come over, is told bye; then back to the lounge
+	// (its door's "Go in"), the device left under the couch (no
 	// action) and Billy, come up the hole, told so: he leaves for the underground (BillyLeaveCafeteria); the closet locked without the janitor's key, down
 	// by the cafeteria, the recess yard and the tunnel from Nugget's cave, where the plushie squeaked at the box (UsePlushie) brings Billy out (RevealBilly), then Lily
 	// (RevealLily), the hoods pulled back (PullBackHoods) and FullReveal (BillyRevealed); back up in the closet the last
@@ -56,14 +57,14 @@ public class BillyMissionTests {
 			string.Format(Action, 1) + "wait 12"),
 		(TimeOfDay.LunchTime, "axis Vertical 1 0.8; axis Horizontal 1 2.95; press Interact; wait 3; click Option1; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 10; press Interact; wait 3; press Interact; wait 8; press Interact; wait 3; press Interact; wait 6"),
-		(TimeOfDay.LunchTime, "axis Vertical 1 0.5; axis Horizontal -1 3.6; axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.23; " +
-			"axis Vertical 1 0.6; wait 3; click Option4; wait 1; axis Vertical 1 0.3; wait 2; " +
-			"axis Horizontal 1 1.24; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.12; axis Vertical -1 0.5; " +
+		(TimeOfDay.LunchTime, "axis Horizontal -1 2.29; axis Vertical -1 0.69; wait 0.3; press Interact; wait 3; click Option1; wait 5; " +
+			"click Option2; wait 2; axis Horizontal 1 0.5; axis Vertical 1 1.2; axis Horizontal -1 2.4; axis Vertical 1 0.6; wait 2; " +
+			"axis Horizontal -1 0.63; axis Vertical 1 0.6; wait 2; axis Horizontal 1 0.12; axis Vertical -1 0.5; " +
 			"press Interact; wait 3; click Option1; wait 3; press Interact; wait 2; click Option1; wait 3; press Interact; wait 3; " +
 			"axis Horizontal -1 0.13; axis Vertical 1 0.8; wait 2; axis Vertical 1 0.6; wait 4; press Interact; wait 2; " +
 			"axis Horizontal 1 0.6; axis Vertical -1 0.27; press Interact; wait 3; click Option1; wait 6; press Interact; wait 3; wait 3; click Option3; wait 2"),
 		(TimeOfDay.LunchTime, "axis Vertical 1 1.0; axis Horizontal -1 2.75; axis Vertical 1 0.5; wait 2; axis Horizontal 1 0.62; " +
-			"axis Vertical 1 0.6; wait 3; click Option1; wait 4.5; click Option2; wait 2; axis Horizontal 1 0.9; axis Vertical -1 0.12; " + string.Format(Action, 1) +
+			"axis Vertical 1 0.6; wait 3; click Option1; wait 6.5; axis Horizontal 1 0.9; axis Vertical -1 0.12; " + string.Format(Action, 1) +
 			"axis Horizontal 1 1.05; axis Vertical -1 0.48; wait 0.3; " + string.Format(Action, 1) + "wait 1"),
 		(TimeOfDay.LunchTime, "axis Horizontal -1 0.01; axis Vertical 1 0.47; wait 0.3; axis Horizontal -1 1.95; axis Vertical -1 0.02; wait 0.3; " +
 			"axis Vertical 1 0.6; wait 2; axis Horizontal -1 1.86; axis Vertical -1 0.04; wait 0.3; axis Vertical 1 0.6; wait 2; " +
