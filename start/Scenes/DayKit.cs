@@ -60,13 +60,18 @@ public static class DayKit {
 
 	/// <summary>A touch trigger that fades to the other room (its listener calls RoomEventManager.ChangeRoom).</summary>
 	public static ObjectInteractable Door(RoomEventManager r, Room to, Vector3 p) {
-		ObjectInteractable d = Obj(r, "DoorTo" + to, p, new Vector2(0.3f, 0.2f), sprite: false);
-		d.activateOnTouch = true;
-		d.dontLoadXML = true;
-		d.GetComponent<BoxCollider2D>().isTrigger = true;
 		string s = to.ToString();
-		d.triggeredEvent.AddListener(() => r.ChangeRoom(s));
-		return d;
+		return Touch(r, "DoorTo" + to, p, new Vector2(0.3f, 0.2f), () => r.ChangeRoom(s));
+	}
+
+	/// <summary>A trigger box with no sprite and no dialogue of its own whose touch runs touched.</summary>
+	public static ObjectInteractable Touch(RoomEventManager r, string name, Vector3 p, Vector2 size, UnityEngine.Events.UnityAction touched) {
+		ObjectInteractable o = Obj(r, name, p, size, sprite: false);
+		o.activateOnTouch = true;
+		o.dontLoadXML = true;
+		o.GetComponent<BoxCollider2D>().isTrigger = true;
+		o.triggeredEvent.AddListener(touched);
+		return o;
 	}
 
 	/// <summary>Doors on the top wall of both rooms (slot a in room a, slot b in room b), each with the entry point

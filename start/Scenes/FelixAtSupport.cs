@@ -19,11 +19,6 @@ public static class FelixAtSupport {
 	}
 
 	static void Trigger(RoomEventManager r, string name, Vector3 p, Vector2 size, int node) {
-		ObjectInteractable o = DayKit.Obj(r, name, p, size, sprite: false);
-		o.activateOnTouch = true;
-		o.dontLoadXML = true;
-		o.GetComponent<BoxCollider2D>().isTrigger = true;
-		o.GetComponent<BoxCollider2D>().enabled = false;
-		o.triggeredEvent.AddListener(() => Object.FindObjectOfType<Felix>().Interact(node));
+		DayKit.Touch(r, name, p, size, () => Object.FindObjectOfType<Felix>().Interact(node)).GetComponent<BoxCollider2D>().enabled = false;
 	}
 }

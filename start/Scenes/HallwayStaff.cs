@@ -42,11 +42,6 @@ public static class HallwayStaff {
 	// A guard's box that the code switches on and off by name, h high down from the top wall at the door at x, so each way to the door
 	// crosses it first (the entry below the door stays clear of it); its touch opens his talk, as SmartClass's CarlaHallMonitorTrigger.
 	static BoxCollider2D Guard(RoomEventManager r, string name, float x, float h, UnityEngine.Events.UnityAction talk) {
-		ObjectInteractable o = DayKit.Obj(r, name, new Vector3(x, 1.5f - h / 2), new Vector2(0.6f, h), sprite: false);
-		o.dontLoadXML = o.activateOnTouch = true;
-		o.triggeredEvent.AddListener(talk);
-		BoxCollider2D b = o.GetComponent<BoxCollider2D>();
-		b.isTrigger = true;
-		return b;
+		return DayKit.Touch(r, name, new Vector3(x, 1.5f - h / 2), new Vector2(0.6f, h), talk).GetComponent<BoxCollider2D>();
 	}
 }

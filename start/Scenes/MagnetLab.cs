@@ -16,11 +16,8 @@ public static class MagnetLab {
 		Transform lab = rooms[Room.ScienceClassroom].transform.Find("Interactables");
 		foreach (string n in new[] { "MagnetBase", "ChemistrySet", "HydraulicPress" })
 			lab.Find(n).localPosition = new Vector3(0f, 100f);
-		ObjectInteractable locker = DayKit.Obj(rooms[Room.Upstairs], "CarlaBuggsTrigger", new Vector3(0.07f, 0.35f), new Vector2(0.5f, 0.3f), sprite: false);
-		locker.dontLoadXML = locker.activateOnTouch = true;
-		locker.triggeredEvent.AddListener(() => Object.FindObjectOfType<Buggs>().CarlaBuggsTrigger());
-		locker.GetComponent<BoxCollider2D>().isTrigger = true;
-		locker.GetComponent<BoxCollider2D>().enabled = false;
+		DayKit.Touch(rooms[Room.Upstairs], "CarlaBuggsTrigger", new Vector3(0.07f, 0.35f), new Vector2(0.5f, 0.3f),
+			() => Object.FindObjectOfType<Buggs>().CarlaBuggsTrigger()).GetComponent<BoxCollider2D>().enabled = false;
 		Transform root = rooms[Room.ScienceClassroom].GetComponentInChildren<ScienceTeacher>().transform.Find("ScienceTeacherRoot");
 		foreach (string b in new[] { "Body_Bone/Body", "Arm_Left_Bone/Arm_Left", "Arm_Right_Bone/Arm_Right" }) {
 			Transform parent = root;
