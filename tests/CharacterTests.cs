@@ -45,7 +45,7 @@ public class CharacterTests {
 			"press Interact; wait 2; axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8"),
 		(TimeOfDay.SchoolYardTime, "axis Horizontal 1 0.55; press Interact; wait 3; down; press Interact; wait 3; press Interact; wait 2; " +
 			"axis Vertical -1 0.9; axis Horizontal -1 0.2; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2"),
-		(TimeOfDay.MorningTime, "axis Vertical 1 0.9; axis Horizontal 1 0.2; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; ", 5)) +
+		(TimeOfDay.MorningTime, "axis Vertical 1 0.9; axis Horizontal 1 0.2; " + string.Concat(Enumerable.Repeat("press Interact; wait 3; down; press Interact; wait 3; press Interact; wait 5; ", 5)) +
 			"press Interact; wait 8"),
 		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal 1 0.25; axis Vertical -1 0.9; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; axis Vertical 1 0.9; axis Horizontal 1 0.29; " +

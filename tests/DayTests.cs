@@ -35,8 +35,11 @@ public class DayTests {
 	}
 
 	/// <summary>Stands the player beside Felix and talks until his first node's options are out.</summary>
-	static void TalkToFelix() {
-		Player.transform.localPosition = Felix.transform.localPosition - new Vector3(0.1f, 0f);
+	static void TalkToFelix() => TalkTo(Felix);
+
+	/// <summary>Stands the player beside the NPC and talks until its node's options are out.</summary>
+	static void TalkTo(NPCBehavior npc) {
+		Player.transform.localPosition = npc.transform.localPosition - new Vector3(0.1f, 0f);
 		Harness.Do("press Interact");
 		Harness.Do("wait 3");
 		Assert.Equal(PlayerState.OptionState, Player.GetPlayerState());
@@ -73,7 +76,7 @@ public class DayTests {
 		Assert.Same(Felix, Player.GetInteractable());
 		Harness.Do("press Interact");
 		Harness.Do("wait 3");
-		Choose(6);
+		Choose(4);
 		Harness.Do("wait 1");
 		Assert.Equal("Felix", Env.GetFollowerName());
 
@@ -103,7 +106,6 @@ public class DayTests {
 		Assert.DoesNotContain("Need some work?", Harness.Do("screen"));
 		screen = Harness.Do("press Interact");
 		Assert.Contains("DialogueText: \"Hey, new kid. Need some work?\"", Harness.Do("wait 1"));
-		Assert.Equal("", GameObject.Find("Option4").GetComponent<OptionBehavior>().optionText.text);
 		Choose(2);
 		Assert.True(Env.ContainsFlag(Flag.FelixStarted));
 		Assert.Equal("Take these orders to Ozzy.", Said);
@@ -113,7 +115,6 @@ public class DayTests {
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
 		TalkToFelix();
 		Assert.Equal("", GameObject.Find("Option2").GetComponent<OptionBehavior>().optionText.text);
-		Assert.Equal("Give the orders back", GameObject.Find("Option4").GetComponent<OptionBehavior>().optionText.text);
 
 		Choose(1);
 		Harness.Do("wait 2");
@@ -136,34 +137,57 @@ public class DayTests {
 	public void MoneyAndItemsComeFromTalksAndPayForOptions() {
 		Day(TimeOfDay.SchoolYardTime);
 		TalkToFelix();
-		Assert.Equal("Buy a hall pass (-$2.00)", GameObject.Find("Option3").GetComponent<OptionBehavior>().optionText.text);
+		Choose(2);
+		Assert.Contains("ItemsPanel: \"Items: OzzyOrders\"", Harness.Do("wait 2"));
+		Harness.Do("press Interact");
+		Harness.Do("wait 0.5");
+		// Ozzy takes the orders once: his option is gone after it, though the orders stay in hand.
+		NPCBehavior ozzy = NPCManager.instance.GetNPC("Ozzy");
+		TalkTo(ozzy);
+		Choose(1);
+		Harness.Do("wait 2");
+		Harness.Do("press Interact");
+		Harness.Do("wait 0.5");
+		Assert.True(Env.ContainsFlag(Flag.FelixCompletedSchoolYard));
+		TalkTo(ozzy);
+		Assert.Equal("", GameObject.Find("Option1").GetComponent<OptionBehavior>().optionText.text);
+		Assert.True(Env.HasItem(Item.OzzyOrders));
+		Choose(2);
+
+		Env.ChangeScene("MorningTime");
+		Harness.Do("wait 3");
+		Harness.Do("press Interact");
+		Harness.Do("wait 2");
+		NPCBehavior monty = NPCManager.instance.GetNPC("Monty");
+		TalkTo(monty);
 		Choose(3);
+		Harness.Do("wait 3");
+		Assert.Equal("Buy a lighter (-$1.00)", GameObject.Find("Option1").GetComponent<OptionBehavior>().optionText.text);
+		Choose(1);
 		Harness.Do("wait 1");
 		Assert.Equal(0f, Env.money);
 		Assert.Equal(PlayerState.OptionState, Player.GetPlayerState());
 		Assert.Equal("Failed", Object.FindObjectOfType<AudioController>().transform.Find("Failed").GetComponent<AudioSource>().OneShots.Last().name);
 
-		Choose(1);
-		Assert.Contains("MoneyText: \"$5.00\"", Harness.Do("wait 3"));
-		Harness.Do("press Interact");
-		Harness.Do("wait 2");
-		Harness.Do("press Interact");
-		Harness.Do("wait 0.5");
-		TalkToFelix();
-		Choose(3);
-		Assert.Equal(3f, Env.money);
-		Harness.Do("wait 2");
-		Harness.Do("press Interact");
-		Harness.Do("wait 0.5");
-
-		TalkToFelix();
-		Choose(2);
-		Assert.Contains("ItemsPanel: \"Items: OzzyOrders\"", Harness.Do("wait 2"));
-		Harness.Do("press Interact");
-		Harness.Do("wait 0.5");
-		TalkToFelix();
 		Choose(4);
-		Assert.Contains("OzzyOrders", Harness.Do("wait 1"));
+		Harness.Do("wait 1");
+		Env.GetItem(Item.Inhaler);
+		TalkTo(monty);
+		Choose(2);
+		Harness.Do("wait 3");
+		Choose(1);
+		Harness.Do("wait 3");
+		Harness.Do("press Interact");
+		Assert.Contains("MoneyText: \"$2.00\"", Harness.Do("wait 0.5"));
+		Assert.False(Env.HasItem(Item.Inhaler));
+		TalkTo(monty);
+		Choose(3);
+		Harness.Do("wait 3");
+		Choose(1);
+		Assert.Equal(1f, Env.money);
+		Harness.Do("wait 3");
+		Harness.Do("press Interact");
+		Assert.Contains("Items: OzzyOrders, Lighter", Harness.Do("wait 0.5"));
 		Assert.Empty(Errors);
 	}
 
@@ -176,8 +200,8 @@ public class DayTests {
 		Env.currentActions = 1;
 		Object.FindObjectOfType<UIController>().RefreshApplePanel();
 		TalkToFelix();
-		Assert.True(GameObject.Find("Option5").GetComponent<OptionBehavior>().actionIcon.enabled);
-		Choose(5);
+		Assert.True(GameObject.Find("Option3").GetComponent<OptionBehavior>().actionIcon.enabled);
+		Choose(3);
 		Assert.Equal(0, Env.currentActions);
 		Assert.DoesNotContain("Apples:", Harness.Do("wait 2"));
 		Harness.Do("press Interact");

@@ -38,7 +38,7 @@ public class JanitorMissionTests {
 			"axis Vertical -1 0.42; press Interact; wait 3; press Interact; wait 3; press Interact; wait 6; press Interact; wait 5; " +
 			"press Interact; wait 6; press Interact; wait 3; axis Vertical 1 1.14; axis Horizontal 1 2.55; axis Vertical -1 0.5; " +
 			"press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; press Interact; wait 2; " +
-			string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; down; press Interact; wait 3; press Interact; wait 5; ", 3)) + "press Interact; wait 8"),
+			string.Concat(Enumerable.Repeat("press Interact; wait 3; down; down; press Interact; wait 3; press Interact; wait 5; ", 3)) + "press Interact; wait 8"),
 		(TimeOfDay.LunchTime, "press Interact; wait 2; axis Horizontal -1 1.89; axis Vertical -1 0.94; press Interact; wait 3; " +
 			"press Interact; wait 3; press Interact; wait 3; axis Vertical 1 0.5; axis Horizontal 1 1.26; axis Vertical -1 0.5; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 3; press Interact; wait 3; " +

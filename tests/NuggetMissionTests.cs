@@ -30,7 +30,7 @@ public class NuggetMissionTests {
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 6; press Interact; wait 3; " +
 			"axis Vertical 1 0.5; axis Horizontal -1 0.1; " + string.Format(Action, 1, 2) + string.Format(Action, 2, 2) +
 			"axis Horizontal -1 0.5; axis Vertical 1 0.15; axis Horizontal -1 0.5; " +
-			string.Format(Action, 5, 4) + string.Format(Action, 5, 8)),
+			string.Format(Action, 3, 4) + string.Format(Action, 3, 8)),
 		(TimeOfDay.MorningTime, "press Interact; wait 8; press Interact; wait 2; axis Vertical -1 0.52; axis Horizontal 1 0.5; " +
 			string.Format(Action, 1, 4) + string.Concat(Enumerable.Repeat(string.Format(Action, 2, 4), 3)) + string.Format(Action, 2, 8)),
 		(TimeOfDay.LunchTime, "press Interact; wait 8; press Interact; wait 3; press Interact; wait 4; " +

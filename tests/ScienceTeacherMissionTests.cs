@@ -35,7 +35,7 @@ public class ScienceTeacherMissionTests {
 			"press Interact; wait 3; press Interact; wait 4; axis Vertical 1 0.42; axis Horizontal 1 2.4; press Interact; wait 3; " +
 			"press Interact; wait 3; axis Horizontal -1 2.4; axis Vertical -1 0.42; press Interact; wait 3; press Interact; wait 3; " +
 			"press Interact; wait 6; press Interact; wait 5; press Interact; wait 6; press Interact; wait 3"),
-		(TimeOfDay.MorningTime, "axis Vertical 1 1.14; axis Horizontal 1 2.55; axis Vertical -1 0.5; press Interact; wait 3; down; down; down; press Interact; " +
+		(TimeOfDay.MorningTime, "axis Vertical 1 1.14; axis Horizontal 1 2.55; axis Vertical -1 0.5; press Interact; wait 3; down; down; press Interact; " +
 			"wait 3; press Interact; wait 5; press Interact; wait 8"),
 		(TimeOfDay.MorningTime, "press Interact; wait 2; axis Horizontal -1 0.63; axis Vertical -1 0.94; press Interact; wait 3; " +
 			"press Interact; wait 4; press Interact; wait 2; axis Vertical 1 0.5; axis Horizontal -1 1.26; axis Vertical -1 0.5; " +
