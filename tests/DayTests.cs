@@ -142,14 +142,10 @@ public class DayTests {
 		Harness.Do("press Interact");
 		Harness.Do("wait 0.5");
 		// Ozzy takes the orders once: his option is gone after it, though the orders stay in hand.
-		NPCBehavior ozzy = NPCManager.instance.GetNPC("Ozzy");
-		TalkTo(ozzy);
-		Choose(1);
-		Harness.Do("wait 2");
-		Harness.Do("press Interact");
+		MenuTests.Talk("Ozzy", 1);
 		Harness.Do("wait 0.5");
 		Assert.True(Env.ContainsFlag(Flag.FelixCompletedSchoolYard));
-		TalkTo(ozzy);
+		TalkTo(NPCManager.instance.GetNPC("Ozzy"));
 		Assert.Equal("", GameObject.Find("Option1").GetComponent<OptionBehavior>().optionText.text);
 		Assert.True(Env.HasItem(Item.OzzyOrders));
 		Choose(2);
