@@ -14,7 +14,7 @@ public class ColorScrollRect : UnityEngine.UI.ScrollRect
 
 	public override void OnInitializePotentialDrag(PointerEventData eventData)
 	{
-		Dragging = true;
+		Dragging = false;
 		base.OnInitializePotentialDrag(eventData);
 	}
 	public override void OnBeginDrag(PointerEventData eventData)
