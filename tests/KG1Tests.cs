@@ -196,6 +196,7 @@ public class KG1Tests {
 		Day();
 		Player.money = 4f;
 		UI.UpdateMoneyText(false);
+		UI.AddMission(Mission.Cindy, Npc("Cindy"), Room.Classroom);
 		UI.ShowDeath("You fell off the slide.", "Te caiste.");
 		string screen = Harness.Do("wait 0.5");
 		Assert.Contains("You died.", screen);
@@ -207,6 +208,10 @@ public class KG1Tests {
 		Assert.Contains("$0.00", screen);
 		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
 		Assert.Equal(UIController.UIState.None, UI.GetUIState());
+		// The planner popup cut off by the death leaves the next one free to show.
+		UI.AddMission(Mission.Jerome, Npc("Jerome"), Room.Classroom);
+		Harness.Do("wait 0.6");
+		Assert.Equal("Help Jerome.", UI.plannerUpdatedText.text);
 
 		UI.ShowDeath("You fell off the slide.", "");
 		Harness.Do("wait 0.5");

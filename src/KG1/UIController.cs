@@ -1469,6 +1469,7 @@ namespace KG1 {
 		public void ForceResetUI() {
 
 			StopAllCoroutines();
+			mShowingPlannerUpdate = false;
 			face.transform.DOKill();
 			optionsPanel.DOKill();
 			mDialoguePanel.DOKill();
