@@ -220,7 +220,7 @@ public class MenuTests {
 		Harness.Do("left");
 		Harness.Do("click AudioPanel/Back");
 		Assert.Equal(0.18f, PlayerPrefs.GetFloat("MusicVolume"), 3);
-		Assert.Equal(0.9f, PlayerPrefs.GetFloat("SFXVolume"), 3);
+		Assert.Equal(0.4f, PlayerPrefs.GetFloat("SFXVolume"), 3);
 		Harness.Do("wait 0.6");
 		// Reopened, the page shows the stored level, and the mixer holds it.
 		Harness.Do("click OptionsPanel/Buttons/Audio");

@@ -52,8 +52,9 @@ namespace KG2
         public override void OnStartOpen()
         {
             base.OnStartOpen();
-            // Only music is read back. The SFX slider keeps whatever value it already had.
+            // Both levels are read back from the stored values.
             musicSlider.value = AudioController.instance.GetMusicVolume();
+            sfxSlider.value = AudioController.instance.GetSFXVolume();
         }
 
         public void UpdateMusicValue()
