@@ -209,7 +209,7 @@ namespace KG2
         {
             EnvironmentController.Instance.SetCharacterRoom(GetNPC("Stevie").transform, Room.Downstairs, Room.Upstairs);
             player.SetPlayerState(PlayerState.AnimState);
-            WalkToPoint(new Vector3(0f, -0.455f, 0f), 2f, delegate
+            GetNPC("Stevie").WalkToPoint(new Vector3(0f, -0.455f, 0f), 2f, delegate
             {
                 player.SetPlayerState(PlayerState.WalkState);
             });
@@ -611,7 +611,7 @@ namespace KG2
                 GameObject.Find("LoungeScorchMark").GetComponent<SpriteRenderer>().enabled = true;
                 GameObject.Find("ClosetScorchMark").GetComponent<SpriteRenderer>().enabled = true;
                 GameObject.Find("JanitorClosetSideWalls").GetComponent<SpriteRenderer>().enabled = false;
-                GameObject.Find("JanitorClosetSideWallsExploded").GetComponent<SpriteRenderer>().enabled = false;
+                GameObject.Find("JanitorClosetSideWallsExploded").GetComponent<SpriteRenderer>().enabled = true;
                 GameObject.Find("LoungeSideWallsExploded").GetComponent<SpriteRenderer>().enabled = true;
                 GameObject.Find("LoungeSideWalls").GetComponent<SpriteRenderer>().enabled = false;
                 GameObject.Find("ClosetTriggerFromLounge").GetComponent<BoxCollider2D>().enabled = true;
