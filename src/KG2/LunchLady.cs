@@ -398,6 +398,7 @@ namespace KG2
         {
             ResetSprites();
             SetPosition(-0.95f, -0.05f, 0);
+            GameObject.Find("LunchCounterTrigger").GetComponent<BoxCollider2D>().enabled = true;
             var counterDoors = GameObject.Find("CafeteriaCounterDoor");
             counterDoors.GetComponent<BoxCollider2D>().enabled = true;
             counterDoors.GetComponent<SpriteRenderer>().enabled = true;
