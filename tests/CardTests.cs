@@ -200,6 +200,9 @@ public class CardTests {
 		Assert.Equal("Pass +1", gm.txtPass.text);
 		Harness.Do("click Pass");
 		Assert.Equal(5, Lit(gm.playerManaObj));
+		// A card chosen before the opponent's turn opens is not played after the pass.
+		Harness.Do("click PlayerCard1");
+		Assert.Equal(5, Lit(gm.playerManaObj));
 		Harness.Do("wait 4");
 		Assert.Equal(5, Lit(gm.playerManaObj));
 		Assert.False(gm.buttonPass.activeSelf);

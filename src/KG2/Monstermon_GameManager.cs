@@ -756,6 +756,7 @@ namespace KG2{
                     print("PlayerPassTurn");
 
                     passingTurn = true;
+                    isPlayerTurn = false;
                     GainPlayerMana(1);
 
                     buttonPass.SetActive(false);
