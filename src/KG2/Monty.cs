@@ -351,6 +351,7 @@ namespace KG2
 			// the player is in the cafeteria, so he is not moved out of sight.
 			if (EnvironmentController.currentRoom != Room.Cafeteria) {
 				EnvironmentController.Instance.SetCharacterRoom (transform, Room.Recess, Room.Cafeteria);
+				EnvironmentController.Instance.GetRoomEventManager (Room.Cafeteria).RemoveStartAction (new UnityAction (MontyThreaten));
 				SetPosition (pStartPos);
 				GetNPC ("Felix").SetCurrentConversation (57);
 				SetCurrentConversation (20);
