@@ -335,12 +335,16 @@ namespace KG2
                     CheckTurnAround();
                     player.SetDirection(this);
                     UI.StartDialogue(GetCurrentConversation().DialogueText, this);
-                } else {
+                } else if (GetCurrentConversation().NPC != "Player") {
                     NPCBehavior n = NPCManager.instance.GetNPC(GetCurrentConversation().NPC);
                     FindObjectOfType<ExclamationController>().AttachExclamation(n);
                     n.CheckTurnAround();
                     player.SetDirection(n);
                     UI.StartDialogue(GetCurrentConversation().DialogueText, n);
+                } else {
+                    FindObjectOfType<ExclamationController>().AttachExclamation(this);
+                    player.SetDirection(this);
+                    UI.StartDialogue(GetCurrentConversation().DialogueText, player.face, player.faceMO, new Color(0.8f, 0.8f, 0.8f));
                 }
             } else {
                 UI.CollapseDialogue();
