@@ -421,7 +421,7 @@ namespace KG2
 		/// </summary>
 		public void EnterClass()
 		{
-			EnvironmentController.Instance.GetRoomEventManager(Room.Downstairs).RemoveStartAction(EnterDownstairs);
+			EnvironmentController.Instance.GetRoomEventManager(Room.Downstairs).RemoveRoomAction(0, EnterDownstairs);
 
 			SetDirection(true);
 			EnvironmentController.Instance.SetCharacterRoom(transform, Room.DumbClassroom);
