@@ -24,7 +24,7 @@ public class CarlaMissionTests {
 	// science teacher finds the player not on his study hall list (just passing through), she follows the player out of study hall to the
 	// janitor's closet, takes his toilet paper downstairs, meets the player upstairs after an action with the hall
 	// monitor and goes back to her seat, actions with the hall monitor and the last with Felix in the recess yard, where the
-	// teacher's bell takes the lab fee; support in the science room: the bomb handed to Carla, which Cindy grabs and plugs in (the lights go out), taken back from Cindy's body, its
+	// teacher's bell takes the lab fee; support in the science room: the bomb handed to Carla, which Cindy grabs and plugs in (the lights go out for two actions), taken back from Cindy's body, its
 	// fuse pulled by Carla and crushed in the press, then actions with Carla until the bell; after school her ultra
 	// bomb and the end-day panel; back to the bedroom.
 	public static readonly (TimeOfDay t, string commands)[] CarlasMission = {
@@ -75,7 +75,7 @@ public class CarlaMissionTests {
 			"press Interact; wait 5; press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; " +
 			"wait 3; axis Horizontal 1 0.24; axis Vertical 1 0.03; press Interact; wait 3; press Interact; wait 4; " +
 			"press Interact; wait 3; press Interact; wait 4; press Interact; wait 3; press Interact; wait 4; press Interact; " +
-			"wait 3; press Interact; wait 4; press Interact; wait 8"),
+			"wait 3; press Interact; wait 4; press Interact; wait 8; press Interact; wait 8"),
 		(TimeOfDay.EndTime, "wait 10; press Interact; wait 3; press Interact; wait 3; press Interact; wait 8"),
 		(TimeOfDay.BedroomTime, "submit; wait 3; submit; wait 3; submit; wait 5"),
 	};

@@ -962,10 +962,9 @@ namespace KG2
 
         private void AddLightsOnEvent()
         {
-            // The mapping from action count to slot reads top to bottom, so a later check
-            // overrides an earlier one for the same count. With z of 2 the first check sets q to 1
-            // and the last check then sets it to 4, so 2 maps to 4, 3 maps to 3 and 4 maps to 2.
-            // Any count above 4 keeps q at 0.
+            // The mapping from action count to slot reads top to bottom: 5 maps to 1, 4 maps to 2,
+            // 3 maps to 3 and 2 maps to 4.
+            // Any count above 5 keeps q at 0.
             dontTurnAround = false;
             // The light events are only queued when more than one action is left. With one action
             // or none, the lights stay out for this block, but the hall monitor still moves into
@@ -974,7 +973,7 @@ namespace KG2
             {
                 int q = 0;
                 int z = EnvironmentController.Instance.currentActions;
-                if(z == 2)
+                if(z == 5)
                 {
                     q = 1;
                 }
