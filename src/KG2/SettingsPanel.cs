@@ -54,6 +54,11 @@ namespace KG2
                 resolutionSettingText.text = Screen.currentResolution.width.ToString() + "x" + Screen.currentResolution.height.ToString() + ", " + Screen.currentResolution.refreshRate.ToString() + "HZ";
                 mFullScreen = Screen.fullScreen;
                 checkMark.enabled = mFullScreen;
+                for (int i = 0; mResolutions != null && i < mResolutions.Length; i++)
+                {
+                    if (ResolutionEqual(Screen.currentResolution, mResolutions[i]))
+                        mCurrentRes = i;
+                }
             }
             musicSlider.value = PlayerPrefs.GetFloat("MusicVolume", .5f);
             sfxSlider.value = PlayerPrefs.GetFloat("SFXVolume", .5f);
@@ -93,23 +98,20 @@ namespace KG2
         }
 
         /// <summary>
-        /// The first press starts an auto-repeat loop, and the calls it makes while running step
-        /// one entry. The index is clamped at the last entry, not wrapped.
+        /// Each call steps one entry, and the first press also starts an auto-repeat loop. The
+        /// index is clamped at the last entry, not wrapped.
         /// </summary>
         public void NextRes()
         {
             if (!runningRes)
                 StartCoroutine(RunRes(true));
-            else
+            mCurrentRes++;
+            if (mCurrentRes == mResolutions.Length)
             {
-                mCurrentRes++;
-                if (mCurrentRes == mResolutions.Length)
-                {
-                    mCurrentRes -= 1;
-                }
-                AudioController.instance.PlaySound("DialoguePop");
-                resolutionSettingText.text = mResStrings[mCurrentRes];
+                mCurrentRes -= 1;
             }
+            AudioController.instance.PlaySound("DialoguePop");
+            resolutionSettingText.text = mResStrings[mCurrentRes];
         }
 
         /// <summary>
@@ -119,27 +121,23 @@ namespace KG2
         {
             if (!runningRes)
                 StartCoroutine(RunRes(false));
-            else
+            mCurrentRes--;
+            if (mCurrentRes == -1)
             {
-                mCurrentRes--;
-                if (mCurrentRes == -1)
-                {
-                    mCurrentRes += 1;
-                }
-                AudioController.instance.PlaySound("DialoguePop");
-                resolutionSettingText.text = mResStrings[mCurrentRes];
+                mCurrentRes += 1;
             }
+            AudioController.instance.PlaySound("DialoguePop");
+            resolutionSettingText.text = mResStrings[mCurrentRes];
         }
 
         /// <summary>
-        /// Waits one frame before polling so the press that started this is not counted straight
-        /// away. Then it steps every 0.15 s while Interact is held, which is about 6-7 entries per
-        /// second.
+        /// Waits 0.15 s before polling, so a short press steps only once. Then it steps every
+        /// 0.15 s while Interact is held, which is about 6-7 entries per second.
         /// </summary>
         private IEnumerator RunRes(bool right)
         {
             runningRes = true;
-            yield return null;
+            yield return new WaitForSeconds(.15f);
             while (InteractHeld())
             {
                 yield return new WaitForSeconds(.15f);
