@@ -162,8 +162,11 @@ namespace KG2
 			// more than once, earlier loops are no longer referenced here.
 			StopCoroutine(mLookCoroutine);
 			// If called within the first 0.1 seconds, mBaseHeadSprite has not been captured yet
-			// and the head is set to whatever it currently holds.
-			pHeadSprite.sprite = mBaseHeadSprite;
+			// and the head is left as it is.
+			if (mBaseHeadSprite != null)
+			{
+				pHeadSprite.sprite = mBaseHeadSprite;
+			}
 		}
 
 		private void WalkDownstairs()
