@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using KG1;
 using KG2;
@@ -28,6 +29,7 @@ public static class SaveLoadFile
         if (File.Exists(GenerateFilePathKG1(x)))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder();
             FileStream file = new FileStream(GenerateFilePathKG1(x), FileMode.Open);
             KG1.SaveData data = bf.Deserialize(file) as KG1.SaveData;
             file.Close();
@@ -45,6 +47,7 @@ public static class SaveLoadFile
         if (File.Exists(GenerateFilePathKG2(x)))
         {
             BinaryFormatter bf = new BinaryFormatter();
+            bf.Binder = new SaveDataBinder();
             FileStream file = new FileStream(GenerateFilePathKG2(x), FileMode.Open);
             KG2.SaveData data = bf.Deserialize(file) as KG2.SaveData;
             file.Close();
@@ -73,5 +76,31 @@ public static class SaveLoadFile
     public static string GenerateFilePathKG2(int x)
     {
         return Application.persistentDataPath + FILENAMEKG2 + "_" + x.ToString() + ".sav";
+    }
+
+    private sealed class SaveDataBinder : SerializationBinder
+    {
+        public override System.Type BindToType(string assemblyName, string typeName)
+        {
+            System.Type type = System.Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !IsAllowed(type))
+                throw new SerializationException("Unexpected type in save file: " + typeName);
+            return type;
+        }
+
+        private static bool IsAllowed(System.Type type)
+        {
+            if (type.IsArray) return IsAllowed(type.GetElementType());
+            if (typeof(System.Delegate).IsAssignableFrom(type)) return false;
+            if (type.Assembly == typeof(KG1.SaveData).Assembly || type.Assembly == typeof(KG2.SaveData).Assembly) return true;
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(System.DateTime)) return true;
+            if (type.IsGenericType && type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic")
+            {
+                foreach (System.Type arg in type.GetGenericArguments())
+                    if (!IsAllowed(arg)) return false;
+                return true;
+            }
+            return false;
+        }
     }
 }
