@@ -99,8 +99,11 @@ public class SteamTitleScreenBehavior : MonoBehaviour {
         Application.backgroundLoadingPriority = UnityEngine.ThreadPriority.Normal;
         // Loads the first game in the background but holds activation until CallPlayKG1 sets
         // allowSceneActivation.
-        preloadKG1 = SceneManager.LoadSceneAsync("Kindergarten");
-        preloadKG1.allowSceneActivation = false;
+        if(KG1 || nintendoSwitch)
+        {
+            preloadKG1 = SceneManager.LoadSceneAsync("Kindergarten");
+            preloadKG1.allowSceneActivation = false;
+        }
         //which game is gonna run?
 
         //get all save data from kindergarten and kindergarten 2
