@@ -80,9 +80,7 @@ public class SwitchTitleScreenBehavior : MonoBehaviour
 
         mInput = ReInput.players.GetPlayer(0);
 
-        // The first game's scene preloads here so CallPlayKG1 can activate it; the cards show
-        // each game's active slot.
-        StartCoroutine(PreloadKG1());
+        // The cards show each game's active slot.
         kg1File.LoadSaveFile(PlayerPrefs.GetInt("ActiveFile", 0));
         kg2File.LoadSaveFile(PlayerPrefs.GetInt("ActiveFile", 0));
 
@@ -214,6 +212,7 @@ public class SwitchTitleScreenBehavior : MonoBehaviour
     {
         canvasGroup.interactable = false;
         KG2.AudioController.instance.PlaySound("Confirm");
+        StartCoroutine(PreloadKG1());
         
         faderPanel.DOFade(1, 1).OnComplete(() =>
         {
