@@ -108,22 +108,21 @@ namespace KG1 {
         }
 
         public void NextRes() {
-            // The first press only starts the coroutine. Steps come from the coroutine's own
-            // calls, every 0.15 s while the interact input is held.
+            // Each call steps once. The first press also starts the coroutine, which steps again
+            // every 0.15 s while the interact input is held.
             if (!runningRes) {
                 // RUNS COROUTINE TO START MASH SCROLLING
                 StartCoroutine(RunRes(true));
-            } else {
-                mCurrentRes++;
-                // IF MAXIMUM RIGHT SCROLL LIMIT IS REACHED, DECREASES INTEGER VAR TO PREVENT STEPPING OUT OF IT
-                if (mCurrentRes == mResolutions.Length) {
-                    mCurrentRes--;
-                }
-                // MINOR SFX PLAYED ON SCROLLING
-                AudioController.instance.PlaySound("DialoguePop");
-                // Alters text
-                resolutionSettingText.text = mResStrings[mCurrentRes];
             }
+            mCurrentRes++;
+            // IF MAXIMUM RIGHT SCROLL LIMIT IS REACHED, DECREASES INTEGER VAR TO PREVENT STEPPING OUT OF IT
+            if (mCurrentRes == mResolutions.Length) {
+                mCurrentRes--;
+            }
+            // MINOR SFX PLAYED ON SCROLLING
+            AudioController.instance.PlaySound("DialoguePop");
+            // Alters text
+            resolutionSettingText.text = mResStrings[mCurrentRes];
            
         }
 
@@ -132,30 +131,28 @@ namespace KG1 {
             if (!runningRes) {
                 // RUNS COROUTINE TO START MASH SCROLLING
                 StartCoroutine(RunRes(false));
-            } else {
-                mCurrentRes--;
-                // IF MAXIMUM LEFT SCROLL LIMIT IS REACHED, INCREASES INTEGER VAR TO PREVENT STEPPING OUT OF IT
-                if (mCurrentRes == -1) {
-                    mCurrentRes++;
-                }
-                // MINOR SFX PLAYED ON SCROLLING
-                AudioController.instance.PlaySound("DialoguePop");
-                // Alters text
-                resolutionSettingText.text = mResStrings[mCurrentRes];
-            }          
+            }
+            mCurrentRes--;
+            // IF MAXIMUM LEFT SCROLL LIMIT IS REACHED, INCREASES INTEGER VAR TO PREVENT STEPPING OUT OF IT
+            if (mCurrentRes == -1) {
+                mCurrentRes++;
+            }
+            // MINOR SFX PLAYED ON SCROLLING
+            AudioController.instance.PlaySound("DialoguePop");
+            // Alters text
+            resolutionSettingText.text = mResStrings[mCurrentRes];
         }
 
         /// <summary>
-        /// True while RunRes is active; it sends NextRes and PrevRes either to starting the
-        /// coroutine or to stepping.
+        /// True while RunRes is active, so NextRes and PrevRes start it only once.
         /// </summary>
         private bool runningRes;
 
         // Mash scroll function, runs until player lets of interaction key
         IEnumerator RunRes(bool right) {
             runningRes = true;
-            // Waits one frame before reading the held input.
-            yield return null;
+            // Waits 0.15 s before reading the held input, so a short press steps only once.
+            yield return new WaitForSeconds(0.15f);
             while (titlescreen.InteractHeld()) {
                 yield return new WaitForSeconds(0.15f);
                 if (right) {
