@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Billy's mission (issue 27, src/KG2/Billy.cs, src/Resources/XML/Billy) typed from the title screen.</summary>
+/// <summary>Billy's mission (src/KG2/Billy.cs, src/Resources/XML/Billy) typed from the title screen.</summary>
 public class BillyMissionTests {
 
 	// One action spent on the option named: the talk opened, the option clicked, the reply closed.

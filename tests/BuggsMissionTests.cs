@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Buggs's mission (issue 24), typed from the title screen to the laser cutter.</summary>
+/// <summary>Buggs's mission, typed from the title screen to the laser cutter.</summary>
 public class BuggsMissionTests {
 
 	// Buggs's mission typed as a player would (TitleScreenKG2, slot 1 saved with the tool belt and the A+, which open the

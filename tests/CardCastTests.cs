@@ -2,7 +2,7 @@ using KG2;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The card game across the cast (issue 28): a match against an opponent other than Jerome.</summary>
+/// <summary>The card game across the cast: a match against an opponent other than Jerome.</summary>
 public class CardCastTests {
 	// From the bedroom of a day with a full deck: the door to school, then beside Buggs in the school yard, facing him.
 	const string ToBuggs = "axis Vertical 1 0.75; press Interact; wait 3; press Interact; wait 8; " +

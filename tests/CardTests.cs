@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The card game (issue 11): a match loaded over a host as the code loads it, and the deck panel.</summary>
+/// <summary>The card game: a match loaded over a host as the code loads it, and the deck panel.</summary>
 public class CardTests {
 	const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Billy's mission in the lair (issue 27, src/KG2/Billy.cs, Lily.cs, madison.cs, Nugget.cs, ClawAnimationEvents.cs,
+/// Billy's mission in the lair (src/KG2/Billy.cs, Lily.cs, madison.cs, Nugget.cs, ClawAnimationEvents.cs,
 /// BeastBehavior.cs; start/Scenes/LairScene.cs) and its two endings, the deck and the end of the world, to the credits.
 /// </summary>
 public class LairTests {

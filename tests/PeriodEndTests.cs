@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Bell nodes that end a period (issue 19): the talk after the bell loads the next period.
+/// Bell nodes that end a period: the talk after the bell loads the next period.
 /// </summary>
 public class PeriodEndTests {
 	static EnvironmentController Env => EnvironmentController.Instance;

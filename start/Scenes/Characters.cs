@@ -5,7 +5,7 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Issue 12: every character of the second game and the gameplay objects its code names, placed in
+/// Every character of the second game and the gameplay objects its code names, placed in
 /// the period scenes where the code gives them a role. Day's period builder runs Place (a PeriodPart) after its own layout.
 /// </summary>
 public static class Characters {

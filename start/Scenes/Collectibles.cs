@@ -3,14 +3,14 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Issue 28: the card objects the code finds by name, in the rooms its code has them (a PeriodPart, run after
+/// The card objects the code finds by name, in the rooms its code has them (a PeriodPart, run after
 /// Characters.Place): the class's cubbies with the card GetHermitFrog hides, open only while CheckCubbies lets them
 /// be used (node 440 of XML/Objects/DumbClassroom), and at lunch the card under Ozzy's seat, whose collider his
 /// GoToBathroom switches on (node 445 of XML/Objects/Cafeteria); upstairs, the hall monitor's cat, shown once GiveSmoky
 /// has run.
 /// </summary>
 public static class Collectibles {
-	// Issue 36: the cards and items that objects give: period (School: each of the school's), room, name, position and
+	// The cards and items that objects give: period (School: each of the school's), room, name, position and
 	// its start node in XML/Objects/<Room> (@n). The soda machine upstairs (the cubbies above hold the bag Monty buys);
 	// in class the toy chest's spinner (Characters) and the booger under a desk; at lunch the lunch cart's card and the
 	// tomato in the lounge; at recess the card down the drain (the leg from Nugget's cave fishes it out), the card in

@@ -3,7 +3,7 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Issue 27: the lair, the last day's end and the end of the world, as their scenes would hold them. In the lair
+/// The lair, the last day's end and the end of the world, as their scenes would hold them. In the lair
 /// (LairTime, which runs on into the showdown as Lair2Time) the party stands by the walkway, the principal and the three
 /// kids in the container, Nugget above the ceiling, the creatures (Creature2, Creature3 and Monty's cannon join the
 /// cast's Creature1) out of sight until the kids turn; the three claws with their switches (the switch's node says where

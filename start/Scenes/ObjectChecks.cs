@@ -3,7 +3,7 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Issue 42: the school's doors, vents and fixtures whose ObjectInteractable checks run from their nodes in
+/// The school's doors, vents and fixtures whose ObjectInteractable checks run from their nodes in
 /// XML/Objects/&lt;Room&gt; (a PeriodPart, run after Characters.Place), each at the right edge of its room (x 2.85), clear of the
 /// rooms' door and entry rows, or, where a hall joins the rooms it checks the way between, on that hall's door slot in its
 /// place: period (School: each of the school's), room, name, position, start node (@n) and the check it runs when used (=Method).

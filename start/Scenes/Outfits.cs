@@ -3,7 +3,7 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Issue 36: what the outfit and achievement methods find by name beside the objects Characters.Props places for them
+/// What the outfit and achievement methods find by name beside the objects Characters.Props places for them
 /// (the side yard's green flower, Bob's body, Danner's jacket and the microwave in the lounge, Nugget's grave and the
 /// office's costume box), as a PeriodPart run after Characters.Place: the cats' sprites that Cindy.GiveGravy (in class
 /// at recess and support) and Nugget.GiveTenders (in the recess yard) show once Agnes has given them; every school period the principal's box in the office, whose

@@ -3,7 +3,7 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Issue 39: what the principal's lunch scene in the office finds by name (Principal.PutBookAway): the red book on his
+/// What the principal's lunch scene in the office finds by name (Principal.PutBookAway): the red book on his
 /// desk, and its shelved copy, hidden until he puts the book away.
 /// </summary>
 public static class PrincipalLunch {

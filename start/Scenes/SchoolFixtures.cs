@@ -4,7 +4,7 @@ using KG2;
 using UnityEngine;
 
 /// <summary>
-/// Issue 42 (the second half of ObjectInteractable's data-only methods): the school's objects whose nodes run them, in
+/// The second half of ObjectInteractable's data-only methods: the school's objects whose nodes run them, in
 /// the rooms and periods where their code acts (a PeriodPart, run after Characters, Collectibles and HallwayStaff).
 /// Objects: period (School: each of the school's), room, name, position and start node in XML/Objects/&lt;Room&gt; (@n).
 /// At lunch the condiments (InteractWithCondiments); in class the firecracker cubby (LeaveFirecracker, and
