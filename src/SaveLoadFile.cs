@@ -25,7 +25,6 @@ public static class SaveLoadFile
     }
     public static KG1.SaveData LoadKG1(int x)
     {
-        string str = GenerateFilePathKG1(x);
         if (File.Exists(GenerateFilePathKG1(x)))
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -43,7 +42,6 @@ public static class SaveLoadFile
     }
     public static KG2.SaveData LoadKG2(int x)
     {
-        GenerateFilePathKG2(x);
         if (File.Exists(GenerateFilePathKG2(x)))
         {
             BinaryFormatter bf = new BinaryFormatter();
