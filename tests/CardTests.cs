@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The card game (issue 11): a match loaded over a host as the code loads it, and the deck panel.</summary>
+/// <summary>The card game: a match loaded over a host as the code loads it, and the deck panel.</summary>
 public class CardTests {
 	const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
@@ -199,6 +199,9 @@ public class CardTests {
 		Assert.Equal(4, Lit(gm.playerManaObj));
 		Assert.Equal("Pass +1", gm.txtPass.text);
 		Harness.Do("click Pass");
+		Assert.Equal(5, Lit(gm.playerManaObj));
+		// A card chosen before the opponent's turn opens is not played after the pass.
+		Harness.Do("click PlayerCard1");
 		Assert.Equal(5, Lit(gm.playerManaObj));
 		Harness.Do("wait 4");
 		Assert.Equal(5, Lit(gm.playerManaObj));
