@@ -90,7 +90,7 @@ public static class SaveLoadFile
         {
             if (type.IsArray) return IsAllowed(type.GetElementType());
             if (typeof(System.Delegate).IsAssignableFrom(type)) return false;
-            if (type.Assembly == typeof(KG1.SaveData).Assembly || type.Assembly == typeof(KG2.SaveData).Assembly) return true;
+            if (type.Assembly == typeof(SaveLoadFile).Assembly) return true;
             if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(System.DateTime)) return true;
             if (type.IsGenericType && type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic")
             {
