@@ -174,6 +174,7 @@ public class CardTests {
 		Assert.Contains("Will you play a Reaction?", screen);
 		Assert.True(gm.actionCardObj.activeSelf);
 		Assert.Equal("Marshmallow", gm.actionCardObj.GetComponent<UnityEngine.UI.Image>().sprite.name);
+		Assert.Equal("Marshmallow", gm.actionCardObj.GetComponent<Monstermon_Card>().txtName.text);
 		Assert.Equal(2, Lit(gm.opponentManaObj));
 	}
 

@@ -75,4 +75,33 @@ public class PeriodEndTests {
 		Assert.Equal(PlayerState.DeadState, Player.GetPlayerState());
 		Assert.Empty(Errors);
 	}
+
+	[Fact]
+	public void LunchLadySendingThePlayerOutAtNoActionsLeftHoldsThePlayerForTheBellsLine() {
+		Day(TimeOfDay.SchoolYardTime);
+		TalkPast();
+		Env.FadeOutRoom(Room.Cafeteria);
+		Harness.Do("wait 3");
+		Env.currentActions = 0;
+		NPCBehavior lady = NPCManager.instance.GetNPC("LunchLady");
+		Player.transform.localPosition = lady.transform.localPosition - new Vector3(0.1f, 0f);
+		Harness.Do("press Interact");
+		Harness.Do("wait 3");
+		Assert.Equal("Tray up. What do you want?", Said);
+		Harness.Do("click UI/DialogueOptionsPanel/Option6");
+		// From the bell the player is held until its line, said once a second later, has been read.
+		bool read = false;
+		for (int i = 0; i < 20; i++) {
+			Harness.Do("wait 0.2");
+			PlayerState state = Player.GetPlayerState();
+			Assert.True(read || state != PlayerState.WalkState, "let go before the bell's line at step " + i);
+			if (state == PlayerState.DialogueState || state == PlayerState.OptionState) {
+				read |= Said == "There's the bell. Everybody out.";
+				Harness.Do("press Interact");
+			}
+		}
+		Assert.True(read);
+		Assert.Equal(PlayerState.WalkState, Player.GetPlayerState());
+		Assert.Empty(Errors);
+	}
 }

@@ -80,10 +80,7 @@ namespace KG2
             {
                 player.SetPlayerState(PlayerState.AnimState);
                 AudioController.instance.PlaySound("Bell");
-                // Both the delayed coroutine and the immediate call target node 10, so node 10 can
-                // be entered twice.
                 StartCoroutine(WaitToInteract(1f, 10));
-                Interact(10);
             }
             else
                 EnvironmentController.Instance.FadeOutRoom(Room.SchoolYard);

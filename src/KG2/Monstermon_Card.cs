@@ -49,6 +49,13 @@ namespace KG2
             else
             {
                 image.sprite = m.sprite;
+
+                txtName.text = m.monstermon.name;
+                txtType.text = m.monstermon.type;
+                txtActionCost.text = m.monstermon.action.cost.ToString();
+                txtReactionCost.text = m.monstermon.reaction.cost.ToString();
+                txtActionDescription.text = m.monstermon.action.description;
+                txtReactionDescription.text = m.monstermon.reaction.description;
             }
         }
     }
