@@ -83,12 +83,7 @@ public class PeriodEndTests {
 		Env.FadeOutRoom(Room.Cafeteria);
 		Harness.Do("wait 3");
 		Env.currentActions = 0;
-		NPCBehavior lady = NPCManager.instance.GetNPC("LunchLady");
-		Player.transform.localPosition = lady.transform.localPosition - new Vector3(0.1f, 0f);
-		Harness.Do("press Interact");
-		Harness.Do("wait 3");
-		Assert.Equal("Tray up. What do you want?", Said);
-		Harness.Do("click UI/DialogueOptionsPanel/Option6");
+		MenuTests.Talk("LunchLady", 6); // "Just looking around"
 		// From the bell the player is held until its line, said once a second later, has been read.
 		bool read = false;
 		for (int i = 0; i < 20; i++) {
